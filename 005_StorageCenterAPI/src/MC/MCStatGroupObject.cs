@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace StorageCenterAPI.MC
+{
+    /// <summary>
+    /// Typed wrapper over one statistics group, keyed by its index alone.
+    /// </summary>
+    public class MCStatGroupObject : GalnorenObject
+    {
+        protected static readonly string OBJECT_TYPE = "MCStats";
+        protected static readonly string OBJECT_SUBTYPE = "StatGroup";
+        /// <summary>
+        /// The XML element key is the subtype name itself.
+        /// </summary>
+        protected static readonly string OBJECT_XML_KEY = OBJECT_SUBTYPE;
+
+        // Method parameters
+        // *** none are returned as simple id
+
+        // Attributes
+        public static readonly string ATTRIBUTE_Command = "Command";
+        public static readonly string ATTRIBUTE_Description = "Description";
+        public static readonly string ATTRIBUTE_Index = "Index";
+        public static readonly string ATTRIBUTE_Name = "Name";
+        public static readonly string ATTRIBUTE_Type = "Type";
+
+        protected override String GetObjectType()
+        {
+            return OBJECT_TYPE;
+        }
+        protected override String GetObjectSubtype()
+        {
+            return OBJECT_SUBTYPE;
+        }
+        protected override List<String> GetKeyAttributes()
+        {
+            List<String> keyAttributes = new List<String>(1);
+
+            // KEY = ATTRIBUTE_Index;
+            keyAttributes.Add(ATTRIBUTE_Index);
+
+            return keyAttributes;
+        }
+
+
+        private MCStatGroupObject(XmlNodeList iNodes)
+            : base(iNodes)
+        {
+        }
+
+        /// <summary>
+        /// The index is sent as decimal text, for example 7 becomes "7"; the extra attribute names
+        /// limit which attributes are fetched.
+        /// </summary>
+        public static MCStatGroupObject Get(StorageCenter iSystemCom, UInt32 iIndex, params String[] attributes)
+        {
+            // Build Unique Object Attribute filter
+            Dictionary<String, String> objectAttributesFilter = new Dictionary<String, String>(1);
+            objectAttributesFilter.Add(ATTRIBUTE_Index, Convert.ToString(iIndex));
+
+            return GalnorenObject.GetInternal<MCStatGroupObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, objectAttributesFilter, attributes);
+        }
+        /// <summary>
+        /// One wrapper is built per node list yielded by the shared query; no matches give an empty
+        /// list.
+        /// </summary>
+        public static List<MCStatGroupObject> GetBulk(StorageCenter iSystemCom, String[] iAttributes, Dictionary<String, String> iFilter, bool iDoAsync)
+        {
+            List<MCStatGroupObject> objects = new List<MCStatGroupObject>();
+            foreach (XmlNodeList dataNode in GalnorenObject.GetBulkInternal(iSystemCom, iAttributes, iFilter, iDoAsync, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY))
+            {
+                objects.Add(new MCStatGroupObject(dataNode));
+            }
+            return objects;
+        }
+        /// <summary>
+        /// These overloads only fill in defaults: null attributes, null filter and synchronous
+        /// unless stated.
+        /// </summary>
+        public static List<MCStatGroupObject> GetBulk(StorageCenter iSystemCom, bool iDoAsync)
+        {
+            return MCStatGroupObject.GetBulk(iSystemCom, null, null, iDoAsync);
+        }
+        public static List<MCStatGroupObject> GetBulk(StorageCenter iSystemCom, Dictionary<String, String> iFilter)
+        {
+            return MCStatGroupObject.GetBulk(iSystemCom, null, iFilter, false);
+        }
+        public static List<MCStatGroupObject> GetBulk(StorageCenter iSystemCom, String[] iAttributes)
+        {
+            return MCStatGroupObject.GetBulk(iSystemCom, iAttributes, null, false);
+        }
+        public static List<MCStatGroupObject> GetBulk(StorageCenter iSystemCom)
+        {
+            return MCStatGroupObject.GetBulk(iSystemCom, null, null, false);
+        }
+
+
+        /// <summary>
+        /// All group properties are read-only; this wrapper offers no way to change a group.
+        /// </summary>
+        public String Command
+        {
+            get
+            {
+                return GetAttributeString(ATTRIBUTE_Command);
+            }
+        }
+
+        public String Description
+        {
+            get
+            {
+                return GetAttributeString(ATTRIBUTE_Description);
+            }
+        }
+
+        public UInt32 Index
+        {
+            get
+            {
+                return GetAttributeUInt(ATTRIBUTE_Index);
+            }
+        }
+
+        public String Name
+        {
+            get
+            {
+                return GetAttributeString(ATTRIBUTE_Name);
+            }
+        }
+
+        public String Type
+        {
+            get
+            {
+                return GetAttributeString(ATTRIBUTE_Type);
+            }
+        }
+
+
+    }
+}

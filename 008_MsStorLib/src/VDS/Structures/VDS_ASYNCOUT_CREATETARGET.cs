@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace MsStorLib.VDS.Structures
+{
+    /// <summary>
+    /// Raw interface pointer with no automatic lifetime management.
+    /// </summary>
+    [ComVisible(false)]
+    public struct VDS_ASYNCOUT_CREATETARGET
+    {
+        public IntPtr pIUnknown;
+    }
+}

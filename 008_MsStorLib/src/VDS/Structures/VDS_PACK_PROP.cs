@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace MsStorLib.VDS.Structures
+{
+    /// <summary>
+    /// Field order sets native offsets.
+    /// </summary>
+    [ComVisible(false)]
+    public struct VDS_PACK_PROP
+    {
+        public Guid id;
+        [MarshalAs(UnmanagedType.LPWStr)] public string pwszName;
+        public VDS_PACK_STATUS status;
+        public uint ulFlags;
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace MsStorLib.VDS.Structures
+{
+    /// <summary>
+    /// Field order sets native offsets.
+    /// </summary>
+    [ComVisible(false)]
+    public struct VDS_PARTITION_INFO_GPT
+    {
+        public Guid partitionType;
+        public Guid partitionId;
+        public ulong attributes;
+        /// <summary>
+        /// Thirty-six inline characters; the array must hold exactly that many entries when
+        /// marshalled back.
+        /// </summary>
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]
+        public Char[] name;
+    }
+}
