@@ -5,7 +5,7 @@ namespace Galnoren.Common.Logging.NetCommonAdapter
     /// <summary>
     /// Adapter to Common Logging
     /// </summary>
-    public class CommonLoggingAdapter : global::Common.Logging.ILog
+    public partial class CommonLoggingAdapter : global::Common.Logging.ILog
     {
         /// <summary>
         /// Setup the logger on creation
