@@ -161,4 +161,17 @@ namespace StorageCenterAPI
         Initing = 303
     }
 
+    /// <summary>
+    /// The array reports this as an integer; the code casts it without a range check.
+    /// </summary>
+    public enum RAIDLevel
+    {
+    }
+
+    /// <summary>
+    /// The array reports this as an integer; the code casts it without a range check.
+    /// </summary>
+    public enum TransportPurpose
+    {
+    }
 }

@@ -443,6 +443,47 @@ namespace StorageCenterAPI
 			return SetAttributeDirect(iAttribute, Convert.ToString(iFalseValue));
 		}
 
+		/// <summary>
+		/// Get the value of the attribute as a bool, 1 being true and 0 false; any other value is false.
+		/// </summary>
+		protected bool GetAttributeBool(string iAttribute)
+		{
+			return GetAttributeBool(iAttribute, 1, 0, false);
+		}
+
+		/// <summary>
+		/// Get the value of the attribute as a bool; a value that is neither int is false.
+		/// </summary>
+		protected bool GetAttributeBool(string iAttribute, int iTrueValue, int iFalseValue)
+		{
+			return GetAttributeBool(iAttribute, iTrueValue, iFalseValue, false);
+		}
+
+		protected bool GetAttributeBool(string iAttribute, uint iTrueValue, uint iFalseValue, bool iDefault)
+		{
+			uint i = GetAttributeUInt(iAttribute);
+
+			if (i == iTrueValue)
+				return true;
+			else if (i == iFalseValue)
+				return false;
+
+			return iDefault;
+		}
+
+		/// <summary>
+		/// Set the value of an attribute as 1 for true and 0 for false.
+		/// </summary>
+		protected bool SetAttributeBool(string iAttribute, bool iValue)
+		{
+			return SetAttributeBool(iAttribute, iValue, 1, 0);
+		}
+
+		protected bool SetAttributeBool(string iAttribute, bool iValue, uint iTrueValue, uint iFalseValue)
+		{
+			return SetAttributeDirect(iAttribute, Convert.ToString(iValue ? iTrueValue : iFalseValue));
+		}
+
 		//"MM/dd/yyyy hh:mm:ss tt"
 		protected static CultureInfo usCulture = CultureInfo.CreateSpecificCulture("en-US");
 		protected static DateTime TimestampToDate(string iDateString)

@@ -186,7 +186,7 @@ namespace StorageCenterAPI.Alert
 
             XMLResult tRes = NorvaNorFactory.ModifyObject(iSystemCom, OBJECT_TYPE, tKeyAtts);
             // A null result and any non-success error code are both reported as false.
-            if (tRes != null && tRes.ErrorCode == XMLResult.XMLErrorCode.SUCCESS)
+            if (tRes != null && tRes.ErrorCode == ErrorCode.NoError)
             {
                 return true;
             }

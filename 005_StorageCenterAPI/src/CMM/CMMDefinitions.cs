@@ -43,4 +43,12 @@ namespace StorageCenterAPI.CMM
         OutOfDate = 1,
         Current = 2
     }
+
+    /// <summary>
+    /// Kind of copy, mirror or swap operation; values are the integers the array stores.
+    /// </summary>
+    public enum CMMType
+    {
+        Migrate = 1
+    }
 }

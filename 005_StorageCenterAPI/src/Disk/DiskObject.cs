@@ -1,6 +1,4 @@
-using StorageCenterAPI.Attributes;
 using StorageCenterAPI.Logging;
-using StorageCenterAPI.Methods;
 using StorageCenterAPI.XML;
 using System;
 using System.Collections.Generic;

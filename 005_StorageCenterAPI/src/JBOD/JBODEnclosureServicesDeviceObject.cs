@@ -3,8 +3,6 @@ using System.Xml;
 using System.Collections.Generic;
 
 
-using StorageCenterAPI.ConnectionLibrary;
-using StorageCenterAPI.ControllerManagement;
 
 namespace StorageCenterAPI.JBOD
 {

@@ -138,7 +138,7 @@ namespace StorageCenterAPI.MC
             MCIPFilterObject lObject = null;
 
             // A null result or any error code yields null, so callers must check before use.
-            if (lResult != null && lResult.ErrorCode == ErrorCodes.SUCCESS)
+            if (lResult != null && lResult.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> lNodes = lResult.GetChildNodes(OBJECT_XML_KEY);
 

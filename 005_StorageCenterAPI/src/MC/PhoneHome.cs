@@ -79,7 +79,7 @@ namespace StorageCenterAPI.MC
         {
             // The subcommand name is the concatenation. For example, iMethod "LOG" gives
             // "PHONE_HOME_LOG".
-            XMLResult xmlResult = CallSubCommand(iSystemCom, OBJECT_TYPE, new Dictionary<string, string>(0), "SEND", "PHONE_HOME_" + iMethod);
+            XMLResult xmlResult = NorvaNorFactory.CallSubCommand(iSystemCom, OBJECT_TYPE, new Dictionary<string, string>(0), "SEND", "PHONE_HOME_" + iMethod);
 
             // The null check comes first, so a missing reply yields false rather than a
             // NullReferenceException.

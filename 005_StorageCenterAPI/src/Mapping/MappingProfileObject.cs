@@ -351,7 +351,7 @@ namespace StorageCenterAPI.Mapping
             XML.XMLResult vResult = NorvaNorFactory.CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, vKeyParts);
             MappingProfileObject vMap = null;
             // Any error code or missing reply gives null rather than an exception.
-            if (vResult != null && vResult.ErrorCode == XML.ErrorCodes.NoError) {
+            if (vResult != null && vResult.ErrorCode == XML.ErrorCode.NoError) {
                 List<XmlNodeList> newMappings = vResult.GetChildNodes(OBJECT_XML_KEY);
                 // If the reply holds several mappings, only the first is returned.
                 if (newMappings != null && newMappings.Count > 0) {

@@ -289,7 +289,7 @@ namespace StorageCenterAPI.Ports
 
             // A null result, an error code, or a reply with no matching node all give a null
             // return, so callers must check for null.
-            if(xres != null && xres.ErrorCode == XMLResult.erXmlReturnCodes.ReturnCodeSuccess)
+            if(xres != null && xres.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> obj_nodes = xres.GetChildNodes(OBJECT_XML_KEY);
 

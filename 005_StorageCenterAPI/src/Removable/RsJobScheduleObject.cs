@@ -232,7 +232,7 @@ namespace StorageCenterAPI.Removable
             RsJobScheduleObject outObj = null;
 
             // Process the result
-            if (iRes != null && iRes.ErrorCode == PSErrorCode.Success)
+            if (iRes != null && iRes.ErrorCode == ErrorCode.NoError)
             {
                 // Get output object nodes
                 List<XmlNodeList> outNodeLists = iRes.GetChildNodes(OBJECT_XML_KEY);

@@ -203,7 +203,7 @@ namespace StorageCenterAPI.Replication
         /// <param name="iSystemCom"></param>
         /// <param name="iAttributes"></param>
         /// <returns></returns>
-        public static List<AsyncReplicationObject> GetBulk(StorageCenter iSystemCom, string[] iAttributes)
+        public static List<AsyncReplicationObject> GetBulk(StorageCenter iSystemCom, params string[] iAttributes)
         {
             return GetBulk(iSystemCom, iAttributes, null, false);
         }
@@ -298,7 +298,7 @@ namespace StorageCenterAPI.Replication
 
             AsyncReplicationObject obj = null;
 
-            if (results != null && results.ErrorCode == XMLResult.EReturnCode.Success)
+            if (results != null && results.ErrorCode == ErrorCode.NoError)
             {
                 // We got success from the center, we need to see if we can parse the response
                 List<XmlNodeList> nodeLst = results.GetChildNodes(OBJECT_XML_KEY);

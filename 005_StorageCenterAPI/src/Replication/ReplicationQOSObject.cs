@@ -176,7 +176,7 @@ namespace StorageCenterAPI.Replication {
 			XMLResult result = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, opts);
 			ReplicationQOSObject repQOS = null;
 
-			if (result != null && result.ErrorCode == ResultCode.SCAPIOK) {
+			if (result != null && result.ErrorCode == ErrorCode.NoError) {
 				List<XmlNodeList> repQOSList = result.GetChildNodes(OBJECT_XML_KEY);
 
 				if (repQOSList != null && repQOSList.Count > 0) {

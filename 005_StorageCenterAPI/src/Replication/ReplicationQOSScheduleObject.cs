@@ -181,7 +181,7 @@ namespace StorageCenterAPI.Replication {
 			XMLResult result = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, opts);
 			ReplicationQOSScheduleObject repQOSSchedule = null;
 
-			if (result != null && result.ErrorCode == ResultCode.SCAPIOK) {
+			if (result != null && result.ErrorCode == ErrorCode.NoError) {
 				List<XmlNodeList> repQOSScheduleList = result.GetChildNodes(OBJECT_XML_KEY);
 
 				if (repQOSScheduleList != null && repQOSScheduleList.Count > 0) {

@@ -227,7 +227,7 @@ namespace StorageCenterAPI.Scheduler
 
             // The method returns null if the call fails, the array reports an error, or the result
             // holds no schedule element.
-            if (result != null && result.ErrorCode == XmlErrorValues.ERR_OK)
+            if (result != null && result.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> xmlNodes = result.GetChildNodes(OBJECT_XML_KEY);
 

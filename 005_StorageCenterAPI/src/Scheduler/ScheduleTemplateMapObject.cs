@@ -187,7 +187,7 @@ namespace StorageCenterAPI.Scheduler
 
             // The method returns null if the call fails, the array reports an error, or no link
             // element comes back.
-            if (result != null && result.ErrorCode == XmlErrorValues.ERR_OK)
+            if (result != null && result.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> xmlNodes = result.GetChildNodes(OBJECT_XML_KEY);
 

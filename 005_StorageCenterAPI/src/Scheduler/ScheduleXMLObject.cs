@@ -190,7 +190,7 @@ namespace StorageCenterAPI.Scheduler
             ScheduleXMLObject newObj = null;
 
             // Success needs both a parsed reply and the OK code. Anything else leaves newObj null.
-            if (result != null && result.ErrorCode == XMLCode.OK) // RemErrOK
+            if (result != null && result.ErrorCode == ErrorCode.NoError) // RemErrOK
             {
                 // Only the first returned node list is wrapped. Any further entries with the same
                 // key are ignored.

@@ -252,7 +252,7 @@ namespace StorageCenterAPI.Server
                 createAttributes.Add(ATTRIBUTE_Notes, notes);
             }
 
-            XML.XMLResult xmlResult = CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, createAttributes);
+            XML.XMLResult xmlResult = NorvaNorFactory.CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, createAttributes);
             MappingRemotePersonObject transport = null;
             if (xmlResult != null &&
                 xmlResult.ErrorCode == StorageCenterAPI.XML.ErrorCode.NoError)

@@ -278,7 +278,7 @@ namespace StorageCenterAPI.Server
             createAttributes.Add(ATTRIBUTE_Parent, Convert.ToString(parentServer));
             // The boolean maps to the AdminStatus value: true sends the integer of Enabled, false
             // that of Disabled.
-            createAttributes.Add(ATTRIBUTE_ConnectivityAlertAdminStatus, ((int) (connectivityAlert ? AdminStatus.Enabled : AdminStatus.Disabled)).ToString("d"));
+            createAttributes.Add(ATTRIBUTE_ConnectivityAlertAdminStatus, ((int) (connectivityAlert ? AdminStatus.Enable : AdminStatus.Disable)).ToString("d"));
             
             // Notes are added only when non-empty; null and "" are left out.
             if (!string.IsNullOrEmpty(notes))
@@ -286,7 +286,7 @@ namespace StorageCenterAPI.Server
                 createAttributes.Add(CommonServerObject.ATTRIBUTE_Notes, notes);
             }
 
-            XML.XMLResult xmlResult = CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, createAttributes);
+            XML.XMLResult xmlResult = NorvaNorFactory.CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, createAttributes);
             MappingServerObject server = null;
             if (xmlResult != null &&
                 xmlResult.ErrorCode == StorageCenterAPI.XML.ErrorCode.NoError)

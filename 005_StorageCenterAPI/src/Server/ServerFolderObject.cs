@@ -115,7 +115,7 @@ namespace StorageCenterAPI.Server {
             XMLResult retVal = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, idSet);
             ServerFolderObject createdObject = null;
 
-            if((retVal != null) && (retVal.ErrorCode == GalnorenAPIErrors.None)) {
+            if((retVal != null) && (retVal.ErrorCode == ErrorCode.NoError)) {
                 List<XmlNodeList> xmlObjects = retVal.GetChildNodes(OBJECT_XML_KEY);
                 if((xmlObjects != null) && (xmlObjects.Count > 0)) {
                     createdObject = new ServerFolderObject(xmlObjects[0]);

@@ -180,7 +180,7 @@ namespace StorageCenterAPI.Server {
             XMLResult retVal = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, opts);
             ServerObject createdObject = null;
 
-            if((retVal != null) && (retVal.ErrorCode == GalnorenAPIErrors.None)) {
+            if((retVal != null) && (retVal.ErrorCode == ErrorCode.NoError)) {
                 List<XmlNodeList> xmlObjects = retVal.GetChildNodes(OBJECT_XML_KEY);
                 if((xmlObjects != null) && (xmlObjects.Count > 0)) {
                     createdObject = new ServerObject(xmlObjects[0]);

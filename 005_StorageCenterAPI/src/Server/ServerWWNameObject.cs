@@ -158,7 +158,7 @@ namespace StorageCenterAPI.Server {
             // Returns null when the reply is missing, carries an error, or holds no WWName
             // element; only the first is wrapped.
             if((retVal != null)
-                && (retVal.ErrorCode == GalnorenAPIErrors.None)) {
+                && (retVal.ErrorCode == ErrorCode.NoError)) {
                 List<XmlNodeList> xmlObjects = retVal.GetChildNodes(OBJECT_XML_KEY);
                 if((xmlObjects != null) && (xmlObjects.Count > 0)) {
                     createdObject = new ServerWWNameObject(xmlObjects[0]);

@@ -146,7 +146,7 @@ namespace StorageCenterAPI.StorageSystem
             // Returns null when there is no result, when the code is anything other than
             // EC_RESULT_OK, or when no node matches OBJECT_XML_KEY ignoring case. Only the first
             // match is used.
-            if ((r != null) && (r.ErrorCode == XMLResult.Code.EC_RESULT_OK))
+            if ((r != null) && (r.ErrorCode == ErrorCode.NoError))
             {
                 foreach (XmlNode n in r.GetNodes())
                 {

@@ -203,7 +203,7 @@ namespace StorageCenterAPI.User
 
             // A null result and an error code both end with a null return. The caller has to check
             // for null.
-            if (res != null && res.ErrorCode == XMLResult.ERRORTYPE.NO_ERROR)
+            if (res != null && res.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> nodes = res.GetChildNodes(OBJECT_XML_KEY);
                 // If the reply carries more than one element, only the first is used.

@@ -212,7 +212,7 @@ namespace StorageCenterAPI.User
             UserGroupObject obj = null;
 
             // A null result and an error code both end with a null return.
-            if (res != null && res.ErrorCode == XMLResult.ERRORTYPE.NO_ERROR)
+            if (res != null && res.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> nodes = res.GetChildNodes(OBJECT_XML_KEY);
                 // Only the first MCUserGroup element in the reply is used.

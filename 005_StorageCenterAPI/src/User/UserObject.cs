@@ -165,7 +165,7 @@ namespace StorageCenterAPI.User
             XMLResult res = NorvaNorFactory.WhoAmI(iSystemCom);
 
             // A null result or an error code makes the method return null.
-            if (res != null && res.ErrorCode == XMLResult.ERRORTYPE.NO_ERROR)
+            if (res != null && res.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> nodes = res.GetChildNodes(OBJECT_XML_KEY);
                 // The loop returns on its first pass, so only the first MCUser element is used. If
@@ -301,7 +301,7 @@ namespace StorageCenterAPI.User
 
             // A null result and an error code both end with a null return. Callers of both public
             // Create overloads must check for null.
-            if (res != null && res.ErrorCode == XMLResult.ERRORTYPE.NO_ERROR)
+            if (res != null && res.ErrorCode == ErrorCode.NoError)
             {
                 List<System.Xml.XmlNodeList> nodes = res.GetChildNodes(OBJECT_XML_KEY);
                 // Only the first MCUser element in the reply is used.

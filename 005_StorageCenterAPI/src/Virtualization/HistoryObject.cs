@@ -127,7 +127,7 @@ namespace StorageCenterAPI.Virtualization {
 			HistoryObject ssobject = null;
 			// Any null result or non-Success code makes this method return null instead of
 			// throwing, so callers must check for null.
-			if (xmlRet != null && xmlRet.ErrorCode == XMLResult.XMLErrorCode.Success) {
+			if (xmlRet != null && xmlRet.ErrorCode == ErrorCode.NoError) {
 				List<XmlNodeList> nodes = xmlRet.GetChildNodes(OBJECT_XML_KEY);
 				// Only the first returned node becomes the new object. Extra nodes are ignored,
 				// and a success with no nodes still returns null.

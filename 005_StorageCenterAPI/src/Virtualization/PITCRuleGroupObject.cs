@@ -197,7 +197,7 @@ namespace StorageCenterAPI.Virtualization
             // Stays null when the call fails, returns no result, or the response holds no group
             // node.
             PitcRuleGroupObject newGroup = null;
-            if (xRes != null && xRes.ErrorCode == APIResultStatus.Success)
+            if (xRes != null && xRes.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> objs = xRes.GetChildNodes(OBJECT_XML_KEY);
                 if (objs != null && objs.Count > 0)
@@ -231,7 +231,7 @@ namespace StorageCenterAPI.Virtualization
 
             PitcRuleGroupObject newGroup = null;
             // The method returns null rather than throwing when creation fails.
-            if (xRes != null && xRes.ErrorCode == APIResultStatus.Success)
+            if (xRes != null && xRes.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> objs = xRes.GetChildNodes(OBJECT_XML_KEY);
                 if (objs != null && objs.Count > 0)

@@ -200,7 +200,7 @@ namespace StorageCenterAPI.Virtualization
             // Stays null when the call fails, returns no result, or the response holds no rule
             // node.
             PitcRuleObject newRule = null;
-            if (xRes != null && xRes.ErrorCode == APIResultStatus.Success)
+            if (xRes != null && xRes.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> objs = xRes.GetChildNodes(OBJECT_XML_KEY);
                 if (objs != null && objs.Count > 0)

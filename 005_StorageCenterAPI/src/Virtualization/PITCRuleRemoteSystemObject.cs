@@ -188,7 +188,7 @@ namespace StorageCenterAPI.Virtualization
             XMLResult xRes = NorvaNorFactory.CreateObject(iSystemObj, OBJECT_TYPE, OBJECT_SUBTYPE, attributes);
 
             PitcRuleRemoteSystemObject newSystem = null;
-            if (xRes != null && xRes.ErrorCode == APIResultStatus.Success)
+            if (xRes != null && xRes.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> objs = xRes.GetChildNodes(OBJECT_XML_KEY);
                 if (objs != null && objs.Count > 0)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 
 using StorageCenterAPI.Logging;
+using StorageCenterAPI.XML;
 
 namespace StorageCenterAPI.Volume
 {

@@ -126,7 +126,7 @@ namespace StorageCenterAPI.Volume
 
             VolumeFolderObject obj = null;
 
-            if (res != null && res.ErrorCode == XMLResultCodes.NoError)
+            if (res != null && res.ErrorCode == ErrorCode.NoError)
             {
                 List<XmlNodeList> nodes = res.GetChildNodes(OBJECT_XML_KEY);
 

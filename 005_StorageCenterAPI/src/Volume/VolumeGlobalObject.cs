@@ -103,7 +103,7 @@ namespace StorageCenterAPI.Volume
             // swallowed and gives null.
             try
             {
-                if (res.ErrorCode == XMLResultCodes.NoError)
+                if (res.ErrorCode == ErrorCode.NoError)
                 {
                     // Only the first "Global" node of the reply is used.
                     return new VolumeGlobalObject(res.GetChildNodes(OBJECT_XML_KEY)[0]);

@@ -243,7 +243,7 @@ namespace StorageCenterAPI.Volume
             XMLResult result = NorvaNorFactory.CreateObjectAsync(iSystemCom, VolumeObject.OBJECT_TYPE, opts, "CreateVolume");
 
             VolumeObject obj = null;
-            if (null != result && XMLResult.XML_NO_ERROR == result.ErrorCode)
+            if (null != result && ErrorCode.NoError == result.ErrorCode)
             {
                 List<XmlNodeList> nodes = result.GetChildNodes(OBJECT_XML_KEY);
                 if (null != nodes && nodes.Count > 0)
