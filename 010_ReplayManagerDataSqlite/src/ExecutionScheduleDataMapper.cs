@@ -56,7 +56,7 @@ FROM ExecutionSchedule";
 		/// </summary>
 		private static readonly string selectLastModifiedCommand = @"
 SELECT BackupSetId, Daily, DayNumber, OccurringDays, Enabled, ScheduleEnd, OccursEvery, DayOccurrenceInMonth, Monthly, MinuteInterval, Recurring, ScheduleStart, Weekly, RetryInterval, MaximumRetryCount, Deleted, LastModified
-FROM ExecutionSchedule ORDER BY LastModified LIMIT 1";
+FROM ExecutionSchedule ORDER BY LastModified DESC LIMIT 1";
 
 		#region IDataMapper Members
 

@@ -6,9 +6,7 @@ using System.Data.SQLite;
 using System.Text;
 using Galnoren.Common.Logging;
 using ReplayManager.Data.Model;
-using ReplayManager.Data.Properties;
 using ReplayManager.Data.QueryModel;
-using ReplayManager.Data.Sqlite.Properties;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
 

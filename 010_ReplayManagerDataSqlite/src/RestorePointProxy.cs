@@ -96,10 +96,9 @@ namespace ReplayManager.Data.Sqlite
             {
                 if (!snapshotsLoaded)
                 {
-                    // Clears any snapshots added in memory before replacing them with those stored
-                    // under the current restore point ID.
-                    snapshots.Clear();
-                    snapshots.AddRange(Snapshot.GetSnapshotsByRestorePointID(RestorePointID));
+                    // The snapshots stored under the current restore point ID go ahead of any
+                    // added in memory before this first read; one held already is not loaded twice.
+                    snapshots.InsertRange(0, Snapshot.GetSnapshotsByRestorePointID(RestorePointID).Where(s => !snapshots.Any(m => m.SnapshotID == s.SnapshotID)).ToList());
                     snapshotsLoaded = true;
                 }
 

@@ -4,9 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.Text;
 using ReplayManager.Data.Model;
-using ReplayManager.Data.Properties;
 using ReplayManager.Data.QueryModel;
-using ReplayManager.Data.Sqlite.Properties;
 
 namespace ReplayManager.Data.Sqlite
 {

@@ -328,6 +328,7 @@ namespace ReplayManager.Data.Sqlite
                                 if (currentVersion < SqliteDataProvider.INT_DB_SCHEMA_VERSION)
                                 {
                                     cmd2.CommandText = @"UPDATE DatabaseInfo SET SchemaVersion = (SchemaVersion + 1) WHERE rowid=1";
+                                    cmd2.ExecuteNonQuery();
                                 }
                                 // The version bump follows a successful step, so a failed step
                                 // leaves the version unchanged and is retried on the next start.
@@ -374,6 +375,7 @@ namespace ReplayManager.Data.Sqlite
                                     if (currentVersion < SqliteDataProvider.INT_DB_SCHEMA_VERSION)
                                     {
                                         cmd2.CommandText = @"UPDATE DatabaseInfo SET SchemaVersion = (SchemaVersion + 1) WHERE rowid=1";
+                                        cmd2.ExecuteNonQuery();
                                     }
                                     // This runs before Commit, in the same transaction as the
                                     // step, so the step and its version bump commit together.

@@ -5,7 +5,6 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Text;
 using ReplayManager.Data.QueryModel;
-using ReplayManager.Data.Cache;
 
 namespace ReplayManager.Data.Sqlite
 {
@@ -36,7 +35,7 @@ namespace ReplayManager.Data.Sqlite
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
         /// <returns>Return Code from the Sql server</returns>
-        public static int ExecuteNonQuery(string sqlCommand, SQLiteParameter[] parameters)
+        public static int ExecuteNonQuery(string sqlCommand, params SQLiteParameter[] parameters)
         {
             // Each call opens and disposes its own connection, so separate calls do not share one
             // transaction.
@@ -54,7 +53,7 @@ namespace ReplayManager.Data.Sqlite
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
         /// <returns>Return Code from the Sql server</returns>
-        public static int ExecuteNonQuery (SQLiteConnection connection, string sqlCommand, SQLiteParameter[] parameters)
+        public static int ExecuteNonQuery (SQLiteConnection connection, string sqlCommand, params SQLiteParameter[] parameters)
         {
             // Uses the caller's connection, which must already be open. This method never closes
             // that connection.
@@ -77,7 +76,7 @@ namespace ReplayManager.Data.Sqlite
         /// </summary>
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
-        public static object ExecuteScalar(string sqlCommand, SQLiteParameter[] parameters)
+        public static object ExecuteScalar(string sqlCommand, params SQLiteParameter[] parameters)
         {
             using (SQLiteConnection connection = new SQLiteConnection (dataSource))
             {
@@ -92,7 +91,7 @@ namespace ReplayManager.Data.Sqlite
         /// <param name="connection">Database connection</param>
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
-        public static object ExecuteScalar (SQLiteConnection connection, string sqlCommand, SQLiteParameter[] parameters)
+        public static object ExecuteScalar (SQLiteConnection connection, string sqlCommand, params SQLiteParameter[] parameters)
         {
             // Uses the caller's connection, which must already be open. This method leaves that
             // connection open.
@@ -114,7 +113,7 @@ namespace ReplayManager.Data.Sqlite
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
         // No using(){}, we are returning the reader and the datasource connection stays open
-        public static SQLiteDataReader ExecuteReader(string sqlCommand, SQLiteParameter[] parameters)
+        public static SQLiteDataReader ExecuteReader(string sqlCommand, params SQLiteParameter[] parameters)
         {
             // The connection is not disposed here. It closes only when the caller closes or
             // disposes the returned reader, through CommandBehavior.CloseConnection. A reader that
@@ -133,7 +132,7 @@ namespace ReplayManager.Data.Sqlite
         /// <param name="sqlCommand">Sql Statement to run</param>
         /// <param name="parameters">Parameters to pass to the command</param>
         // No using(){}, we are returning the reader and the parameter connection stays open
-        public static SQLiteDataReader ExecuteReader (SQLiteConnection connection, CommandBehavior commandBehavior, string sqlCommand, SQLiteParameter[] parameters)
+        public static SQLiteDataReader ExecuteReader (SQLiteConnection connection, CommandBehavior commandBehavior, string sqlCommand, params SQLiteParameter[] parameters)
         {
             // The command is not disposed here. Leaving it undisposed keeps the returned reader
             // usable. Whether the connection closes depends on the commandBehavior the caller
@@ -161,13 +160,13 @@ namespace ReplayManager.Data.Sqlite
                     return "=";
                 case CriteriaOperator.NotEqual:
                     return "!=";
-                case CriteriaOperator.Greater:
+                case CriteriaOperator.GreaterThan:
                     return ">";
-                case CriteriaOperator.Less:
+                case CriteriaOperator.LesserThan:
                     return "<";
-                case CriteriaOperator.GreaterOrEqual:
+                case CriteriaOperator.GreaterThanOrEqual:
                     return ">=";
-                case CriteriaOperator.LessOrEqual:
+                case CriteriaOperator.LesserThanOrEqual:
                     return "<=";
                 case CriteriaOperator.Like:
                     return "LIKE";

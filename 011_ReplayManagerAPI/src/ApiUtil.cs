@@ -17,12 +17,12 @@ namespace ReplayManagerAPI
 
         #endregion
         /// <summary>
-        /// A null backup set throws on the first property read; a ScheduleType of None short-cuts
+        /// A null backup set throws on the first property read; a ScheduleType of NotScheduled short-cuts
         /// before any schedule text is parsed.
         /// </summary>
         public static string ScheduleToString(Extension.RMBackupSet backupSet)
         {
-            if (backupSet.ScheduleType == Extension.ScheduleType.None) {
+            if (backupSet.ScheduleType == Extension.ScheduleType.NotScheduled) {
                 return "Not scheduled";
             }
 
@@ -36,7 +36,7 @@ namespace ReplayManagerAPI
         /// </summary>
         public static string ScheduleToString(Extension.ScheduleType scheduleType, string scheduledStart, string scheduledEnd, int everyXRecurrenceType, Extension.RecurrenceType recurrenceType, int minuteInterval, WeekDays occurringDays, WeekOfMonth dayOccurrenceInMonth, int dayNumber, int retryInterval, int maximumRetryCount)
         {
-            if (scheduleType == Extension.ScheduleType.None) {
+            if (scheduleType == Extension.ScheduleType.NotScheduled) {
                 return "Not scheduled";
             }
 

@@ -60,6 +60,22 @@ namespace ReplayManagerAPI
 
         #region Factory Methods
         /// <summary>
+        /// Builds the command XML request without filter or attributes, submits it and returns the result
+        /// </summary>
+        internal static CommandResult GetCommandResult(ReplayManagerService rmService, string objectType, string actionType)
+        {
+            return GetCommandResult(rmService, null, objectType, actionType, null, null);
+        }
+
+        /// <summary>
+        /// Builds the command XML request with a filter, submits it and returns the result
+        /// </summary>
+        internal static CommandResult GetCommandResult(ReplayManagerService rmService, string objectType, string actionType, Dictionary<string, string> requestFilter)
+        {
+            return GetCommandResult(rmService, null, objectType, actionType, requestFilter, null);
+        }
+
+        /// <summary>
         /// Builds the command XML request, submits it and returns the result encapsulated in a command result
         /// </summary>
         /// <param name="rmService">Server connection</param>
@@ -175,6 +191,14 @@ namespace ReplayManagerAPI
             AddXmlNode(request, "cmdCap", "comp");
             //Send the client API version
             AddXmlNode(request, "CmdApi", 6);
+        }
+
+        /// <summary>
+        /// Builds the command XML request without arguments, executes it and returns the result
+        /// </summary>
+        internal static CommandResult ExecuteCommandMethod(ReplayManagerService rmService, string objectType, string actionType)
+        {
+            return ExecuteCommandMethod(rmService, null, objectType, actionType, null);
         }
 
         /// <summary>

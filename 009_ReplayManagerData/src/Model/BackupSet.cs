@@ -588,7 +588,7 @@ namespace ReplayManager.Data.Model
                     Persisted = true;
                     // A deleted set that still has stored restore points becomes
                     // PartialDeleteInProgress; DeleteOldBackupSets finishes it once they are gone.
-                    if (Deleted != DeletionStateEnum.NotDeleted)
+                    if (Deleted != DeletionStateEnum.Active)
                     {
                         var childRestorePoints = RestorePoint.GetRestorePointsByBackupSetID(BackupSetID);
                         if (childRestorePoints.Count > 0)
@@ -598,7 +598,7 @@ namespace ReplayManager.Data.Model
                     }
                 }
             }
-            else if (Deleted != DeletionStateEnum.NotDeleted)
+            else if (Deleted != DeletionStateEnum.Active)
             {
                 saveRequired = false;
             }
@@ -648,7 +648,7 @@ namespace ReplayManager.Data.Model
             Query q = new Query();
             // Soft-deleted sets with no change for 30 days are removed from the store; the cutoff
             // uses the same UTC ticks as LastModified.
-            q.Criteria.Add(new Criterion("LastModified", CriteriaOperator.LessThan, DateTime.Now.AddDays(-30).ToUniversalTime().Ticks));
+            q.Criteria.Add(new Criterion("LastModified", CriteriaOperator.LesserThan, DateTime.Now.AddDays(-30).ToUniversalTime().Ticks));
             q.Criteria.Add(new Criterion("Deleted", CriteriaOperator.Equal, (int)DeletionStateEnum.Deleted));
             foreach (BackupSet backupSetToDelete in DataAccessProviderFactory.GetDataProvider().GetByCriteria<BackupSet>(q))
             {

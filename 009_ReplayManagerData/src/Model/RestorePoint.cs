@@ -364,7 +364,7 @@ namespace ReplayManager.Data.Model
             if (this.Deleted)
             {
                 BackupSet bs = BackupSet.GetBackupSet(BackupSetID);
-                if (bs != null && bs.Deleted == DeletionStateEnum.Pending)
+                if (bs != null && bs.Deleted == DeletionStateEnum.PendingDeletion)
                 {
                     IList<RestorePoint> rpList = RestorePoint.GetRestorePointsByBackupSetID(BackupSetID);
                     if (rpList == null || rpList.Count == 0)

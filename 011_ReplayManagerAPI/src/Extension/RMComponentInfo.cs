@@ -186,7 +186,7 @@ namespace ReplayManagerAPI.Extension
 			{
 				// An empty async result carries no error text of its own, so the shared error
 				// message is copied into errorMessage.
-				ReplayManagerAPI.Server.ReplayManagerObject.errorMessage = ReplayManagerAPI.Server.ReplayManagerObject.ErrorMessage;
+				ReplayManagerObject.errorMessage = ReplayManagerObject.ErrorMessage;
 				return null; // We are in error mode
 			}
 

@@ -6,7 +6,7 @@ namespace ReplayManagerAPI.Extension
 	/// <summary>
 	/// Base for extension objects that adds the extension name and application ID attributes.
 	/// </summary>
-	public abstract class RMExtensionBase : ReplayManagerAPI.Server.ReplayManagerObject
+	public abstract class RMExtensionBase : ReplayManagerObject
 	{
 		public const string ATTR_Extension = "Extension";
 		public const string ATTR_AppID = "ApplicationID";

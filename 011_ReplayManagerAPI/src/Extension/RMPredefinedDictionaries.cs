@@ -63,7 +63,13 @@ namespace ReplayManagerAPI.Extension
         /// The objest is believed to be in the process of being deleted.
         /// </summary>
         [System.ComponentModel.Description("Pending Deletion")]
-        PendingDeletion = 2
+        PendingDeletion = 2,
+
+        /// <summary>
+        /// The object is deleted, but restore points of it remain; it becomes Deleted once they are gone.
+        /// </summary>
+        [System.ComponentModel.Description("Partial Delete in Progress")]
+        PartialDeleteInProgress = 3
     }
 
     /// <summary>
