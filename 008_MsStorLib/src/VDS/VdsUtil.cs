@@ -35,6 +35,7 @@ namespace MsStorLib.VDS
         public string LastErrorMessage { get; private set; }
         public uint LastErrorCode { get; private set; } = 0;
         public IVdsService GetVdsService { get; private set; } = null;
+        public const uint S_OK = 0;
 
         public static VdsUtil NewVdsUtil(string hostName)
         {
@@ -1485,7 +1486,7 @@ namespace MsStorLib.VDS
             DiskInfo returnDiskInfo = null;
 
             // If several disks match the device name, the last one enumerated is used.
-            Dictionary<IVdsDisk, DiskInfo> ddict = this.GetIVdsDisks(null, diskInfo.DeviceName);
+            Dictionary<IVdsDisk, DiskInfo> ddict = this.GetIVdsDisks(null, diskInfo.deviceName);
             foreach(IVdsDisk dkey in ddict.Keys)
             {
                 disk = dkey;
@@ -1535,7 +1536,7 @@ namespace MsStorLib.VDS
             IVdsDisk disk = null;
             DiskInfo returnDiskInfo = null;
 
-            Dictionary<IVdsDisk, DiskInfo> ddict = this.GetIVdsDisks(null, diskInfo.DeviceName);
+            Dictionary<IVdsDisk, DiskInfo> ddict = this.GetIVdsDisks(null, diskInfo.deviceName);
             foreach(IVdsDisk dkey in ddict.Keys)
             {
                 disk = dkey;

@@ -23,7 +23,7 @@ namespace ReplayManagerCommon.Common
 			LicInvalidConfNumber
 		}
 
-		protected static String serviceURL = "https://web1.licensing.example/LicenseService/License.asmx";
+		protected static String serviceURL = Properties.Settings.Default.ReplayManagerCommon_LicenseService_LicenseService;
 
 		public static String ServiceURL
 		{
@@ -181,7 +181,7 @@ namespace ReplayManagerCommon.Common
 		{
 			try
 			{
-				String licensePath = String.Format(@"{0}\ReplayManager.clf", Directory.GetParent(assemblyPath).FullName);
+				String licensePath = Path.Combine(Directory.GetParent(assemblyPath).FullName, "ReplayManager.clf");
 				if(!File.Exists(licensePath))
 				{
 					using(FileStream fs = new FileStream(licensePath, FileMode.Create, FileAccess.Write, FileShare.Read))

@@ -220,7 +220,7 @@ namespace ReplayManagerCommon.Common
             if (Cluster.ClusterUtil.IsClustered())
             {
                 //add in registry keys for all nodes
-                string[] nodeNames = Cluster.ClusterUtil.GetClusterNodeNames();
+                string[] nodeNames = Cluster.ClusterUtil.GetClusterNodeNames().ToArray();
                 foreach (string nodeName in nodeNames)
                 {
                     // The local node is already the first entry. Skipping it here keeps the same

@@ -7,9 +7,6 @@ using System.Security.AccessControl;
 using System.Threading;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using ReplayManagerAPI.Common.Exceptions;
-using ReplayManagerAPI.Common.Helpers;
-using ReplayManagerCommon.RegistryManagement;
 using System.ComponentModel;
 using Galnoren.Common.Logging;
 
@@ -122,7 +119,10 @@ namespace ReplayManagerCommon.Common
                             MutexAccessRule allowEveryoneRule = new MutexAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null), MutexRights.FullControl, System.Security.AccessControl.AccessControlType.Allow);
                             MutexSecurity mSec = new MutexSecurity();
                             mSec.AddAccessRule(allowEveryoneRule);
-                            _mutex.SetAccessControl(mSec);
+                            // Mono has no mutex ACLs (PlatformNotSupportedException); there the
+                            // mutex keeps its default access.
+                            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                _mutex.SetAccessControl(mSec);
 
                             bool hasHandle = false;
                             try

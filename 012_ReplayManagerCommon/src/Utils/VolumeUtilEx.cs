@@ -66,7 +66,12 @@ namespace ReplayManagerCommon.Utils
                 {
                     if (volumeUtilProvider == null)
                     {
-                        if (WindowsUtil.IsWindows2012Up())
+                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                        {
+                            // No WMI off Windows: the storage stand-in reports the disks and volumes.
+                            volumeUtilProvider = (IVolumeUtilProvider)Activator.CreateInstance(Type.GetType("WindowsStorageStandIn.VolumeUtilProviderStandIn, WindowsStorageStandIn", true));
+                        }
+                        else if (WindowsUtil.IsWindows2012Up())
                         {
                             volumeUtilProvider = new VolumeUtilProviderSmapi();
                         }

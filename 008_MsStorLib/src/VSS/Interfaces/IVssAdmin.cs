@@ -59,6 +59,7 @@ namespace MsStorLib.VSS.Interfaces
 		/// E_OUTOFMEMORY
 		///  Out of memory. 
 		/// </returns>
+		[PreserveSig]
 		uint RegisterProvider(
 			Guid pProviderId,
 			Guid ClassId,
@@ -117,6 +118,7 @@ namespace MsStorLib.VSS.Interfaces
 		/// E_UNEXPECTED
 		///  An unexpected error occurred during the unregister operation.
 		/// </returns>
+		[PreserveSig]
 		uint UnregisterProvider(
 				Guid ProviderId );
 
@@ -143,6 +145,7 @@ namespace MsStorLib.VSS.Interfaces
 		/// VSS_E_UNEXPECTED_PROVIDER_ERROR
 		///  An exception occurred while enumerating the providers.
 		/// </returns>
+		[PreserveSig]
 		uint QueryProviders(
 				out IVssEnumObject ppEnum );
 
@@ -163,6 +166,7 @@ namespace MsStorLib.VSS.Interfaces
 		/// VSS_E_UNEXPECTED
 		///  An unexpected error occurred while aborting the snapshot operation(s).
 		/// </returns>
+		[PreserveSig]
 		uint AbortAllSnapshotsInProgress();
 	}
 

@@ -1,4 +1,3 @@
-using MsStorLib.VSS.Enums;
 using MsStorLib.VSS.Structures;
 using System;
 using System.Runtime.CompilerServices;

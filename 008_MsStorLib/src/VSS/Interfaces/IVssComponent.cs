@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using MsStorLib.VSS.Enums;
 using MsStorLib.VSS.Structures;
 using FILETIME = MsStorLib.VSS.Structures.FILETIME;
 

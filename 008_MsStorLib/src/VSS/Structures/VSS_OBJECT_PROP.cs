@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using MsStorLib.VSS.VDS;
 
 namespace MsStorLib.VSS.Structures {
 	/// <summary>

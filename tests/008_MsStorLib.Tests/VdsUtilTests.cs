@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using MsStorLib.VDS;
+using MsStorLib.VDS.Interfaces;
+using MsStorLib.VSS.Structures;
+using Xunit;
+
+namespace MsStorLib.Tests
+{
+    public class VdsUtilTests
+    {
+        // No VDS loader can be created on this machine: the factory must refuse with the
+        // connection message instead of handing out a util without a service.
+        [Fact]
+        public void NewVdsUtil_WithoutVdsService_Throws()
+        {
+            Exception local = Assert.Throws<Exception>(() => VdsUtil.NewVdsUtil());
+            Assert.StartsWith("Unexpected error establishing connection to the Virtual Disk Service.", local.Message);
+            Assert.EndsWith("[0x0]", local.Message);
+
+            Exception remote = Assert.Throws<Exception>(() => VdsUtil.NewVdsUtil("some-other-host"));
+            Assert.StartsWith("Unexpected error establishing connection to the Virtual Disk Service.", remote.Message);
+        }
+
+        private class ObjectEnum : IEnumVdsObject
+        {
+            private readonly object[] items;
+            private readonly int throwAt;
+            private int next;
+            public int Resets;
+
+            public ObjectEnum(object[] items, int throwAt = -1)
+            {
+                this.items = items;
+                this.throwAt = throwAt;
+            }
+
+            public uint Next(uint celt, out IntPtr ppObjectArray, out uint pcFetched)
+            {
+                if(next == throwAt)
+                    throw new COMException("enumeration failed");
+                if(next >= items.Length)
+                {
+                    ppObjectArray = IntPtr.Zero;
+                    pcFetched = 0;
+                    return 1;
+                }
+                ppObjectArray = Marshal.GetIUnknownForObject(items[next++]);
+                pcFetched = 1;
+                return 0;
+            }
+
+            public uint Skip(uint celt) { return 0; }
+            public uint Reset() { Resets++; next = 0; return 0; }
+            public uint Clone(out IntPtr ppEnum) { ppEnum = IntPtr.Zero; return 0; }
+        }
+
+        // The enumerator is reset and read until it yields nothing; every object comes back in order.
+        [Fact]
+        public void GetVdsEnumObjects_ReadsAllObjects()
+        {
+            object a = new object(), b = new object();
+            ObjectEnum e = new ObjectEnum(new[] { a, b });
+
+            List<object> found = VdsUtil.GetVdsEnumObjects<object>(e);
+
+            Assert.Equal(new[] { a, b }, found);
+            Assert.Equal(1, e.Resets);
+        }
+
+        // A failing Next ends the enumeration; what was read before stays in the result.
+        [Fact]
+        public void GetVdsEnumObjects_FailingNext_KeepsObjectsReadSoFar()
+        {
+            object a = new object();
+            ObjectEnum e = new ObjectEnum(new[] { a, new object() }, throwAt: 1);
+
+            List<object> found = VdsUtil.GetVdsEnumObjects<object>(e);
+
+            Assert.Equal(new[] { a }, found);
+        }
+
+        // The requestor reads an enumerated snapshot's id right after the object type, at
+        // sizeof(long), from a buffer of Marshal.SizeOf(VSS_OBJECT_PROP) bytes.
+        [Fact]
+        public void VssObjectProp_SnapshotIdFollowsObjectType()
+        {
+            Assert.Equal(Marshal.SizeOf(typeof(long)), (int)Marshal.OffsetOf(typeof(VSS_OBJECT_PROP), "Obj"));
+            Assert.True(Marshal.SizeOf(typeof(VSS_OBJECT_PROP)) >= 16 + Marshal.SizeOf(typeof(long)));
+        }
+    }
+}
