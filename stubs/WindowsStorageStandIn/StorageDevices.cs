@@ -73,6 +73,16 @@ namespace WindowsStorageStandIn
             return null;
         }
 
+        /// <summary>
+        /// Win32_DiskDrive's DeviceID and PNPDeviceID of each disk; a SCSI disk's PNPDeviceID
+        /// names its vendor and product.
+        /// </summary>
+        public static List<KeyValuePair<string, string>> GetDiskDrives()
+        {
+            return Disks().Select(d => new KeyValuePair<string, string>(Attr(d, "DeviceID"),
+                string.Format(@"SCSI\DISK&VEN_{0}&PROD_{1}\{2}", Attr(d, "Vendor"), Attr(d, "Product").Replace(' ', '_'), Attr(d, "Number")))).ToList();
+        }
+
         public static uint[] GetVolumeExtents(string volumeId)
         {
             XElement volume = FindVolume(volumeId);
