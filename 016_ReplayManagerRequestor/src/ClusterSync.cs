@@ -123,11 +123,11 @@ namespace ReplayManagerRequestor
 
         public static void NotifyNodesBackupSet(long lastModified)
         {
-            NotifyNodes(ClusterSyncType.BackupSet, lastModified);
+            NotifyNodes(ClusterSyncType.BACKUPSET, lastModified);
         }
         public static void NotifyNodesRestorePoint(long lastModified)
         {
-            NotifyNodes(ClusterSyncType.RestorePoint, lastModified);
+            NotifyNodes(ClusterSyncType.RESTOREPOINT, lastModified);
         }
 
         private static void NotifyNodes(ClusterSyncType clusterSyncType, long lastModified)
@@ -292,11 +292,11 @@ namespace ReplayManagerRequestor
                                 }
                                 else
                                 {
-                                    if (node.SyncType == ClusterSyncType.BackupSet)
+                                    if (node.SyncType == ClusterSyncType.BACKUPSET)
                                     {
                                         SynchronizeBackupSets(node.NodeName, node.LastModified);
                                     }
-                                    else if (node.SyncType == ClusterSyncType.RestorePoint)
+                                    else if (node.SyncType == ClusterSyncType.RESTOREPOINT)
                                     {
                                         SynchronizeRestorePoints(node.NodeName, node.LastModified);
                                     }
@@ -433,7 +433,7 @@ namespace ReplayManagerRequestor
                         LastSuccess = (rmBackupSet.LastSuccessfulRun.Equals("Never", StringComparison.InvariantCultureIgnoreCase))
                                         ? DateTime.MinValue : DateTime.Parse(rmBackupSet.LastSuccessfulRun),
                         RetentionCount = (rmBackupSet.RetentionDays > 0) ? rmBackupSet.RetentionDays : rmBackupSet.RetentionSets,
-                        RetentionType = (rmBackupSet.RetentionDays > 0) ? RetentionType.Days : RetentionType.RestorePoints,
+                        RetentionType = (rmBackupSet.RetentionDays > 0) ? RetentionType.Days : RetentionType.Sets,
                         Transportable = String.Compare(rmBackupSet.SnapshotType, "Transportable", true) == 0,
                         AppID = rmBackupSet.ApplicationID,
                         ExtensionOptions = rmBackupSet["ExtensionOptions"],
@@ -444,7 +444,7 @@ namespace ReplayManagerRequestor
                     };
                     // Manual backup sets carry no schedule, so any copied schedule is cleared and
                     // no job is scheduled.
-                    if (!rmBackupSet.ScheduleType.Equals(ScheduleType.Manual))
+                    if (!rmBackupSet.ScheduleType.Equals(ScheduleType.NotScheduled))
                     {
                         backupSet.Schedule = new ExecutionSchedule();
                         backupSet.Schedule.BackupSetID = rmBackupSet.BackupSetID;
@@ -454,7 +454,7 @@ namespace ReplayManagerRequestor
                         backupSet.Schedule.Recurring = (backupSet.Schedule.Daily | backupSet.Schedule.Weekly | backupSet.Schedule.Monthly);
                         backupSet.Schedule.DayNumber = rmBackupSet.DayNumber;
                         backupSet.Schedule.OccurringDays = (int)rmBackupSet.OccurringDays;
-                        backupSet.Schedule.Enabled = ((rmBackupSet.ScheduleState == ScheduleState.Enabled) ? true : false);
+                        backupSet.Schedule.Enabled = ((rmBackupSet.ScheduleState == ScheduleState.Active) ? true : false);
                         backupSet.Schedule.ScheduleStart = (string.IsNullOrEmpty(rmBackupSet.ScheduleStart) ? DateTime.MinValue : DateTime.Parse(rmBackupSet.ScheduleStart));
                         backupSet.Schedule.ScheduleEnd = (string.IsNullOrEmpty(rmBackupSet.ScheduleEnd) ? DateTime.MinValue : DateTime.Parse(rmBackupSet.ScheduleEnd));
                         backupSet.Schedule.OccursEvery = rmBackupSet.OccursEvery;
@@ -494,7 +494,7 @@ namespace ReplayManagerRequestor
                         SchedulerEngine.ScheduleBackupJob(backupSet);
                     }
 
-                    if (backupSet.Deleted == DeletionStateEnum.Delete)
+                    if (backupSet.Deleted == DeletionStateEnum.Deleted)
                     {
                         VSSRequestor.RemoveFailedRestorePoints(backupSet, null);
                     }
@@ -525,14 +525,14 @@ namespace ReplayManagerRequestor
                 foreach (var rmRestorePoint in rmRestorePoints)
                 {
                     int licenseType;
-                    // Maps the license enum to stored numbers: Use is 1, Create is 2, and anything
+                    // Maps the license enum to stored numbers: PARTIAL is 1, FULL is 2, and anything
                     // else is 0.
                     switch (rmRestorePoint.LicenseType)
                     {
-                        case RMRestorePoint.LicenseTypeEnum.Use:
+                        case RMRestorePoint.LicenseTypeEnum.PARTIAL:
                             licenseType = 1;
                             break;
-                        case RMRestorePoint.LicenseTypeEnum.Create:
+                        case RMRestorePoint.LicenseTypeEnum.FULL:
                             licenseType = 2;
                             break;
                         default:
@@ -552,11 +552,10 @@ namespace ReplayManagerRequestor
                         RestoreTime = DateTime.Parse(rmRestorePoint["RestoreTime"]),
                         Transportable = String.Compare(rmRestorePoint["Type"], "Transportable", true) == 0,
                         FullBackup = String.Compare(rmRestorePoint.BackupType, "Full", true) == 0,
-                        BackupState = rmRestorePoint.BackupState,
+                        BackupState = (BackupStatus)rmRestorePoint.BackupState,
                         VerificationResult = rmRestorePoint.Verified,
                         Keep = rmRestorePoint.Keep,
                         LicenseType = licenseType,
-                        ExtensionName = rmRestorePoint.Extension,
                         ExtensionOptions = rmRestorePoint["ExtensionOptions"],
                         BackupComponentDocument = rmRestorePoint["BCD"],
                         WriterMetadataDocument = rmRestorePoint["WMD"],
@@ -567,7 +566,7 @@ namespace ReplayManagerRequestor
                     };
                     // The verification time is only read when a verification result exists. An
                     // empty time becomes DateTime.MinValue.
-                    if (!restorePoint.VerificationResult.Equals(VerificationState.None))
+                    if (!restorePoint.VerificationResult.Equals(VerificationState.NotVerified))
                     {
                         restorePoint.VerificationComplete = string.IsNullOrEmpty(rmRestorePoint.VerificationTime) ? DateTime.MinValue : DateTime.Parse(rmRestorePoint.VerificationTime);
                     }

@@ -179,7 +179,7 @@ namespace ReplayManagerRequestor
                                     {
                                         //We don't want to get any hidden, which is system only volumes.
                                         //VDS_VF_HIDDEN flag means the volume will not appear to users or applications.
-                                        if ((pVolumeProperties.ulFlags & (ulong)VDS_VOLUME_FLAG.VDS_VF_HIDDEN) == (ulong)VDS_VOLUME_FLAG.VDS_VF_HIDDEN)
+                                        if (((ulong)pVolumeProperties.ulFlags & (ulong)VDS_VOLUME_FLAG.VDS_VF_HIDDEN) == (ulong)VDS_VOLUME_FLAG.VDS_VF_HIDDEN)
                                         {
                                             ReportLog(restorePoint, "\tVDS skipping hidden volume [{0}]", pVolumeProperties.pwszName);
                                             continue;
@@ -525,7 +525,7 @@ namespace ReplayManagerRequestor
                         // A requested volume matches on its object id or its first path. Each
                         // system volume is tied to the first requested name it matches, and a
                         // later volume that matches the same name replaces the earlier one.
-                        if (VolumeUtilEx.VolumePathCompare(volume.ObjectId, uniqueVolume) || VolumeUtilEx.VolumePathCompare(volume.Path0, uniqueVolume))
+                        if (VolumeUtilEx.VolumePathCompare(volume.ObjectId, uniqueVolume, false) || VolumeUtilEx.VolumePathCompare(volume.Path0, uniqueVolume, false))
                         {
                             dictIDandVolume[uniqueVolume] = volume;
                             break;

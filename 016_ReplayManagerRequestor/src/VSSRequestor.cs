@@ -22,6 +22,7 @@ using ReplayManagerLib.VSS;
 using ReplayManagerRequestor.Common;
 using ReplayManagerLib.Communication;
 using Galnoren.Common.Logging;
+using BackupResult = ReplayManagerRequestor.ReplayManagerExtension.BackupResult;
 
 namespace ReplayManagerRequestor
 {
@@ -127,7 +128,7 @@ namespace ReplayManagerRequestor
 				{
 					restorePoint = backupSet.CreateNewRestorePoint(Guid.NewGuid());
 					restorePoint.ExtensionOptions = backupSet.ExtensionOptions;
-					restorePoint.BackupState = BackupStatus.InProgress;
+					restorePoint.BackupState = BackupStatus.BackupInProgress;
 
 					// The restore point is saved as in progress before cleanup, so
 					// RemoveFailedRestorePoints (which only takes Failed or Unknown) leaves it
@@ -229,7 +230,7 @@ namespace ReplayManagerRequestor
 
 										if ( backupResult == BackupResult.OK )
 										{
-											restorePoint.VerificationResult = ReplayManagerAPI.Extension.VerificationState.Verified;
+											restorePoint.VerificationResult = ReplayManagerAPI.Extension.VerificationState.Success;
 											ReportLog(restorePoint, " Completion status : success");
 										}
 										else if (backupResult == BackupResult.NotVerified)
@@ -250,7 +251,7 @@ namespace ReplayManagerRequestor
 										}
 										else 
 										{
-											restorePoint.VerificationResult = ReplayManagerAPI.Extension.VerificationState.NotRequested;
+											restorePoint.VerificationResult = ReplayManagerAPI.Extension.VerificationState.NotVerified;
 										}                                       
 
 
@@ -465,7 +466,7 @@ namespace ReplayManagerRequestor
                     if (rp != null)
                     {
 						// only delete failed or unknown restore points.  Do not delete successful.
-						if (rp.BackupState == BackupStatus.Failed || rp.BackupState == BackupStatus.Unknown)    
+						if (rp.BackupState == BackupStatus.Failed || rp.BackupState == BackupStatus.Invalid)    
                         {
                             RemovableRPs.Add(rp);
                         }
@@ -1559,7 +1560,7 @@ namespace ReplayManagerRequestor
 					if (sc.IsVer5AndHigher)
 					{
 						var filters = new List<StorageCenterAPI.XML.XMLFilter>(1);
-						filters.Add(new StorageCenterAPI.XML.XMLFilter(StorageCenterAPI.Virtualization.PITCObject.ATTRIBUTE_AppIdStr, serialNumber, StorageCenterAPI.XML.RegExEnum.regEqualas));
+						filters.Add(new StorageCenterAPI.XML.XMLFilter(StorageCenterAPI.Virtualization.PITCObject.ATTRIBUTE_AppIdStr, serialNumber, StorageCenterAPI.XML.RegExEnum.None));
 
 						pitcs = StorageCenterAPI.Virtualization.PITCObject.GetBulkRegEx(sc, filters);
 					}
@@ -2677,7 +2678,7 @@ namespace ReplayManagerRequestor
 			}
 
 			restorePoint.ExtensionOptions = backupSet.ExtensionOptions;
-			restorePoint.BackupState = BackupStatus.InProgress;
+			restorePoint.BackupState = BackupStatus.BackupInProgress;
 
 			restorePoint.Save();
 			restorePoint.AddToReportLog("Backup Service", "Received backup set request [{0}]:[{1}], creating restore point [{2}]",
@@ -4342,10 +4343,10 @@ namespace ReplayManagerRequestor
 						case VSS_HARDWARE_OPTIONS.VSS_BREAKEX_FLAG_MAKE_READ_WRITE:
 							optionsPassed.Add("make read/write");
 							break;
-						case VSS_HARDWARE_OPTIONS.VSS_BREAKEX_FLAG_REVERT_IDENTITY_ALL:
+						case VSS_HARDWARE_OPTIONS.VSS_BREAKEX_FLAG_FORCE_IDENTITY_REVERT:
 							optionsPassed.Add("force identity revert");
 							break;
-						case VSS_HARDWARE_OPTIONS.VSS_BREAKEX_FLAG_REVERT_IDENTITY_NONE:
+						case VSS_HARDWARE_OPTIONS.VSS_BREAKEX_FLAG_NO_IDENTITY_REVERT:
 							optionsPassed.Add("no identity revert");
 							break;
 						default:

@@ -35,9 +35,9 @@ namespace ReplayManagerService
                 return;
             }
 
-            bool backupSuccessful = restorePoint.BackupState == BackupStatus.Success;
+            bool backupSuccessful = restorePoint.BackupState == BackupStatus.Successful;
 
-            bool backupVerified = ((restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.VerificationFailed) || (restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.VerificationFailedWithExceptions));
+            bool backupVerified = ((restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.Failed) || (restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.UnableToVerify));
 
             bool matchSuccess = false;
             bool matchFailure = false;
@@ -65,15 +65,15 @@ namespace ReplayManagerService
             }
 
             // Case 1:  Notify when a backup is created successfully
-            if (((restorePoint.BackupState == BackupStatus.Success) & (emailSuccess == true)))
+            if (((restorePoint.BackupState == BackupStatus.Successful) & (emailSuccess == true)))
             {
                 matchSuccess = true;
                 matchSubject = "created successfully";
             }
 
             // Case 2: Notify when a verification failed
-            if ((((restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.VerificationFailed) || 
-                (restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.VerificationFailedWithExceptions)) && (emailExchVerification == true))) 
+            if ((((restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.Failed) || 
+                (restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.UnableToVerify)) && (emailExchVerification == true))) 
             {
                 matchVerification = true;
                 matchSubject = "verification failed";

@@ -21,6 +21,7 @@ using ReplayManagerRequestor;
 using ReplayManagerRequestor.RequestHandlers;
 using ReplayManagerVerifyLib;
 using ReplayManagerVerifyLib.ComponentInfo;
+using RecurrenceType = DevExpress.XtraScheduler.RecurrenceType;
 
 namespace ReplayManagerService
 {
@@ -90,12 +91,12 @@ namespace ReplayManagerService
                         // Old retention types are slightly different
                         if (preparedSet.DeleteBackupOption == 0)
                         {
-                            newBackupSet.RetentionType = RetentionType.TIME_BASED;
+                            newBackupSet.RetentionType = RetentionType.Days;
                             newBackupSet.RetentionCount = preparedSet.DeleteBackupDays;
                         }
                         else
                         {
-                            newBackupSet.RetentionType = RetentionType.COUNT_BASED;
+                            newBackupSet.RetentionType = RetentionType.Sets;
                             newBackupSet.RetentionCount = preparedSet.DeleteBackupSnaps;
                         }
 
@@ -251,7 +252,7 @@ namespace ReplayManagerService
                                 Exposed = ((rpScheduledBackupSet.BackupContext & 1048576) == 1048576),
                                 Imported = ((rpScheduledBackupSet.BackupContext & 524288) == 524288),
                                 RestorePointID = rpScheduledBackupSet.SetID,
-                                BackupState = BackupStatus.Success,
+                                BackupState = BackupStatus.Successful,
                                 Transportable = ((rpScheduledBackupSet.BackupContext & 32) == 32),
                                 VerificationComplete = rpScheduledBackupSet.VerifyTime
                             };
@@ -270,20 +271,20 @@ namespace ReplayManagerService
                                 if (string.Compare(preparedSet.ErrorString, "Success", true) == 0)
                                 {
                                     rp.Verified = true;
-                                    rp.VerificationResult = VerificationState.VERIFIED;
+                                    rp.VerificationResult = VerificationState.Success;
                                 }
                                 else if (string.Compare(preparedSet.ErrorString, "Unable To Verify", true) == 0)
                                 {
-                                    rp.VerificationResult = VerificationState.UNABLE_TO_VERIFY;
+                                    rp.VerificationResult = VerificationState.UnableToVerify;
                                 }
                                 else
                                 {
-                                    rp.VerificationResult = VerificationState.FAILED;
+                                    rp.VerificationResult = VerificationState.Failed;
                                 }
                             }
                             else
                             {
-                                rp.VerificationResult = VerificationState.NOT_PROCESSED;
+                                rp.VerificationResult = VerificationState.NotVerified;
                             }
 
                             foreach (Guid id in rpScheduledBackupSet.SnapshotIDs)

@@ -9,12 +9,10 @@ using ReplayManager.Data.Model;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
 using ReplayManagerCommon;
-using ReplayManagerCommon.Communication;
 using ReplayManagerCommon.Common;
 using ReplayManagerRequestor;
 using ReplayManagerRequestor.Communication;
 using ReplayManagerRequestor.Scheduler;
-using ReplayManagerVerifyLib.Verify;
 using Galnoren.Common.Logging;
 
 namespace ReplayManagerService
@@ -195,13 +193,12 @@ namespace ReplayManagerService
                             {
                                 // Only Started and InProgress count as unfinished. NotStarted,
                                 // Done and any unknown state are left untouched.
-                                case BackupStatus.Started:
-                                case BackupStatus.InProgress:
+                                case BackupStatus.BackupInProgress:
                                     restorePoints[restorePoint] = backupSet;
                                     break;
 
-                                case BackupStatus.NotStarted:
-                                case BackupStatus.Done:
+                                case BackupStatus.Invalid:
+                                case BackupStatus.Successful:
                                 default:
                                     break;
                             }

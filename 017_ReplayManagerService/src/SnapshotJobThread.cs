@@ -155,7 +155,7 @@ namespace ReplayManagerService
                         case DeletionStateEnum.Deleted:
                             progressReporter.ProcessFailed("Backup set has been deleted.  Job can not be started.");
                             break;
-                        case DeletionStateEnum.DeletePending:
+                        case DeletionStateEnum.PendingDeletion:
                             progressReporter.ProcessFailed("Backup set is pending deletion.  Job can not be started.");
                             break;
                         default:
@@ -231,7 +231,7 @@ namespace ReplayManagerService
             AddExtensionLogsToReport(restorePoint, extension, "SnapshotJobThread.RunBackupsetRequest");
 
             // A null restore point or any state other than Complete counts as a failed backup.
-            if (restorePoint != null && restorePoint.BackupState == BackupStatus.Complete)
+            if (restorePoint != null && restorePoint.BackupState == BackupStatus.Successful)
             {
                 string logMessage = string.Format("Creation of Backup set [{0}] request completed successfully", backupSet.BackupSetID);
                 backupSet.AddToReportLog("Backup Service", logMessage);

@@ -161,22 +161,22 @@ namespace RMSVolumes
             //  - Set to Partial if only some of the Components are available to this Node
             if(backupSet.SelectedComponents != null && backupSet.SelectedComponents.Count == foundResources)
             {
-                returnValue = NodeComponentAvailability.Avail;
+                returnValue = NodeComponentAvailability.Everything;
             }
             else if(foundResources == 0)
             {
-                returnValue = NodeComponentAvailability.InAvail;
+                returnValue = NodeComponentAvailability.None;
             }
             else
             {
-                returnValue = NodeComponentAvailability.Partial;
+                returnValue = NodeComponentAvailability.Something;
             }
 
             // If this is a scheduled run, we cannot allow this run to execute as it would perform conflicting Shadow copy commands
             if(!WindowsUtil.IsWindowsServer2008R2() && hasNonCSVResources && !ManualRun && !isOwner)
             {
                 Logger.WriteLogDebug("Blocking Scheduled run on this node.  Win2012+/Non-Owner condition. [{0}]", backupSet.BackupSetID.ToString());
-                returnValue = NodeComponentAvailability.InAvail;
+                returnValue = NodeComponentAvailability.None;
             }
 
             Logger.WriteLog("Found [{0}] of [{1}] Resources", foundResources, backupSet.SelectedComponents?.Count ?? 0);

@@ -99,7 +99,7 @@ namespace ReplayManagerLib.Common
                     if (SC.IsVer5AndHigher)
                     {
                         List<XMLFilter> filter = new List<XMLFilter>(1);
-                        filter.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, serialNumber, RegExEnum.Contains));
+                        filter.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, serialNumber, RegExEnum.RegexMatch));
                         journalDisks = PITCObject.GetBulkRegEx(SC, filter);
                     }
                     if (journalDisks != null && journalDisks.Count > 0)

@@ -9,7 +9,6 @@ using Galnoren.Common.Logging;
 
 using ReplayManagerLib.Common;
 using ReplayManagerLib.Scheduler;
-using ReplayManagerLib.ReplayPlugins.Desktops;
 
 using ReplayManagerCommon.Utils;
 using ReplayManagerCommon.Common;

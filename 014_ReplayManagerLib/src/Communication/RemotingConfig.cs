@@ -96,8 +96,8 @@ namespace ReplayManagerLib.Communication
 
 		public string RemotingApplicationName
 		{
-			get { return applicationName2; }
-			set { applicationName2 = value; }
+			get { return applicationName; }
+			set { applicationName = value; }
 		}
 
 		public string RemotingUri
@@ -136,7 +136,7 @@ namespace ReplayManagerLib.Communication
 				{
 					channelProps.Add("name", channelName);
 					channelProps.Add("port", port);
-					channelProps.Add("bindTo", "0.0.0.0");
+					// no bindTo: the default is every IPv4 address, and Mono answers every call with 400 on a channel given one
 					listenerChannel = new HttpServerChannel(
 						channelProps,
 						new BinaryServerFormatterSinkProvider(sinkProps, null));

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ReplayManagerCommon.Common;
-using DevExpress.Utils;
 using DevExpress.XtraScheduler;
 using Galnoren.Common.Logging;
 using DevExpress.XtraScheduler.Native;

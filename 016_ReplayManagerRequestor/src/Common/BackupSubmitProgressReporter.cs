@@ -3,7 +3,6 @@ using ReplayManager.Data.Model;
 using ReplayManagerCommon.Common;
 using ReplayManagerCommon.Utils;
 using ReplayManagerUtil;
-using ReplayManager.Data.Access;
 
 namespace ReplayManagerRequestor.Common
 {

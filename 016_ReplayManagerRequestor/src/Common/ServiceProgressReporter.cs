@@ -7,7 +7,6 @@ using ReplayManagerAPI;
 using ReplayManagerCommon.Utils;
 using ReplayManagerRequestor.RequestHandlers;
 
-using ProgressState = ReplayManagerAPI.ProgressState;
 
 namespace ReplayManagerRequestor.Common
 {
@@ -115,7 +114,7 @@ namespace ReplayManagerRequestor.Common
             this.TaskSubtitle = taskSubTitle;
 
             this.LocksVSS = true;
-            this.ParentQueue = ProcessQueueType.NONE;
+            this.ParentQueue = ProcessQueueType.None;
             this.QueueOrder = -1;
             this.IncrementTrackerVersion();
         }
@@ -509,7 +508,7 @@ namespace ReplayManagerRequestor.Common
         /// </summary>
         protected void IncrementTrackerVersion()
         {
-            if (this.ParentQueue != ProcessQueueType.NONE)
+            if (this.ParentQueue != ProcessQueueType.None)
             {
                 VersionTracker.GetTracker(string.Format("Async{0}", this.ParentQueue.ToString())).IncrementVersion();
             }

@@ -80,8 +80,7 @@ namespace ReplayManagerRequestor.Jobs
 
             switch (item.BackupSet.SubmissionType)
             {
-                case BackupSubmission.ClientRunNow:
-                case BackupSubmission.ManualClientRunNow:
+                case BackupSubmission.UserAction:
                     lock (this.queueLock)
                     {
                         if (this.runNowQueue.Count > ManualMax)

@@ -99,7 +99,7 @@ namespace ReplayManagerRequestor.Jobs
 
         public void QueueManualBackup(BackupSet backupSet, ServiceProgressReporter progressReporter)
         {
-            backupSet.SubmissionType = BackupSubmission.ManualClientRunNow;
+            backupSet.SubmissionType = BackupSubmission.UserAction;
             QueueBackup(backupSet, progressReporter);
         }
 
@@ -111,7 +111,7 @@ namespace ReplayManagerRequestor.Jobs
                 backupSet.AddToReportLog("Backup Service", "Received backup set [{0}] request", backupSet.BackupSetID);
 
                 // Don't add a job if there are now too many run now jobs in the queue
-                if (backupSet.SubmissionType == BackupSubmission.ManualClientRunNow && backupQueue.ManualCount > BackupQueue.ManualMax)
+                if (backupSet.SubmissionType == BackupSubmission.UserAction && backupQueue.ManualCount > BackupQueue.ManualMax)
                 {
                     progressReporter.ProcessFailed(string.Format("The number of manually run backup jobs has exceeded the maximum of {0} jobs.", BackupQueue.ManualMax));
                     return;
@@ -121,7 +121,7 @@ namespace ReplayManagerRequestor.Jobs
                 backupQueue.Enqueue(new JobInfo(backupSet, progressReporter));
                 // ParentQueue is set even when Enqueue refused the job, for example a duplicate
                 // scheduled set.
-                progressReporter.ParentQueue = ProcessQueueType.BackupQueue;
+                progressReporter.ParentQueue = ProcessQueueType.BackupJobs;
                 UpdateQueueOrderValues();   // Update the queue numbers. When the job moves to the front of the queue, the CommandProcessor will update the queue numbers to remove the "waiting" job from the count (see GetNextBackupJob() above)
             }
         }
@@ -194,7 +194,7 @@ namespace ReplayManagerRequestor.Jobs
                 lock (lockObj)
                 {
                     taskQueue.Enqueue(task);    // Enqueue the task and update the display with "Waiting For Proc..."
-                    task.Command.ProgressReport.ParentQueue = ProcessQueueType.TaskQueue;
+                    task.Command.ProgressReport.ParentQueue = ProcessQueueType.Tasks;
 
                     UpdateQueueOrderValues();   // Update the queue numbers. When the job moves to the front of the queue, the CommandProcessor will update the queue numbers to remove the "waiting" job from the count (see GetNextTask() above)
                 }

@@ -48,7 +48,7 @@ namespace ReplayManagerRequestor.RequestHandlers
         /// </summary>
         public static int GetDaysValue(string days)
         {
-            WeekDays ret = WeekDays.None;
+            WeekDays ret = WeekDays.Invalid;
             days = days.ToUpper();
             if (days.Contains("MON"))
                 ret |= WeekDays.Monday;
@@ -410,7 +410,7 @@ namespace ReplayManagerRequestor.RequestHandlers
             if (null == backupSet)
                 throw new Exception("Requested backup set was not found.");
 
-            if (backupSet.Deleted != DeletionStateEnum.NotDeleted)
+            if (backupSet.Deleted != DeletionStateEnum.Active)
                 throw new Exception("Backup Set cannot be run if it has been deleted or is pending deletion.");
 
             BackupSetSubmitProcess process = new BackupSetSubmitProcess(backupSet, extension.ApplicationName);
@@ -460,7 +460,7 @@ namespace ReplayManagerRequestor.RequestHandlers
             if (null == backupSet)
                 throw new Exception("Requested backup set was not found.");
 
-            if (backupSet.Deleted != DeletionStateEnum.NotDeleted)
+            if (backupSet.Deleted != DeletionStateEnum.Active)
                 throw new Exception("Schedule cannot be applied to a Backup Set that has been deleted or is pending deletion.");
 
             if (!arguments.ContainsKey("SchedType") || string.IsNullOrEmpty(arguments["SchedType"]))
@@ -496,7 +496,7 @@ namespace ReplayManagerRequestor.RequestHandlers
                     schedule.ScheduleEnd = now.Add(schedule.ScheduleEnd.TimeOfDay);
                 }
 
-                RecurrenceType type = RecurrenceType.Undefined;
+                RecurrenceType type = RecurrenceType.OneTime;
                 // RecurType is read without a key check, so a missing RecurType throws; an unknown
                 // name leaves Undefined, and no flag in the switch is set.
                 if (Enum.IsDefined(typeof(RecurrenceType), arguments["RecurType"]))
@@ -610,7 +610,7 @@ namespace ReplayManagerRequestor.RequestHandlers
 
             // The schedule check runs before the deletion check, so an unscheduled deleted set
             // reports "not scheduled".
-            if (backupSet.Deleted != DeletionStateEnum.NotDeleted)
+            if (backupSet.Deleted != DeletionStateEnum.Active)
                 throw new Exception("Schedule cannot resume on a Backup Set that has been deleted or is pending deletion.");
 
             backupSet.Schedule.Enabled = true;

@@ -2,7 +2,6 @@ namespace ReplayManagerRequestor.RequestHandlers
 {
     #region Using Statements
 
-    using Account;
     using Galnoren.Common.Logging;
     using System;
     using System.Collections.Generic;

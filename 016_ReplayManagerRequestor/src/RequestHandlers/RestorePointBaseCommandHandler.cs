@@ -205,7 +205,7 @@ namespace ReplayManagerRequestor.RequestHandlers
                 int.TryParse(arguments["Verified"], out verificationResultNum);
                 if( Enum.IsDefined(typeof(VerificationState), verificationResultNum) )
                     verificationResult = (VerificationState)verificationResultNum;
-                if (verificationResult == VerificationState.Succeeded)
+                if (verificationResult == VerificationState.Success)
                 {
                     if (arguments.ContainsKey("VerificationTime")) DateTime.TryParse(arguments["VerificationTime"], out verificationCompleteTime);
                     isVerified = true;
@@ -226,7 +226,7 @@ namespace ReplayManagerRequestor.RequestHandlers
                 BackupSetID = backupSet.BackupSetID,
                 CompleteTimeStamp = completeTime,
                 CreateTimeStamp = createTime,
-                BackupState = BackupStatus.Completed,
+                BackupState = BackupStatus.Successful,
                 Transportable = true,
                 Verified = isVerified,
                 FullBackup = (String.Compare(backupType, "Full", true) == 0),

@@ -142,7 +142,7 @@ namespace ReplayManagerRequestor.RequestHandlers
             // verification is Complete, so readers must treat that node as optional.
             XmlUtil.AddXmlNode(result, "Verified", (int)restorePoint.VerificationResult);
 
-            if( restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.Complete )
+            if( restorePoint.VerificationResult == ReplayManagerAPI.Extension.VerificationState.Success )
                 XmlUtil.AddXmlNode(result, "VerificationTime", ConvertDateTimeToRoundtripString(restorePoint.VerificationComplete));
 
             // Maps the stored status onto the API enum so the integer written matches the API's
@@ -151,17 +151,17 @@ namespace ReplayManagerRequestor.RequestHandlers
 
             switch (restorePoint.BackupState)
             {
-                case BackupStatus.Available:
-                    bs = ReplayManagerAPI.Extension.BackupState.Available;
+                case BackupStatus.Successful:
+                    bs = ReplayManagerAPI.Extension.BackupState.Successful;
                     break;
-                case BackupStatus.InProgressCreating:
-                    bs = ReplayManagerAPI.Extension.BackupState.InProgressCreating;
+                case BackupStatus.BackupInProgress:
+                    bs = ReplayManagerAPI.Extension.BackupState.BackupInProgress;
                     break;
                 case BackupStatus.Failed:
                     bs = ReplayManagerAPI.Extension.BackupState.Failed;
                     break;
-                case BackupStatus.InProgressDeleting:
-                    bs = ReplayManagerAPI.Extension.BackupState.InProgressDeleting;
+                case BackupStatus.DeleteInProgress:
+                    bs = ReplayManagerAPI.Extension.BackupState.DeleteInProgress;
                     break;
                 default:
                     bs = ReplayManagerAPI.Extension.BackupState.Invalid;
@@ -181,7 +181,7 @@ namespace ReplayManagerRequestor.RequestHandlers
         {
             switch (restorePoint.BackupState)
             {
-                case BackupStatus.Available:
+                case BackupStatus.Successful:
                     if (restorePoint.Transportable)
                     {
                         if (restorePoint.Imported)
@@ -204,11 +204,11 @@ namespace ReplayManagerRequestor.RequestHandlers
                     {
                         return "Imported (Non-transportable)";
                     }
-                case BackupStatus.InProgressCreating:
+                case BackupStatus.BackupInProgress:
                     return "Backup in progress";
                 case BackupStatus.Failed:
                     return "Failed";
-                case BackupStatus.InProgressDeleting:
+                case BackupStatus.DeleteInProgress:
                     return "Deletion in progress";
                 default:
                     return "Invalid";
@@ -257,9 +257,9 @@ namespace ReplayManagerRequestor.RequestHandlers
 
             // RetentionCount means days or sets depending on the retention type. Any other type
             // writes no retention node.
-            if (backupSet.RetentionType == RetentionType.Temporal)
+            if (backupSet.RetentionType == RetentionType.Days)
                 XmlUtil.AddXmlNode(result, "RetentionDays", backupSet.RetentionCount);
-            else if (backupSet.RetentionType == RetentionType.SetBased)
+            else if (backupSet.RetentionType == RetentionType.Sets)
                 XmlUtil.AddXmlNode(result, "RetentionSets", backupSet.RetentionCount);
 
             // A missing or deleted schedule is reported as SchedType 0 with no ScheduleState,

@@ -9,7 +9,7 @@ namespace ReplayManagerRequestor.Scheduler
     /// only supply NextFireTimeLocal.
     /// </summary>
     [Serializable]
-    public abstract class BaseTrigger : Trigger
+    public abstract class BaseTrigger : Quartz.Impl.Triggers.AbstractTrigger
     {
         protected DateTime startTime;
         protected DateTime? nextFireTimeUtc;
@@ -53,7 +53,7 @@ namespace ReplayManagerRequestor.Scheduler
             return nextTimeUtc;
         }
 
-        public override DateTime? ComputeFirstFireTimeUtc(ICalendar cal)
+        public override DateTimeOffset? ComputeFirstFireTimeUtc(ICalendar cal)
         {
             // The first fire is measured from now, not from the Quartz start time.
             this.nextFireTimeUtc = this.NextFireTimeUtc(null);
@@ -62,19 +62,19 @@ namespace ReplayManagerRequestor.Scheduler
             return this.nextFireTimeUtc;
         }
 
-        public override DateTime? FinalFireTimeUtc
+        public override DateTimeOffset? FinalFireTimeUtc
         {
             // No final fire time; together with GetMayFireAgain always being true, the trigger
             // never completes.
             get { return null; }
         }
 
-        public override DateTime? GetFireTimeAfter(DateTime? afterTime)
+        public override DateTimeOffset? GetFireTimeAfter(DateTimeOffset? afterTime)
         {
             if (afterTime.HasValue)
             {
                 // Quartz passes UTC, but subclasses work in local time.
-                var localTime = TimeZoneInfo.ConvertTimeFromUtc(afterTime.Value, TimeZoneInfo.Local);
+                var localTime = TimeZoneInfo.ConvertTimeFromUtc(afterTime.Value.UtcDateTime, TimeZoneInfo.Local);
                 return this.NextFireTimeUtc(localTime);
             }
             return this.NextFireTimeUtc(DateTime.Now);
@@ -85,15 +85,33 @@ namespace ReplayManagerRequestor.Scheduler
             return true;
         }
 
-        public override DateTime? GetNextFireTimeUtc()
+        public override DateTimeOffset? GetNextFireTimeUtc()
         {
             return this.nextFireTimeUtc;
         }
 
-        public override DateTime? GetPreviousFireTimeUtc()
+        public override DateTimeOffset? GetPreviousFireTimeUtc()
         {
             Logger.WriteLog("Returning previous UTC fire time of {0}", this.previousFireTimeUtc);
             return this.previousFireTimeUtc;
+        }
+
+        public override void SetNextFireTimeUtc(DateTimeOffset? nextFireTime)
+        {
+            this.nextFireTimeUtc = nextFireTime.HasValue ? nextFireTime.Value.UtcDateTime : (DateTime?)null;
+        }
+
+        public override void SetPreviousFireTimeUtc(DateTimeOffset? previousFireTime)
+        {
+            this.previousFireTimeUtc = previousFireTime.HasValue ? previousFireTime.Value.UtcDateTime : (DateTime?)null;
+        }
+
+        /// <summary>
+        /// These triggers are built by TriggerFactory, not by a Quartz schedule builder.
+        /// </summary>
+        public override IScheduleBuilder GetScheduleBuilder()
+        {
+            throw new NotSupportedException("Backup schedule triggers are created by TriggerFactory.");
         }
 
         public override bool HasMillisecondPrecision

@@ -164,37 +164,37 @@ namespace ReplayManagerRequestor.Scheduler
         {
             if (dayOfWeek == DayOfWeek.Sunday)
             {
-                if (weekDay == WeekDays.Sun)
+                if (weekDay == WeekDays.Sunday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Monday)
             {
-                if (weekDay == WeekDays.Mon)
+                if (weekDay == WeekDays.Monday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Tuesday)
             {
-                if (weekDay == WeekDays.Tue)
+                if (weekDay == WeekDays.Tuesday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Wednesday)
             {
-                if (weekDay == WeekDays.Wed)
+                if (weekDay == WeekDays.Wednesday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Thursday)
             {
-                if (weekDay == WeekDays.Thu)
+                if (weekDay == WeekDays.Thursday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Friday)
             {
-                if (weekDay == WeekDays.Fri)
+                if (weekDay == WeekDays.Friday)
                     return true;
             }
             else if (dayOfWeek == DayOfWeek.Saturday)
             {
-                if (weekDay == WeekDays.Sat)
+                if (weekDay == WeekDays.Saturday)
                     return true;
             }
             return false;

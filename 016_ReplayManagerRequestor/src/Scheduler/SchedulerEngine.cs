@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using Quartz;
 using Quartz.Impl;
+using Quartz.Impl.Triggers;
 using ReplayManager.Data.Model;
 using Galnoren.Common.Logging.NetCommonAdapter;
 using Galnoren.Common.Logging;
@@ -50,8 +51,8 @@ namespace ReplayManagerRequestor.Scheduler
             if ((schedule != null) && schedule.IsStarted)
                 StopScheduler();
 
-            schedule = new StdSchedulerFactory().GetScheduler();
-            schedule.Start();
+            schedule = new StdSchedulerFactory().GetScheduler().GetAwaiter().GetResult();
+            schedule.Start().GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -63,7 +64,7 @@ namespace ReplayManagerRequestor.Scheduler
             {
                 // false means running jobs are not waited for; the reference is cleared so a later
                 // schedule call throws until restarted.
-                schedule.Shutdown(false);
+                schedule.Shutdown(false).GetAwaiter().GetResult();
                 schedule = null;
             }
         }
@@ -93,8 +94,8 @@ namespace ReplayManagerRequestor.Scheduler
 
             // The job is keyed by backup set ID in a fixed group; ScheduledBackupExecutor looks
             // the set up by this name.
-            JobDetail job = new JobDetail(backupSet.BackupSetID.ToString(), BACKUP_GROUP_NAME,  typeof(ScheduledBackupExecutor));
-            Trigger trigger = null;
+            JobDetailImpl job = new JobDetailImpl(backupSet.BackupSetID.ToString(), BACKUP_GROUP_NAME,  typeof(ScheduledBackupExecutor));
+            AbstractTrigger trigger = null;
             string triggerName = string.Format("{0}Trigger", backupSet.BackupSetID);
             string retryTriggerName = string.Format("{0}RetryTrigger", backupSet.BackupSetID);
 
@@ -121,7 +122,7 @@ namespace ReplayManagerRequestor.Scheduler
 
             try
             {
-                schedule.ScheduleJob(job, trigger);
+                schedule.ScheduleJob(job, trigger).GetAwaiter().GetResult();
 
                 // GetNextFireTimeUtc is read as a value, so a trigger with no next fire time
                 // throws and is logged as a submit error.
@@ -145,8 +146,8 @@ namespace ReplayManagerRequestor.Scheduler
 
             // Reuses the job stored by ScheduleBackupJob; the retry trigger is attached to it by
             // name and group.
-            JobDetail job = schedule.GetJobDetail(backupSet.BackupSetID.ToString(), BACKUP_GROUP_NAME);
-            Trigger trigger = null;
+            IJobDetail job = schedule.GetJobDetail(new JobKey(backupSet.BackupSetID.ToString(), BACKUP_GROUP_NAME)).GetAwaiter().GetResult();
+            AbstractTrigger trigger = null;
             string triggerName = string.Format("{0}RetryTrigger", backupSet.BackupSetID);
 
             RemoveBackupJob(triggerName);
@@ -172,12 +173,12 @@ namespace ReplayManagerRequestor.Scheduler
 
             try
             {
-                trigger.JobName = job.Name;
-                trigger.JobGroup = job.Group;
+                trigger.JobName = job.Key.Name;
+                trigger.JobGroup = job.Key.Group;
 
                 // ScheduleJob with only a trigger requires the job to already exist in the
                 // scheduler.
-                schedule.ScheduleJob(trigger);
+                schedule.ScheduleJob(trigger).GetAwaiter().GetResult();
 
                 Logger.WriteLog("Backup set {0} scheduled to retry at {1}.", backupSet.BackupSetID, trigger.GetNextFireTimeUtc().Value.ToLocalTime());
             }
@@ -204,7 +205,7 @@ namespace ReplayManagerRequestor.Scheduler
         /// <param name="triggerName">The name of the trigger/job to be removed from the scheduler.</param>
         private static void RemoveBackupJob(string triggerName)
         {
-            schedule.UnscheduleJob(triggerName, BACKUP_GROUP_NAME);
+            schedule.UnscheduleJob(new TriggerKey(triggerName, BACKUP_GROUP_NAME)).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -216,12 +217,12 @@ namespace ReplayManagerRequestor.Scheduler
         {
             // Names are compared case-insensitively; an existing calendar with the same name is
             // kept and the new one ignored.
-            foreach (string name in schedule.GetCalendarNames())
+            foreach (string name in schedule.GetCalendarNames().GetAwaiter().GetResult())
             {
                 if (string.Compare(name, calendarName, true) == 0)
                     return;
             }
-            schedule.AddCalendar(calendarName, calendar, true, true);
+            schedule.AddCalendar(calendarName, calendar, true, true).GetAwaiter().GetResult();
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Quartz;
+using Quartz.Impl.Triggers;
 using ReplayManager.Data.Model;
 using ReplayManagerAPI;
 
@@ -36,9 +37,9 @@ namespace ReplayManagerRequestor.Scheduler
         /// <param name="groupName">The Quartz job group to place the new trigger in.</param>
         /// <param name="schedule">The ExecutionSchedule used to determine which Quartz trigger to create.</param>
         /// <returns>A new Trigger instance, or null if none applies.</returns>
-        public static Trigger GetTrigger(string triggerName, string groupName, ExecutionSchedule schedule)
+        public static AbstractTrigger GetTrigger(string triggerName, string groupName, ExecutionSchedule schedule)
         {
-            Trigger trigger = null;
+            AbstractTrigger trigger = null;
 
             // One-off schedules in the past produce no trigger; the caller treats null as nothing
             // to schedule.
@@ -55,7 +56,7 @@ namespace ReplayManagerRequestor.Scheduler
                     schedule.ScheduleStart = dt.AddMinutes(-dt.Minute); //reset to the top of the hour!
                 }
                 // Fires once at the start time in UTC with no repeats.
-                trigger = new SimpleTrigger(triggerName, groupName, schedule.ScheduleStart.ToUniversalTime(), null, 0, TimeSpan.Zero);
+                trigger = new SimpleTriggerImpl(triggerName, groupName, schedule.ScheduleStart.ToUniversalTime(), null, 0, TimeSpan.Zero);
             }
             else
             {
@@ -70,7 +71,7 @@ namespace ReplayManagerRequestor.Scheduler
                 {
                     // A subset of weekdays uses weekday triggers; none or all uses plain
                     // every-N-days triggers.
-                    if (schedule.OccurringDays != (int)WeekDays.None && schedule.OccurringDays != (int)WeekDays.All)
+                    if (schedule.OccurringDays != (int)WeekDays.Invalid && schedule.OccurringDays != (int)WeekDays.EveryDay)
                     {
                         if (repeat)
                             trigger = new DailyWeekDayRepeatingTrigger(triggerName, groupName, schedule.ScheduleStart, schedule.ScheduleEnd, schedule.MinuteInterval);

@@ -79,19 +79,19 @@ namespace ReplayManagerRequestor.Scheduler
         private bool IsSelectedDay(DateTime nextTime)
         {
             if (nextTime.DayOfWeek == DayOfWeek.Monday)
-                return (days & WeekDays.Mon) > 0;
+                return (days & WeekDays.Monday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Tuesday)
-                return (days & WeekDays.Tue) > 0;
+                return (days & WeekDays.Tuesday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Wednesday)
-                return (days & WeekDays.Wed) > 0;
+                return (days & WeekDays.Wednesday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Thursday)
-                return (days & WeekDays.Thu) > 0;
+                return (days & WeekDays.Thursday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Friday)
-                return (days & WeekDays.Fri) > 0;
+                return (days & WeekDays.Friday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Saturday)
-                return (days & WeekDays.Sat) > 0;
+                return (days & WeekDays.Saturday) > 0;
             else if (nextTime.DayOfWeek == DayOfWeek.Sunday)
-                return (days & WeekDays.Sun) > 0;
+                return (days & WeekDays.Sunday) > 0;
             return false;
         }
     }

@@ -35,10 +35,10 @@ namespace ReplayManagerService.RequestHandlers
         #region Request
         public override string ProcessRequestInternal(string action)
         {
-            // Throws on an action name that is not in ExtensionCommandEnum; defined actions other
-            // than GET return an empty reply.
+            // Throws on an action name that is not in ExtensionCommandEnum; GET and GETBULK both
+            // list the extensions.
             ExtensionCommandEnum extensionCommand = (ExtensionCommandEnum)Enum.Parse(typeof(ExtensionCommandEnum), action);
-            if (extensionCommand == ExtensionCommandEnum.GET)
+            if (extensionCommand == ExtensionCommandEnum.GET || extensionCommand == ExtensionCommandEnum.GETBULK)
             {
 
                 StringBuilder sbReply = new StringBuilder();

@@ -150,25 +150,25 @@ namespace ReplayManagerService.RequestHandlers
                     // "License_ActivationError_1".
                     switch(err)
                     {
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_SAVING_TOKEN:
+                        case LicenseServiceHelper.LicenseErrorCode.LicAddFailure:
                             message = ReplayManager.localeManager.GetString("License_ErrorSaving");
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_TOKEN_REFRESH:
+                        case LicenseServiceHelper.LicenseErrorCode.LicServiceUnavailable:
                             message = ReplayManager.localeManager.GetString("License_ActivationError_3");
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_ACTIVATION_COMPLETE:
+                        case LicenseServiceHelper.LicenseErrorCode.LicSSNAlreadyActive:
                             message = ReplayManager.localeManager.GetString("License_ActivationError_2");
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_ACTIVATION:
+                        case LicenseServiceHelper.LicenseErrorCode.LicSSNInvalidUnregister:
                             message = ReplayManager.localeManager.GetString("License_ActivationError_1");
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_SERVICE_CONFIRMATION_NEW:
+                        case LicenseServiceHelper.LicenseErrorCode.LicConfServiceUnavailable:
                             message = ReplayManager.localeManager.GetString("License_ConfirmationError0"); 
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.ERROR_SERVICE_CONFIRMATION_128:
+                        case LicenseServiceHelper.LicenseErrorCode.LicActServiceUnavailable:
                             message = ReplayManager.localeManager.GetString("License_ActivationError_1");
                             return false;
-                        case LicenseServiceHelper.LicenseErrorCode.NONE:
+                        case LicenseServiceHelper.LicenseErrorCode.LicNoError:
                             return true;
                         default:
                             message = String.Format("Unknown activation result {0}", err);
@@ -193,7 +193,7 @@ namespace ReplayManagerService.RequestHandlers
                     // End confirm token response.
                     LicenseServiceHelper.LicenseErrorCode err = LicenseServiceHelper.CheckConfirmationKey(prodKey, thisHostId, finalkey);
                 
-                    if (err == LicenseServiceHelper.LicenseErrorCode.NONE)
+                    if (err == LicenseServiceHelper.LicenseErrorCode.LicNoError)
                     {
                         // Save confirmation token to disk
                         string saveResult = LicenseChecker.AddNewLicense(prodKey, thisHostId, finalkey);
@@ -209,7 +209,7 @@ namespace ReplayManagerService.RequestHandlers
                             return true;
                         }
                     }
-                    else if (err == LicenseServiceHelper.LicenseErrorCode.ERROR_SERVICE_INVALID_CONFIRMATION_TOKEN)
+                    else if (err == LicenseServiceHelper.LicenseErrorCode.LicInvalidConfNumber)
                     {
                         message = ReplayManager.localeManager.GetString("License_InvalidConfirmation");
                         return false;

@@ -160,7 +160,7 @@ namespace ReplayManagerService.RequestHandlers
 			XmlConfig.SetServerHighMapLUN(maxLUN);
             XmlConfig.SetStorageCenterTimeout(timeout);
             XmlConfig.SetReplicationPath(path);
-			XmlConfig.Save(runQuiet:true);
+			XmlConfig.Save(synchronize:true);
 
             // Copying starts only when a non-empty path differs from the previous one.
             if(!string.IsNullOrWhiteSpace(path) && !path.Equals(priorPath))

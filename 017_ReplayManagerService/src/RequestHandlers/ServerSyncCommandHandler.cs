@@ -43,7 +43,7 @@ namespace ReplayManagerService.RequestHandlers
                 case ServerSyncCommandEnum.SYNCHRONIZE:
                     // SYNCHRONIZE is accepted only with the service authentication key, so clients
                     // cannot register sync nodes; the two GET actions have no such check.
-                    if (!RMServiceHost.IsServiceAuthKey())
+                    if (!Communication.RMServiceHost.IsServiceAuthKey())
                     {
                         throw new Exception("Command request is only between services.  Client usage is blocked.");
                     }

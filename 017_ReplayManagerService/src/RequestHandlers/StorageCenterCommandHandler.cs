@@ -71,7 +71,7 @@ namespace ReplayManagerService.RequestHandlers
       if (!String.IsNullOrEmpty(system.FriendlyName))
         sb.AddXmlNode("FriendlyName", system.FriendlyName);
 
-      RMStorageCenter.LicenseTypeEnum licenseType = RMStorageCenter.LicenseTypeEnum.Undefined;
+      RMStorageCenter.LicenseTypeEnum licenseType = RMStorageCenter.LicenseTypeEnum.LEGACYUNLICENSED;
       // Every formatted system opens its own connection to read licenses, so GetBulk and
       // GetDiscovered make one connection per system.
       var sc = StorageCenterAPI.StorageCenter.Connect(system.Host, system.UserName, system.Password);
@@ -85,15 +85,15 @@ namespace ReplayManagerService.RequestHandlers
           var replayLic = licenses.FirstOrDefault(l => (uint)l.Feature == DIR_FEATURE_NUMBER);
           var apmLic = licenses.FirstOrDefault(l => (uint)l.Feature == APM_RM_FEATURE_NUMBER);
 
-          // A Data Instant Replay license that is present but disabled means Demo, and this check
-          // wins over APM. If neither rule matches, or the connection or license fetch returns
-          // null, the type stays Undefined.
+          // A Data Instant Replay license that is present but disabled means UNLICENSED, and this check
+          // wins over APM (SCLICENSED). If neither rule matches, or the connection or license fetch returns
+          // null, the type stays LEGACYUNLICENSED.
           if (replayLic != null
             && !replayLic.Enabled)
-            licenseType = RMStorageCenter.LicenseTypeEnum.Demo;
+            licenseType = RMStorageCenter.LicenseTypeEnum.UNLICENSED;
           else if (apmLic != null
             && apmLic.Enabled)
-            licenseType = RMStorageCenter.LicenseTypeEnum.APM;
+            licenseType = RMStorageCenter.LicenseTypeEnum.SCLICENSED;
         }
       }
       sb.AddXmlNode("LicenseType", (int)licenseType);
@@ -330,7 +330,7 @@ namespace ReplayManagerService.RequestHandlers
       // Determine whether or not the user is an Administrator or Volume Manager
       StorageCenterAPI.User.UserObject user = StorageCenterAPI.User.UserObject.WhoAmI(sc);
       if (user == null
-        || (user.UserPrivileges != StorageCenterAPI.User.UserPrivileges.Administrator
+        || (user.UserPrivileges != StorageCenterAPI.User.UserPrivileges.Admin
         && user.UserPrivileges != StorageCenterAPI.User.UserPrivileges.VolumeManager))
       {
         ReplayManagerLib.Communication.ConnectionHandler.CloseConnection(sc);

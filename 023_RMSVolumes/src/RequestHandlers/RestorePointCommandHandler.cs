@@ -1,18 +1,13 @@
 using System;
 
-using Runner = ReplayManagerCommon.Utils.RunCommand;
 
 using System.Xml;
 using ReplayManagerCommon.Utils;
 using Galnoren.Common.Logging;
-using ReplayManagerCommon.Model;
 using ReplayManagerRequestor.RequestHandlers;
 using ReplayManagerCommon.Common;
-using ReplayManagerCommon.Requestor;
 using ReplayManagerRequestor.Common;
-using ReplayManagerCommon.Model.Enums;
 using ReplayManager.Data.Model;
-using ReplayManager.Data.Model.Enums;
 using ReplayManagerCommon.Cluster;
 
 namespace RMSVolumes.RequestHandlers

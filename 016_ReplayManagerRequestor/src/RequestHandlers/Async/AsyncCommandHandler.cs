@@ -174,7 +174,7 @@ namespace ReplayManagerRequestor.RequestHandlers.Async
             //
             StringBuilder sb = new StringBuilder();
             AsyncCommandProcessor proc = AsyncCommandProcessor.GetInstance();
-            ulong[] handles = proc.GetBulkHandles();
+            IList<ulong> handles = proc.GetBulkHandles();
             foreach( ulong handle in handles )
             {
                 // A handle that throws, for example one removed between GetBulkHandles and

@@ -2,7 +2,6 @@ using Galnoren.Common.Logging;
 using ReplayManager.Data.Model;
 using ReplayManagerAPI;
 using ReplayManagerRequestor.Common;
-using ReplayManagerRequestor.SettingsCache;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -54,7 +54,7 @@ namespace ReplayManagerRequestor.RequestHandlers.Async
             // Any running backup aborts the whole delete before anything is changed.
             foreach (RestorePoint restorePoint in backupSet.RestorePoints)
             {
-                if (restorePoint.BackupState == BackupStatus.Running)
+                if (restorePoint.BackupState == BackupStatus.BackupInProgress)
                 {
                     ProgressReport.ProcessFailed("There is a backup in progress.  Please wait for that to complete before deleting the backup set.");
                     return;
@@ -67,7 +67,7 @@ namespace ReplayManagerRequestor.RequestHandlers.Async
             // The schedule is cleared and the set marked in progress before any snapshot is
             // touched, so a failure part way leaves a set that will not run again.
             backupSet.Schedule = null;
-            backupSet.Deleted = ReplayManagerAPI.Extension.DeletionStateEnum.DeleteInProgress;
+            backupSet.Deleted = ReplayManagerAPI.Extension.DeletionStateEnum.PartialDeleteInProgress;
             backupSet.Save();
             ClusterSync.NotifyNodesBackupSet(backupSet.LastModified);
 
