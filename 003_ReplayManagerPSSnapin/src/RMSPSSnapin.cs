@@ -203,7 +203,7 @@ namespace ReplayManagerPSSnapin
                 {
                     // Installs <Install Dir>\RMClient.p12 for Replay Manager client access
                     if (CertificateHandler.InstallCertificateUser(
-                        string.Format("{0}\\RMClient.p12", directory), "<CLIENT_CERTIFICATE_PASSWORD>") == null)
+                        Path.Combine(directory, "RMClient.p12"), "<CLIENT_CERTIFICATE_PASSWORD>") == null)
                     {
                         // A null result from the install only gets logged. Connecting later may
                         // then fail with no sign of it in the console.

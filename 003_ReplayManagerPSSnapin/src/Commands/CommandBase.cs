@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Management.Automation;
-using ReplayManagerPSSnapin.Server;
 using Galnoren.Common;
 using Galnoren.Common.Logging;
 
@@ -139,7 +138,7 @@ namespace ReplayManagerPSSnapin.Commands
             // The host type is looked up on every call.
             var type = ReplayManagerAPI.ReplayManagerService.GetHostTypeLookup(hostName);
             // Failed type, pass through and let individual commands fail instead.
-            if (type == ReplayManagerAPI.ReplayManagerServiceHostType.Failed)
+            if (type == ReplayManagerAPI.ReplayManagerServiceHostType.Unknown)
             {
                 // A failed lookup returns true so that the command itself reports the real
                 // connectivity error.

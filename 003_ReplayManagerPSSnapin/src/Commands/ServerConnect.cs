@@ -1,5 +1,4 @@
 using ReplayManagerAPI;
-using ReplayManagerPSSnapin.Server;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -138,19 +137,19 @@ namespace ReplayManagerPSSnapin.Commands
                 {
                     switch (remoteVersion.CompareClientServerApiVersions())
                     {
-                        case RMVersion.ClientServerVersionDifferences.ClientNewerButCompatible:
-                        case RMVersion.ClientServerVersionDifferences.AtSameVersion:
+                        case RMVersion.ClientServerVersionDifferences.Unknown:
+                        case RMVersion.ClientServerVersionDifferences.SameVersion:
                         // Unknown comparison results fall through to no warning.
                         default:
                             // No issue.
                             break;
-                        case RMVersion.ClientServerVersionDifferences.ServiceNewerButCompatible:
+                        case RMVersion.ClientServerVersionDifferences.ClientIsOlder:
                             warn = true;
                             mismatch = "client";
                             break;
                         // An incompatible result also yields the "compatible" warning text, asking
                         // for the service to be upgraded.
-                        case RMVersion.ClientServerVersionDifferences.NotCompatible:
+                        case RMVersion.ClientServerVersionDifferences.ServerIsOlder:
                             warn = true;
                             mismatch = "service";
                             break;

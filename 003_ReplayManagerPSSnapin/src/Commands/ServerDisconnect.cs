@@ -2,7 +2,6 @@ using System;
 using ReplayManagerAPI;
 using Galnoren.Common.Logging;
 using System.Management.Automation;
-using ReplayManagerPSSnapin.Server;
 
 namespace ReplayManagerPSSnapin.Commands
 {

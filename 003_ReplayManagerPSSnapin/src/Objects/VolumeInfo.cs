@@ -1,5 +1,4 @@
 using ReplayManagerAPI;
-using ReplayManagerAPI.Storage;
 using System;
 using System.Collections.ObjectModel;
 

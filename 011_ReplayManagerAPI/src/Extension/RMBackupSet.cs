@@ -321,6 +321,11 @@ namespace ReplayManagerAPI.Extension
             return GetBulk(hostName, extension, null, null);
         }
 
+        public static List<RMBackupSet> GetBulk(string hostName, string extension, Dictionary<string, string> filter)
+        {
+            return GetBulk(hostName, extension, filter, null);
+        }
+
         public static List<RMBackupSet> GetBulk(string hostName, string extension, Dictionary<string, string> filter,
                                                 List<string> attributes)
         {

@@ -588,6 +588,11 @@ namespace ReplayManagerAPI.Extension
             return GetBulk(hostName, extension, null, null);
         }
 
+        public static List<RMRestorePoint> GetBulk(string hostName, string extension, Dictionary<string, string> filter)
+        {
+            return GetBulk(hostName, extension, filter, null);
+        }
+
         /// <summary>
         /// Gets a list of all snapshot sets matching the attribute filters specified.
         /// </summary>

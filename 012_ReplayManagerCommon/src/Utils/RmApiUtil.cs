@@ -28,9 +28,9 @@ namespace ReplayManagerCommon.Utils
                 sendTimeout = RegConfig.GetUserNamedInt(STR_UserAppName, STR_SendTimeout, 0);
                 receiveTimeout = RegConfig.GetUserNamedInt(STR_UserAppName, STR_ReceiveTimeout, 0);
             }
-            catch (PlatformNotSupportedException)
+            catch (Exception)
             {
-                // A host without a registry (PowerShell off Windows) has no user settings.
+                // A host without a usable registry (PowerShell off Windows) has no user settings.
             }
             return AdjustTimeouts(binding, sendTimeout, receiveTimeout);
         }

@@ -35,7 +35,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
             // Schedule fields are filled in only when a schedule exists; otherwise an empty
             // ScheduleDetail is returned. A schedule string that does not parse makes
             // DateTime.Parse throw.
-            if ( backupSet.ScheduleType != ScheduleType.NOSCHEDULE )
+            if ( backupSet.ScheduleType != ScheduleType.NotScheduled )
             {
                 if ( !String.IsNullOrEmpty( backupSet.ScheduleStart ) )
                 {
@@ -44,9 +44,9 @@ namespace ReplayManagerPSSnapin.Commands.Extension
                     output.Schedule.startDate = start.ToShortDateString();
                 }
 
-                if ( backupSet.ScheduleType == ScheduleType.ONETIME )
+                if ( backupSet.ScheduleType == ScheduleType.OneTime )
                     output.Schedule.OneTime = true;
-                else if ( backupSet.ScheduleType == ScheduleType.RECURRING )
+                else if ( backupSet.ScheduleType == ScheduleType.Recurring )
                 {
                     output.Schedule.Recurring = true;
 
@@ -66,16 +66,16 @@ namespace ReplayManagerPSSnapin.Commands.Extension
                     if ( backupSet.DayNumber > 0 ) // on the X day of the month
                         output.Schedule.dayOfMonth = backupSet.DayNumber;
 
-                    if ( backupSet.DayOccurrenceInMonth != WeekOfMonth.No_Week )
+                    if ( backupSet.DayOccurrenceInMonth != WeekOfMonth.None )
                         output.Schedule.monthDay = backupSet.DayOccurrenceInMonth.ToString();
 
                     output.Schedule.OccursEvery = backupSet.OccursEvery;
 
-                    if ( backupSet.RecurrenceType == RecurrenceType.DAILY )
+                    if ( backupSet.RecurrenceType == RecurrenceType.Daily )
                         output.Schedule.Daily = true;
-                    else if ( backupSet.RecurrenceType == RecurrenceType.MONTHLY )
+                    else if ( backupSet.RecurrenceType == RecurrenceType.Monthly )
                         output.Schedule.Monthly = true;
-                    else if ( backupSet.RecurrenceType == RecurrenceType.WEEKLY )
+                    else if ( backupSet.RecurrenceType == RecurrenceType.Weekly )
                         output.Schedule.Weekly = true;
                 }
 

@@ -3,7 +3,6 @@ using System;
 using System.Management.Automation;
 using ReplayManagerAPI;
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerAPI.Components.Volumes;
 using System.Collections.Generic;
 using ReplayManagerAPI.Extension;
 

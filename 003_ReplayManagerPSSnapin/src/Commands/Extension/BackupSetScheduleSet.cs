@@ -3,7 +3,6 @@ using System;
 using System.Management.Automation;
 using ReplayManagerAPI;
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerAPI.Components.Volumes;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Galnoren.Common.Logging;
@@ -327,7 +326,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
                 return; 
             }
 
-            WeekDays wdays = WeekDays.None;
+            WeekDays wdays = WeekDays.Invalid;
             // Single days are ORed together, but WorkDays, WeekendDays or EveryDay replace
             // everything and stop the loop, so e.g. "Monday","EveryDay" gives EveryDay.
             foreach (string s in days)
@@ -367,7 +366,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
                 }
                 else if (string.Compare(s, "WeekendDays", true) == 0)
                 {
-                    wdays = WeekDays.Weekend;
+                    wdays = WeekDays.WeekendDays;
                     break;
                 }
                 else if (string.Compare(s, "EveryDay", true) == 0)
@@ -378,7 +377,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
             }
 
-            WeekOfMonth wmonth = WeekOfMonth.NotSpecified;
+            WeekOfMonth wmonth = WeekOfMonth.None;
             // Case-insensitive match against the enum names; a null or unknown DayOfMonth leaves
             // NotSpecified.
             foreach (string s in Enum.GetNames(typeof(WeekOfMonth)))
@@ -391,7 +390,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
             // Daily recurrence accepts only EveryDay, WorkDays or no days; any single day or
             // WeekendDays is rejected.
-            if (daily && recurring && wdays != WeekDays.EveryDay && wdays != WeekDays.WorkDays && wdays != WeekDays.None)
+            if (daily && recurring && wdays != WeekDays.EveryDay && wdays != WeekDays.WorkDays && wdays != WeekDays.Invalid)
             {
                WriteErrorMessage("InvalidCombination", ErrorCategory.InvalidArgument, null, "Daily recurrence -Days parameter can only be EveryDay or WorkDays.");
                WriteObject(false);

@@ -11,7 +11,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
     /// <summary>
     /// Submits a backup set for execution
     /// </summary>
-    [Cmdlet(VerbsCommon.Submit, "RMBackupSet", DefaultParameterSetName = "GuidExt")]
+    [Cmdlet(VerbsLifecycle.Submit, "RMBackupSet", DefaultParameterSetName = "GuidExt")]
     internal class BackupSetSubmit : BackupSetBase
     {
         private BackupSet backupSet;

@@ -42,7 +42,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
         {
             // The refresh flag is true only when the switch is both present and set.
             RMComponentInfo[] compInfo =
-                RMComponentInfo.GetBulk(rmHost, extensionType, ForceRefresh.IsPresent && ForceRefresh.ToBool());
+                RMComponentInfo.GetBulk(rmHost, extensionType, ForceRefresh.IsPresent && ForceRefresh.ToBool()).ToArray();
 
             foreach (RMComponentInfo rmInfo in compInfo)
             {

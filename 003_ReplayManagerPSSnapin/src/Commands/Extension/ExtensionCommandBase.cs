@@ -20,7 +20,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
         /// The type of extension that gets the results. For a list, run Get-RMExtensions.
         /// </summary>
         [Parameter(ParameterSetName = "GuidExt", HelpMessage = "The extension type to connect to.")]
-        public string ExtensionType
+        public virtual string ExtensionType
         {
             get => extensionType;
             set => extensionType = value;

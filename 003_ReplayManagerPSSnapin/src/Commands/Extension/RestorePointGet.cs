@@ -200,16 +200,16 @@ namespace ReplayManagerPSSnapin.Commands.Extension
                 // are left out, as are any other states.
                 switch (restorePoint.BackupState)
                 {
-                    case ReplayManagerAPI.Extension.BackupState.STARTED:
-                    case ReplayManagerAPI.Extension.BackupState.FINISHED:
+                    case ReplayManagerAPI.Extension.BackupState.BackupInProgress:
+                    case ReplayManagerAPI.Extension.BackupState.Successful:
                         RestorePoint rp = CreateRestorePoint(restorePoint);
 
                         WriteObject(rp);
 
                         break;
-                    case ReplayManagerAPI.Extension.BackupState.WARNING:
+                    case ReplayManagerAPI.Extension.BackupState.Invalid:
                         break;
-                    case ReplayManagerAPI.Extension.BackupState.FAILED:
+                    case ReplayManagerAPI.Extension.BackupState.Failed:
                         break;
                 }
             }

@@ -77,7 +77,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
         protected override void ProcessRecordInternal()
         {
             // validate server type
-            if (!IsValidServerType(ReplayManagerServiceHostType.WINDOWS))
+            if (!IsValidServerType(ReplayManagerServiceHostType.Windows))
             {
                 // Import applies only to Windows servers; VMware restore points are mounted
                 // instead.

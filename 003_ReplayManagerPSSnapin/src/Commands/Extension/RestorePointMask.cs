@@ -2,7 +2,6 @@ using System;
 using System.Management.Automation;
 
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerPSSnapin.Objects.Server;
 
 namespace ReplayManagerPSSnapin.Commands.Extension
 {

@@ -5,7 +5,6 @@ using System.Management.Automation;
 
 using ReplayManagerAPI.Extension;
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerPSSnapin.Objects.Server;
 
 namespace ReplayManagerPSSnapin.Commands.Extension
 {

@@ -24,7 +24,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
         protected override void ProcessRecordInternal()
         {
             // Host listing only applies to a VMware appliance server.
-            if (!IsValidServerType(ReplayManagerServiceHostType.VMWARE))
+            if (!IsValidServerType(ReplayManagerServiceHostType.VMware))
             {
                 WriteErrorMessage("InvalidOperation", ErrorCategory.InvalidOperation, null, "This cmdlet is not supported on Windows.");
                 WriteObject(false);

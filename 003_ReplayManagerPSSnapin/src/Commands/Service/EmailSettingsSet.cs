@@ -4,7 +4,6 @@ using ReplayManagerAPI;
 using ReplayManagerAPI.Server;
 using System.Management.Automation;
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerPSSnapin.Server;
 
 namespace ReplayManagerPSSnapin.Commands.Service
 {

@@ -2,7 +2,6 @@ using ReplayManagerAPI;
 using ReplayManagerAPI.Server;
 using System.Management.Automation;
 using ReplayManagerPSSnapin.Objects;
-using ReplayManagerPSSnapin.Server;
 
 namespace ReplayManagerPSSnapin.Commands.Service
 {

@@ -1,6 +1,5 @@
 using ReplayManagerAPI;
 using System.Management.Automation;
-using ReplayManagerPSSnapin.Server;
 using ReplayManagerAPI.Server;
 
 namespace ReplayManagerPSSnapin.Commands.Service
@@ -18,7 +17,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
         protected override void ProcessRecordInternal()
         {
             // Make sure that the current host is a supported type.
-            if (!this.IsValidServerType(ReplayManagerServiceHostType.Physical))
+            if (!this.IsValidServerType(ReplayManagerServiceHostType.Windows))
             {
                 // Drive letters are only supported on physical hosts.
                 this.WriteErrorMessage("InvalidOperation", ErrorCategory.InvalidOperation, null, "Get-RMHostAvailableDriveLetter is not supported on VMware.  Try Get-RMVMwareDatastoreInfo instead.");

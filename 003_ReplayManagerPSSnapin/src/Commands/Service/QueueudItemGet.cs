@@ -192,9 +192,8 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 catch (Exception)
                 {
                     var list = new List<string>(Enum.GetNames(typeof(ProcessQueueType)));
-                    // ExtensionSpecific is left out of the list of names shown, but parsing still
-                    // accepts it.
-                    list.Remove(ProcessQueueType.ExtensionSpecific.ToString());
+                    // ExtensionSpecific is left out of the list of names shown.
+                    list.Remove("ExtensionSpecific");
                     var queueNames = string.Join(", ", list.ToArray());
                     throw new Exception(string.Format("The queue name is invalid.  Possible names are {0}", queueNames));
                 }

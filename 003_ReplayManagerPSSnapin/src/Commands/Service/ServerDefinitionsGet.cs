@@ -29,7 +29,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
 
         protected override void ProcessRecordInternal()
         {
-            if (!IsValidServerType(ReplayManagerServiceHostType.ServerInstall))
+            if (!IsValidServerType(ReplayManagerServiceHostType.Windows))
             {
                 WriteErrorMessage("InvalidOperation", ErrorCategory.InvalidOperation, null, "Get-RMServerDefinitions is not supported on VMware.");
                 // A false result is still written after the error, so callers get a boolean

@@ -176,10 +176,10 @@ namespace ReplayManagerPSSnapin.Commands.Service
             {
                 switch (ReplayManagerService.GetHostTypeLookup(rmHost))
                 {
-                    case ReplayManagerServiceHostType.ServerInstall:
+                    case ReplayManagerServiceHostType.Windows:
                         return 254;
-                    case ReplayManagerServiceHostType.Undefined:
-                    case ReplayManagerServiceHostType.VMwareVAA:
+                    case ReplayManagerServiceHostType.Unknown:
+                    case ReplayManagerServiceHostType.VMware:
                     default:
                         return 255;
                 }

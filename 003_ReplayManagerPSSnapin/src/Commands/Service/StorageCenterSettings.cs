@@ -160,7 +160,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
     /// Cmdlet that removes a Storage Center connection by serial number or through a settings
     /// object.
     /// </summary>
-    [Cmdlet("Remove", "RMSystemOptions", DefaultParameterSetName = "SN")]
+    [Cmdlet("Remove", "RMSystemSettings", DefaultParameterSetName = "SN")]
     internal class SystemSettingsRemove : CommandBase
     {
         private StorageCenterSettings scSettings;

@@ -13,7 +13,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
     {
         protected override void ProcessRecordInternal()
         {
-            if (!IsValidServerType(ReplayManagerServiceHostType.ServerInstall))
+            if (!IsValidServerType(ReplayManagerServiceHostType.Windows))
             {
                 WriteErrorMessage("InvalidOperation", ErrorCategory.InvalidOperation, null, "Get-RMVerificationSettings is not supported on VMware.");
                 WriteObject(false);

@@ -122,7 +122,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
         {
             // The Hyperv host type is the only one these settings apply to; any other host gets an
             // error and a false result.
-            if ( !IsValidServerType( ReplayManagerAPI.ReplayManagerServiceHostType.Hyperv ) )
+            if ( !IsValidServerType( ReplayManagerAPI.ReplayManagerServiceHostType.Windows ) )
             {
                 WriteErrorMessage( "InvalidOperation", ErrorCategory.InvalidOperation, null, "Verification service settings is not supported on VMware." );
                 WriteObject( false );
