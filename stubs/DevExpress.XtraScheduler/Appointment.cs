@@ -32,12 +32,12 @@ namespace DevExpress.XtraScheduler
         public AppointmentType Type { get { return type; } }
         public DateTime Start { get; set; }
         public TimeSpan Duration { get; set; }
-        public DateTime End
+        internal DateTime End
         {
             get { return Start + Duration; }
             set { Duration = value - Start; }
         }
-        public bool AllDay { get; set; }
+        internal bool AllDay { get; set; }
         public string Subject { get; set; }
         public string Description { get; set; }
         public object ResourceId { get; set; }
@@ -106,7 +106,7 @@ namespace DevExpress.XtraScheduler
             Caption = caption;
         }
 
-        public object Id { get; set; }
+        public object Id { get; private set; }
         public string Caption { get; set; }
     }
 

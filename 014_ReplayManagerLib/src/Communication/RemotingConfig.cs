@@ -280,7 +280,9 @@ namespace ReplayManagerLib.Communication
 
 				clientChannel = null;
 
-				if (remotingTransparentProxy is IDisposable)
+				// asked of the type, not the proxy: a proxy passes any interface cast, and the remote call to a
+				// Dispose the type lacks gets no answer from Mono's server channel (the client waits 100 s)
+				if (remotingTransparentProxy != null && typeof(IDisposable).IsAssignableFrom(remotingType))
 				{
 					try
 					{
