@@ -1029,7 +1029,7 @@ namespace ReplayManagerProvider
                             return HRESULT.S_OK;
                         }
                         //Because of SPC-3 protocol initiators expect BusType to be  VDS_SBT_FIBRE_CHANNEL
-                        pLunInformation[index].m_BusType = VDS_STORAGE_BUS_TYPE.VDS_SBT_FIBRE_CHANNEL;
+                        pLunInformation[index].m_BusType = VDS_STORAGE_BUS_TYPE.VDSBusTypeFibre;
                         pLunInformation[index].m_szProductRevision = "";
                         Logger.WriteLog("VDS_LUN_INFORMATION SN [{0}] is Galnoren LUN",
                                           pLunInformation[index].m_szSerialNumber);
@@ -1071,7 +1071,7 @@ namespace ReplayManagerProvider
                         pbIsSupported = false;
                     }
 
-                    pLunInfo.m_BusType = VDS_STORAGE_BUS_TYPE.VDS_SBT_FIBRE_CHANNEL;
+                    pLunInfo.m_BusType = VDS_STORAGE_BUS_TYPE.VDSBusTypeFibre;
                     pLunInfo.m_szProductRevision = "";
                     pLunInfo.m_diskSignature = Guid.Empty;
                 }
@@ -1715,7 +1715,7 @@ namespace ReplayManagerProvider
                         }
 
                         // other properties
-                        rgDestinationLuns[i].m_BusType = VDS_STORAGE_BUS_TYPE.VDS_SBT_FIBRE_CHANNEL;
+                        rgDestinationLuns[i].m_BusType = VDS_STORAGE_BUS_TYPE.VDSBusTypeFibre;
                         rgDestinationLuns[i].m_szProductRevision = "";
                     }
 
@@ -1836,7 +1836,7 @@ namespace ReplayManagerProvider
                             {
                                 List<XMLFilter> filters = new List<XMLFilter>();
 
-                                filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, rgSourceLuns[i].m_szSerialNumber, RegExEnum.REGEX_LIKE));
+                                filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, rgSourceLuns[i].m_szSerialNumber, RegExEnum.RegexMatch));
 
                                 pitcList = PITCObject.GetBulkRegEx(lunInfo.Connection, filters);
                             }
@@ -2291,7 +2291,7 @@ namespace ReplayManagerProvider
                     }
 
                     VolumeObject volDelete = VolumeObject.Get(sysConn, uint.Parse(snapInfo[SnapshotInfo.INFO_VOL]));
-                    volDelete.AdminStatus = AdminStatus.ADMIN_STATUS_MARKED_FOR_DELETE;
+                    volDelete.AdminStatus = AdminStatus.MarkedForDelete;
                     Logger.WriteLogDebug("Setting volume [{0}]:[{1}] AdminStatus to MarkedForDelete", volDelete.Index, volDelete.Name);
                     PITCObject pitcObject = null;
                     // The snapshot to delete is looked up before the volume is deleted, while the
@@ -2638,7 +2638,7 @@ namespace ReplayManagerProvider
                             {
                                 List<XMLFilter> filters = new List<XMLFilter>();
 
-                                filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, pSourceLuns[i].m_szSerialNumber, RegExEnum.REGEX_LIKE));
+                                filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, pSourceLuns[i].m_szSerialNumber, RegExEnum.RegexMatch));
 
                                 pitcList = PITCObject.GetBulkRegEx(sysConn, filters);
                             }
@@ -3033,7 +3033,7 @@ namespace ReplayManagerProvider
 
                                 // The volume is marked for delete before DeleteObject, as
                                 // OnLunEmpty also does.
-                                info.VolumeNew.AdminStatus = StorageCenterAPI.AdminStatus.ADMIN_STATUS_MARKED_FOR_DELETE;
+                                info.VolumeNew.AdminStatus = StorageCenterAPI.AdminStatus.MarkedForDelete;
                                 info.VolumeNew.ModifyObject(sysConn);
                                 info.VolumeNew.DeleteObject(sysConn);
                                 info.VolumeNew = null;
@@ -3075,7 +3075,7 @@ namespace ReplayManagerProvider
                         {
                             List<XMLFilter> filters = new List<XMLFilter>();
 
-                            filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, setId.ToString("N"), RegExEnum.REGEX_LIKE));
+                            filters.Add(new XMLFilter(PITCObject.ATTRIBUTE_AppIdStr, setId.ToString("N"), RegExEnum.RegexMatch));
 
                             orphanedPITCs = PITCObject.GetBulkRegEx(sysConn, filters);
                         }
@@ -3504,9 +3504,9 @@ namespace ReplayManagerProvider
                         false, // force lun
                         false, // use first available port
                         0, // map options
-                        ProtocolTransportType.SpcProtoUknown, // transport
-                        VMConnectType.ConnectNotSet, // VM connect
-                        LunPathManagementType.LPMT_DEFAULT, // LUN path management
+                        ProtocolTransportType.Invalid, // transport
+                        VMConnectType.Invalid, // VM connect
+                        LunPathManagementType.Invalid, // LUN path management
                         false); // create twice
 
                     if (newMap == null)
@@ -3568,7 +3568,7 @@ namespace ReplayManagerProvider
                     {
                         List<RMLocalPortObject> portsToUse = new List<RMLocalPortObject>();
 
-                        if (wwn.PortType == ProtocolTransportType.SpcTransportFibreChannel)
+                        if (wwn.PortType == ProtocolTransportType.FibreChannel)
                         {
                             portsToUse = fcLocalPortsToUse;
                             Logger.WriteLogDebug("Setting portsToUse to all fc frontend ports, count: {0}", portsToUse.Count);
@@ -3683,8 +3683,8 @@ namespace ReplayManagerProvider
             {
                 switch (wwn.PortType)
                 {
-                    case ProtocolTransportType.SpcTransportFibreChannel: { needFC = true; break; }
-                    case ProtocolTransportType.SpcTransportiSCSI: { neediSCSI = true; break; }
+                    case ProtocolTransportType.FibreChannel: { needFC = true; break; }
+                    case ProtocolTransportType.iSCSI: { neediSCSI = true; break; }
                     default:
                         break;
                 }
@@ -3735,7 +3735,7 @@ namespace ReplayManagerProvider
                     if (rmLocalPort.GroupID == controllerToUse.Index)
                     {
                         Logger.WriteLogDebug("Checking if we should use lport {0}:{1}.", rmLocalPort.NameStr, rmLocalPort.GroupID);
-                        if (rmLocalPort.DevType == RMLocalPortDevType.DevFibreChannel)
+                        if (rmLocalPort.DevType == RMLocalPortDevType.FC)
                         {
                             if (needFC)
                             {
@@ -3743,7 +3743,7 @@ namespace ReplayManagerProvider
                                 fcLocalPortsToUse.Add(rmLocalPort);
                             }
                         }
-                        else if (rmLocalPort.DevType == RMLocalPortDevType.DeviSCSI)
+                        else if (rmLocalPort.DevType == RMLocalPortDevType.ISCSI)
                         {
                             if (neediSCSI)
                             {
@@ -3774,7 +3774,7 @@ namespace ReplayManagerProvider
                         if (rmLocalPort.GroupID == controllerToUse.Index)
                         {
                             Logger.WriteLogDebug("Checking if we should use lport {0}:{1}.", rmLocalPort.NameStr, rmLocalPort.GroupID);
-                            if (rmLocalPort.DevType == RMLocalPortDevType.DevFibreChannel)
+                            if (rmLocalPort.DevType == RMLocalPortDevType.FC)
                             {
                                 if (needFC)
                                 {
@@ -3782,7 +3782,7 @@ namespace ReplayManagerProvider
                                     fcLocalPortsToUse.Add(rmLocalPort);
                                 }
                             }
-                            else if (rmLocalPort.DevType == RMLocalPortDevType.DeviSCSI)
+                            else if (rmLocalPort.DevType == RMLocalPortDevType.ISCSI)
                             {
                                 if (neediSCSI)
                                 {
@@ -3816,7 +3816,7 @@ namespace ReplayManagerProvider
                             if (lPort.GroupID == controller.Index)
                             {
                                 Logger.WriteLogDebug("Checking if we should use lport {0}:{1}.", lPort.NameStr, lPort.GroupID);
-                                if (lPort.DevType == RMLocalPortDevType.DevFibreChannel)
+                                if (lPort.DevType == RMLocalPortDevType.FC)
                                 {
                                     if (needFC)
                                     {
@@ -3824,7 +3824,7 @@ namespace ReplayManagerProvider
                                         fcCandidateLocalPorts.Add(lPort);
                                     }
                                 }
-                                else if (lPort.DevType == RMLocalPortDevType.DeviSCSI)
+                                else if (lPort.DevType == RMLocalPortDevType.ISCSI)
                                 {
                                     if (neediSCSI)
                                     {
@@ -3978,7 +3978,7 @@ namespace ReplayManagerProvider
         {
             Dictionary<string, string> param = new Dictionary<string, string>(2);
             param.Add(MappingObject.ATTRIBUTE_VolumeId, originalVolumeIndex.ToString());
-            param.Add(MappingObject.ATTRIBUTE_SubsystemId, Subsystem.SI_SC.ToString("d"));
+            param.Add(MappingObject.ATTRIBUTE_SubsystemId, Subsystem.Virtualization.ToString("d"));
 
             List<MappingObject> originalMappings = MappingObject.GetBulk(storageCenter, param);
             if (originalMappings == null)

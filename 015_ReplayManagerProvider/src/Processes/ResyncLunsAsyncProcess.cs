@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Galnoren.Common.Logging;
-using ReplayManagerProvider.Properties;
 using StorageCenterAPI;
 using StorageCenterAPI.CMM;
 using StorageCenterAPI.Volume;
