@@ -91,7 +91,7 @@ namespace DevExpress.Utils
         }
 
         /// <summary>Called by controls on mouse move: shows the hint for the object under the mouse.</summary>
-        public void OnControlMouseMove(Control control, Point point)
+        internal void OnControlMouseMove(Control control, Point point)
         {
             if (!Active)
                 return;

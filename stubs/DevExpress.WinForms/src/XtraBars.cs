@@ -337,8 +337,11 @@ namespace DevExpress.XtraBars
         public void EndInit() { }
     }
 
-    public class BarAndDockingController : Component
+    public class BarAndDockingController : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
     }
 
@@ -352,8 +355,11 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A context menu of bar items, shown at a screen point.</summary>
-    public class PopupMenu : Component
+    public class PopupMenu : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private ContextMenuStrip strip;
 
         public PopupMenu() { ItemLinks = new BarItemLinkCollection(this); }
@@ -416,8 +422,6 @@ namespace DevExpress.XtraBars.Ribbon
     {
         public ApplicationMenu() { }
         public ApplicationMenu(IContainer container) : base(container) { }
-        public void BeginInit() { }
-        public void EndInit() { }
         public bool ShowRightPane { get; set; }
     }
 

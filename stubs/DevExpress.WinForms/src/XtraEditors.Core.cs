@@ -261,8 +261,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class PanelControl : Panel
+    public class PanelControl : Panel, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private BorderStyles borderStyle = BorderStyles.Default;
 
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
@@ -323,8 +326,11 @@ namespace DevExpress.XtraEditors.Controls
 namespace DevExpress.XtraEditors.Repository
 {
     /// <summary>The settings object an editor's Properties returns; changes are pushed to the owning editor.</summary>
-    public class RepositoryItem : Component
+    public class RepositoryItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { OnPropertiesChanged(); }
+
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
@@ -345,6 +351,9 @@ namespace DevExpress.XtraEditors.Repository
         internal Control OwnerEdit { get; set; }
 
         protected virtual void OnPropertiesChanged() { }
+
+        /// <summary>A new editor of this kind that uses this item's settings (for in-place editing), or null.</summary>
+        internal virtual BaseEdit CreateEditor() { return null; }
 
         /// <summary>The text an editor of this kind shows for a value.</summary>
         public virtual string GetDisplayText(object editValue) { return editValue == null ? "" : editValue.ToString(); }

@@ -82,7 +82,13 @@ namespace DevExpress.XtraEditors
         public override string Text { get { return Inner.Text; } set { Inner.Text = value; } }
         public override Font Font { get { return base.Font; } set { base.Font = value; Inner.Font = value; } }
 
-        protected void RaiseEditValueChanged() { EditValueChanged?.Invoke(this, EventArgs.Empty); }
+        internal abstract RepositoryItem Item { get; }
+
+        protected void RaiseEditValueChanged()
+        {
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+            Item?.RaiseEditValueChanged(this);
+        }
 
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); Inner.Focus(); }
 
@@ -96,7 +102,10 @@ namespace DevExpress.XtraEditors
         private string lastValid = "";
         private bool reverting;
 
-        public TextEdit() : base(new TextBox()) { SetProperties(new RepositoryItemTextEdit()); Box.TextChanged += BoxTextChanged; }
+        public TextEdit() : this(new RepositoryItemTextEdit()) { }
+        internal TextEdit(RepositoryItemTextEdit item) : base(new TextBox()) { SetProperties(item); Box.TextChanged += BoxTextChanged; ApplyProperties(); }
+
+        internal override RepositoryItem Item { get { return properties; } }
 
         internal TextBox Box { get { return (TextBox)Inner; } }
 
@@ -154,17 +163,13 @@ namespace DevExpress.XtraEditors
     /// <summary>A text box with buttons on its right; clicking one raises ButtonClick.</summary>
     public class ButtonEdit : TextEdit
     {
-        private readonly FlowLayoutPanel buttonPanel = new FlowLayoutPanel();
+        private readonly Panel buttonPanel = new Panel();
 
         public ButtonEdit() : this(new RepositoryItemButtonEdit()) { }
 
-        protected ButtonEdit(RepositoryItemButtonEdit item)
+        protected internal ButtonEdit(RepositoryItemButtonEdit item) : base(item)
         {
-            SetProperties(item);
             buttonPanel.Dock = DockStyle.Right;
-            buttonPanel.FlowDirection = FlowDirection.RightToLeft;
-            buttonPanel.WrapContents = false;
-            buttonPanel.AutoSize = true;
             buttonPanel.Margin = Padding.Empty;
             buttonPanel.Padding = Padding.Empty;
             Controls.Add(buttonPanel);
@@ -192,19 +197,20 @@ namespace DevExpress.XtraEditors
                 {
                     Text = button.Kind == ButtonPredefines.Glyph ? button.Caption : button.Kind == ButtonPredefines.Combo || button.Kind == ButtonPredefines.DropDown ? "\u25BE" : button.Kind == ButtonPredefines.Ellipsis ? "..." : button.Caption,
                     Image = button.Image,
-                    Width = Math.Max(18, button.Width > 0 ? button.Width : 18),
-                    Height = Math.Max(16, ClientSize.Height - 2),
+                    Width = Math.Max(20, button.Width > 0 ? button.Width : 20),
+                    Padding = Padding.Empty,
+                    Dock = DockStyle.Right,
                     Margin = Padding.Empty,
-                    FlatStyle = FlatStyle.Flat,
+                    FlatStyle = FlatStyle.Standard,
                     Enabled = button.Enabled,
                     TabStop = false,
                     Cursor = Cursors.Default
                 };
-                view.FlatAppearance.BorderSize = 0;
                 view.MouseDown += (s, e) => { ButtonPressed?.Invoke(this, new ButtonPressedEventArgs(editorButton)); OnButtonPressed(editorButton); };
-                view.Click += (s, e) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs(editorButton));
+                view.Click += (s, e) => { ButtonClick?.Invoke(this, new ButtonPressedEventArgs(editorButton)); Properties.RaiseButtonClick(this, editorButton); };
                 buttonPanel.Controls.Add(view);
             }
+            buttonPanel.Width = buttonPanel.Controls.Cast<Control>().Sum(c => c.Width);
         }
 
         protected virtual ButtonPredefines DefaultButtonKind { get { return ButtonPredefines.Ellipsis; } }
@@ -345,6 +351,7 @@ namespace DevExpress.XtraEditors
         }
 
         internal ComboBox Combo { get { return (ComboBox)Inner; } }
+        internal override RepositoryItem Item { get { return properties; } }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemComboBox Properties { get { return properties; } }
@@ -380,16 +387,20 @@ namespace DevExpress.XtraEditors
     /// <summary>A number box between MinValue and MaxValue (0 and 0: no limits).</summary>
     public class SpinEdit : BaseEdit
     {
-        private readonly RepositoryItemSpinEdit properties = new RepositoryItemSpinEdit();
+        private readonly RepositoryItemSpinEdit properties;
 
-        public SpinEdit() : base(new NumericUpDown())
+        public SpinEdit() : this(new RepositoryItemSpinEdit()) { }
+
+        internal SpinEdit(RepositoryItemSpinEdit item) : base(new NumericUpDown())
         {
+            properties = item;
             properties.OwnerEdit = this;
             Spin.ValueChanged += (s, e) => { ValueChanged?.Invoke(this, e); RaiseEditValueChanged(); };
             ApplyProperties();
         }
 
         internal NumericUpDown Spin { get { return (NumericUpDown)Inner; } }
+        internal override RepositoryItem Item { get { return properties; } }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemSpinEdit Properties { get { return properties; } }
@@ -434,6 +445,7 @@ namespace DevExpress.XtraEditors
         }
 
         internal DateTimePicker Picker { get { return (DateTimePicker)Inner; } }
+        internal override RepositoryItem Item { get { return properties; } }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemDateEdit Properties { get { return properties; } }
@@ -458,6 +470,7 @@ namespace DevExpress.XtraEditors
         }
 
         internal DateTimePicker Picker { get { return (DateTimePicker)Inner; } }
+        internal override RepositoryItem Item { get { return properties; } }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemTimeEdit Properties { get { return properties; } }
@@ -484,6 +497,7 @@ namespace DevExpress.XtraEditors
         }
 
         internal TextBox Box { get { return (TextBox)Inner; } }
+        internal override RepositoryItem Item { get { return properties; } }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemMemoEdit Properties { get { return properties; } }
@@ -602,21 +616,23 @@ namespace DevExpress.XtraEditors
             set { caption = value ?? ""; base.Text = showCaption ? caption : ""; }
         }
 
+        /// <summary>With a caption font or colour set, the frame and caption are drawn here in them.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            if (AppearanceCaption.HasFontValue && !Equals(Font, AppearanceCaption.Font) && showCaption)
+            if (!AppearanceCaption.HasFontValue && AppearanceCaption.ForeColor.IsEmpty)
             {
-                // Caption drawn with its own font and colour.
-                base.Text = "";
                 base.OnPaint(e);
-                Size size = TextRenderer.MeasureText(caption, AppearanceCaption.Font);
-                Rectangle r = new Rectangle(8, 0, size.Width, size.Height);
-                using (Brush brush = new SolidBrush(BackColor)) e.Graphics.FillRectangle(brush, r);
-                TextRenderer.DrawText(e.Graphics, caption, AppearanceCaption.Font, r, AppearanceCaption.ForeColor.IsEmpty ? ForeColor : AppearanceCaption.ForeColor);
-                base.Text = caption;
                 return;
             }
-            base.OnPaint(e);
+            Font font = AppearanceCaption.HasFontValue ? AppearanceCaption.Font : Font;
+            Size size = showCaption && caption.Length > 0 ? TextRenderer.MeasureText(caption, font) : Size.Empty;
+            int top = Math.Max(size.Height, Font.Height) / 2;
+            e.Graphics.DrawRectangle(SystemPens.ControlDark, 0, top, Width - 1, Height - top - 1);
+            if (size.IsEmpty)
+                return;
+            Rectangle r = new Rectangle(8, 0, size.Width, size.Height);
+            using (Brush brush = new SolidBrush(BackColor)) e.Graphics.FillRectangle(brush, r);
+            TextRenderer.DrawText(e.Graphics, caption, font, r, AppearanceCaption.ForeColor.IsEmpty ? ForeColor : AppearanceCaption.ForeColor, TextFormatFlags.NoPrefix);
         }
     }
 
@@ -630,8 +646,11 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>Two panels with a movable splitter; Horizontal puts them side by side.</summary>
-    public class SplitContainerControl : Control
+    public class SplitContainerControl : Control, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { Apply(); }
+
         private readonly SplitContainer split = new SplitContainer();
         private bool horizontal = true;
         private SplitFixedPanel fixedPanel = SplitFixedPanel.Panel1;
@@ -691,8 +710,11 @@ namespace DevExpress.XtraEditors
     public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
     /// <summary>A list box; DrawItem lets the code draw an item, else its text is drawn.</summary>
-    public class ListBoxControl : ListBox
+    public class ListBoxControl : ListBox, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private ListBoxDrawItemEventHandler drawItem;
 
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
@@ -1011,10 +1033,14 @@ namespace DevExpress.XtraEditors.Repository
         {
             (OwnerEdit as TextEdit)?.ApplyProperties();
         }
+
+        internal override BaseEdit CreateEditor() { return new TextEdit(this); }
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
+        internal override BaseEdit CreateEditor() { return new ButtonEdit(this); }
+
         private TextEditStyles textEditStyle;
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
@@ -1051,6 +1077,7 @@ namespace DevExpress.XtraEditors.Repository
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
         protected override void OnPropertiesChanged() { (OwnerEdit as SpinEdit)?.ApplyProperties(); }
+        internal override BaseEdit CreateEditor() { return new SpinEdit(this); }
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase

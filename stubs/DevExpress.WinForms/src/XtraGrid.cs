@@ -163,8 +163,11 @@ namespace DevExpress.XtraGrid.Views.Base
     }
     public delegate void ColumnEventHandler(object sender, ColumnEventArgs e);
 
-    public abstract class BaseView : Component
+    public abstract class BaseView : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { Refresh(); }
+
         public GridControl GridControl { get; set; }
         public string Name { get; set; } = "";
         internal abstract Control ViewControl { get; }

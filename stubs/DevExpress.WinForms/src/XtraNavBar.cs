@@ -151,9 +151,11 @@ namespace DevExpress.XtraNavBar
         public NavBarGroup(string caption) : this() { Caption = caption; }
 
         public NavLinkCollectionOfGroup ItemLinks { get; private set; }
-        public NavBarGroupStyle GroupStyle { get; set; }
+        private NavBarGroupStyle groupStyle;
+        private int groupClientHeight = 80;
+        public NavBarGroupStyle GroupStyle { get { return groupStyle; } set { groupStyle = value; Changed(); } }
         public NavBarImage GroupCaptionUseImage { get; set; }
-        public int GroupClientHeight { get; set; } = 80;
+        public int GroupClientHeight { get { return groupClientHeight; } set { groupClientHeight = value; Changed(); } }
         public bool NavigationPaneVisible { get; set; } = true;
         public int SelectedLinkIndex { get; set; } = -1;
         public AppearanceObject AppearanceBackground { get; } = new AppearanceObject();

@@ -238,8 +238,11 @@ namespace DevExpress.XtraLayout
     }
 
     /// <summary>An item of the layout: its rectangle in the layout's coordinates.</summary>
-    public class BaseLayoutItem : Component
+    public class BaseLayoutItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         public string Name { get; set; } = "";
         public string Text { get; set; } = "";
         public string CustomizationFormText { get; set; } = "";
@@ -397,8 +400,11 @@ namespace DevExpress.XtraEditors.DXErrorProvider
     public delegate void GetErrorIconEventHandler(GetErrorIconEventArgs e);
 
     /// <summary>Shows an error icon with the error text as its tip beside a control.</summary>
-    public class DXErrorProvider : Component
+    public class DXErrorProvider : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private readonly Dictionary<Control, PictureBox> icons = new Dictionary<Control, PictureBox>();
         private readonly Dictionary<Control, KeyValuePair<string, ErrorType>> errors = new Dictionary<Control, KeyValuePair<string, ErrorType>>();
         private ToolTip toolTip;

@@ -601,6 +601,25 @@ namespace DevExpress.XtraTreeList
             return null;
         }
 
+        /// <summary>Writes an edited cell value to the bound record's property (converted to its type).</summary>
+        internal void WriteRecordValue(TreeListNode node, TreeListColumn column, object value)
+        {
+            object record;
+            if (column.UnboundType != Data.UnboundColumnType.Bound || !records.TryGetValue(node, out record) || string.IsNullOrEmpty(column.FieldName))
+                return;
+            PropertyDescriptor property = TypeDescriptor.GetProperties(record).Find(column.FieldName, false);
+            if (property == null || property.IsReadOnly)
+                return;
+            try
+            {
+                Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                property.SetValue(record, value == null || type.IsInstanceOfType(value) ? value : Convert.ChangeType(value, type));
+            }
+            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException)
+            {
+            }
+        }
+
         internal bool TryGetRecordValue(TreeListNode node, TreeListColumn column, out object value)
         {
             value = null;
@@ -683,10 +702,74 @@ namespace DevExpress.XtraTreeList
         }
 
         public void ShowCustomization() { }
-        public void CloseEditor() { }
-        public void PostEditor() { }
-        public void ShowEditor() { }
-        public void HideEditor() { }
+
+        #region in-place editing
+
+        private XtraEditors.BaseEdit activeEditor;
+        private TreeListNode editNode;
+        private TreeListColumn editColumn;
+
+        public XtraEditors.BaseEdit ActiveEditor { get { return activeEditor; } }
+
+        /// <summary>Opens the editor of the focused cell: the item CustomNodeCellEdit gives, else the column's
+        /// ColumnEdit, else a text editor; it is placed over the cell and its value goes to the node.</summary>
+        public void ShowEditor()
+        {
+            CloseEditor();
+            TreeListNode node = focusedNode;
+            TreeListColumn column = FocusedColumn;
+            if (node == null || column == null || !OptionsBehavior.Editable || !column.OptionsColumn.AllowEdit || column.OptionsColumn.ReadOnly)
+                return;
+            RepositoryItem item = RaiseCustomNodeCellEdit(node, column) ?? new RepositoryItemTextEdit();
+            XtraEditors.BaseEdit editor = item.CreateEditor();
+            if (editor == null)
+                return;
+            Rectangle cell = Rectangle.Empty;
+            foreach (KeyValuePair<TreeListNode, Rectangle> row in RowBounds())
+                if (row.Key == node)
+                    foreach (KeyValuePair<TreeListColumn, Rectangle> c in ColumnBounds())
+                        if (c.Key == column)
+                        {
+                            int indent = c.Key == ColumnBounds()[0].Key ? TreeIndent(node) : 0;
+                            cell = new Rectangle(c.Value.X + indent, row.Value.Y, c.Value.Width - indent, LineHeight);
+                        }
+            if (cell.IsEmpty)
+            {
+                editor.Dispose();
+                return;
+            }
+            editNode = node;
+            editColumn = column;
+            editor.EditValue = node.GetValue(column);
+            editor.Bounds = cell;
+            editor.EditValueChanged += (s, e) => { if (activeEditor == s) editNode.SetValue(editColumn, ((XtraEditors.BaseEdit)s).EditValue); };
+            editor.Leave += (s, e) => { if (activeEditor == s) BeginInvoke((Action)CloseEditor); };
+            activeEditor = editor;
+            Controls.Add(editor);
+            editor.Focus();
+        }
+
+        public void PostEditor()
+        {
+            if (activeEditor != null)
+                editNode.SetValue(editColumn, activeEditor.EditValue);
+        }
+
+        public void CloseEditor()
+        {
+            if (activeEditor == null)
+                return;
+            XtraEditors.BaseEdit editor = activeEditor;
+            PostEditor();
+            activeEditor = null;
+            Controls.Remove(editor);
+            editor.Dispose();
+            Invalidate();
+        }
+
+        public void HideEditor() { CloseEditor(); }
+
+        #endregion
         public void SetColumnError(TreeListColumn column, string errorText) { columnErrors[column ?? dummyColumn] = errorText; }
         public bool HasColumnErrors { get { return columnErrors.Values.Any(v => !string.IsNullOrEmpty(v)); } }
         public string GetColumnError(TreeListColumn column) { string text; return columnErrors.TryGetValue(column ?? dummyColumn, out text) ? text : ""; }
@@ -1069,6 +1152,8 @@ namespace DevExpress.XtraTreeList
         {
             Focus();
             TreeListHitInfo info = CalcHitInfo(e.Location);
+            dragStart = e.Location;
+            dragCandidate = info.HitInfoType == HitInfoType.Cell || info.HitInfoType == HitInfoType.SelectImage ? info.Node : null;
             if (info.Node != null)
             {
                 if (info.HitInfoType == HitInfoType.Button)
@@ -1079,8 +1164,11 @@ namespace DevExpress.XtraTreeList
                     {
                         if (Selection.Contains(info.Node)) Selection.Remove(info.Node); else Selection.Add(info.Node);
                     }
+                    CloseEditor();
                     if (info.Column != null) FocusedColumn = info.Column;
                     SetFocused(info.Node, true);
+                    if (info.HitInfoType == HitInfoType.Cell && e.Button == MouseButtons.Left && OptionsBehavior.Editable && focusedNode == info.Node)
+                        BeginInvoke((Action)ShowEditor);
                     if (info.HitInfoType == HitInfoType.StateImage && OptionsView.ShowCheckBoxes && e.Button == MouseButtons.Left)
                     {
                         info.Node.Checked = !info.Node.Checked;
@@ -1090,13 +1178,6 @@ namespace DevExpress.XtraTreeList
                 NodeClick?.Invoke(this, new NodeClickEventArgs(info.Node, e.Location));
             }
             base.OnMouseDown(e);
-        }
-
-        protected override void OnMouseMove(MouseEventArgs e)
-        {
-            base.OnMouseMove(e);
-            if (ToolTipController != null)
-                ToolTipController.OnControlMouseMove(this, e.Location);
         }
 
         protected override void OnMouseLeave(EventArgs e)
@@ -1115,6 +1196,7 @@ namespace DevExpress.XtraTreeList
 
         protected override void OnMouseWheel(MouseEventArgs e)
         {
+            CloseEditor();
             base.OnMouseWheel(e);
             if (vScroll.Visible)
                 vScroll.Value = Math.Max(0, Math.Min(vScroll.Maximum - vScroll.LargeChange + 1, vScroll.Value - e.Delta / 120 * LineHeight * 3));
@@ -1166,12 +1248,81 @@ namespace DevExpress.XtraTreeList
                 vScroll.Value = Math.Min(vScroll.Maximum, y + RowTotalHeight(node) - room);
         }
 
-        /// <summary>Drags the focused node when node dragging is on (AfterDragNode is raised after a drop on this tree).</summary>
-        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); }
+        private Point dragStart = Point.Empty;
+        private TreeListNode dragCandidate;
+        private int dragImageIndex = -1;
+        private TreeListNode dragTarget;
 
-        internal void RaiseAfterDragNode(TreeListNode node) { AfterDragNode?.Invoke(this, new NodeEventArgs(node)); }
-        internal bool RaiseBeforeDragNode(TreeListNode node) { BeforeDragNodeEventArgs args = new BeforeDragNodeEventArgs(node); BeforeDragNode?.Invoke(this, args); return args.CanDrag; }
-        internal int RaiseCalcNodeDragImageIndex(TreeListNode node, Point pt, DragEventArgs drag) { CalcNodeDragImageIndexEventArgs args = new CalcNodeDragImageIndexEventArgs(node, pt, drag); CalcNodeDragImageIndex?.Invoke(this, args); return args.ImageIndex; }
+        /// <summary>With OptionsBehavior.DragNodes, dragging a node starts a Move drag carrying the node.</summary>
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            ToolTipController?.OnControlMouseMove(this, e.Location);
+            if (e.Button != MouseButtons.Left || dragCandidate == null || !OptionsBehavior.DragNodes)
+                return;
+            Size drag = SystemInformation.DragSize;
+            if (Math.Abs(e.X - dragStart.X) < drag.Width && Math.Abs(e.Y - dragStart.Y) < drag.Height)
+                return;
+            TreeListNode node = dragCandidate;
+            dragCandidate = null;
+            BeforeDragNodeEventArgs before = new BeforeDragNodeEventArgs(node);
+            BeforeDragNode?.Invoke(this, before);
+            if (!before.CanDrag)
+                return;
+            AllowDrop = true;
+            DataObject data = new DataObject();
+            data.SetData(typeof(TreeListNode), node);
+            DoDragDrop(data, DragDropEffects.Move);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); dragCandidate = null; }
+
+        /// <summary>Proposes child (0) or sibling (1) for the row under the pointer and lets CalcNodeDragImageIndex change it.</summary>
+        protected override void OnDragOver(DragEventArgs e)
+        {
+            TreeListNode node = e.Data.GetData(typeof(TreeListNode)) as TreeListNode;
+            if (node != null)
+            {
+                Point p = PointToClient(new Point(e.X, e.Y));
+                TreeListHitInfo info = CalcHitInfo(p);
+                dragTarget = info.Node;
+                int proposed = -1;
+                if (dragTarget != null && dragTarget != node && !dragTarget.IsDescendantOf(node))
+                {
+                    Rectangle row = RowBounds().Where(r => r.Key == dragTarget).Select(r => r.Value).FirstOrDefault();
+                    proposed = p.Y < row.Top + row.Height / 4 || p.Y > row.Bottom - row.Height / 4 ? 1 : 0;
+                }
+                CalcNodeDragImageIndexEventArgs args = new CalcNodeDragImageIndexEventArgs(node, p, e) { ImageIndex = proposed };
+                CalcNodeDragImageIndex?.Invoke(this, args);
+                dragImageIndex = dragTarget == null ? -1 : args.ImageIndex;
+                e.Effect = dragImageIndex < 0 ? DragDropEffects.None : DragDropEffects.Move;
+            }
+            base.OnDragOver(e);
+        }
+
+        /// <summary>Moves the node under (image 0) or beside (image 1) the target, then raises AfterDragNode.</summary>
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            TreeListNode node = e.Data.GetData(typeof(TreeListNode)) as TreeListNode;
+            if (node == null || dragTarget == null || dragImageIndex < 0 || e.Effect == DragDropEffects.None || dragTarget == node || dragTarget.IsDescendantOf(node))
+                return;
+            node.owner.RemoveNode(node);
+            if (dragImageIndex == 0)
+            {
+                node.owner = dragTarget.Nodes;
+                dragTarget.Nodes.InsertNode(dragTarget.Nodes.Count, node);
+                dragTarget.expanded = true;
+            }
+            else
+            {
+                node.owner = dragTarget.owner;
+                dragTarget.owner.InsertNode(dragTarget.owner.IndexOf(dragTarget) + 1, node);
+            }
+            LayoutChanged();
+            AfterDragNode?.Invoke(this, new NodeEventArgs(node));
+        }
+
         internal RepositoryItem RaiseCustomNodeCellEdit(TreeListNode node, TreeListColumn column) { GetCustomNodeCellEditEventArgs args = new GetCustomNodeCellEditEventArgs(node, column, column.ColumnEdit); CustomNodeCellEdit?.Invoke(this, args); return args.RepositoryItem; }
 
         /// <summary>The hint for a cell whose text does not fit.</summary>
@@ -1416,6 +1567,7 @@ namespace DevExpress.XtraTreeList.Nodes
             if (column == null)
                 return;
             SetValueInternal(column, value);
+            TreeList.WriteRecordValue(this, column, value);
             TreeList.Invalidate();
         }
 
@@ -1458,6 +1610,8 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeListNode LastNode { get { return list.Count > 0 ? list[list.Count - 1] : null; } }
 
         internal void AddNode(TreeListNode node) { list.Add(node); TreeList.LayoutChanged(); }
+        internal void InsertNode(int index, TreeListNode node) { list.Insert(Math.Max(0, Math.Min(index, list.Count)), node); }
+        internal void RemoveNode(TreeListNode node) { list.Remove(node); }
         internal void Sort(Comparison<TreeListNode> comparison) { list.Sort(comparison); }
         internal void ClearNodes() { list.Clear(); }
 
