@@ -259,13 +259,13 @@ namespace RMSExchange
                 }
             }
 
-            // Checked before the zero test, so an empty selection is reported as AllComponents.
+            // Checked before the zero test, so an empty selection is reported as Everything.
             if (backupSet.SelectedComponents.Count == available)
-                ret = NodeComponentAvailability.AllComponents;
+                ret = NodeComponentAvailability.Everything;
             else if (available == 0)
-                ret = NodeComponentAvailability.NoComponents;
+                ret = NodeComponentAvailability.None;
             else
-                ret = NodeComponentAvailability.SomeComponents;
+                ret = NodeComponentAvailability.Something;
 
             Logger.WriteLog("Found [{0}] of [{1}] Resources", available, backupSet.SelectedComponents.Count);
 
@@ -454,7 +454,7 @@ namespace RMSExchange
             if (!retVal)
             {
                 Logger.WriteLogDebug("CopyStatus: {0}", progress.FailureReason);
-                progress.ProcessFailed();
+                progress.ProcessFailed(progress.FailureReason);
             }
             return missingComponents;
         }

@@ -226,7 +226,7 @@ namespace RMSSqlServer
 
             List<SqlServerInfo> localSqlList;
             var availableCount = 0;
-            var availability = NodeComponentAvailability.Available;
+            var availability = NodeComponentAvailability.Everything;
             if (backupSet.SelectedComponents != null)
             {
                 // On a cluster, components whose SQL resource is owned by this node count as
@@ -272,18 +272,18 @@ namespace RMSSqlServer
 
             // SelectedComponents is read here even when it was null above, so a null list raises
             // NullReferenceException at this line. An empty list has a count of 0, which matches
-            // availableCount 0 and yields Available.
+            // availableCount 0 and yields Everything.
             if (backupSet.SelectedComponents.Count == availableCount)
             {
-                availability = NodeComponentAvailability.Available;
+                availability = NodeComponentAvailability.Everything;
             }
             else if (availableCount == 0)
             {
-                availability = NodeComponentAvailability.Unavailable;
+                availability = NodeComponentAvailability.None;
             }
             else
             {
-                availability = NodeComponentAvailability.PartiallyAvailable;
+                availability = NodeComponentAvailability.Something;
             }
             Logger.WriteLog("Found {2} [{0}] of [{1}] Resources", availableCount, backupSet.SelectedComponents.Count, availability.ToString());
             return availability;

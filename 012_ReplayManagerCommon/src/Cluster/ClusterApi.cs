@@ -63,9 +63,10 @@ namespace ReplayManagerCommon.Cluster
             return Api.GetClusterNodeNames(excludeCurrentNode);
         }
 
+        /// <summary> No cluster volumes where this machine is no cluster node (no cluster API off Windows). </summary>
         public static List<ClusterVolumeInfo> GetClusterVolumeInfo()
         {
-            return Api.GetClusterVolumeInfo();
+            return IsClustered(true) ? Api.GetClusterVolumeInfo() : new List<ClusterVolumeInfo>();
         }
 
         public static List<ClusterSharedVolumeInfo> GetClusterSharedVolumeInfo()

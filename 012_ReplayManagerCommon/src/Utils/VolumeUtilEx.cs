@@ -204,7 +204,9 @@ namespace ReplayManagerCommon.Utils
         {
             // A path that does not exist returns an empty string before File.GetAttributes is
             // called, since that call would throw on it.
-            if (!File.Exists(dirFilePath) && !Directory.Exists(dirFilePath))
+            // The path as this machine's file system spells it (the same on Windows).
+            string fsPath = dirFilePath.Replace('\\', Path.DirectorySeparatorChar);
+            if (!File.Exists(fsPath) && !Directory.Exists(fsPath))
             {
                 return string.Empty;
             }
@@ -235,9 +237,9 @@ namespace ReplayManagerCommon.Utils
             string diridx;
 
             // if it is not a directory, get its directory then.
-            if ((File.GetAttributes(dirFilePath) & FileAttributes.Directory) != FileAttributes.Directory)
+            if ((File.GetAttributes(fsPath) & FileAttributes.Directory) != FileAttributes.Directory)
             {
-                dlid = Path.GetDirectoryName(dirFilePath).ToUpper();
+                dlid = Path.GetDirectoryName(fsPath).Replace(Path.DirectorySeparatorChar, '\\').ToUpper();
             }
 
             // start from file directory, compare with mount point.

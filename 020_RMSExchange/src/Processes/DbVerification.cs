@@ -5,21 +5,18 @@ using System.Management.Automation.Runspaces;
 using System.Reflection;
 
 using ReplayManagerCommon;
-using ReplayManagerCommon.Backups;
 using ReplayManagerCommon.Common;
 using ReplayManagerLib;
 using ReplayManagerLib.Communication;
-using ReplayManagerLib.Operations;
 using ReplayManagerLib.VSS;
 using ReplayManagerRequestor;
 using ReplayManagerVerifyLib;
 using ReplayManagerVerifyLib.ComponentInfo;
-using ReplayManagerVerifyLib.Operations;
-using ReplayManagerVerifyLib.Scripts.Remote;
 using Galnoren.Common.Logging;
 using ReplayManager.Data.Model;
 using RMSExchange.Util;
 using ReplayManagerAPI.Extension;
+using BackupResult = ReplayManagerRequestor.ReplayManagerExtension.BackupResult;
 
 namespace RMSExchange.Processes
 {
@@ -123,30 +120,30 @@ namespace RMSExchange.Processes
               }
 
               // Each component is checked on its own remote connection. The loop stops at the
-              // first Failure or ConnectivityFailure, so later components are neither checked nor
+              // first Failed or UnableToVerify, so later components are neither checked nor
               // logged.
               status = VerifyVolumeSnapshot( verificationServer, componentInfo );
 
-              if( status == VerificationStatus.Failure )
+              if( status == VerificationStatus.Failed )
               {
                 restorePoint.AddToReportLog("VerifyDatabases", "Component [{0}] failed to verify.", componentInfo.ComponentName);
-                restorePoint.VerificationResult = VerificationState.FAIL;
+                restorePoint.VerificationResult = VerificationState.Failed;
                 // if we don't succeed... then stop
                 break;
               }
-              else if( status == VerificationStatus.ConnectivityFailure )
+              else if( status == VerificationStatus.UnableToVerify )
               {
                 restorePoint.AddToReportLog("VerifyDatabases", "Unable to run verification on component [{0}], see Application Event log for more information.", componentInfo.ComponentName);
-                restorePoint.VerificationResult = VerificationState.TEST_FAILED;
+                restorePoint.VerificationResult = VerificationState.UnableToVerify;
                 // if we don't succeed... then stop
                 break;
               }
               else
               {
                 restorePoint.AddToReportLog("VerifyDatabases", "Component [{0}] verified successfully.", componentInfo.ComponentName);
-                // VerificationResult is overwritten on each pass, so PASS stays only when every
+                // VerificationResult is overwritten on each pass, so Success stays only when every
                 // component checked succeeded.
-                restorePoint.VerificationResult = VerificationState.PASS;
+                restorePoint.VerificationResult = VerificationState.Success;
               }
             }
           }
@@ -155,20 +152,20 @@ namespace RMSExchange.Processes
 
           restorePoint.VerificationComplete = System.DateTime.Now;
 
-          // Here Failure maps to ConfigurationError, not VerifyUnsuccessful. Callers that check
+          // Here Failed maps to ConfigurationError, not VerifyUnsuccessful. Callers that check
           // for a failed verification must expect that code.
           switch( status )
           {
             case VerificationStatus.Success:
               retVal = BackupResult.VerifySuccess;
               break;
-            case VerificationStatus.ConnectivityFailure:
+            case VerificationStatus.UnableToVerify:
               retVal = BackupResult.VerifyUnableToStart;
               break;
-            case VerificationStatus.Failure:
+            case VerificationStatus.Failed:
               retVal = BackupResult.ConfigurationError;
               break;
-            case VerificationStatus.Completed:
+            case VerificationStatus.NotVerified:
               retVal = BackupResult.UnableToComplete;
               break;
             default:
@@ -233,10 +230,10 @@ namespace RMSExchange.Processes
           {
             ReplayManagerVerifyLib.VerificationService verificationSvc = (ReplayManagerVerifyLib.VerificationService)remoting.GetActivator();
 
-            // A version mismatch is reported as ConnectivityFailure, so the component ends as
-            // TEST_FAILED rather than FAIL.
+            // A version mismatch is reported as UnableToVerify, so the component ends as
+            // UnableToVerify rather than Failed.
             if (!CheckVerificationVersion(verificationSvc))
-              return VerificationStatus.ConnectivityFailure;
+              return VerificationStatus.UnableToVerify;
             else
             {
               VerificationStatus returnStatus = verificationSvc.SubmitVerificationCheck( componentInfo );
@@ -246,25 +243,25 @@ namespace RMSExchange.Processes
                 Logger.WriteLogDebug("Verification succeeded for component [{0}]", componentInfo.ComponentName);
                 return VerificationStatus.Success;
               }
-              else if( returnStatus == VerificationStatus.ConnectivityFailure )
+              else if( returnStatus == VerificationStatus.UnableToVerify )
               {
                 Logger.WriteLogDebug("Verification failed to run for component [{0}]", componentInfo.ComponentName);
-                return VerificationStatus.ConnectivityFailure;
+                return VerificationStatus.UnableToVerify;
               }
               else
               {
                 Logger.WriteLogDebug("Verification failed for component [{0}]", componentInfo.ComponentName);
-                // Any status other than Success or ConnectivityFailure, including Completed, is
-                // collapsed into Failure here. For that reason the Completed case in the caller's
+                // Any status other than Success or UnableToVerify, including NotVerified, is
+                // collapsed into Failed here. For that reason the NotVerified case in the caller's
                 // switch is not produced by this method.
-                return VerificationStatus.Failure;
+                return VerificationStatus.Failed;
               }
             }
           }
           else
           {
             Logger.WriteLogDebug("Post Backup verification failed, reason {0}", remoting.RemotingLastError);
-            return VerificationStatus.ConnectivityFailure;
+            return VerificationStatus.UnableToVerify;
           }
         }
         finally
@@ -289,7 +286,7 @@ namespace RMSExchange.Processes
 
         Logger.WriteEventError("Connection verification failed. Error encountered attempting to validate connectivity.\r\n\r\nError message given:\r\n{0}", errorMsg);
 
-        return VerificationStatus.ConnectivityFailure;
+        return VerificationStatus.UnableToVerify;
       }
     }
 		

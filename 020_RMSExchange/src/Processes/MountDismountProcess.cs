@@ -2,8 +2,6 @@ using System;
 
 using RMSExchange.Util;
 using RMSExchange.RequestHandlers;
-using ReplayManager.Data.Util;
-using RMSExchange.Datastore;
 using Galnoren.Common.Logging;
 using ReplayManagerAPI.Extension;
 

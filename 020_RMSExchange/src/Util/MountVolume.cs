@@ -13,7 +13,6 @@ using StorageCenterAPI;
 using StorageCenterAPI.SCSI;
 using StorageCenterAPI.StorageSystem;
 using StorageCenterAPI.Mapping;
-using StorageCenterAPI.ReadOnly;
 using StorageCenterAPI.Ports;
 using StorageCenterAPI.Virtualization;
 using StorageCenterAPI.Volume;
@@ -415,7 +414,7 @@ namespace RMSExchange.Util
                 if (vol.VolumeNew != null)
                 {
                     // put it back into read only so it can be deleted..
-                    vol.VolumeNew.AdminStatus = AdminStatus.DrivePaused;
+                    vol.VolumeNew.AdminStatus = AdminStatus.MarkedForDelete;
                     vol.VolumeNew.ModifyObject(vol.System);
 
                     vol.VolumeNew.DeleteObject(vol.System);
@@ -559,7 +558,7 @@ namespace RMSExchange.Util
             List<MappingProfileObject> mappingObjects = new List<MappingProfileObject>();
             // A single profile covers all paths, so the result list always holds exactly one item
             // when mapping succeeds.
-            MappingProfileObject newMapping = MappingProfileObject.Create(storageCenter, volumeToMap.Index, serverToUse.Index, 0, mapLunValueToUse, null);
+            MappingProfileObject newMapping = MappingProfileObject.Create(storageCenter, volumeToMap.Index, serverToUse.Index, 0, mapLunValueToUse);
             if (newMapping == null)
             {
                 Logger.WriteEventError("Error mapping to server [{0}]. Error message, if any, is below: {1}.", serverToUse.Name, storageCenter.ErrorString);
@@ -617,10 +616,10 @@ namespace RMSExchange.Util
             {
                 switch (wwn.PortType)
                 {
-                    case CommonServerObject.PORT_TYPE_ISCSI:
+                    case ProtocolTransportType.iSCSI:
                         doiSCSI = true;
                         break;
-                    case CommonServerObject.PORT_TYPE_FC:
+                    case ProtocolTransportType.FibreChannel:
                         doFC = true;
                         break;
                 }
@@ -675,7 +674,7 @@ namespace RMSExchange.Util
                 // get local ports for this WWN
                 List<RMLocalPortObject> localPortList = new List<RMLocalPortObject>();
                 // Any WWN that is not FC is paired with the controller's iSCSI ports.
-                if (wwn.PortType == CommonServerWWNObject.PORT_TYPE_FC)
+                if (wwn.PortType == ProtocolTransportType.FibreChannel)
                 {
                     localPortList = fcLocalPortsToUse;
                 }

@@ -273,6 +273,11 @@ Restart or refresh Replay Manager Explorer.");
 
 		static private bool CheckForSmo()
 		{
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				// No SMO off Windows: the SQL Server stand-in's assembly serves its objects.
+				try { smoAssembly = Assembly.Load("SqlServerStandIn"); return true; } catch { return false; }
+			}
 			foreach (string version in SMO_VERSIONS)
 			{
 				try
