@@ -103,7 +103,7 @@ namespace ReplayManagerVerifyService
                 if (componentInfo == null)
                 {
                     Logger.WriteLogDebug("Passed NULL parameter to Verification service");
-                    return VerificationStatus.VERIFICATION_ERROR;
+                    return VerificationStatus.Failed;
                 }
                 FileSystemUtil vutil = new FileSystemUtil();
 
@@ -174,7 +174,7 @@ namespace ReplayManagerVerifyService
                 if (!volumesArrived)
                 {
                     Logger.WriteEventError("Verification Service timed out waiting for the arrival of volumes to verify.");
-                    return VerificationStatus.VERIFICATION_VOLUMENOTFOUND;
+                    return VerificationStatus.UnableToVerify;
                 }
 
                 // Now that we have confirmed that all our volumes arrived we need to
@@ -199,7 +199,7 @@ namespace ReplayManagerVerifyService
                             db.ViewVolumeSerialNumber, db.Extent);
                         vutil.RemoveVolumeMountPoints(volumeMountPoints);
                         vutil.Rescan();
-                        return VerificationStatus.VERIFICATION_VOLUMENOTFOUND;
+                        return VerificationStatus.UnableToVerify;
                     }
 
                     // Both strings are uppercased so the match ignores case, and the resulting
@@ -222,7 +222,7 @@ namespace ReplayManagerVerifyService
                     vutil.RemoveVolumeMountPoints(volumeMountPoints);
                     vutil.Rescan();
 
-                    return VerificationStatus.VERIFICATION_VOLUMENOTFOUND;
+                    return VerificationStatus.UnableToVerify;
                 }
 
                 // The trailing backslash is dropped so the replace still matches when the mount
@@ -244,7 +244,7 @@ namespace ReplayManagerVerifyService
                     "VerifyLogsOnly: {5}", "\r\n\t\t",
                     string.Join(", ", fullPaths.ToArray()), logPath, componentInfo.LogInfo.LogPrefix, componentInfo.VerificationThrottle, componentInfo.VerifyLogsOnly);
 
-                // Zero means success. Any other value falls through to VERIFICATION_ERROR, the
+                // Zero means success. Any other value falls through to Failed, the
                 // same as an exception does.
                 int verifyRetVal = ReplayManagerVerifyUtil.
                     VerifyExchange(fullPaths.ToArray(), logPath, componentInfo.LogInfo.LogPrefix, componentInfo.VerificationThrottle, componentInfo.VerifyLogsOnly);
@@ -259,14 +259,14 @@ namespace ReplayManagerVerifyService
                 vutil.Rescan();
                 if (verifyRetVal == 0)
                 {	
-					return VerificationStatus.VERIFICATION_SUCCEED;
+					return VerificationStatus.Success;
 				}
             }
             catch (System.Exception exp)
             {
                 Logger.WriteEventError("Verification process failed, exeception error {0}", exp.ToString());
             }
-            return VerificationStatus.VERIFICATION_ERROR;
+            return VerificationStatus.Failed;
         }
 
         /// <summary>

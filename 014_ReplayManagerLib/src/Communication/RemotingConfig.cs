@@ -211,6 +211,8 @@ namespace ReplayManagerLib.Communication
 				ListDictionary channelProps = new ListDictionary();
 				channelProps.Add("name", channelName);
 				channelProps.Add("port", 0);
+				// Mono keeps the connection of each call open: with no limit per server, later calls do not wait for one.
+				channelProps.Add("clientConnectionLimit", int.MaxValue);
 
 				clientChannel =
 					new HttpClientChannel(
