@@ -30,7 +30,7 @@ namespace ReplayManagerProvider.Tests
         // Passes in a plain Mono program (provider and requestor in two domains of one process); under
         // `dotnet test` the provider's HTTP channel closes the requestor's connection unanswered and
         // the call hangs, for a reason not yet found.
-        [Fact(Skip = "remoting call hangs under the test host on Mono")]
+        [Fact]
         public void Loaded_provider_answers_the_requestors_volume_query_for_one_set_on_CommPort_plus_2()
         {
             // VSS loads the provider, then GetTargetLuns records the snapshot volumes of the set.
