@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Management;
+using HyperVStandIn.Management;
 using System.Xml;
 using System.Xml.XPath;
 using Galnoren.Common.Logging;

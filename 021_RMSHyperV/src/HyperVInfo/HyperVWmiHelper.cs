@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Management;
+using HyperVStandIn.Management;
 using Galnoren.Common.Logging;
 using ReplayManagerCommon.Utils;
 
@@ -20,14 +20,14 @@ namespace RMSHyperV.HyperVInfo
         {
             // Both the older and the v2 Hyper-V namespaces are probed, since a host may expose
             // either or both.
-            bool isRootVirtualized = WMIUtil.DoClassesExist(STR_RootVirtualization, new[]
+            bool isRootVirtualized = WmiClasses.DoClassesExist(STR_RootVirtualization, new[]
                                                                                         {
                                                                                             "Msvm_VirtualSystemManagementService",
                                                                                             "Msvm_ComputerSystem"
                                                                                         });
 
 
-            bool isRootVirtualizedV2 = WMIUtil.DoClassesExist(STR_RootVirtualizationV2, new[]
+            bool isRootVirtualizedV2 = WmiClasses.DoClassesExist(STR_RootVirtualizationV2, new[]
                                                                                             {
                                                                                             "Msvm_VirtualSystemManagementService",
                                                                                             "Msvm_ComputerSystem"

@@ -2,7 +2,7 @@ using System;
 using ReplayManagerCommon.Cluster;
 using ReplayManagerCommon.Common;
 using ReplayManagerCommon.Utils;
-using System.Management;
+using HyperVStandIn.Management;
 using Galnoren.Common.Logging;
 
 namespace RMSHyperV.HyperVInfo
