@@ -88,7 +88,8 @@ namespace ReplayManagerService
             // CoInitializeSecurity must run before any COM marshalling in the process. Both
             // branches require packet-privacy authentication. Windows 2012 and later use
             // impersonate level with static cloaking, while older systems use identify level with
-            // no capabilities.
+            // no capabilities. Off Windows there is no ole32, so it is not called.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             if (WindowsUtil.IsWindows2012Up())
             {
                 ComApi.CoInitializeSecurity(IntPtr.Zero, -1, IntPtr.Zero, IntPtr.Zero, RPC_C_AUTHN_LEVEL_PKT_PRIVACY, RPC_C_IMP_LEVEL_IMPERSONATE, IntPtr.Zero, EOAC_STATIC_CLOAKING, IntPtr.Zero);

@@ -24,6 +24,20 @@ namespace ReplayManagerService.Communication
             get { return Environment.UserName; }
         }
 
+        /// <summary>
+        /// Off Windows, the account of a caller on this machine: the owner of its end of the
+        /// loopback connection the request came on; null for other callers.
+        /// </summary>
+        public static string LoopbackCallerAccount()
+        {
+            var remote = System.ServiceModel.OperationContext.Current.IncomingMessageProperties[System.ServiceModel.Channels.RemoteEndpointMessageProperty.Name] as System.ServiceModel.Channels.RemoteEndpointMessageProperty;
+            System.Net.IPAddress address;
+            if (remote == null || !System.Net.IPAddress.TryParse(remote.Address, out address) || !System.Net.IPAddress.IsLoopback(address))
+                return null;
+
+            return UnixLogon.LoopbackCaller.FindAccount(remote.Port, System.ServiceModel.OperationContext.Current.IncomingMessageHeaders.To.Port);
+        }
+
         public static bool Validate(string userName, string password)
         {
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)

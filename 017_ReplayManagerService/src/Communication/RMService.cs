@@ -88,6 +88,18 @@ namespace ReplayManagerService.Communication
     {
         public string GetAuthKey()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                // No Windows transport authentication here: a caller on this machine is known by
+                // the local account that owns its connection.
+                string account = LocalLogon.LoopbackCallerAccount();
+                if (account == null)
+                {
+                    throw new FaultException(new FaultReason("Authorization failed. No local caller identity."), new FaultCode(RMService.AUTHORIZATION_FAILED));
+                }
+                return AuthKeyManager.Issue(account, string.Compare(account, LocalLogon.ServiceAccountName, true) == 0);
+            }
+
             ServiceSecurityContext context = ServiceSecurityContext.Current;
             if (context == null || context.WindowsIdentity == null || !context.WindowsIdentity.IsAuthenticated)
             {
