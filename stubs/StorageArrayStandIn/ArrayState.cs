@@ -276,7 +276,7 @@ namespace StorageArrayStandIn
 
         string Serial(Dictionary<string, string> volume)
         {
-            return string.Format("{0:x8}{1:x8}", uint.Parse(volume["SCSIVPDSystemID"]), uint.Parse(volume["SCSIVPDDeviceID"]));
+            return string.Format("{0:x8}-{1:x8}", uint.Parse(volume["SCSIVPDSystemID"]), uint.Parse(volume["SCSIVPDDeviceID"]));
         }
 
         void NewMappingProfile(Dictionary<string, string> row)
@@ -302,7 +302,7 @@ namespace StorageArrayStandIn
             Dictionary<string, string> local = tables["RMLOCALPORT"].Rows.First(p => p["Usage"] == "1");
             foreach (var hba in tables["MAPPINGREMOTEPERSONALITY"].Rows.Where(p => p["ServerID"] == server))
                 Add("MAPPING", "Instance", "1", "MibDevice", volume["Index"], "MZIndex", (nextIndex++).ToString(), "VolumeId", volume["Index"],
-                    "ServerId", server, "LUN", row["LUNActual"], "LocalPort", local["Index"], "RemotePort", hba["Index"], "RemotePortWWNStr", hba["PortWWN"],
+                    "ServerId", server, "LUN", row["LUNActual"], "LocalPort", local["NameStr"], "RemotePort", hba["Index"], "RemotePortWWNStr", hba["PortWWN"],
                     "ProfileIndex", row["Index"], "SubsystemId", Virtualization, "WriteProtect", row["WriteProtect"]);
         }
 
@@ -314,7 +314,7 @@ namespace StorageArrayStandIn
                     if (tables["MAPPINGPROFILE"].Rows.Any(p => p["Volume"] == row["Index"]))
                         throw new CommandError(ApplicationSpecific, "Volume " + row["Index"] + " is mapped");
                     tables["SCSIT"].Rows.RemoveAll(r => r["LLDeviceID"] == row["Index"]);
-                    tables["PITC"].Rows.RemoveAll(r => r["History"] == row["SnapshotHistoryIndex"]);
+                    tables["PITC"].Rows.RemoveAll(r => r["History"] == row["SnapshotHistoryIndex"] && r["CreateVolumeIndex"] == row["Index"]);
                     tables["PITCVOLUMERULEGROUP"].Rows.RemoveAll(r => r["VolumeIndex"] == row["Index"]);
                     break;
                 case "PITC":
@@ -324,6 +324,11 @@ namespace StorageArrayStandIn
                     break;
                 case "MAPPINGPROFILE":
                     tables["MAPPING"].Rows.RemoveAll(r => r["ProfileIndex"] == row["Index"]);
+                    break;
+                case "MAPPING":
+                    // The last mapping zone of a profile takes the profile with it.
+                    if (!tables["MAPPING"].Rows.Any(r => r != row && r["ProfileIndex"] == row["ProfileIndex"]))
+                        tables["MAPPINGPROFILE"].Rows.RemoveAll(p => p["Index"] == row["ProfileIndex"]);
                     break;
                 case "PITCRULEGROUP":
                     tables["PITCVOLUMERULEGROUP"].Rows.RemoveAll(r => r["GroupIndex"] == row["Index"]);
@@ -364,6 +369,10 @@ namespace StorageArrayStandIn
                     view["ConfigSize"] = Get(source, "ConfigSize");
                     NewVolume(view, PitcView);
                     view["ViewOfPitcIndex"] = row["Index"];
+                    // A view's writes go to an active replay whose parent is the replay it shows.
+                    view["SnapshotHistoryIndex"] = row["History"];
+                    view["ActivePitcIndex"] = Add("PITC", "History", row["History"], "Index", (nextIndex++).ToString(), "CreateVolumeIndex", view["Index"],
+                        "ParentIndex", row["Index"], "State", PitcCreated, "ViewVolumeIndex", "0")["Index"];
                     tables["VOLUME"].Rows.Add(view);
                     row["ViewVolumeIndex"] = view["Index"];
                     return Xml(tables["PITC"], row);
