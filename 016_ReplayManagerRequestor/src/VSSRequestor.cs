@@ -26,7 +26,7 @@ using BackupResult = ReplayManagerRequestor.ReplayManagerExtension.BackupResult;
 
 namespace ReplayManagerRequestor
 {
-	public class VSSRequestor
+	public partial class VSSRequestor
 	{
 		private const int DEFAULT_DESC_LENGTH = 32;
 		private const int APM_RM_FEATURE_NUMBER = 64;
@@ -64,19 +64,19 @@ namespace ReplayManagerRequestor
 		private static extern uint CoCreateInstance(ref Guid rclsid, [MarshalAs(UnmanagedType.IUnknown)] object pUnkOuter, uint dwClsContext, ref Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv);
 
 		[DllImport("kernel32.dll", EntryPoint = "GetVolumeNameForVolumeMountPoint", CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern bool GetVolumeNameForVolumeMountPoint([MarshalAs(UnmanagedType.LPTStr)] string volumeMountPoint, [Out] StringBuilder volumeName, uint bufferLength);
+		private static extern bool GetVolumeNameForVolumeMountPointNative([MarshalAs(UnmanagedType.LPTStr)] string volumeMountPoint, [Out] StringBuilder volumeName, uint bufferLength);
 
 		[DllImport("vssapi.dll", EntryPoint = "ShouldBlockRevert", CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern uint ShouldBlockRevert([MarshalAs(UnmanagedType.LPTStr)] string wszVolumeName, [MarshalAs(UnmanagedType.Bool)] ref bool pbBlock);
+		private static extern uint ShouldBlockRevertNative([MarshalAs(UnmanagedType.LPTStr)] string wszVolumeName, [MarshalAs(UnmanagedType.Bool)] ref bool pbBlock);
 
 		[DllImport("vssapi.dll", EntryPoint = "#14")]
-		private static extern uint CreateVssBackupComponents(out IVssBackupComponents ppBackup);
+		private static extern uint CreateVssBackupComponentsNative(out IVssBackupComponents ppBackup);
 
 		[DllImport("vssapi.dll", EntryPoint = "#15")]
-		private static extern uint CreateVssExamineWriterMetadata([MarshalAs(UnmanagedType.BStr)] string bstrXML, out IntPtr ppMetadata);
+		private static extern uint CreateVssExamineWriterMetadataNative([MarshalAs(UnmanagedType.BStr)] string bstrXML, out IntPtr ppMetadata);
 
 		[DllImport("kernel32.dll", EntryPoint = "GetVolumePathNamesForVolumeName", CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern bool GetVolumePathNamesForVolumeName([MarshalAs(UnmanagedType.LPTStr)] string volumeName, [Out] StringBuilder volumePathNames, uint buffLen, ref uint retLen);
+		private static extern bool GetVolumePathNamesForVolumeNameNative([MarshalAs(UnmanagedType.LPTStr)] string volumeName, [Out] StringBuilder volumePathNames, uint buffLen, ref uint retLen);
 
 		[DllImport("vssapi.dll", EntryPoint = "VssFreeSnapshotProperties", CharSet = CharSet.Auto, SetLastError = true)]
 		private static extern void VssFreeSnapshotProperties(VSS_SNAPSHOT_PROP pProp);
@@ -1560,7 +1560,7 @@ namespace ReplayManagerRequestor
 					if (sc.IsVer5AndHigher)
 					{
 						var filters = new List<StorageCenterAPI.XML.XMLFilter>(1);
-						filters.Add(new StorageCenterAPI.XML.XMLFilter(StorageCenterAPI.Virtualization.PITCObject.ATTRIBUTE_AppIdStr, serialNumber, StorageCenterAPI.XML.RegExEnum.None));
+						filters.Add(new StorageCenterAPI.XML.XMLFilter(StorageCenterAPI.Virtualization.PITCObject.ATTRIBUTE_AppIdStr, serialNumber, StorageCenterAPI.XML.RegExEnum.RegexMatch));
 
 						pitcs = StorageCenterAPI.Virtualization.PITCObject.GetBulkRegEx(sc, filters);
 					}

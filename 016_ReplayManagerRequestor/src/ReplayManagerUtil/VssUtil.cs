@@ -18,9 +18,6 @@ namespace ReplayManagerUtil
         private const uint VSS_S_OK = 0u;
         private const uint VSS_S_ASYNC_FINISHED = 0x0004230Au;
 
-        [DllImport("vssapi.dll", EntryPoint = "#14")]
-        private static extern uint CreateVssBackupComponents(out IVssBackupComponents ppBackup);
-
         public List<VssWriter> GatherWritersMetadata()
         {
             return GatherWriterMetadataByName(null);
@@ -34,7 +31,7 @@ namespace ReplayManagerUtil
         {
             List<VssWriter> writers = new List<VssWriter>();
             IVssBackupComponents backupComponents;
-            uint rval = CreateVssBackupComponents(out backupComponents);
+            uint rval = ReplayManagerRequestor.VSSRequestor.CreateVssBackupComponents(out backupComponents);
             if (rval != VSS_S_OK || backupComponents == null)
             {
                 Logger.WriteLog("VssUtil: CreateVssBackupComponents failed, 0x{0:x}", rval);
@@ -86,7 +83,8 @@ namespace ReplayManagerUtil
             }
             finally
             {
-                Marshal.ReleaseComObject(backupComponents);
+                if (Marshal.IsComObject(backupComponents))
+                    Marshal.ReleaseComObject(backupComponents);
             }
             return writers;
         }

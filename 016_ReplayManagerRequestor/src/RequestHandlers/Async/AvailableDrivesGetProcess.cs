@@ -42,7 +42,7 @@ namespace ReplayManagerRequestor.RequestHandlers.Async
 
                 // Bit 0 of the mask is A:, bit 1 is B:, and so on; a clear bit means the letter is
                 // free. For example, mask 0b1100 means C: and D: are in use.
-                UInt32 driveMask = GetLogicalDrives();
+                UInt32 driveMask = Environment.OSVersion.Platform == PlatformID.Win32NT ? GetLogicalDrives() : VSSRequestor.GetLogicalDrives();
 
                 // -------------------------------------------
                 // Get Available Drives
