@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Xml;
 
@@ -9,8 +10,13 @@ namespace ReplayManagerAPI
     /// Base of every Replay Manager API object: holds the attributes of one result element of a
     /// command reply, tracks which of them were changed and sends those changes back to the service.
     /// </summary>
-    public abstract class ReplayManagerObject : ICloneable
+    public abstract class ReplayManagerObject : ICloneable, INotifyPropertyChanged
     {
+        /// <summary>
+        /// Raised with the attribute name when a set changes an attribute's value.
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
         /// <summary>
         /// One attribute value and whether it was changed since it was read.
         /// </summary>
@@ -197,6 +203,7 @@ namespace ReplayManagerAPI
             {
                 attributes.Add(name, new AttributeValue(value, markDirty));
             }
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
             return true;
         }
 
@@ -360,6 +367,7 @@ namespace ReplayManagerAPI
         {
             ReplayManagerObject copy = (ReplayManagerObject)MemberwiseClone();
             copy.attributes = new Dictionary<string, AttributeValue>();
+            copy.PropertyChanged = null;
             if (attributes != null)
             {
                 foreach (KeyValuePair<string, AttributeValue> kvp in attributes)

@@ -180,7 +180,7 @@ namespace ReplayManagerExplorer
             // 
             // imageListSmall
             // 
-            this.imageListSmall.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListSmall.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageListSmall, 11);
             this.imageListSmall.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListSmall.Images.SetKeyName(0, "preferences16.png");
             this.imageListSmall.Images.SetKeyName(1, "clients16.png");
@@ -324,7 +324,7 @@ namespace ReplayManagerExplorer
             // 
             // imageListLarge
             // 
-            this.imageListLarge.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListLarge.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageListLarge, 8);
             this.imageListLarge.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListLarge.Images.SetKeyName(0, "preferences32.png");
             this.imageListLarge.Images.SetKeyName(1, "clients32.png");

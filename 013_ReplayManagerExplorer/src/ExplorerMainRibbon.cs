@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Threading;
 using DevExpress.LookAndFeel;
-using DevExpress.Schedule;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraBars;
@@ -27,7 +26,6 @@ using ReplayManagerAPI.Extension;
 using ReplayManagerAPI.Server;
 using ReplayManagerCommon.UI;
 using ReplayManagerExplorer.Properties;
-using ReplayManagerExplorer.State;
 using ReplayManagerExplorer.UI;
 using ReplayManagerExplorer.UI.Config;
 using ReplayManagerExplorer.Extensions.Common;
@@ -35,7 +33,6 @@ using ReplayManagerExplorer.UI.Controls;
 using DevExpress.XtraEditors.Controls;
 using Galnoren.Common.Logging;
 using ReplayManagerExplorer.Common.Processes;
-using ReplayManagerCommon.Helpers;
 
 namespace ReplayManagerExplorer
 {
@@ -542,7 +539,7 @@ namespace ReplayManagerExplorer
                     // version suffix.
                     if (version != null)
                     {
-                        if (version.HostType == ReplayManagerServiceHostType.Linux)
+                        if (version.HostType == ReplayManagerServiceHostType.Windows)
                         {
                             serverType = string.Format(" (RM Version: {0})", version.Version);
                         }
@@ -1381,11 +1378,11 @@ namespace ReplayManagerExplorer
 
             switch (serverVersion.CompareClientServerApiVersions())
             {
-                case RMVersion.ClientServerVersionDifferences.ServerNewerThanClient:
+                case RMVersion.ClientServerVersionDifferences.ClientIsOlder:
                     showWarning = true;
                     neweryApp = "client";
                     break;
-                case RMVersion.ClientServerVersionDifferences.ClientNewerThanServer:
+                case RMVersion.ClientServerVersionDifferences.ServerIsOlder:
                     showWarning = true;
                     neweryApp = "service";
                     break;
@@ -1495,8 +1492,8 @@ namespace ReplayManagerExplorer
             var srv = XmlConnectionStore.FindServer(string.Empty, serverName);
             if (srv != null)
             {
-                if (srv.ItemType == ConnectionItemType.ConnectionServer ||
-                    srv.ItemType == ConnectionItemType.SystemAccessServer)
+                if (srv.ItemType == ConnectionItemType.WinServer ||
+                    srv.ItemType == ConnectionItemType.VMwareServer)
                 {
                     // RememberPassword is stored as an integer. Any non-zero value reads as
                     // checked.
@@ -1504,9 +1501,9 @@ namespace ReplayManagerExplorer
                 }
             }
 
-            if (srv != null &&
-                (srv.ItemType == ConnectionItemType.ConnectionServer ||
-                srv.ItemType == ConnectionItemType.SystemAccessServer))
+            if (srv == null ||
+                (srv.ItemType == ConnectionItemType.WinServer ||
+                srv.ItemType == ConnectionItemType.VMwareServer))
             {
                 XtraMessageBox.Show(string.Format("The requested server name {0:s} does not exists.", serverName),
                                     "Specified Server Does Not Exist", MessageBoxButtons.OK);
@@ -1520,8 +1517,8 @@ namespace ReplayManagerExplorer
             var srv = XmlConnectionStore.FindServer(string.Empty, serverName);
             if (srv != null)
             {
-                if (srv.ItemType == ConnectionItemType.ConnectionServer ||
-                    srv.ItemType == ConnectionItemType.SystemAccessServer)
+                if (srv.ItemType == ConnectionItemType.WinServer ||
+                    srv.ItemType == ConnectionItemType.VMwareServer)
                 {
                     ((XmlConnectionServer)srv).RememberPassword = Convert.ToInt32(state);
                     SaveXmlConnectionStore();
@@ -1529,10 +1526,10 @@ namespace ReplayManagerExplorer
                 }
             }
 
-            if (srv != null)
+            if (srv == null)
             {
-                if (srv.ItemType == ConnectionItemType.ConnectionServer ||
-                    srv.ItemType == ConnectionItemType.SystemAccessServer)
+                if (srv == null ||
+                    srv.ItemType == ConnectionItemType.VMwareServer)
                 {
                     XtraMessageBox.Show(string.Format("The requested server name {0:s} does not exists.", serverName),
                                         "Specified Server Does Not Exist", MessageBoxButtons.OK);

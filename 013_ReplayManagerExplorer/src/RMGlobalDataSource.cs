@@ -335,7 +335,7 @@ namespace ReplayManagerExplorer
                     // An RMAuthorizationFailedException from this call is caught by the outer
                     // handler, which logs it and returns false. An RMCredentialsRequiredException
                     // only makes this method return false.
-                    ReplayManagerService.Authenticate(hostName, userName, password, ReplayManagerServiceHostType.Default, true);
+                    ReplayManagerService.Authenticate(hostName, userName, password, ReplayManagerServiceHostType.Unknown, true);
                     Logger.WriteLog("Server [{0}] had to be reauthenticated with user [{1}]",hostName,userName);
                     // The version refresh is queued on the thread pool, so this call returns
                     // without waiting for it.

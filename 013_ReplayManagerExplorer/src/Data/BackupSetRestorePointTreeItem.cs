@@ -233,8 +233,8 @@ namespace ReplayManagerExplorer.Data
 
 							// Cancelled, Unknown and other states show the enum name as the
 							// subject.
-							case BackupState.Cancelled:
-							case BackupState.Unknown:
+							case BackupState.DeleteInProgress:
+							case BackupState.Invalid:
 							default:
 							{
 								return this.RestorePoint.BackupState.ToString();
@@ -357,13 +357,13 @@ namespace ReplayManagerExplorer.Data
 								break;
 							}
 	
-							case VerificationState.Unable:
+							case VerificationState.UnableToVerify:
 							{
 								sb.Append(@" (Unable to verify)");
 								break;
 							}
 
-							case VerificationState.Verified:
+							case VerificationState.Success:
 							{
 								sb.Append(@" (Verified)");
 								break;
@@ -406,14 +406,14 @@ namespace ReplayManagerExplorer.Data
 					{
 						switch (this.RestorePoint.BackupState)
 						{
-							case BackupState.Unknown:
+							case BackupState.Invalid:
 							case BackupState.Failed:
 							{
 								return 9;
 							}
 
-							case BackupState.InProgress:
-							case BackupState.Cancelled:
+							case BackupState.BackupInProgress:
+							case BackupState.DeleteInProgress:
 							{
 								return 10;
 							}
@@ -424,9 +424,9 @@ namespace ReplayManagerExplorer.Data
 								// A successful point takes icon 11 when verification failed,
 								// verification was not possible, or its license type is not
 								// Professional. Otherwise it takes icon 10.
-								if (RestorePoint.Verified == VerificationState.Unable
+								if (RestorePoint.Verified == VerificationState.UnableToVerify
 								    || RestorePoint.Verified == VerificationState.Failed
-									|| RestorePoint.LicenseType != RMRestorePoint.LicenseTypeEnum.Professional)
+									|| RestorePoint.LicenseType != RMRestorePoint.LicenseTypeEnum.FULL)
 								{
 									return 11;
 								}
@@ -622,8 +622,8 @@ namespace ReplayManagerExplorer.Data
 							break;
 						}
 
-						case BackupState.Unknown:
-						case BackupState.Cancelled:
+						case BackupState.Invalid:
+						case BackupState.DeleteInProgress:
 						default:
 						{
 							// Only successful and failed points get a tree item. Other states

@@ -24,8 +24,8 @@ namespace ReplayManagerExplorer.Data
 
         public BackupSetSchedule(DateTime now, int minutesFromNow) : this()
         {
-            ScheduleType = ScheduleType.Activated;
-            RecurrenceType = RecurrenceType.Once;
+            ScheduleType = ScheduleType.OneTime;
+            RecurrenceType = RecurrenceType.OneTime;
             DateTime schedTime = GetDateTimeFromNow(now, minutesFromNow);
 
             ScheduleStart = schedTime;
@@ -85,7 +85,7 @@ namespace ReplayManagerExplorer.Data
         /// </summary>
         protected void SetDefaults()
         {
-            this.ScheduleType = ScheduleType.Deactivated; 
+            this.ScheduleType = ScheduleType.NotScheduled; 
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace ReplayManagerExplorer.Data
             }
 
             // Saving a deactivated schedule removes the server's schedule instead of storing one.
-            if (this.ScheduleType == ScheduleType.Deactivated)
+            if (this.ScheduleType == ScheduleType.NotScheduled)
             {
                 return backupSet.DeleteSchedule(server);
             }
@@ -114,7 +114,7 @@ namespace ReplayManagerExplorer.Data
 
                 // Only one-time schedules send a start date; recurring ones send an empty date and
                 // only the time of day.
-                if (this.RecurrenceType == RecurrenceType.Once)
+                if (this.RecurrenceType == RecurrenceType.OneTime)
                 {
                     startDate = RMBackupSet.ConvertDateTimeToStartDate(ScheduleStart.Value); // Just date
                 }
@@ -124,7 +124,7 @@ namespace ReplayManagerExplorer.Data
                 TimeSpan minutes = new TimeSpan(0, this.MinuteInterval, 0);
 
                 return backupSet.SetSchedule(server,
-                    this.RecurrenceType != RecurrenceType.Once,
+                    this.RecurrenceType != RecurrenceType.OneTime,
                     this.RecurrenceType == RecurrenceType.Daily,
                     this.RecurrenceType == RecurrenceType.Weekly,
                     this.RecurrenceType == RecurrenceType.Monthly,

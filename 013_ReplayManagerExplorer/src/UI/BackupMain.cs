@@ -13,17 +13,12 @@ using ReplayManagerExplorer.Extensions;
 using ReplayManagerExplorer.UI.Internal;
 using ReplayManagerExplorer.Extensions.Common;
 
-using ReplayManager.Common;
-using ReplayManager.Framework;
 using ReplayManagerAPI.Extension;
 using ReplayManagerAPI.Server;
 
 using NormeNia.CompControls;
-using NormeNia.CompDataBinding;
-using NormeNia.Helper;
 
 using Galnoren.Common.Logging;
-using Galnoren.LiveView.Common.UI.UIHelper;
 
 namespace ReplayManagerExplorer.UI
 {
@@ -218,7 +213,7 @@ namespace ReplayManagerExplorer.UI
 
             // Only one-time schedules are rejected for a past start; recurring schedules can have
             // a start before now. A start equal to the server time also counts as past.
-            if (Schedule.RecurrenceType == RecurrenceType.None &&
+            if (Schedule.RecurrenceType == RecurrenceType.OneTime &&
                 serverTimeInfo.CurrentServerTime >= Schedule.ScheduleStart)
             {
                 XtraMessageBox.Show("The scheduled time is earlier than the current server time.\nPlease click the Modify button to reschedule the backup.", "Create Backup Set");
@@ -260,7 +255,7 @@ namespace ReplayManagerExplorer.UI
             CalculateLuns();
             switch (Schedule.ScheduleType)
             {
-                case global::ReplayManagerAPI.Extension.ScheduleType.RunNow:
+                case global::ReplayManagerAPI.Extension.ScheduleType.NotScheduled:
                     // When Run now is hidden, a RunNow or unknown schedule falls back to Not
                     // Scheduled.
                     if (AllowRunNow)
@@ -272,7 +267,7 @@ namespace ReplayManagerExplorer.UI
                         chkPrepare.Checked = true;
                     }
                     break;
-                case global::ReplayManagerAPI.Extension.ScheduleType.Scheduled:
+                case global::ReplayManagerAPI.Extension.ScheduleType.OneTime:
                 case global::ReplayManagerAPI.Extension.ScheduleType.Recurring:
                     chkSchedule.Checked = true;
                     break;
@@ -301,7 +296,7 @@ namespace ReplayManagerExplorer.UI
                 // A fresh dated schedule is built only when the current one is RunNow, so an
                 // existing Scheduled or Recurring schedule is kept when the user switches back to
                 // this option.
-                if (Schedule.ScheduleType == global::ReplayManagerAPI.Extension.ScheduleType.RunNow)
+                if (Schedule.ScheduleType == global::ReplayManagerAPI.Extension.ScheduleType.NotScheduled)
                     Schedule = new BackupSetSchedule(serverTimeInfo.CurrentServerTime.Add(
                         DateTime.Now-clientBaseTime), 15);
             }
@@ -457,7 +452,7 @@ namespace ReplayManagerExplorer.UI
                 // its stored name. The generated name must be shorter than MAX_SUBJECT_LENGTH,
                 // otherwise the application description is used, and if neither fits the name is
                 // not changed.
-                if (this.BackupDialogAction == BackupAction.CreateNew)
+                if (this.BackupDialogAction == BackupAction.Create)
                     if (!string.IsNullOrEmpty(originaltext) && originaltext.Length < MAX_SUBJECT_LENGTH)
                         this.txtName.Text = originaltext;
                     else if (!string.IsNullOrEmpty(this.applicationDescription) && this.applicationDescription.Length < MAX_SUBJECT_LENGTH)
@@ -599,9 +594,9 @@ namespace ReplayManagerExplorer.UI
             {
                 switch (backupSet.Schedule.ScheduleType)
                 {
-                    case global::ReplayManagerAPI.Extension.ScheduleType.RunNow:
+                    case global::ReplayManagerAPI.Extension.ScheduleType.NotScheduled:
                         break;
-                    case global::ReplayManagerAPI.Extension.ScheduleType.Scheduled:
+                    case global::ReplayManagerAPI.Extension.ScheduleType.OneTime:
                     case global::ReplayManagerAPI.Extension.ScheduleType.Recurring:
                         
                         break;

@@ -1291,7 +1291,7 @@ namespace ReplayManagerExplorer.UI
             this.treeListColumn2.Width = 111;
 
             // imageList
-            this.imageList.ImageStream = (ImageListStreamer)resources.GetObject("imageList.ImageStream");
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageList, 23);
             this.imageList.TransparentColor = Color.Transparent;
             this.imageList.Images.SetKeyName(0, "");
             this.imageList.Images.SetKeyName(1, "");
@@ -1318,7 +1318,7 @@ namespace ReplayManagerExplorer.UI
             this.imageList.Images.SetKeyName(22, "vm-folder-open.png");
 
             // checkImageList
-            this.checkImageList.ImageStream = (ImageListStreamer)resources.GetObject("checkImageList.ImageStream");
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.checkImageList, 5);
             this.checkImageList.TransparentColor = Color.Transparent;
             this.checkImageList.Images.SetKeyName(0, "server.png");
             this.checkImageList.Images.SetKeyName(1, "nav_plain_blue.png");

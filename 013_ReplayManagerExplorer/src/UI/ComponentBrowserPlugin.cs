@@ -1,6 +1,4 @@
 using DevExpress.XtraBars;
-using ReplayManagerAPI.Dto;
-using ReplayManagerCommon.Data;
 using ReplayManagerExplorer.UI;
 using System;
 using System.Collections;

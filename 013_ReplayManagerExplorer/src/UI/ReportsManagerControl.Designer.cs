@@ -164,7 +164,7 @@ namespace ReplayManagerExplorer.UI
             // 
             // imageList
             // 
-            this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageList, 19);
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList.Images.SetKeyName(0, "server.png");
             this.imageList.Images.SetKeyName(1, "data_scroll.png");

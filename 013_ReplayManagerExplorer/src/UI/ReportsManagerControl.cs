@@ -17,7 +17,6 @@ using System.Drawing;
 using System.ServiceModel;
 using System.Threading;
 using ReplayManagerExplorer.Data;
-using ReplayManagerExplorer.Sessions;
 using ReplayManagerExplorer.Extensions.Common;
 
 namespace ReplayManagerExplorer.UI
@@ -147,7 +146,7 @@ namespace ReplayManagerExplorer.UI
                     {
                         // The Details tab shows a warning icon for any restore point whose license
                         // is not Enterprise.
-                        this.reportsDetailsTabPage.Image = (rp.LicenseType != RMRestorePoint.LicenseTypeEnum.Enterprise) ? Properties.Resources.warning : null;
+                        this.reportsDetailsTabPage.Image = (rp.LicenseType != RMRestorePoint.LicenseTypeEnum.FULL) ? Properties.Resources.warning : null;
                     } else
                     {
                         this.reportsDetailsTabPage.Image = null;

@@ -204,7 +204,7 @@ namespace ReplayManagerExplorer.UI
             // 
             // imageList
             // 
-            this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageList, 2);
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList.Images.SetKeyName(0, "history2.png");
             this.imageList.Images.SetKeyName(1, "gears.png");

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraCharts;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
@@ -209,7 +208,7 @@ namespace ReplayManagerExplorer.UI
             if (node != null)
             {
                 // Unscheduled sets show a fixed text in place of their schedule summary.
-                if (node.ScheduleType == ScheduleType.None)
+                if (node.ScheduleType == ScheduleType.NotScheduled)
                 {
                     e.PreviewText = "Not Scheduled";
                 }
@@ -335,7 +334,7 @@ namespace ReplayManagerExplorer.UI
             if (e.Column == this.columnScheduleState)
             {
                 RMBackupSet bs = this.GetNodeData(e.Node);
-                if (bs.ScheduleState == ScheduleState.None && bs.ScheduleType == ScheduleType.None)
+                if (bs.ScheduleState == ScheduleState.Unknown && bs.ScheduleType == ScheduleType.NotScheduled)
                     e.CellText = "Not Scheduled";
             }
         }

@@ -206,7 +206,7 @@ namespace ReplayManagerExplorer.UI
             // 
             // imageList
             // 
-            this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageList, 3);
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList.Images.SetKeyName(0, "data.png");
             this.imageList.Images.SetKeyName(1, "data_copy.png");

@@ -133,7 +133,7 @@ namespace DevExpress.XtraEditors
             Box.CharacterCasing = properties.CharacterCasing;
             Box.PasswordChar = properties.PasswordChar;
             if (properties.Appearance.HasFontValue) Box.Font = properties.Appearance.Font;
-            if (!properties.Appearance.BackColor.IsEmpty && properties.Appearance.Options.UseBackColor) Box.BackColor = properties.Appearance.BackColor;
+            if (!properties.Appearance.BackColor.IsEmpty && properties.Appearance.Options.UseBackColor) Box.BackColor = properties.Appearance.BackColor.A < 255 ? System.Drawing.SystemColors.Control : properties.Appearance.BackColor; // a text box can't be transparent
             if (properties.Appearance.TextOptions.HAlignment == HorzAlignment.Center) Box.TextAlign = HorizontalAlignment.Center;
             else if (properties.Appearance.TextOptions.HAlignment == HorzAlignment.Far) Box.TextAlign = HorizontalAlignment.Right;
         }
@@ -511,7 +511,7 @@ namespace DevExpress.XtraEditors
             Box.WordWrap = properties.WordWrap;
             Box.ScrollBars = properties.ScrollBars;
             if (properties.Appearance.HasFontValue) Box.Font = properties.Appearance.Font;
-            if (!properties.Appearance.BackColor.IsEmpty && properties.Appearance.Options.UseBackColor) Box.BackColor = properties.Appearance.BackColor;
+            if (!properties.Appearance.BackColor.IsEmpty && properties.Appearance.Options.UseBackColor) Box.BackColor = properties.Appearance.BackColor.A < 255 ? System.Drawing.SystemColors.Control : properties.Appearance.BackColor; // a text box can't be transparent
         }
 
         /// <summary>The layout of the memo: client area and text area.</summary>

@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.ServiceModel;
 using ReplayManagerExplorer.Extensions.Common;
+using ReaderWriterLockTest;
 
 namespace ReplayManagerExplorer.Common.Processes
 {

@@ -6,7 +6,6 @@ using ReplayManagerExplorer.UI;
 using ReplayManagerExplorer.UI.Dialogs;
 using System.Windows.Forms;
 using ReplayManagerExplorer.Data;
-using ReplayManagerExplorer.UI.Wizard;
 using Galnoren.Common.Logging;
 using System.Linq;
 

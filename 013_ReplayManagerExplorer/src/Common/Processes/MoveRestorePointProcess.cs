@@ -10,6 +10,7 @@ using ReplayManagerExplorer.UI.Dialogs;
 using ReplayManagerExplorer.UI;
 using ReplayManagerAPI.Server;
 using ReplayManagerCommon.UI;
+using System.Windows.Forms;
 
 namespace ReplayManagerExplorer.Common.Processes
 {
@@ -94,7 +95,7 @@ namespace ReplayManagerExplorer.Common.Processes
 								// authenticated, then the version pair must be supported, then
 								// each point must be allowed. Any one failure means the move does
 								// not start.
-								if (RMServiceHost.Ping(targetHost, ReplayManagerServiceHostType.Production) == true)
+								if (RMServiceHost.Ping(targetHost, ReplayManagerServiceHostType.Windows) == true)
 								{
 									if (!ExplorerMainRibbon.ConnectToServerPromptForCredentials(targetHost))
 									{

@@ -112,7 +112,7 @@ namespace ReplayManagerExplorer.Common.Processes
                 {
                     // Check the validation of the restore point.  A restore point is only valid if it's equal to 
                     // Completed.
-                    if (rp.BackupState == BackupState.Completed && finalResult)
+                    if (rp.BackupState == BackupState.Successful && finalResult)
                         return "Success";
 
                     if (String.IsNullOrEmpty(Process.FailureReason))

@@ -1,5 +1,3 @@
-using ReplayManagerAPI.Extension.Common;
-using ReplayManagerAPI.Extension.Supported_Actions;
 using ReplayManagerAPI.Server;
 using System;
 using System.Collections.Generic;

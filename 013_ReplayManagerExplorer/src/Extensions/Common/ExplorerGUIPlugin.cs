@@ -4,7 +4,6 @@ using ReplayManagerAPI.Extension;
 using ReplayManagerExplorer.Data;
 using ReplayManagerExplorer.UI;
 using Galnoren.Common.Logging;
-using ReplayManagerAPI.Extension.Common;
 
 namespace ReplayManagerExplorer.Extensions.Common
 {

@@ -750,7 +750,7 @@ namespace ReplayManagerExplorer.Extensions.Common
             break;
 
           case 1:
-            if (SelectedRestorePointList[0].LicenseType != RMRestorePoint.LicenseTypeEnum.NotLicensedForExtension)            
+            if (SelectedRestorePointList[0].LicenseType != RMRestorePoint.LicenseTypeEnum.NONE)            
               SetTabVisibility(xtraTabReport, true, true);            
             else            
               SetTabVisibility(xtraTabReport, true);

@@ -1,8 +1,5 @@
 using System.Windows.Forms;
-using ReplayManagerAPI.Common;
 using ReplayManagerAPI.Extension;
-using ReplayManagerAPI.Server.Snapshot;
-using ReplayManagerExplorer.Screens;
 using ReplayManagerExplorer.Extensions.Common;
 
 

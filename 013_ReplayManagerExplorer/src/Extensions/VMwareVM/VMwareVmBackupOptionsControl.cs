@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using ReplayManagerExplorer.Extensions.Common;
 using System.ServiceModel;
-using ReplayManagerExplorer.ReplayManager;
-using ReplayManagerExplorer.Classes;
 using ReplayManagerExplorer.Data;
 using System.Diagnostics.CodeAnalysis;
 

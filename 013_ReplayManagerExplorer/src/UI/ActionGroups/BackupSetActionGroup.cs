@@ -67,22 +67,22 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 			this.runnowNavBarItem.Caption = "Run Now";
 			this.runnowNavBarItem.Hint = "Initiate immediate backup operation on selected Backup Set.";
 			this.runnowNavBarItem.Name = "runnowNavBarItem";
-			this.runnowNavBarItem.SmallImage = Resources.data_up;
+			this.runnowNavBarItem.SmallImage = Properties.Resources.data_up;
 			this.runnowNavBarItem.LinkClicked += new NavBarLinkEventHandler(this.runnowNavBarItem_LinkClicked);
 			this.modifyBackupSet.Caption = "Modify Settings";
 			this.modifyBackupSet.Hint = "Modify Backup Set settings.";
 			this.modifyBackupSet.Name = "modifyBackupSet";
-			this.modifyBackupSet.SmallImage = Resources.data_preferences;
+			this.modifyBackupSet.SmallImage = Properties.Resources.data_preferences;
 			this.modifyBackupSet.LinkClicked += new NavBarLinkEventHandler(this.modifyBackupSet_LinkClicked);
 			this.deleteNavBarItem.Caption = "Delete Backup Set";
 			this.deleteNavBarItem.Hint = "Delete entire Backup Set. All Restore points and correspondent Storage Center Replays will be deleted.";
 			this.deleteNavBarItem.Name = "deleteNavBarItem";
-			this.deleteNavBarItem.SmallImage = Resources.data_delete;
+			this.deleteNavBarItem.SmallImage = Properties.Resources.data_delete;
 			this.deleteNavBarItem.LinkClicked += new NavBarLinkEventHandler(this.deleteNavBarItem_LinkClicked);
 			this.prepScriptNavBarItem.Caption = "Prepare for Script";
 			this.prepScriptNavBarItem.Hint = "Display command line option for script execution.";
 			this.prepScriptNavBarItem.Name = "prepScriptNavBarItem";
-			this.prepScriptNavBarItem.SmallImage = Resources.data_scroll;
+			this.prepScriptNavBarItem.SmallImage = Properties.Resources.data_scroll;
 			this.prepScriptNavBarItem.LinkClicked += new NavBarLinkEventHandler(this.prepScriptNavBarItem_LinkClicked);
 			this.backupSetNavBarGroup.Caption = "Backup Set";
 			NavBarGroup navBarGroup = this.backupSetNavBarGroup;
@@ -207,9 +207,9 @@ namespace ReplayManagerExplorer.UI.ActionGroups
                 // existing set.
                 backupMain.AllowRunNow = false;
                 // Any state other than NotDeleted marks the set as pending delete in the dialog.
-                backupMain.IsPendingDelete = selectedBackupSet.Deleted != DeletionStateEnum.NotDeleted;
+                backupMain.IsPendingDelete = selectedBackupSet.Deleted != DeletionStateEnum.Active;
                 backupMain.SupportedActions = SupportedActions;
-                backupMain.BackupDialogAction = ReplayManagerExplorer.BackupAction.Modify;
+                backupMain.BackupDialogAction = ReplayManagerExplorer.UI.BackupAction.Modify;
 				IList<RMComponentInfo> componentInfo = RMGlobalDataSource.GetInstance().GetComponentInfo(selectedBackupSet.Extension);
 				ComponentItemList componentItemList = new ComponentItemList();
 				if (componentInfo != null)
@@ -378,7 +378,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 			}
 			// A set in any deletion state cannot be run or scripted, but it can still be modified,
 			// matching the pending-delete flag passed to the dialog.
-			if (this.selected.SelectedBackupSet.Deleted != DeletionStateEnum.NotDeleted)
+			if (this.selected.SelectedBackupSet.Deleted != DeletionStateEnum.Active)
 			{
 				this.runnowNavBarItem.Enabled = false;
 				this.prepScriptNavBarItem.Enabled = false;

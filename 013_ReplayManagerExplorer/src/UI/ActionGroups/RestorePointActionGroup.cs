@@ -569,13 +569,13 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 			{
 				// A single item is unlocked only in the Available state. With several items, one
 				// non-Available item locks all of them.
-				isAllUnlocked = selected.SelectedRestorePointList[0].BackupState == BackupState.Available;
+				isAllUnlocked = selected.SelectedRestorePointList[0].BackupState == BackupState.Successful;
 			}
 			else if (isListSelected)
 			{
 				foreach (var selectedRestorePoint in selected.SelectedRestorePointList)
 				{
-					if (selectedRestorePoint.BackupState != BackupState.Available)
+					if (selectedRestorePoint.BackupState != BackupState.Successful)
 					{
 						isAllUnlocked = false;
 						break;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.XtraNavBar;
-using ReplayManagerExplorer.UI.Components.Actions;
 using ReplayManagerExplorer.Properties;
 using DevExpress.XtraEditors;
 using ReplayManagerExplorer.UI.Internal;
@@ -187,7 +186,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
                 BackupSetSchedule schedule;
                 // A deactivated set has no stored schedule to edit, so a new one-time schedule is
                 // seeded 15 minutes after the current server time.
-                if (backSet.ScheduleType == ReplayManagerAPI.Extension.ScheduleType.Deactivated)
+                if (backSet.ScheduleType == ReplayManagerAPI.Extension.ScheduleType.NotScheduled)
                 {
                     schedDialog.Text = "New Backup Schedule";
                     //build basic schedule based on server time.
@@ -251,7 +250,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
             }
 
             // Suspend or Resume
-            if (backSet.SuspendSchedule(this.selected.RMDataSource.ServerHostName, (backSet.ScheduleState == ReplayManagerAPI.Extension.ScheduleState.Running)))
+            if (backSet.SuspendSchedule(this.selected.RMDataSource.ServerHostName, (backSet.ScheduleState == ReplayManagerAPI.Extension.ScheduleState.Active)))
             {
                 OnSelectedObjectModified();
             }
@@ -311,7 +310,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
             }
             else
             {
-                var enabled = this.selected.SelectedBackupSet.ScheduleType != ReplayManagerAPI.Extension.ScheduleType.Deactivated;
+                var enabled = this.selected.SelectedBackupSet.ScheduleType != ReplayManagerAPI.Extension.ScheduleType.NotScheduled;
                 this.suspendNowNavBarItem.Enabled = enabled;
                 // Modify stays enabled for a deactivated schedule because it is the only way to
                 // create a new one.
@@ -368,15 +367,15 @@ namespace ReplayManagerExplorer.UI.ActionGroups
             // "Resume".
             switch (state)
             {
-                case ReplayManagerAPI.Extension.ScheduleState.Composing:
-                case ReplayManagerAPI.Extension.ScheduleState.Running:
+                case ReplayManagerAPI.Extension.ScheduleState.Unknown:
+                case ReplayManagerAPI.Extension.ScheduleState.Active:
                 default:
                     this.suspendNowNavBarItem.Caption = "Suspend Schedule";
-                    this.suspendNowNavBarItem.SmallImage = Resources.data_forbidden;
+                    this.suspendNowNavBarItem.SmallImage = Properties.Resources.data_forbidden;
                     break;
                 case ReplayManagerAPI.Extension.ScheduleState.Suspended:
                     this.suspendNowNavBarItem.Caption = "Resume Schedule";
-                    this.suspendNowNavBarItem.SmallImage = Resources.data_ok;
+                    this.suspendNowNavBarItem.SmallImage = Properties.Resources.data_ok;
                     break;
             }
         }

@@ -56,7 +56,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 			navBarItem.Enabled = numArray[0];
 			this.btnTransport.Hint = "Export transportable snapshot data";
 			this.btnTransport.Name = "btnTransport";
-			this.btnTransport.SmallImage = Resources.data_copy;
+			this.btnTransport.SmallImage = Properties.Resources.data_copy;
 			this.btnTransport.LinkClicked += new NavBarLinkEventHandler(this.btnTransport_LinkClicked);
 		}
 
@@ -151,7 +151,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 			bool flag = true;
 			foreach (RMRestorePoint selectedRestorePoint in this.selected.SelectedRestorePointList)
 			{
-				if (selectedRestorePoint.BackupState != BackupState.Complete)
+				if (selectedRestorePoint.BackupState != BackupState.Successful)
 				{
 					flag = false;
 					break;

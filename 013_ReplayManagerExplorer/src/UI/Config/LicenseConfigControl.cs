@@ -119,8 +119,8 @@ namespace ReplayManagerExplorer.UI.Config
                     int licensesOther = 0;
                     foreach (var sc in storageCenters)
                     {
-                        if (sc.LicenseType == RMStorageCenter.LicenseTypeEnum.StandardScreenshot
-                            || sc.LicenseType == RMStorageCenter.LicenseTypeEnum.Spreadsheet)
+                        if (sc.LicenseType == RMStorageCenter.LicenseTypeEnum.LEGACYSCLICENSED
+                            || sc.LicenseType == RMStorageCenter.LicenseTypeEnum.SCLICENSED)
                         {
                             licensesType1or4++;
                         }

@@ -214,7 +214,7 @@ namespace ReplayManagerExplorer.UI.Config
                 PluginOptions po = pluginOptions[i];
 
                 // Make sure that this option can be set on the selected server type.
-                if (RMGlobalDataSource.GetInstance().GetHostType == ReplayManagerServiceHostType.Namespace &&
+                if (RMGlobalDataSource.GetInstance().GetHostType == ReplayManagerServiceHostType.VMware &&
                     string.Equals(po.RegistryName, "BackupSetCopyPath", StringComparison.CurrentCultureIgnoreCase))
                 {
                     continue;
@@ -278,22 +278,22 @@ namespace ReplayManagerExplorer.UI.Config
         {
             get
             {
-                // 255 is used for File and Namespace hosts, for any other host type, and when
-                // reading the host type throws. Only Cluster hosts get 254.
+                // 255 is used for Unknown and VMware hosts, for any other host type, and when
+                // reading the host type throws. Only Windows hosts get 254.
                 int ret = 255;
                 try
                 {
                     switch (RMGlobalDataSource.GetInstance().GetHostType)
                     {
-                        case ReplayManagerServiceHostType.File:
+                        case ReplayManagerServiceHostType.Unknown:
                             ret = 255;
                             break;
 
-                        case ReplayManagerServiceHostType.Cluster:
+                        case ReplayManagerServiceHostType.Windows:
                             ret = 254;
                             break;
 
-                        case ReplayManagerServiceHostType.Namespace:
+                        case ReplayManagerServiceHostType.VMware:
                             ret = 255;
                             break;
                     }

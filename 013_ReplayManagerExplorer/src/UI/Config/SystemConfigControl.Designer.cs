@@ -369,7 +369,7 @@ namespace ReplayManagerExplorer.UI.Config
             // 
             // imageList
             // 
-            this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageList, 3);
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList.Images.SetKeyName(0, "delete.png");
             this.imageList.Images.SetKeyName(1, "warning.png");

@@ -173,7 +173,7 @@ namespace ReplayManagerExplorer.UI.Config
 
             // On a VMware host the server picker is hidden. Add and update then skip both the
             // server choice and the connection check.
-            if(RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.RepManVMware))
+            if(RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.VMware))
             {
                 popupContainerEdit.Visible = false;
                 label6.Visible = false;
@@ -199,8 +199,8 @@ namespace ReplayManagerExplorer.UI.Config
                         {
                             // Unknown counts as acceptable, like Licensed. Any other type ends the
                             // scan and marks a licence gap.
-                            if (currentSc.LicenseType != RMStorageCenter.LicenseTypeEnum.Licensed &&
-                                currentSc.LicenseType != RMStorageCenter.LicenseTypeEnum.Unknown)
+                            if (currentSc.LicenseType != RMStorageCenter.LicenseTypeEnum.SCLICENSED &&
+                                currentSc.LicenseType != RMStorageCenter.LicenseTypeEnum.LEGACYSCLICENSED)
                             {
                                 allScLicensed = false;
                                 break;
@@ -250,20 +250,20 @@ namespace ReplayManagerExplorer.UI.Config
                     lvi.Group = configuredGroup;
 					if (licenseState != null)
 					{
-						if (item.LicenseType == RMStorageCenter.LicenseTypeEnum.Unlicensed)
+						if (item.LicenseType == RMStorageCenter.LicenseTypeEnum.UNLICENSED)
 						{
 							// Icon indices follow the imageList order: 0 delete, 1 warning, 2
 							// information. Reordering the images changes what each state shows.
 							lvi.ImageIndex = 0;
 							lvi.ToolTipText = "Storage Center is not licensed for Manual Snapshot/Data Instant Replay";
 						}
-						else if (item.LicenseType == RMStorageCenter.LicenseTypeEnum.Unknown)
+						else if (item.LicenseType == RMStorageCenter.LicenseTypeEnum.LEGACYSCLICENSED)
 						{
 							lvi.ImageIndex = 2;
 							lvi.ToolTipText = "Storage Center is licensed for Replay Manager, but the Manual Snapshot/Data Instant Replay license status is unable to be checked";
 						}
-						else if ((licenseState.IsLicensed == false && licenseState.DaysRemaining <= 0 && item.LicenseType == RMStorageCenter.LicenseTypeEnum.LicensedWithHideAll) ||
-							item.LicenseType == RMStorageCenter.LicenseTypeEnum.Invalid)
+						else if ((licenseState.IsLicensed == false && licenseState.DaysRemaining <= 0 && item.LicenseType == RMStorageCenter.LicenseTypeEnum.LEGACYUNLICENSED) ||
+							item.LicenseType == RMStorageCenter.LicenseTypeEnum.NODIRLICENSE)
 						{
 							// Invalid always warns. LicensedWithHideAll warns only while the
 							// server licence is unlicensed with no days left.
@@ -541,7 +541,7 @@ namespace ReplayManagerExplorer.UI.Config
             }
 
             RMStorageCenterServer rmServer = null;
-            if (!RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.RepManVMware))
+            if (!RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.VMware))
             {
                 if (!VerifyStorageCenterConnectionInfo(hostName, userName, password))
                 {
@@ -567,7 +567,7 @@ namespace ReplayManagerExplorer.UI.Config
             if (RMStorageCenter.Create(RMDataSource.ServerHostName, hostName, userName, password, lvi == null ? null : lvi.Text, rmServer) == null)
             {
                 string errorMessage = string.Empty;
-                if (RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.RepManVMware))
+                if (RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.VMware))
                 {
                     errorMessage = String.Format("Unable to connect to {0}.  Please verify the Host Name, User Name and Password are correct", hostName);
                     Galnoren.Common.Logging.Logger.WriteLog("Error connecting to VMware Service: {0}", RMStorageCenter.ErrorMessage);
@@ -648,7 +648,7 @@ namespace ReplayManagerExplorer.UI.Config
                 rmsc.Password = passwordBox.Text;
             }
 
-            if (!RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.RepManVMware))
+            if (!RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.VMware))
             {
                 RMStorageCenterServer rmServer = GetServerFromEditBox();
                 if (rmServer == null || String.IsNullOrEmpty(rmServer.Name))
@@ -695,7 +695,7 @@ namespace ReplayManagerExplorer.UI.Config
         /// </summary>
         private bool VerifyStorageCenterConnectionInfo(string hostName, string userName, string password)
         {
-            if (RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.RepManVMware))
+            if (RMGlobalDataSource.GetInstance().GetHostType.Equals(ReplayManagerAPI.ReplayManagerServiceHostType.VMware))
             {
                 return true;
             }

@@ -14,8 +14,7 @@ using DevExpress.XtraNavBar;
 using ReplayManagerAPI;
 using ReplayManagerExplorer.Extensions.Common;
 using ReplayManagerExplorer.Properties;
-using ReplayManagerExplorer.Util;
-using DevExpress.Data.Helpers;
+using ReaderWriterLockTest;
 using Galnoren.Common.Logging;
 using DevExpress.XtraTab;
 
@@ -271,7 +270,7 @@ namespace ReplayManagerExplorer.UI.Controls
             if (con != null)
             {
                 con.Tag = true;
-                con.SmallImage = Resources.check;
+                con.SmallImage = Properties.Resources.check;
             }
             UpdateFilterAndShowData();
         }
@@ -298,7 +297,7 @@ namespace ReplayManagerExplorer.UI.Controls
             if (con != null)
             {
                 con.Tag = true;
-                con.SmallImage = Resources.check;
+                con.SmallImage = Properties.Resources.check;
             }
             UpdateFilterAndShowData();
         }

@@ -44,8 +44,8 @@ namespace ReplayManagerExplorer.UI.Controls
                     menuType = NodeMenuType.Folder;
                     break;
 
-                case ConnectionItemType.RmServer:
-                case ConnectionItemType.CrmServer:
+                case ConnectionItemType.WinServer:
+                case ConnectionItemType.VMwareServer:
                     menuType = NodeMenuType.Server;
                     break;
             }

@@ -123,7 +123,7 @@ namespace ReplayManagerExplorer.UI.Controls
 
             try
             {
-                if (ReplayManagerAPI.ReplayManagerService.Ping(selectServer, ReplayManagerAPI.ReplayManagerServiceHostType.Production))
+                if (ReplayManagerAPI.ReplayManagerService.Ping(selectServer, ReplayManagerAPI.ReplayManagerServiceHostType.Windows))
                     return ServerConnection.Available;
                 else
                     return ServerConnection.ConnectionRefused;
@@ -186,7 +186,7 @@ namespace ReplayManagerExplorer.UI.Controls
 
             switch (nodeData.ItemType)
             {
-                case ConnectionItemType.Server:
+                case ConnectionItemType.WinServer:
                     if (IsNodeSelected(node))
                         indexVal = ConnectedWinServerIconIndex;
                     else
@@ -324,7 +324,7 @@ namespace ReplayManagerExplorer.UI.Controls
                         label = item.Name;
                         index = OpenFolderIconIndex;
                         break;
-                    case ConnectionItemType.Server:
+                    case ConnectionItemType.WinServer:
                         label = item.ToString();
                         index = UnconnectedWinServerIconIndex;
                         break;
@@ -379,14 +379,14 @@ namespace ReplayManagerExplorer.UI.Controls
                         case ServerConnection.Available:
                             lock (serverTreeList)
                             {
-                                XmlConnectionServer newConServ = XmlConnectionStore.FindServer(alias: serverAlias, address: serverName);
+                                XmlConnectionServer newConServ = XmlConnectionStore.FindServer(name: serverAlias, address: serverName);
                                 if (newConServ == null)
                                 {
                                     newConServ = new XmlConnectionServer(
                                        parent: parentFolder,
                                        name: serverAlias,
                                        address: serverName,
-                                       port: 0);
+                                       rememberPassword: 0);
                                     parentFolder.Servers.Add(newConServ);
 
                                     TreeListNode subnode = AddItemToMenu(newConServ, node);
@@ -471,7 +471,7 @@ namespace ReplayManagerExplorer.UI.Controls
                     {
                         if (connData.ItemType == ConnectionItemType.Folder)
                             fldr.SubFolders.Remove((XmlConnectionFolder)connData);
-                        else if (connData.ItemType == ConnectionItemType.Server)
+                        else if (connData.ItemType == ConnectionItemType.WinServer)
                             fldr.Servers.Remove((XmlConnectionServer)connData);
                         else if (connData.ItemType == ConnectionItemType.VMwareServer)
                             fldr.Servers.Remove((XmlConnectionServer)connData);
@@ -480,7 +480,7 @@ namespace ReplayManagerExplorer.UI.Controls
                     serverTreeList.Nodes.Remove(node);
 
                     //remove any cached pws
-                    CREDUI.CredDelete(itemAddress, CREDUI.CredType.GENERIC, 0);
+                    new CredentialsDialog(itemAddress, null).Delete();
                     RMGlobalDataSource.GetInstance().RemoveAuthentication(itemAddress);
 
                     SaveXmlConnectionStore();
@@ -655,7 +655,7 @@ namespace ReplayManagerExplorer.UI.Controls
                     if (dlg.ShowDialog() == DialogResult.OK && !String.IsNullOrEmpty(dlg.ServerAlias) && !String.IsNullOrEmpty(dlg.InputText) && !item.Name.Equals(dlg.ServerAlias))
                     {
                         //check the alias and make sure it is unique
-                        if (XmlConnectionStore.FindServer(alias: dlg.ServerAlias) == null)
+                        if (XmlConnectionStore.FindServer(name: dlg.ServerAlias, address: string.Empty) == null)
                         {
                             item.Name = dlg.ServerAlias;
                             ((XmlConnectionServer)item).Address = dlg.InputText;
@@ -919,7 +919,7 @@ namespace ReplayManagerExplorer.UI.Controls
                         newItems.Add(renameFolderRightClickMenuItem.GetBarItem(node, isNodeSelected));
                         break;
 
-                    case ConnectionItemType.Server:
+                    case ConnectionItemType.WinServer:
                     case ConnectionItemType.VMwareServer:
                         foreach (var rcmItem in buttons)
                             newItems.Add(rcmItem.GetBarItem(node, isNodeSelected));
@@ -1269,7 +1269,7 @@ namespace ReplayManagerExplorer.UI.Controls
             // 
             // imageListServer
             // 
-            this.imageListServer.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListServer.ImageStream")));
+            ReplayManagerExplorer.Properties.Resources.SetPlaceholderImages(this.imageListServer, 8);
             this.imageListServer.TransparentColor = System.Drawing.Color.Transparent;
             this.imageListServer.Images.SetKeyName(0, "add2.png");
             this.imageListServer.Images.SetKeyName(1, "server_network.png");

@@ -121,17 +121,17 @@ namespace ReplayManagerExplorer.UI.Dialogs
                             if (dbInfo[orignalName] != null && !string.IsNullOrEmpty(dbInfo[orignalName].RestoreName))
                             {
                                 SqlNameValidator.DBNameResultType result = SqlNameValidator.Validate(orignalName, dbInfo, orignalDBNames);
-                                if (result != SqlNameValidator.DBNameResultType.Ok)
+                                if (result != SqlNameValidator.DBNameResultType.Valid)
                                 {
                                     String message;
                                     MessageBoxButtons buttons = MessageBoxButtons.OK;
                                     switch (result)
                                     {
-                                        case SqlNameValidator.DBNameResultType.NameExists:
+                                        case SqlNameValidator.DBNameResultType.Conflict_ExistingDatabase:
                                             message = String.Format("The new name for database {0} is the name of an existing database.\nPlease enter another name.\nIf you have deleted the old database, click Retry to refresh the components.\nOtherwise, click Cancel to choose another name.", orignalName);
                                             buttons = MessageBoxButtons.RetryCancel;
                                             break;
-                                        case SqlNameValidator.DBNameResultType.NameInAllocList:
+                                        case SqlNameValidator.DBNameResultType.Conflict_DuplicateDatabase:
                                             message = String.Format("The new name for database {0} is a duplicate of another database being renamed.\nPlease enter another name.", orignalName); 
                                             break;
                                         default:
@@ -159,7 +159,7 @@ namespace ReplayManagerExplorer.UI.Dialogs
             RMVersion verInfo = RMVersion.Get(hostName);
             // The CSV ownership check runs only when the host's version reports Win8to81; on any
             // other version, or when no version is returned, the restore goes ahead without it.
-            if ((verInfo != null) && (verInfo.GetWindowsVersion() == RMVersion.WinOSVersionTypes.Win8to81))
+            if ((verInfo != null) && (verInfo.GetWindowsVersion() == RMVersion.WinOSVersionTypes.Windows2012))
             {
                 // Restore is blocked only when the authorize option is both shown and enabled and
                 // the user has left it unchecked.

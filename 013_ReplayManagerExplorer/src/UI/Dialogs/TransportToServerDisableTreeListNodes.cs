@@ -104,7 +104,7 @@ namespace ReplayManagerExplorer.UI.Dialogs
         {
             // An unknown type on either side leaves the node selectable instead of guessing a
             // mismatch.
-            if (_currentServerHostType == ReplayManagerAPI.ReplayManagerServiceHostType.UNKNOWN || destType == ReplayManagerAPI.ReplayManagerServiceHostType.UNKNOWN)
+            if (_currentServerHostType == ReplayManagerAPI.ReplayManagerServiceHostType.Unknown || destType == ReplayManagerAPI.ReplayManagerServiceHostType.Unknown)
                 return false;
 
             return !(_currentServerHostType == destType);

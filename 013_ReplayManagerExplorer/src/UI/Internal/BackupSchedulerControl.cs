@@ -106,7 +106,7 @@ namespace ReplayManagerExplorer.UI.Internal
 			{
                 // Failure is logged and swallowed. The panel then falls back to the local clock
                 // and zone, and the label says so.
-                serverTimeInfo = RMServerTimeInfo.Get((RMServer)ExplorerMainRibbon.CurrentServer);
+                serverTimeInfo = RMServerTimeInfo.Get(ExplorerMainRibbon.CurrentServer);
 			}
 			catch (Exception e)
 			{
@@ -383,7 +383,7 @@ namespace ReplayManagerExplorer.UI.Internal
 
 			switch (this.schedule.ScheduleType)
 			{
-				case ReplayManagerAPI.Extension.ScheduleType.OnDemand : 
+				case ReplayManagerAPI.Extension.ScheduleType.NotScheduled : 
 					// Never enter here - do not allow one-time or on-demand
 									break;
 				case ReplayManagerAPI.Extension.ScheduleType.OneTime : 
@@ -609,10 +609,10 @@ namespace ReplayManagerExplorer.UI.Internal
 			// default instead of being given an empty set.
 			if (this.schedule.OccurringDays != 0)
 			{
-				info.WeekDays = this.schedule.OccurringDays;
+				info.WeekDays = (DevExpress.XtraScheduler.WeekDays)this.schedule.OccurringDays;
 			}
 			info.Periodicity = this.schedule.OccursEvery;
-			info.WeekOfMonth = this.schedule.DayOccurrenceInMonth;
+			info.WeekOfMonth = (DevExpress.XtraScheduler.WeekOfMonth)this.schedule.DayOccurrenceInMonth;
             
             DateTime? startTime = this.schedule.ScheduleStart;
             DateTime? endTime   = this.schedule.ScheduleEnd;
@@ -647,8 +647,8 @@ namespace ReplayManagerExplorer.UI.Internal
 				case DevExpress.XtraScheduler.RecurrenceType.Daily:
 					this.schedule.RecurrenceType = (ReplayManagerAPI.Extension.RecurrenceType)Enum.Parse(typeof(ReplayManagerAPI.Extension.RecurrenceType), info.Type.ToString());
 					this.schedule.DayNumber = info.DayNumber;
-					this.schedule.OccurringDays = info.WeekDays;
-					this.schedule.DayOccurrenceInMonth = info.WeekOfMonth;
+					this.schedule.OccurringDays = (ReplayManagerAPI.WeekDays)info.WeekDays;
+					this.schedule.DayOccurrenceInMonth = (ReplayManagerAPI.WeekOfMonth)info.WeekOfMonth;
 					this.schedule.OccursEvery = info.Periodicity;
 					this.schedule.ScheduleEnd = info.End;
 					this.schedule.ScheduleStart = info.Start;					
@@ -656,8 +656,8 @@ namespace ReplayManagerExplorer.UI.Internal
 				case DevExpress.XtraScheduler.RecurrenceType.Weekly:
 					this.schedule.RecurrenceType = (ReplayManagerAPI.Extension.RecurrenceType)Enum.Parse(typeof(ReplayManagerAPI.Extension.RecurrenceType), info.Type.ToString());
 					this.schedule.DayNumber = info.DayNumber;					
-					this.schedule.OccurringDays = info.WeekDays;
-					this.schedule.DayOccurrenceInMonth = info.WeekOfMonth;
+					this.schedule.OccurringDays = (ReplayManagerAPI.WeekDays)info.WeekDays;
+					this.schedule.DayOccurrenceInMonth = (ReplayManagerAPI.WeekOfMonth)info.WeekOfMonth;
 					this.schedule.OccursEvery = info.Periodicity;
 					this.schedule.ScheduleEnd = info.End;
 					this.schedule.ScheduleStart = info.Start;					
@@ -665,8 +665,8 @@ namespace ReplayManagerExplorer.UI.Internal
 				case DevExpress.XtraScheduler.RecurrenceType.Monthly:
 					this.schedule.RecurrenceType = (ReplayManagerAPI.Extension.RecurrenceType)Enum.Parse(typeof(ReplayManagerAPI.Extension.RecurrenceType), info.Type.ToString());
 					this.schedule.DayNumber = info.DayNumber;					
-					this.schedule.OccurringDays = info.WeekDays;
-					this.schedule.DayOccurrenceInMonth = info.WeekOfMonth;
+					this.schedule.OccurringDays = (ReplayManagerAPI.WeekDays)info.WeekDays;
+					this.schedule.DayOccurrenceInMonth = (ReplayManagerAPI.WeekOfMonth)info.WeekOfMonth;
 					this.schedule.OccursEvery = info.Periodicity;
 					this.schedule.ScheduleEnd = info.End;
 					this.schedule.ScheduleStart = info.Start;
