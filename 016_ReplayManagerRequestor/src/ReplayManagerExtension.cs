@@ -152,7 +152,7 @@ namespace ReplayManagerRequestor
             if (useCaption && !string.IsNullOrEmpty(componentInfo.Caption) && string.Compare(componentInfo.Caption, component.Caption, true) != 0)
                 return false;
 
-            if (useLogicalPath && string.Compare(componentInfo.LogicalPath ?? string.Empty, component.LogicalPath ?? string.Empty, true) != 0)
+            if (useLogicalPath && !string.IsNullOrEmpty(componentInfo.LogicalPath) && string.Compare(componentInfo.LogicalPath, component.LogicalPath ?? string.Empty, true) != 0)
                 return false;
 
             return useName || useCaption || useLogicalPath;

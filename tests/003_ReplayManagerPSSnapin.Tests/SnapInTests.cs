@@ -9,12 +9,13 @@ namespace ReplayManagerPSSnapin.Tests
 {
     /// <summary>
     /// Runs the cmdlets the way a user does: Use-RMSnapin.ps1 creates the snap-in and registers its
-    /// entries in a runspace, then runs the script there. No Replay Manager service runs here; the
-    /// cmdlets aim at a loopback address where nothing listens.
+    /// entries in a runspace, then runs the script there. These tests need no Replay Manager service:
+    /// the cmdlets aim at a host name that does not resolve (a running service listens on every
+    /// local address).
     /// </summary>
     public class SnapInTests
     {
-        const string NoServer = "127.0.0.77";
+        const string NoServer = "rm-no-server.invalid";
 
         /// <summary> Runs the script through Use-RMSnapin.ps1, which hands its errors out with its output. </summary>
         static List<object> Run(string script, out List<ErrorRecord> errors)

@@ -177,12 +177,12 @@ namespace ReplayManagerPSSnapin.Commands
             if (!String.IsNullOrEmpty(this.UserName))
             {
                 var secureString = this.Password;
-                ReplayManagerService.Authenticate(this.rmHost, this.UserName, SecureStringToString(secureString));
+                ReplayManagerService.Authenticate(this.rmHost, this.UserName, SecureStringToString(secureString), ReplayManagerServiceHostType.Unknown, true);
             }
             else if (this.PSCredentials != null)
             {
                 var secureString = this.PSCredentials.Password;
-                ReplayManagerService.Authenticate(this.rmHost, this.PSCredentials.UserName, SecureStringToString(secureString));
+                ReplayManagerService.Authenticate(this.rmHost, this.PSCredentials.UserName, SecureStringToString(secureString), ReplayManagerServiceHostType.Unknown, true);
             }
             else
             {

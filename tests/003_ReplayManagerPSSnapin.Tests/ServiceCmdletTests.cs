@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Management.Automation;
+using System.Text.RegularExpressions;
+using ReplayManager.Tests.Shared;
+using Xunit;
+
+namespace ReplayManagerPSSnapin.Tests
+{
+    [CollectionDefinition("service")]
+    public class ServiceCollection : ICollectionFixture<RunningService> { }
+
+    /// <summary>
+    /// One test per job group: the cmdlets run through Use-RMSnapin.ps1 against the service
+    /// running under mono-service on 127.0.0.1, logged in as the fixture's account.
+    /// </summary>
+    [Collection("service")]
+    public class ServiceCmdletTests
+    {
+        const string Host = RunningService.Host;
+        const string Volumes = " -Computer " + Host + " -ExtensionType Volumes";
+        readonly RunningService service;
+
+        public ServiceCmdletTests(RunningService service)
+        {
+            this.service = service;
+        }
+
+        /// <summary> Logs in, then runs the script; errors come back apart from the output. </summary>
+        List<object> Run(string script, out List<ErrorRecord> errors)
+        {
+            using (PowerShell shell = PowerShell.Create())
+            {
+                string connect = string.Format("Connect-RMServer {0} -UserName {1} -Password (ConvertTo-SecureString '{2}' -AsPlainText -Force) -WarningAction SilentlyContinue; ", Host, service.UserName, service.Password);
+                shell.AddCommand(Path.Combine(AppContext.BaseDirectory, "Use-RMSnapin.ps1")).AddParameter("Script", connect + script);
+                List<object> all = shell.Invoke().Select(o => o?.BaseObject).ToList();
+                Assert.Empty(shell.Streams.Error);
+                errors = all.OfType<ErrorRecord>().ToList();
+                return all.Where(o => !(o is ErrorRecord)).ToList();
+            }
+        }
+
+        static void NoErrors(List<ErrorRecord> errors)
+        {
+            Assert.Equal("", string.Join("\n", errors.Select(e => e.FullyQualifiedErrorId + ": " + e.Exception.Message)));
+        }
+
+        [Fact]
+        public void Connect_Disconnect()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "Connect-RMServer " + Host + " -UserName " + service.UserName + " -Password (ConvertTo-SecureString wrong -AsPlainText -Force) -WarningAction SilentlyContinue; " +
+                "Connect-RMServer " + Host + " -PSCredentials (New-Object PSCredential '" + service.UserName + "', (ConvertTo-SecureString '" + service.Password + "' -AsPlainText -Force)) -SetAsDefault; " +
+                "Connect-RMServer -GetDefaultServerName; Get-RMServiceOptions | Out-Null; Disconnect-RMServer; Connect-RMServer -GetDefaultServerName", out errors);
+
+            ErrorRecord refused = Assert.Single(errors);
+            Assert.IsType<ReplayManagerAPI.Exceptions.RMAuthorizationFailedException>(refused.Exception);
+            Assert.Equal(new object[] { Host, Environment.MachineName }, output);
+            Assert.False(ReplayManagerAPI.ReplayManagerService.HasConnection(Host));
+        }
+
+        [Fact]
+        public void BackupSet_New_Set_Get_Submit_Remove()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$set = New-RMBackupSet" + Volumes + " -Name rm-ps-set -Components 'E:\\' -SnapshotType Non-Transportable -RetentionSets 2; $set.Name; " +
+                "Set-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Name rm-ps-renamed -RetentionSets 4 | Out-Null; " +
+                "Get-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID | % { $_.Name; $_.RetentionSets; $_.Components }; " +
+                "@(Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID).Count; " +
+                "Submit-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID; " +
+                "Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false; " +
+                "@(Get-RMBackupSet" + Volumes + " -BackupSet rm-ps-renamed).Count", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { "rm-ps-set", "rm-ps-renamed", 4, "E:\\", 0, true, true, 0 }, output);
+        }
+
+        [Fact]
+        public void Schedule_Set_Disable_Enable_Remove()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$set = New-RMBackupSet" + Volumes + " -Name rm-ps-scheduled -Components 'E:\\' -SnapshotType Non-Transportable; " +
+                "function State { (Get-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID).Schedule.State }; " +
+                "Set-RMBackupSetSchedule" + Volumes + " -BackupSetID $set.BackupSetID -Recurring -Daily -StartTime 23:00 -OccursEvery 1 -Confirm:$false | Out-Null; State; " +
+                "Disable-RMBackupSetSchedule" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; State; " +
+                "Enable-RMBackupSetSchedule" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; State; " +
+                "Remove-RMBackupSetSchedule" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; " +
+                "(Get-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID).Schedule.Recurring; " +
+                "Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { "Active", "Suspended", "Active", false }, output);
+        }
+
+        [Fact]
+        public void EmailSettings_Set_Get_TestFailsWithoutAnSmtpServer()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$saved = Get-RMEmailSettings -Computer " + Host + "; " +
+                "Set-RMEmailSettings -Computer " + Host + " -SMTPServer 127.0.0.1 -FromAddress rm@example.test -ToAddress ops@example.test -FailureEmailEnabled $true | Out-Null; " +
+                "Get-RMEmailSettings -Computer " + Host + " | % { $_.SMTPServer; $_.ToAddress; $_.NotifyOnFailure }; Test-RMEmailSettings -Computer " + Host + "; " +
+                "Set-RMEmailSettings -Computer " + Host + " -SMTPServer $saved.SMTPServer -FromAddress $saved.FromAddress -ToAddress $saved.ToAddress -FailureEmailEnabled $saved.NotifyOnFailure | Out-Null", out errors);
+
+            Assert.Equal(new object[] { "127.0.0.1", "ops@example.test", true, false }, output);
+            ErrorRecord failed = Assert.Single(errors);
+            Assert.StartsWith("SendError,", failed.FullyQualifiedErrorId);
+        }
+
+        [Fact]
+        public void ServiceOptions_Set_Get()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$saved = Get-RMServiceOptions -Computer " + Host + "; " +
+                "Set-RMServiceOptions -Computer " + Host + " -LowerLunLimit 21 -UpperLunLimit 220 -ConnectionTimeout 95 | Out-Null; " +
+                "Get-RMServiceOptions -Computer " + Host + " | % { $_.LowerLunLimit; $_.UpperLunLimit; $_.ConnectionTimeout }; " +
+                "Set-RMServiceOptions -Computer " + Host + " -LowerLunLimit $saved.LowerLunLimit -UpperLunLimit $saved.UpperLunLimit -ConnectionTimeout $saved.ConnectionTimeout | Out-Null", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { 21u, 220u, 95u }, output);
+        }
+
+        [Fact]
+        public void ArraySystem_Add_Set_Get_Remove()
+        {
+            string arrayHost = Environment.GetEnvironmentVariable("RMS_ARRAY_STANDIN_ADDRESS") ?? "127.0.0.17";
+            uint serial = (uint)new Random().Next(70000, 80000);
+            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", serial);
+            using (var server = new StorageArrayStandIn.ArrayServer(array, StorageArrayStandIn.Certificate.MakeSelfSigned(arrayHost), arrayHost, 443))
+            {
+                server.Start();
+                List<ErrorRecord> errors;
+                List<object> output = Run(
+                    "(Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName rm-ps-array).SystemSN; " +
+                    "Set-RMSystemSettings -Computer " + Host + " " + serial + " -DisplayName rm-ps-renamed | Out-Null; Get-RMSystemSettings -Computer " + Host + " -SystemSN " + serial + " | % { $_.HostName; $_.DisplayName }; " +
+                    "Remove-RMSystemSettings -Computer " + Host + " " + serial + " | Out-Null; @(Get-RMSystemSettings -Computer " + Host + " -SystemSN " + serial + ").Count", out errors);
+
+                Assert.StartsWith("NotFound,", Assert.Single(errors).FullyQualifiedErrorId);
+                Assert.Equal(new object[] { serial, arrayHost, "rm-ps-renamed", 0 }, output);
+            }
+        }
+
+        [Fact]
+        public void Licence_GetShowsTheTrial_AddIsRefused()
+        {
+            using (var licenceServer = new LicenseServerStandIn.LicenseServer(LicenseServerStandIn.LicenseServer.DefaultPrefix))
+            {
+                licenceServer.Start();
+                List<ErrorRecord> errors;
+                List<object> output = Run(
+                    "Get-RMLicenseInfo -Computer " + Host + " | % { $_.LicenseActivated; $_.TrialDaysRemaining -gt 0 }; " +
+                    "(Add-RMLicenseInfo -Computer " + Host + " ABCDE-123-FGHI-1234567890AB -WarningVariable refused -WarningAction SilentlyContinue).LicenseActivated; " +
+                    "$refused[0].Message.StartsWith('Internet activation failed.')", out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { false, true, false, true }, output);
+                Assert.True(licenceServer.RequestCount > 0);
+            }
+        }
+
+        [Fact]
+        public void RestorePoint_Submit_Get_Set_Mount_Unmount_Report_Remove()
+        {
+            // The array stand-in as the Storage Center of WindowsStorageStandIn.xml (serial 25809, volumes 26 and 27).
+            string arrayHost = Environment.GetEnvironmentVariable("RM003_ARRAY_ADDRESS") ?? "127.0.0.33";
+            File.Copy(Path.Combine(service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
+            File.Delete(Path.Combine(service.OutDir, "WindowsVssStandIn.snapshots.xml"));
+            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
+            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
+            foreach (var volume in new[] { "<Index>26</Index><Name>Exchange DB</Name>", "<Index>27</Index><Name>Exchange Logs</Name>" })
+            {
+                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object>" + volume + "<ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
+                string index = Regex.Match(volume, "<Index>(.*?)</Index>").Groups[1].Value;
+                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID></object></cmd></xml>");
+            }
+            using (var server = new StorageArrayStandIn.ArrayServer(array, StorageArrayStandIn.Certificate.MakeSelfSigned(arrayHost), arrayHost, 443))
+            {
+                server.Start();
+                List<ErrorRecord> errors;
+                List<object> output = Run(
+                    "Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName SC25809 | Out-Null; " +
+                    "$set = New-RMBackupSet" + Volumes + " -Name rm-ps-points -Components 'E:\\' -SnapshotType Non-Transportable; " +
+                    "(Submit-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
+                    "$rp = Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID; " +
+                    "Set-RMRestorePoint" + Volumes + " $rp.SnapshotSetID -Keep -Notes 'before the upgrade' | % { $_.Keep; $_.Notes }; " +
+                    "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
+                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Keep -Confirm:$false).SnapshotDetails[0].ExposedAccessPath; " +
+                    "Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Keep -Confirm:$false | % { $_.SnapshotDetails[0].ExposedAccessPath; $_.Keep }; " +
+                    "(Get-RMRestorePointReport -Computer " + Host + " -RMRestorePoint $rp).Contains('VSS Backup Completed'); " +
+                    "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; @(Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID).Count; " +
+                    "Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { true, true, "before the upgrade", "X:\\", "", true, true, true, 0 }, output);
+            }
+        }
+
+        [Fact]
+        public void HostPaths_DriveLetters()
+        {
+            string name = "rm-ps-" + Guid.NewGuid().ToString("N").Substring(0, 8), dir = Path.Combine(Path.GetTempPath(), name);
+            try
+            {
+                List<ErrorRecord> errors;
+                List<object> output = Run(
+                    "(New-RMHostPath -Computer " + Host + " '" + dir + "').Name; Test-RMIsValidMountPath -Computer " + Host + " '" + dir + "'; " +
+                    "(Get-RMHostPath -Computer " + Host + " '" + Path.GetTempPath() + "').SubDirectories -contains '" + name + "'; " +
+                    "@(Get-RMHostAvailableDriveLetter -Computer " + Host + ").Count -gt 0", out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { name, true, true, true }, output);
+            }
+            finally
+            {
+                Directory.Delete(dir);
+            }
+        }
+
+        [Fact]
+        public void QueuedItem_OfABackupSetDeletion()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$set = New-RMBackupSet" + Volumes + " -Name rm-ps-queued -Components 'E:\\' -SnapshotType Non-Transportable; " +
+                "$task = Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false -ReturnQueuedItem; " +
+                "for ($i = 0; $i -lt 60 -and -not ($item = Get-RMQueuedItem -Computer " + Host + " $task.AsyncID).IsComplete; $i++) { Start-Sleep 1 }; " +
+                "$item.ItemID -eq $task.AsyncID; $item.IsComplete; $item.IsFailed; $item.BackupSetId -eq $set.BackupSetID", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { true, true, false, true }, output);
+        }
+
+        [Fact]
+        public void ComponentInfo_Extensions()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run("Get-RMExtension -Computer " + Host + " | % Name; Get-RMComponentInfo" + Volumes + " -ForceRefresh | % Name", out errors);
+
+            NoErrors(errors);
+            Assert.Contains("Volumes", output);
+            Assert.Contains("E:\\", output);
+        }
+
+        [Fact]
+        public void Version()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run("Get-RMVersion -Computer " + Host + "; Get-RMVersion -Computer " + Host + " -GetWindowsVersion", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(ReplayManagerAPI.Server.RMVersion.Get(Host).Version, output[0]);
+            Assert.Equal(Environment.OSVersion.Version.Major, Assert.IsType<System.Version>(output[1]).Major);
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ReplayManager.Tests.Shared;
+using ReplayManagerAPI;
+using ReplayManagerAPI.Extension;
+using ReplayManagerAPI.Server;
+using StorageArrayStandIn;
+using Xunit;
+
+namespace RMSHyperV.Tests
+{
+    /// <summary>
+    /// The running service with the array stand-in (Storage Center 25809 holding volumes 26 and 27, the
+    /// disks of E:\ and F:\ in WindowsStorageStandIn.xml) added as its Storage Center, on a loopback
+    /// address of its own, and no shadow copies yet.
+    /// </summary>
+    public sealed class ServiceWithArray : IDisposable
+    {
+        public const uint Serial = 25809;
+        public static readonly string ArrayHost = Environment.GetEnvironmentVariable("RM021_ARRAY_ADDRESS") ?? "127.0.0.21";
+        public readonly RunningService Service;
+        private readonly ArrayServer array;
+
+        public ServiceWithArray()
+        {
+            ArrayState state = new ArrayState("Admin", "mmm", Serial);
+            string session = Regex.Match(state.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
+            foreach (var volume in new[] { Tuple.Create(26, "Exchange DB"), Tuple.Create(27, "Exchange Logs") })
+            {
+                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + volume.Item1 + "</Index><Name>" + volume.Item2 + "</Name><ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
+                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + volume.Item1 + "</Index><SCSIVPDDeviceID>" + volume.Item1 + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID></object></cmd></xml>");
+            }
+            array = new ArrayServer(state, Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
+            array.Start();
+
+            Service = new RunningService();
+            File.Copy(Path.Combine(Service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(Service.OutDir, "WindowsStorageStandIn.xml"), true);
+            File.Delete(Path.Combine(Service.OutDir, "WindowsVssStandIn.snapshots.xml"));
+            ReplayManagerAPI.ReplayManagerService.Authenticate(RunningService.Host, Service.UserName, Service.Password);
+            RMStorageCenter.Get(RunningService.Host, Serial)?.Delete(RunningService.Host); // left by a run that did not end
+            Assert.True(RMStorageCenter.Create(RunningService.Host, ArrayHost, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                RMStorageCenter.Get(RunningService.Host, Serial)?.Delete(RunningService.Host);
+            }
+            finally
+            {
+                Service.Dispose();
+                array.Dispose();
+            }
+        }
+    }
+
+    [CollectionDefinition("service")]
+    public class ServiceCollection : ICollectionFixture<ServiceWithArray> { }
+
+    /// <summary>
+    /// The plug-in as the service (out/ReplayManagerService.exe under mono-service) loads it from
+    /// out/RMP_HyperV.dll, reached through the 011 API on 127.0.0.1; the service's Hyper-V host is
+    /// the stand-in of HyperVStandIn.xml.
+    /// </summary>
+    [Collection("service")]
+    public class ServiceTests
+    {
+        const string Host = RunningService.Host;
+
+        private readonly RunningService service;
+
+        public ServiceTests(ServiceWithArray machine)
+        {
+            service = machine.Service;
+            ReplayManagerAPI.ReplayManagerService.Authenticate(Host, service.UserName, service.Password);
+        }
+
+        [Fact]
+        public void ServiceLoadsAndListsThePlugin()
+        {
+            RMExtension hyperV = RMExtension.GetBulk(Host).Single(e => e.Name == "HyperV");
+            Assert.Equal("Replay Manager Extension for Hyper-V", hyperV.Description);
+        }
+
+        [Fact]
+        public void ComponentListShowsTheHostsVirtualMachines()
+        {
+            var components = RMComponentInfo.GetBulk(Host, "HyperV", true);
+
+            Assert.Equal(new[] { "APP02", "TEST03", "WEB01" }, components.Select(c => c.Name));
+            Assert.Equal(new[] { "OK", "Stopped", "OK" }, components.Select(c => c.Info));
+            // The volumes come from the Hyper-V VSS writer's component of each VM, matched by VM id.
+            Assert.Equal(new[] { "Exchange Logs", "Exchange DB", "Exchange DB" }, components.Select(c => c.VolumeInfo.Single().Label));
+        }
+
+        [Fact]
+        public void BackupSetOfAVirtualMachineHoldsTheMachinesId()
+        {
+            RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-web01", new[] { "web01" }, "Full", "NonTransportable", "Sets", 1);
+            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
+            try
+            {
+                RMSavedComponentInfo vm = RMSavedComponentInfo.Get(Host, set.BackupSetID).Single();
+                Assert.Equal("1CB58662-10B5-4A9A-9824-189E253EB158", vm.Name);
+                Assert.Equal("WEB01", vm.DisplayName);
+            }
+            finally
+            {
+                set.Delete(Host);
+            }
+
+            // A machine the host does not have makes no backup set.
+            Assert.Null(RMBackupSet.Create(Host, "HyperV", "rm-test-none", new[] { "NOSUCHVM" }, "Full", "NonTransportable", "Sets", 1));
+        }
+
+        [Fact]
+        public void BackupSetOfAVirtualMachineRunsABackup()
+        {
+            RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-backup", new[] { "web01" }, "Full", "NonTransportable", "Sets", 1);
+            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
+            try
+            {
+                RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, set.SubmitBegin(Host));
+                Assert.True(restorePoint != null, ReplayManagerObject.ErrorMessage);
+                restorePoint = RMRestorePoint.Get(Host, "HyperV", restorePoint.SnapshotSetID);
+                // WEB01's files lie on E:\, so its snapshot is the one taken.
+                Assert.Equal("E:\\", Assert.Single(restorePoint.Snapshots).OriginalMountPoint);
+                Assert.Contains("1cb58662-10b5-4a9a-9824-189e253eb158", restorePoint.GetBackupComponentDoc(Host).ToLowerInvariant());
+            }
+            finally
+            {
+                set.Delete(Host);
+            }
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ReplayManager.Tests.Shared;
+using ReplayManagerAPI;
+using ReplayManagerAPI.Extension;
+using ReplayManagerAPI.Server;
+using Xunit;
+
+namespace RMSSqlServer.Tests
+{
+    /// <summary>
+    /// SQL Server installed on this machine (the stand-in's SqlServerStandIn.exe run in out/, as its
+    /// README line says), the machine's disks as installed, no shadow copies, the array stand-in
+    /// (Storage Center 25809 with volumes 26 and 27, disks 1 and 2: E:\ and F:\) on a loopback address
+    /// of its own, then the service started with the array added.
+    /// </summary>
+    public sealed class SqlServerAndService : IDisposable
+    {
+        const string ArrayHost = "127.0.0.22";
+        public readonly RunningService Service;
+        private readonly StorageArrayStandIn.ArrayServer array;
+
+        public SqlServerAndService()
+        {
+            string outDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "out"));
+            var install = new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = outDir, UseShellExecute = false };
+            using (Process p = Process.Start(install))
+            {
+                p.WaitForExit();
+                if (p.ExitCode != 0)
+                    throw new InvalidOperationException("SqlServerStandIn.exe failed: " + p.ExitCode);
+            }
+            File.Copy(Path.Combine(outDir, "..", "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(outDir, "WindowsStorageStandIn.xml"), true);
+            File.Delete(Path.Combine(outDir, "WindowsVssStandIn.snapshots.xml"));
+
+            var state = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
+            array = new StorageArrayStandIn.ArrayServer(state, StorageArrayStandIn.Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
+            array.Start();
+            string session = Regex.Match(state.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
+            foreach (uint index in new uint[] { 26, 27 })
+            {
+                foreach (string cmd in new[] { "<cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + index + "</Index><Name>SQL " + index + "</Name><ExpandBlockCount>2097152</ExpandBlockCount>",
+                    "<cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID>" })
+                    Assert.Contains("<errcode>0</errcode>", state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd>" + cmd + "</object></cmd></xml>"));
+            }
+
+            try
+            {
+                Service = new RunningService();
+            }
+            catch
+            {
+                array.Dispose();
+                throw;
+            }
+            ReplayManagerService.Authenticate(RunningService.Host, Service.UserName, Service.Password);
+            RMStorageCenter.Get(RunningService.Host, 25809)?.Delete(RunningService.Host); // left by an earlier run
+            if (RMStorageCenter.Create(RunningService.Host, ArrayHost, "Admin", "mmm", "SC25809") == null)
+            {
+                Dispose();
+                throw new InvalidOperationException(ReplayManagerObject.ErrorMessage);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                RMStorageCenter.Get(RunningService.Host, 25809)?.Delete(RunningService.Host);
+            }
+            finally
+            {
+                Service.Dispose();
+                array.Dispose();
+            }
+        }
+    }
+
+    [CollectionDefinition("service")]
+    public class ServiceCollection : ICollectionFixture<SqlServerAndService> { }
+
+    /// <summary>
+    /// Each test goes through the service running under mono-service and the 011 API on 127.0.0.1.
+    /// </summary>
+    [Collection("service")]
+    public class ServiceTests
+    {
+        const string Host = RunningService.Host;
+        const string Extension = "SqlServer";
+
+        public ServiceTests(SqlServerAndService fixture)
+        {
+            ReplayManagerAPI.ReplayManagerService.Authenticate(Host, fixture.Service.UserName, fixture.Service.Password);
+        }
+
+        [Fact]
+        public void PluginIsLoadedAndListed()
+        {
+            List<RMExtension> extensions = RMExtension.GetBulk(Host);
+            Assert.Contains(extensions, e => e.Name == Extension && e.Description == "Replay Manager Extension for SQL Server");
+        }
+
+        [Fact]
+        public void ComponentList_ShowsStandInDatabases()
+        {
+            List<RMComponentInfo> components = RMComponentInfo.GetBulk(Host, Extension, true);
+            Assert.NotNull(components);
+            Assert.Equal(new[] { "master", "model", "msdb", "Sales", "Inventory" }, components.Select(c => c.Name));
+            Assert.All(components, c => Assert.Equal(Environment.MachineName, c.Server));
+        }
+
+        private static RMRestorePoint Backup(string name, params string[] databases)
+        {
+            RMBackupSet backupSet = RMBackupSet.Create(Host, Extension, name, databases, "Full", "Transportable", "Sets", 5);
+            Assert.True(backupSet != null, ReplayManagerObject.ErrorMessage);
+            RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, backupSet.SubmitBegin(Host));
+            Assert.True(restorePoint != null, ReplayManagerObject.ErrorMessage);
+            return restorePoint;
+        }
+
+        [Fact]
+        public void BackupSetOfTwoDatabases_RunsBackup()
+        {
+            RMRestorePoint restorePoint = Backup("Sales and Inventory", "Sales", "Inventory");
+            Assert.Equal(new[] { "Inventory", "Sales" }, restorePoint.Components.OrderBy(c => c));
+        }
+
+        [Fact]
+        public void Resync_RefusesSystemDatabases()
+        {
+            RMRestorePoint restorePoint = Backup("master and model", "master", "model");
+            Assert.False(restorePoint.Resync(Host));
+            Assert.Contains("system database", ReplayManagerObject.ErrorMessage);
+        }
+    }
+}
