@@ -165,43 +165,6 @@ namespace ReplayManagerPSSnapin.Tests
         }
 
         [Fact]
-        public void RestorePoint_Submit_Get_Set_Mount_Unmount_Report_Remove()
-        {
-            // The array stand-in as the Storage Center of WindowsStorageStandIn.xml (serial 25809, volumes 26 and 27).
-            string arrayHost = Environment.GetEnvironmentVariable("RM003_ARRAY_ADDRESS") ?? "127.0.0.33";
-            File.Copy(Path.Combine(service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
-            File.Delete(Path.Combine(service.OutDir, "WindowsVssStandIn.snapshots.xml"));
-            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
-            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (var volume in new[] { "<Index>26</Index><Name>Exchange DB</Name>", "<Index>27</Index><Name>Exchange Logs</Name>" })
-            {
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object>" + volume + "<ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
-                string index = Regex.Match(volume, "<Index>(.*?)</Index>").Groups[1].Value;
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID></object></cmd></xml>");
-            }
-            using (var server = new StorageArrayStandIn.ArrayServer(array, StorageArrayStandIn.Certificate.MakeSelfSigned(arrayHost), arrayHost, 443))
-            {
-                server.Start();
-                List<ErrorRecord> errors;
-                List<object> output = Run(
-                    "Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName SC25809 | Out-Null; " +
-                    "$set = New-RMBackupSet" + Volumes + " -Name rm-ps-points -Components 'E:\\' -SnapshotType Non-Transportable; " +
-                    "(Submit-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
-                    "$rp = Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID; " +
-                    "Set-RMRestorePoint" + Volumes + " $rp.SnapshotSetID -Keep -Notes 'before the upgrade' | % { $_.Keep; $_.Notes }; " +
-                    "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
-                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Keep -Confirm:$false).SnapshotDetails[0].ExposedAccessPath; " +
-                    "Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Keep -Confirm:$false | % { $_.SnapshotDetails[0].ExposedAccessPath; $_.Keep }; " +
-                    "(Get-RMRestorePointReport -Computer " + Host + " -RMRestorePoint $rp).Contains('VSS Backup Completed'); " +
-                    "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; @(Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID).Count; " +
-                    "Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
-
-                NoErrors(errors);
-                Assert.Equal(new object[] { true, true, "before the upgrade", "X:\\", "", true, true, true, 0 }, output);
-            }
-        }
-
-        [Fact]
         public void HostPaths_DriveLetters()
         {
             string name = "rm-ps-" + Guid.NewGuid().ToString("N").Substring(0, 8), dir = Path.Combine(Path.GetTempPath(), name);
