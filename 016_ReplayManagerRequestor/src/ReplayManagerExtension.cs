@@ -31,7 +31,8 @@ namespace ReplayManagerRequestor
         }
 
         /// <summary>
-        /// Outcome of an extension's post backup check.
+        /// Outcome of an extension's post backup check. The Verify* names are the Exchange
+        /// verification's spellings of OK, Failed and NotVerified, which the requestor reads.
         /// </summary>
         public enum BackupResult
         {
@@ -41,9 +42,9 @@ namespace ReplayManagerRequestor
             Missing,
             ConfigurationError,
             UnableToComplete,
-            VerifySuccess,
-            VerifyUnsuccessful,
-            VerifyUnableToStart
+            VerifySuccess = OK,
+            VerifyUnsuccessful = Failed,
+            VerifyUnableToStart = NotVerified
         }
 
         private readonly List<string> additionalReportLogs = new List<string>();

@@ -2,7 +2,8 @@
 // SqlServerStandIn.xml beside this assembly, their files, and the registry values SQL Server setup
 // writes for them (HKLM\SOFTWARE\Microsoft\Microsoft SQL Server: InstalledInstances and Instance
 // Names\SQL). Running SqlServerStandIn.exe writes those values into this machine's registry (Mono
-// keeps it in /etc/mono/registry) and creates the database files that are missing.
+// keeps it in /etc/mono/registry) and creates the database files that are missing. Databases restored since
+// (attached by the VSS writer) are kept in SqlServerStandIn.restored.xml beside it until the next install.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,9 +24,66 @@ namespace SqlServerStandIn
             get { return Path.Combine(Path.GetDirectoryName(new Uri(typeof(SqlInstances).Assembly.CodeBase).LocalPath), "SqlServerStandIn.xml"); }
         }
 
+        public static string RestoredFile
+        {
+            get { return Path.Combine(Path.GetDirectoryName(DataFile), "SqlServerStandIn.restored.xml"); }
+        }
+
         internal static IEnumerable<XElement> Instances()
         {
-            return XElement.Load(DataFile).Elements("Instance");
+            XElement data = XElement.Load(DataFile);
+            foreach (XElement restored in File.Exists(RestoredFile) ? XElement.Load(RestoredFile).Elements("Instance") : new XElement[0])
+            {
+                XElement instance = data.Elements("Instance").FirstOrDefault(i => (string)i.Attribute("Name") == (string)restored.Attribute("Name"));
+                foreach (XElement database in instance == null ? new XElement[0] : restored.Elements("Database"))
+                {
+                    XElement same = instance.Elements("Database").FirstOrDefault(d => string.Equals((string)d.Attribute("Name"), (string)database.Attribute("Name"), StringComparison.OrdinalIgnoreCase));
+                    if (same != null)
+                        same.ReplaceWith(database);
+                    else
+                        instance.Add(database);
+                }
+            }
+            return data.Elements("Instance");
+        }
+
+        /// <summary>
+        /// Attaches a database of an instance restored from its backup: under a new name (or its own),
+        /// each file moved where a new target (path, filespec, alternatepath) names, its Status Restoring
+        /// or Normal (recovered).
+        /// </summary>
+        internal static void Attach(string serverName, string name, string newName, bool restoring, List<XElement> newTargets)
+        {
+            XElement instance = Find(serverName);
+            XElement database = instance == null ? null : instance.Elements("Database").FirstOrDefault(d => string.Equals((string)d.Attribute("Name"), name, StringComparison.OrdinalIgnoreCase));
+            if (database == null)
+                return;
+            database = new XElement(database);
+            database.SetAttributeValue("Name", newName ?? name);
+            database.SetAttributeValue("Status", restoring ? "Restoring" : "Normal");
+            foreach (XAttribute file in database.Descendants().Attributes("FileName"))
+            {
+                int split = file.Value.LastIndexOf('\\');
+                XElement target = newTargets.FirstOrDefault(t => string.Equals((string)t.Attribute("path"), file.Value.Substring(0, split), StringComparison.OrdinalIgnoreCase)
+                    && ((string)t.Attribute("filespec") == "*" || string.Equals((string)t.Attribute("filespec"), file.Value.Substring(split + 1), StringComparison.OrdinalIgnoreCase)));
+                if (target != null)
+                    file.Value = ((string)target.Attribute("alternatepath")).TrimEnd('\\') + file.Value.Substring(split);
+            }
+            foreach (XAttribute folder in database.Descendants().Attributes("RootPath"))
+            {
+                XElement target = newTargets.FirstOrDefault(t => string.Equals((string)t.Attribute("path"), folder.Value, StringComparison.OrdinalIgnoreCase));
+                if (target != null)
+                    folder.Value = (string)target.Attribute("alternatepath");
+            }
+
+            XElement restored = File.Exists(RestoredFile) ? XElement.Load(RestoredFile) : new XElement("SqlServer");
+            string instanceName = (string)instance.Attribute("Name");
+            XElement restoredInstance = restored.Elements("Instance").FirstOrDefault(i => (string)i.Attribute("Name") == instanceName);
+            if (restoredInstance == null)
+                restored.Add(restoredInstance = new XElement("Instance", new XAttribute("Name", instanceName)));
+            restoredInstance.Elements("Database").Where(d => string.Equals((string)d.Attribute("Name"), newName ?? name, StringComparison.OrdinalIgnoreCase)).Remove();
+            restoredInstance.Add(database);
+            restored.Save(RestoredFile);
         }
 
         /// <summary>
@@ -66,6 +124,7 @@ namespace SqlServerStandIn
         /// </summary>
         public static void Register()
         {
+            File.Delete(RestoredFile);
             List<XElement> instances = Instances().ToList();
             using (RegistryKey sqlKey = Registry.LocalMachine.CreateSubKey(SqlServerKey))
             {

@@ -2,9 +2,11 @@
 // database component per database but tempdb, under the logical path of its server, with a descriptor
 // for each data file, log file and full-text catalog on the volume that holds it) is registered with
 // the VSS stand-in (WindowsVssStandIn.WriterSource, found by name) when a program first reaches an
-// instance through SMO, as the writer runs while SQL Server does.
+// instance through SMO, as the writer runs while SQL Server does. At PostRestore it attaches each database
+// restored (SqlInstances.Attach).
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using ReplayManagerCommon.Utils;
 
@@ -112,7 +114,24 @@ namespace SqlServerStandIn
                     writerSource.GetMethod("Unregister").Invoke(null, new object[] { registeredWriterDocument });
                 registeredWriterDocument = document;
                 writerSource.GetMethod("Register").Invoke(null, new object[] { registeredWriterDocument });
+                writerSource.GetMethod("OnRestore").Invoke(null, new object[] { WriterId, (Action<string>)Restored });
             }
+        }
+
+        /// <summary>
+        /// PostRestore of a database whose files were all restored: SQL Server attaches them, under the
+        /// new name the requestor gave ("New Component Name"="X") and from the new targets, and recovers
+        /// the database unless more restores are to follow (it then stays restoring).
+        /// </summary>
+        private static void Restored(string restore)
+        {
+            XElement component = XElement.Parse(restore);
+            if ((string)component.Attribute("filerestorestatus") != "VSS_RS_ALL")
+                return;
+            Match newName = Regex.Match((string)component.Attribute("options") ?? "", "\"New Component Name\"=\"(.*?)\"");
+            SqlInstances.Attach((string)component.Attribute("logicalpath"), (string)component.Attribute("name"), newName.Success ? newName.Groups[1].Value : null,
+                (bool?)component.Attribute("additionalrestores") ?? false, component.Elements("newtarget").ToList());
+            Publish();
         }
     }
 }

@@ -3,8 +3,11 @@
 // presents them to it (and leaving again), mount points of exposed snapshot volumes, and the kernel32 volume
 // name lookups. The machine's disks and volumes are those of the Windows storage stand-in
 // (WindowsStorageStandIn.xml); arriving disks are added there, with the inquiry data the array gives for them.
+// A volume's files lie in the folder its first mount point names beside that file (E:\ is <out>/E:); a snapshot
+// volume's files lie in <out>/WindowsVssStandIn.volumes/{snapshot id}, and that folder is its device name.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -19,7 +22,7 @@ namespace WindowsVssStandIn
 {
     public static class Vds
     {
-        private static readonly object sync = new object();
+        internal static readonly object sync = new object();
 
         internal static string DataFile
         {
@@ -117,7 +120,8 @@ namespace WindowsVssStandIn
                     return false;
 
                 XElement original = storage.Elements("Volume").FirstOrDefault(v => Same((string)v.Attribute("DeviceID"), snapshot.OriginalVolumeName));
-                string device = string.Format(@"\\?\Volume{{{0}}}\", Guid.NewGuid());
+                Capture(snapshot);
+                string device = SnapshotFolder(snapshot) + "\\";
                 storage.Add(new XElement("Volume",
                     new XAttribute("DeviceID", device),
                     new XAttribute("Label", original == null ? "" : (string)original.Attribute("Label")),
@@ -131,6 +135,44 @@ namespace WindowsVssStandIn
                 snapshot.SnapshotDeviceObject = device;
                 return true;
             }
+        }
+
+        /// <summary>
+        /// The folder that holds a snapshot volume's files.
+        /// </summary>
+        public static string SnapshotFolder(SnapshotRecord snapshot)
+        {
+            return Path.Combine(Path.GetDirectoryName(DataFile), "WindowsVssStandIn.volumes", snapshot.SnapshotId.ToString("B"));
+        }
+
+        /// <summary>
+        /// The array takes the snapshot: the source volume's files as they are now are copied into the
+        /// snapshot's folder (once; the snapshot keeps them until it is deleted).
+        /// </summary>
+        public static void Capture(SnapshotRecord snapshot)
+        {
+            string folder = SnapshotFolder(snapshot);
+            if (Directory.Exists(folder))
+                return;
+            XElement original = XElement.Load(DataFile).Elements("Volume").FirstOrDefault(v => Same((string)v.Attribute("DeviceID"), snapshot.OriginalVolumeName));
+            string mount = original == null ? "" : ((string)original.Attribute("MountPoints") ?? "").Split('|')[0];
+            string source = Path.Combine(Path.GetDirectoryName(DataFile), Path.Combine(mount.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries)));
+            Directory.CreateDirectory(folder);
+            if (mount.Length == 0 || !Directory.Exists(source))
+                return;
+            foreach (string dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(Path.Combine(folder, dir.Substring(source.Length + 1)));
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                File.Copy(file, Path.Combine(folder, file.Substring(source.Length + 1)));
+        }
+
+        /// <summary>
+        /// The snapshot is deleted: its files go.
+        /// </summary>
+        public static void Discard(SnapshotRecord snapshot)
+        {
+            if (Directory.Exists(SnapshotFolder(snapshot)))
+                Directory.Delete(SnapshotFolder(snapshot), true);
         }
 
         /// <summary>

@@ -2,12 +2,13 @@
 // vssapi.dll's CreateVssBackupComponents returns (IVssBackupComponents and its Ex2-Ex4 forms) with the objects
 // it hands out (IVssAsync, IVssExamineWriterMetadata, IVssEnumObject). It gathers writers, keeps the snapshot
 // set, drives the registered hardware provider through its calls in the order VSS makes them, surfaces,
-// imports, exposes, breaks, masks, resynchronizes and deletes shadow copies, and writes and reads the backup
-// components document.
+// imports, exposes, breaks, masks, resynchronizes and deletes shadow copies, writes and reads the backup
+// components document, and at PostRestore hands each writer what the requestor set for its restored components.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
 using Galnoren.Common.Logging;
 using MsStorLib.VSS;
 using MsStorLib.VSS.Interfaces;
@@ -37,6 +38,8 @@ namespace WindowsVssStandIn
         private bool snapshotSetCreated;
         private bool providerPreparing;
         private readonly List<KeyValuePair<SnapshotRecord, string>> recoverySet = new List<KeyValuePair<SnapshotRecord, string>>();
+        // What the requestor sets for each component selected for restore, handed to its writer at PostRestore.
+        private readonly Dictionary<BackupDocument.Component, XElement> restores = new Dictionary<BackupDocument.Component, XElement>();
 
         #region Initialization and writers
 
@@ -179,27 +182,40 @@ namespace WindowsVssStandIn
 
         public uint SetSelectedForRestore(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, bool bSelectedForRestore)
         {
-            return ComponentExists(writerId, wszLogicalPath, wszComponentName);
+            return bSelectedForRestore ? Restore(writerId, wszLogicalPath, wszComponentName, r => { }) : ComponentExists(writerId, wszLogicalPath, wszComponentName);
         }
 
         public uint SetRestoreOptions(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, string wszRestoreOptions)
         {
-            return ComponentExists(writerId, wszLogicalPath, wszComponentName);
+            return Restore(writerId, wszLogicalPath, wszComponentName, r => r.SetAttributeValue("options", wszRestoreOptions));
         }
 
         public uint SetAdditionalRestores(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, bool bAdditionalRestores)
         {
-            return ComponentExists(writerId, wszLogicalPath, wszComponentName);
+            return Restore(writerId, wszLogicalPath, wszComponentName, r => r.SetAttributeValue("additionalrestores", bAdditionalRestores));
         }
 
         public uint AddNewTarget(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, string wszPath, string wszFileName, bool bRecursive, string wszAlternatePath)
         {
-            return ComponentExists(writerId, wszLogicalPath, wszComponentName);
+            return Restore(writerId, wszLogicalPath, wszComponentName, r => r.Add(new XElement("newtarget", new XAttribute("path", wszPath),
+                new XAttribute("filespec", wszFileName), new XAttribute("recursive", bRecursive), new XAttribute("alternatepath", wszAlternatePath))));
         }
 
         public uint SetFileRestoreStatus(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, VSS_FILE_RESTORE_STATUS status)
         {
-            return ComponentExists(writerId, wszLogicalPath, wszComponentName);
+            return Restore(writerId, wszLogicalPath, wszComponentName, r => r.SetAttributeValue("filerestorestatus", status));
+        }
+
+        private uint Restore(Guid writerId, string logicalPath, string name, Action<XElement> set)
+        {
+            BackupDocument.Component component = FindComponent(writerId, logicalPath, name);
+            if (component == null)
+                return VSS_E_OBJECT_NOT_FOUND;
+            XElement restore;
+            if (!restores.TryGetValue(component, out restore))
+                restores.Add(component, restore = new XElement("component", new XAttribute("logicalpath", component.LogicalPath ?? ""), new XAttribute("name", component.Name)));
+            set(restore);
+            return S_OK;
         }
 
         public uint SaveAsXML(out string pbstrXML)
@@ -232,6 +248,11 @@ namespace WindowsVssStandIn
 
         public uint PostRestore(out IVssAsync ppAsync)
         {
+            if (mode == Mode.Restore)
+            {
+                foreach (KeyValuePair<BackupDocument.Component, XElement> restore in restores)
+                    WriterSource.Restored(restore.Key.WriterId, restore.Value.ToString());
+            }
             ppAsync = new VssAsync(mode == Mode.Restore ? VSS_S_ASYNC_FINISHED : VSS_E_BAD_STATE);
             return S_OK;
         }
@@ -336,6 +357,7 @@ namespace WindowsVssStandIn
                 s.DestinationLuns = destinations.ToList();
                 s.SnapshotsCount = document.Snapshots.Count;
                 s.CreationTimestamp = created;
+                Vds.Capture(s);
                 s.Attributes = (context & 0xFFFF) | (int)VSS_VOLUME_SNAPSHOT_ATTRIBUTES.VSS_VOLSNAP_ATTR_HARDWARE_ASSISTED;
             }
             if (!transportable)
@@ -456,6 +478,7 @@ namespace WindowsVssStandIn
                 }
                 if (s.ArrivedDisks.Count > 0)
                     Vds.Depart(s);
+                Vds.Discard(s);
                 SnapshotStore.Update(db => db.RemoveAll(r => r.SnapshotId == s.SnapshotId));
                 deleted++;
             }

@@ -45,6 +45,27 @@ namespace WindowsVssStandIn
                 registered.Remove(writerMetadataDocument);
         }
 
+        private static readonly Dictionary<Guid, Action<string>> restoreHandlers = new Dictionary<Guid, Action<string>>();
+
+        /// <summary>
+        /// A writer's PostRestore handler: it is given each of its components restored, with what the
+        /// requestor set for it (a "component" element: options, additionalrestores, filerestorestatus, newtarget).
+        /// </summary>
+        public static void OnRestore(Guid writerId, Action<string> handler)
+        {
+            lock (restoreHandlers)
+                restoreHandlers[writerId] = handler;
+        }
+
+        internal static void Restored(Guid writerId, string component)
+        {
+            Action<string> handler;
+            lock (restoreHandlers)
+                restoreHandlers.TryGetValue(writerId, out handler);
+            if (handler != null)
+                handler(component);
+        }
+
         public static List<Writer> Writers()
         {
             List<string> documents;

@@ -44,7 +44,7 @@ namespace ReplayManagerPSSnapin.Tests
 
         static void NoErrors(List<ErrorRecord> errors)
         {
-            Assert.Equal("", string.Join("\n", errors.Select(e => e.FullyQualifiedErrorId + ": " + e.Exception.Message)));
+            Assert.True(errors.Count == 0, string.Join("\n", errors.Select(e => e.FullyQualifiedErrorId + ": " + e.Exception.Message)));
         }
 
         [Fact]
@@ -95,6 +95,131 @@ namespace ReplayManagerPSSnapin.Tests
 
             NoErrors(errors);
             Assert.Equal(new object[] { "Active", "Suspended", "Active", false }, output);
+        }
+
+        /// <summary>
+        /// The array stand-in as the Storage Center of WindowsStorageStandIn.xml (serial 25809, volumes 26 and 27),
+        /// the machine's disks as installed and no shadow copies yet. Each test gives its own address: the service
+        /// keeps its session with an array host, which a new stand-in on that address would not know.
+        /// </summary>
+        StorageArrayStandIn.ArrayServer SeededArray(string arrayHost, out string addArray)
+        {
+            File.Copy(Path.Combine(service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
+            File.Delete(Path.Combine(service.OutDir, "WindowsVssStandIn.snapshots.xml"));
+            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
+            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
+            foreach (var volume in new[] { "<Index>26</Index><Name>Exchange DB</Name>", "<Index>27</Index><Name>Exchange Logs</Name>" })
+            {
+                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object>" + volume + "<ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
+                string index = Regex.Match(volume, "<Index>(.*?)</Index>").Groups[1].Value;
+                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID></object></cmd></xml>");
+            }
+            // A Storage Center 25809 another run left in the service's settings is removed first.
+            addArray = "Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null; " +
+                "Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName SC25809 | Out-Null; ";
+            var server = new StorageArrayStandIn.ArrayServer(array, StorageArrayStandIn.Certificate.MakeSelfSigned(arrayHost), arrayHost, 443);
+            server.Start();
+            return server;
+        }
+
+        /// <summary> Script lines: a new backup set of E:\ (a leftover of that name removed first) as $set, run once, its restore point as $rp. </summary>
+        static string BackedUpSet(string name, string snapshotType)
+        {
+            return "Get-RMBackupSet" + Volumes + " -BackupSet " + name + " | % { Remove-RMBackupSet" + Volumes + " -BackupSetID $_.BackupSetID -Confirm:$false } | Out-Null; " +
+                "$set = New-RMBackupSet" + Volumes + " -Name " + name + " -Components 'E:\\' -SnapshotType " + snapshotType + "; " +
+                "(Submit-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
+                "$rp = Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID; ";
+        }
+
+        const string RemoveSetAndArray = "Remove-RMBackupSet" + Volumes + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null";
+
+        [Fact]
+        public void RestorePoint_Submit_Get_Set_Mount_Unmount_Report_Remove()
+        {
+            string addArray;
+            using (SeededArray("127.0.0.33", out addArray))
+            {
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray + BackedUpSet("rm-ps-points", "Non-Transportable") +
+                    "Set-RMRestorePoint" + Volumes + " $rp.SnapshotSetID -Keep -Notes 'before the upgrade' | % { $_.Keep; $_.Notes }; " +
+                    "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
+                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Keep -Confirm:$false).SnapshotDetails[0].ExposedAccessPath; " +
+                    "Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Keep -Confirm:$false | % { $_.SnapshotDetails[0].ExposedAccessPath; $_.Keep }; " +
+                    "(Get-RMRestorePointReport -Computer " + Host + " -RMRestorePoint $rp).Contains('VSS Backup Completed'); " +
+                    "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; @(Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID).Count; " +
+                    RemoveSetAndArray, out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { true, true, "before the upgrade", "X:\\", "", true, true, true, 0 }, output);
+            }
+        }
+
+        [Fact]
+        public void RestorePoint_Import_Mask_Transportable()
+        {
+            string addArray;
+            using (SeededArray("127.0.0.34", out addArray))
+            {
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray + BackedUpSet("rm-ps-import", "Transportable") +
+                    "(Import-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false).SnapshotSetID -eq $rp.SnapshotSetID; " +
+                    "(Mask-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp).SnapshotSetID -eq $rp.SnapshotSetID; " +
+                    "Mask-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp; " + RemoveSetAndArray, out errors);
+
+                // Once masked, the restore point is no longer imported.
+                Assert.StartsWith("NotImported,", Assert.Single(errors).FullyQualifiedErrorId);
+                Assert.Equal(new object[] { true, true, true }, output);
+            }
+        }
+
+        [Fact]
+        public void RestorePoint_Resync_MoveAndRestoreRefused()
+        {
+            string addArray;
+            using (SeededArray("127.0.0.35", out addArray))
+            {
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray + BackedUpSet("rm-ps-resync", "Transportable") +
+                    "Move-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -TargetComputer " + Host + " -Confirm:$false; " +
+                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; " +
+                    "(Resync-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false -WarningAction SilentlyContinue).SnapshotSetID -eq $rp.SnapshotSetID; " +
+                    RemoveSetAndArray, out errors);
+
+                // A move to the server that holds the snapshot set is refused (here already by the transport check: the
+                // service on Mono names its host OS "Unix ..."); Volumes restore points are mounted, not restored.
+                Assert.Equal(new[] { "MoveFailed", "RestoreNotSupported" }, errors.Select(e => e.FullyQualifiedErrorId.Split(',')[0]));
+                Assert.Equal(new object[] { true, false, true }, output);
+            }
+        }
+
+        [Fact]
+        public void RestorePoint_Restore_HyperV()
+        {
+            // WEB01's files as HyperVStandIn.xml lists them, on E:\ (a folder under out/).
+            string disk = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Hard Disks", "WEB01.vhdx");
+            string config = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(disk));
+            Directory.CreateDirectory(Path.GetDirectoryName(config));
+            File.WriteAllText(config, "<configuration />");
+            File.WriteAllText(disk, "WEB01 disk at backup");
+            string addArray;
+            using (SeededArray("127.0.0.36", out addArray))
+            {
+                const string HyperV = " -Computer " + Host + " -ExtensionType HyperV";
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray +
+                    "Get-RMBackupSet" + HyperV + " -BackupSet rm-ps-restore | % { Remove-RMBackupSet" + HyperV + " -BackupSetID $_.BackupSetID -Confirm:$false } | Out-Null; " +
+                    "$set = New-RMBackupSet" + HyperV + " -Name rm-ps-restore -Components web01 -SnapshotType Non-Transportable; " +
+                    "(Submit-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
+                    "$rp = Get-RMRestorePoint" + HyperV + " -BackupSetID $set.BackupSetID; " +
+                    "Set-Content -LiteralPath '" + disk + "' 'WEB01 disk changed after the backup' -NoNewline; " +
+                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; " +
+                    "Remove-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { true, true }, output);
+                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
@@ -30,8 +31,17 @@ namespace ReplayManagerRequestor.Tests
 
             Array = new SeededArray();
             Service = new RunningService();
-            ReplayManagerService.Authenticate(Host, Service.UserName, Service.Password);
-            Assert.True(RMStorageCenter.Create(Host, SeededArray.Host, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
+            try
+            {
+                ReplayManagerService.Authenticate(Host, Service.UserName, Service.Password);
+                RMStorageCenter.Get(Host, SeededArray.Serial)?.Delete(Host); // left by another run
+                Assert.True(RMStorageCenter.Create(Host, SeededArray.Host, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
@@ -176,6 +186,65 @@ namespace ReplayManagerRequestor.Tests
             List<RMRestorePoint> kept = RMRestorePoint.GetBulk(Host, Volumes).Where(rp => rp.BackupSetID == set.BackupSetID).ToList();
             Assert.Equal(second.SnapshotSetID, Assert.Single(kept).SnapshotSetID);
             Assert.Equal(replays, machine.Array.Replays(26));
+        }
+
+        [Fact]
+        public void Resync_Transportable_AttachesTheReplayToTheVolume()
+        {
+            RMRestorePoint restorePoint = RunNow(NewSet("rm-016-resync", true));
+
+            Assert.True(restorePoint.Resync(Host), ReplayManagerObject.ErrorMessage);
+
+            string replay = Regex.Match(machine.Array.Command("NAME_GETBULK", "PITC", null, ""), "<PITC>\\s*<History>26</History>\\s*<Index>(\\d+)</Index>(?:(?!</PITC>)[\\s\\S])*?<AppIdStr>" + restorePoint.SnapshotSetID.ToString("N")).Groups[1].Value;
+            Assert.NotEqual("", replay);
+            Assert.Contains("<AttachedPitcIndex>" + replay + "</AttachedPitcIndex>", machine.Array.Command("NAME_GET", "VOLUME", null, "<Index>26</Index>"));
+        }
+
+        [Fact]
+        public void RemoveEntry_ForMove_DropsTheRecordAndKeepsTheReplay()
+        {
+            RMRestorePoint restorePoint = RunNow(NewSet("rm-016-entry", true));
+            int replays = machine.Array.Replays(26);
+
+            Assert.True(restorePoint.RemoveEntry(Host, true), ReplayManagerObject.ErrorMessage);
+
+            Assert.DoesNotContain(RMRestorePoint.GetBulk(Host, Volumes), rp => rp.SnapshotSetID == restorePoint.SnapshotSetID);
+            Assert.Equal(replays, machine.Array.Replays(26));
+        }
+
+        [Fact]
+        public void Schedule_RunsTheBackupAtItsTime()
+        {
+            RMBackupSet set = NewSet("rm-016-scheduled", false);
+            DateTime at = DateTime.Now.AddSeconds(20);
+            Assert.True(set.SetSchedule(Host, false, false, false, false, 0, 0, 0, 1, RMBackupSet.ConvertDateTimeToStartDate(at), at.ToString("HH:mm:ss"), null, TimeSpan.Zero, 1, 0), ReplayManagerObject.ErrorMessage);
+
+            RMRestorePoint made = null;
+            while (made == null && DateTime.Now < at.AddSeconds(90))
+            {
+                System.Threading.Thread.Sleep(2000);
+                made = RMRestorePoint.GetBulk(Host, Volumes).FirstOrDefault(rp => rp.BackupSetID == set.BackupSetID && rp.BackupState == BackupState.Successful);
+            }
+
+            Assert.True(made != null, "no restore point by " + at.AddSeconds(90));
+            Assert.True(DateTime.Now >= at, "made before its time");
+            Assert.Equal("E:\\", Assert.Single(made.Snapshots).OriginalMountPoint);
+        }
+
+        [Fact]
+        public void CreateCopy_ToTheServiceByName_MovesThePointIntoTheTargetSet()
+        {
+            RMRestorePoint restorePoint = RunNow(NewSet("rm-016-copy-from", true));
+            RMBackupSet target = NewSet("rm-016-copy-to", true);
+            ReplayManagerService.Authenticate("localhost", machine.Service.UserName, machine.Service.Password);
+
+            RMRestorePoint copy = RMRestorePoint.CreateCopy(Host, "localhost", Volumes, restorePoint, target.BackupSetID);
+
+            Assert.True(copy != null, ReplayManagerObject.ErrorMessage);
+            RMRestorePoint moved = RMRestorePoint.Get(Host, Volumes, restorePoint.SnapshotSetID);
+            Assert.Equal(target.BackupSetID, moved.BackupSetID);
+            Assert.Equal(restorePoint.Snapshots.Single().SnapshotID, moved.Snapshots.Single().SnapshotID);
+            Assert.Contains("VSS Backup Completed", moved.GetReportText(Host));
         }
 }
 }

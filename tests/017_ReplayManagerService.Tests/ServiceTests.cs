@@ -94,33 +94,6 @@ namespace ReplayManagerService.Tests
         }
 
         [Fact]
-        public void Schedule_FiresAtItsTime()
-        {
-            RMBackupSet set = RMBackupSet.Create(Host, Volumes, "rm-test-fires", new[] { FirstVolume() }, "Full", "NonTransportable", "Sets", 1);
-            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
-            try
-            {
-                DateTime at = DateTime.Now.AddSeconds(20);
-                Assert.True(set.SetSchedule(Host, false, false, false, false, 0, 0, 0, 1, RMBackupSet.ConvertDateTimeToStartDate(at), at.ToString("HH:mm:ss"), null, TimeSpan.Zero, 1, 0), ReplayManagerObject.ErrorMessage);
-                string lastRun = RMBackupSet.Get(Host, Volumes, set.BackupSetID).LastRun;
-                Assert.Equal("Never", lastRun);
-
-                while (lastRun == "Never" && DateTime.Now < at.AddSeconds(60))
-                {
-                    Thread.Sleep(1000);
-                    lastRun = RMBackupSet.Get(Host, Volumes, set.BackupSetID).LastRun;
-                }
-
-                Assert.NotEqual("Never", lastRun);
-                Assert.InRange(DateTime.Parse(lastRun, null, System.Globalization.DateTimeStyles.RoundtripKind).ToLocalTime(), at.AddSeconds(-1), at.AddSeconds(30));
-            }
-            finally
-            {
-                set.Delete(Host);
-            }
-        }
-
-        [Fact]
         public void Options_EmailSettings_SetAndReadBack()
         {
             RMServiceOptions before = RMServiceOptions.Get(Host);

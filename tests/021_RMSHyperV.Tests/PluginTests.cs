@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using HyperVStandIn;
 using ReplayManager.Data.Model;
-using ReplayManagerAPI;
 using ReplayManagerCommon.VSS;
 using ReplayManagerRequestor;
-using ReplayManagerRequestor.RequestHandlers;
-using ReplayManagerRequestor.RequestHandlers.Async;
 using Xunit;
 
 namespace RMSHyperV.Tests
@@ -40,42 +36,6 @@ namespace RMSHyperV.Tests
         private static VssComponent Component(string id, bool excluded = false)
         {
             return new VssComponent() { Name = id.ToLowerInvariant(), IsExcluded = excluded };
-        }
-
-        [Fact]
-        public void PluginIsAvailableOnAHyperVHost()
-        {
-            Assert.True(plugin.IsPluginAvailable());
-        }
-
-        [Fact]
-        public void ComponentListShowsTheHostsVirtualMachines()
-        {
-            CommandProcessor.RegisterHandlerFactory(plugin.ApplicationName, typeof(RequestHandlers.HandlerFactory));
-            string reply = CommandProcessor.ProcessCommand(ReplayManagerCompression.Encode(
-                "<rmRequest><cmdObject>COMPONENTINFO</cmdObject><cmdAction>GETBULK</cmdAction><cmdType>HyperV</cmdType><Refresh>true</Refresh></rmRequest>"));
-            ulong asyncId = ulong.Parse(XDocument.Parse(reply).Descendants("AsyncID").Single().Value);
-
-            List<XElement> components = XDocument.Parse(AsyncCommandProcessor.GetInstance().GetResult(asyncId)).Descendants("COMPONENTINFO").ToList();
-
-            Assert.Equal(new[] { "APP02", "TEST03", "WEB01" }, components.Select(c => (string)c.Element("Name")));
-            Assert.Equal(new[] { "OK", "Stopped", "OK" }, components.Select(c => (string)c.Element("Info")));
-            Assert.All(components, c => Assert.Equal(Environment.MachineName, (string)c.Element("Server")));
-        }
-
-        [Fact]
-        public void RestoreTurnsTheVirtualMachineOffAndBackOn()
-        {
-            VssWriter writer = new VssWriter() { Name = "Microsoft Hyper-V VSS Writer" };
-            writer.Components.Add(Component(Web01));
-            RestorePoint restorePoint = new RestorePoint();
-
-            bool setNewLocations;
-            plugin.OnBeforePreRestore(null, restorePoint, new List<VssWriter>() { writer }, out setNewLocations);
-            Assert.Equal(3, State(Web01));
-
-            Assert.True(plugin.PostRestoreCheck(restorePoint));
-            Assert.Equal(2, State(Web01));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -38,6 +39,8 @@ namespace RMSHyperV.Tests
             Service = new RunningService();
             File.Copy(Path.Combine(Service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(Service.OutDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(Service.OutDir, "WindowsVssStandIn.snapshots.xml"));
+            if (Directory.Exists(Path.Combine(Service.OutDir, "WindowsVssStandIn.volumes")))
+                Directory.Delete(Path.Combine(Service.OutDir, "WindowsVssStandIn.volumes"), true); // the snapshots' files
             ReplayManagerAPI.ReplayManagerService.Authenticate(RunningService.Host, Service.UserName, Service.Password);
             RMStorageCenter.Get(RunningService.Host, Serial)?.Delete(RunningService.Host); // left by a run that did not end
             Assert.True(RMStorageCenter.Create(RunningService.Host, ArrayHost, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
@@ -129,6 +132,51 @@ namespace RMSHyperV.Tests
                 // WEB01's files lie on E:\, so its snapshot is the one taken.
                 Assert.Equal("E:\\", Assert.Single(restorePoint.Snapshots).OriginalMountPoint);
                 Assert.Contains("1cb58662-10b5-4a9a-9824-189e253eb158", restorePoint.GetBackupComponentDoc(Host).ToLowerInvariant());
+            }
+            finally
+            {
+                set.Delete(Host);
+            }
+        }
+
+        [Fact]
+        public void RestoreTurnsTheMachineOffPutsItsFilesBackAndTurnsItOn()
+        {
+            // WEB01's files (HyperVStandIn.xml) on E:\, which is out/E: for the service.
+            string folder = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01");
+            string disk = Path.Combine(folder, "Virtual Hard Disks", "WEB01.vhdx");
+            Directory.CreateDirectory(Path.Combine(folder, "Virtual Machines"));
+            Directory.CreateDirectory(Path.GetDirectoryName(disk));
+            File.WriteAllText(Path.Combine(folder, "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml"), "<configuration />");
+            File.WriteAllText(disk, "WEB01 disk at backup");
+            foreach (RMBackupSet leftover in RMBackupSet.GetBulk(Host, "HyperV").Where(s => s.BackupSubject == "rm-test-restore"))
+                leftover.Delete(Host);
+            RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-restore", new[] { "web01" }, "Full", "NonTransportable", "Sets", 1);
+            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
+            try
+            {
+                RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, set.SubmitBegin(Host));
+                Assert.True(restorePoint != null, ReplayManagerObject.ErrorMessage);
+                restorePoint = RMRestorePoint.Get(Host, "HyperV", restorePoint.SnapshotSetID);
+                File.WriteAllText(disk, "WEB01 disk changed after the backup");
+                long logStart = new FileInfo(service.LogFile).Length;
+
+                Assert.True(restorePoint.Restore(Host, new List<string>(), false, null), ReplayManagerObject.ErrorMessage + restorePoint.GetReportText(Host));
+
+                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                string log = "";
+                for (int i = 0; i < 20 && !log.Contains("VM [WEB01] turned on"); i++) // the log is written every 2 s
+                {
+                    System.Threading.Thread.Sleep(500);
+                    using (FileStream stream = new FileStream(service.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        stream.Seek(logStart, SeekOrigin.Begin);
+                        log = new StreamReader(stream).ReadToEnd();
+                    }
+                }
+                int off = log.IndexOf("VM [WEB01] turned off successfully.");
+                Assert.True(off >= 0 && log.IndexOf("VM [WEB01] turned on successfully.") > off, log);
+                Assert.Equal("OK", RMComponentInfo.GetBulk(Host, "HyperV", true).Single(c => c.Name == "WEB01").Info);
             }
             finally
             {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
@@ -91,10 +92,12 @@ namespace RMSSqlServer.Tests
     {
         const string Host = RunningService.Host;
         const string Extension = "SqlServer";
+        private readonly string OutDir;
 
         public ServiceTests(SqlServerAndService fixture)
         {
             ReplayManagerAPI.ReplayManagerService.Authenticate(Host, fixture.Service.UserName, fixture.Service.Password);
+            OutDir = fixture.Service.OutDir;
         }
 
         [Fact]
@@ -109,12 +112,15 @@ namespace RMSSqlServer.Tests
         {
             List<RMComponentInfo> components = RMComponentInfo.GetBulk(Host, Extension, true);
             Assert.NotNull(components);
-            Assert.Equal(new[] { "master", "model", "msdb", "Sales", "Inventory" }, components.Select(c => c.Name));
+            // A database restored under a new name (Restore_UnderNewNameAndPath) follows them.
+            Assert.Equal(new[] { "master", "model", "msdb", "Sales", "Inventory" }, components.Select(c => c.Name).Take(5));
             Assert.All(components, c => Assert.Equal(Environment.MachineName, c.Server));
         }
 
         private static RMRestorePoint Backup(string name, params string[] databases)
         {
+            foreach (RMBackupSet leftover in RMBackupSet.GetBulk(Host, Extension).Where(s => s.BackupSubject == name))
+                leftover.Delete(Host);
             RMBackupSet backupSet = RMBackupSet.Create(Host, Extension, name, databases, "Full", "Transportable", "Sets", 5);
             Assert.True(backupSet != null, ReplayManagerObject.ErrorMessage);
             RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, backupSet.SubmitBegin(Host));
@@ -127,6 +133,47 @@ namespace RMSSqlServer.Tests
         {
             RMRestorePoint restorePoint = Backup("Sales and Inventory", "Sales", "Inventory");
             Assert.Equal(new[] { "Inventory", "Sales" }, restorePoint.Components.OrderBy(c => c));
+        }
+
+        /// <summary> Sales restored as another database, its files (F:\SQLData, F:\SQLLogs) moved to one folder. </summary>
+        private static Dictionary<string, DatabaseRestoreInfo> RestoreSalesAs(string newName, string folder)
+        {
+            var info = new DatabaseRestoreInfo { RestoreName = newName };
+            info.RestorePaths.Add(@"F:\SQLData", folder);
+            info.RestorePaths.Add(@"F:\SQLLogs", folder);
+            return new Dictionary<string, DatabaseRestoreInfo> { { @"\" + Environment.MachineName + @"\Sales", info } };
+        }
+
+        [Fact]
+        public void Restore_UnderNewNameAndPath()
+        {
+            string copied = Path.Combine(OutDir, "F:", "SQLCopy");
+            if (Directory.Exists(copied))
+                Directory.Delete(copied, true);
+            RMRestorePoint restorePoint = Backup("Sales to copy", "Sales");
+            Assert.True(restorePoint.Restore(Host, new List<string>(), false, RestoreSalesAs("Sales_copy", @"F:\SQLCopy")), ReplayManagerObject.ErrorMessage);
+            Assert.Equal(File.ReadAllText(Path.Combine(OutDir, "F:", "SQLData", "Sales.mdf")), File.ReadAllText(Path.Combine(copied, "Sales.mdf")));
+            Assert.True(File.Exists(Path.Combine(copied, "Sales_log.ldf")));
+            // SQL Server attached it: the component list shows the new database.
+            Assert.Contains(RMComponentInfo.GetBulk(Host, Extension, true), c => c.Name == "Sales_copy");
+        }
+
+        [Fact]
+        public void Restore_RefusesNameOfExistingDatabase()
+        {
+            RMRestorePoint restorePoint = Backup("Sales to Inventory", "Sales");
+            Assert.False(restorePoint.Restore(Host, new List<string>(), false, RestoreSalesAs("inventory", @"F:\SQLCopy2")));
+            Assert.Contains("The new name for database Sales is the name of an existing database.", restorePoint.GetReportText(Host));
+        }
+
+        [Fact]
+        public void Restore_WithNoRecovery()
+        {
+            RMRestorePoint restorePoint = Backup("Inventory no recovery", "Inventory");
+            Assert.True(restorePoint.Restore(Host, new List<string>(), true, null), ReplayManagerObject.ErrorMessage);
+            // SQL Server left it restoring (as the SQL Server stand-in records it).
+            XElement inventory = XElement.Load(Path.Combine(OutDir, "SqlServerStandIn.restored.xml")).Descendants("Database").Single(d => (string)d.Attribute("Name") == "Inventory");
+            Assert.Equal("Restoring", (string)inventory.Attribute("Status"));
         }
 
         [Fact]

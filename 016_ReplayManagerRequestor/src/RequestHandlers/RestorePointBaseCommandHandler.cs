@@ -274,7 +274,7 @@ namespace ReplayManagerRequestor.RequestHandlers
                 // if the restore point is to be in a different backup set, then this
                 // must be a move.  The existing restore point should be eliminated.
                 if (existingRestorePoint.Deleted || existingRestorePoint.BackupSetID != restorePoint.BackupSetID)
-                    restorePoint.HardDelete();
+                    existingRestorePoint.HardDelete();
             }
 
             // save it

@@ -35,7 +35,7 @@ namespace ReplayManagerService.RequestHandlers
 
     public enum VolumeInfoCommandEnum { GETBULK }
 
-    public enum VerificationSettingCommandEnum { GET, SETVERIFYSERVER, TESTVERIFYSERVER }
+    public enum VerificationSettingCommandEnum { GET, SET, SETVERIFYSERVER, TESTVERIFYSERVER }
 
     public enum ServiceHostCommandEnum { CHECKPROVCONFIG, GETDRIVELETTERS, CREATEPATH, GETPATHINFO, ISVALIDMOUNTPATH }
 

@@ -29,6 +29,8 @@ namespace ReplayManagerService.RequestHandlers
             {
                 case VerificationSettingCommandEnum.GET:
                     return GetSettings();
+                case VerificationSettingCommandEnum.SET:
+                    return SetSettings();
                 case VerificationSettingCommandEnum.SETVERIFYSERVER:
                     return SetVerifyServer();
                 case VerificationSettingCommandEnum.TESTVERIFYSERVER:
@@ -45,7 +47,7 @@ namespace ReplayManagerService.RequestHandlers
             XmlUtil.AddXmlNode(sb, "LowMapLUN", XmlConfig.GetVerifyServerLowMapLUN(1));
             XmlUtil.AddXmlNode(sb, "HighMapLUN", XmlConfig.GetVerifyServerHighMapLUN(254));
             XmlUtil.AddXmlNode(sb, "VerificationHost", XmlConfig.GetVerifyServerHost());
-            XmlUtil.AddXmlNode(sb, "Port", XmlConfig.GetVerifyServerPort());
+            XmlUtil.AddXmlNode(sb, "Port", XmlConfig.GetVerifyServerPort(29176));
             sb.AppendFormat("<{0}>", MAPPINGS);
             foreach (SystemInfo system in XmlConfig.EnumerateSystems())
             {
@@ -54,6 +56,24 @@ namespace ReplayManagerService.RequestHandlers
             sb.AppendFormat("</{0}>", MAPPINGS);
             sb.AppendFormat("</{0}>", "VERIFICATIONSETTINGS");
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// Stores the verification server values sent (LUN range, host, port).
+        /// </summary>
+        private string SetSettings()
+        {
+            Dictionary<string, string> args = GetArguments();
+            if (args.ContainsKey("LowMapLUN"))
+                XmlConfig.SetVerifyServerLowMapLUN(int.Parse(args["LowMapLUN"]));
+            if (args.ContainsKey("HighMapLUN"))
+                XmlConfig.SetVerifyServerHighMapLUN(int.Parse(args["HighMapLUN"]));
+            if (args.ContainsKey("VerificationHost"))
+                XmlConfig.SetVerifyServerHost(args["VerificationHost"]);
+            if (args.ContainsKey("Port"))
+                XmlConfig.SetVerifyServerPort(int.Parse(args["Port"]));
+            XmlConfig.Save();
+            return GetSettings();
         }
 
         private static void FormatMapping(StringBuilder sb, SystemInfo system)
