@@ -4,6 +4,7 @@
 // answers with the ESE codes the callers know (0 = success).
 using System;
 using System.IO;
+using System.Linq;
 
 namespace ReplayManagerVerifyUtil
 {
@@ -18,6 +19,8 @@ namespace ReplayManagerVerifyUtil
         {
             if (pDbListArray == null || string.IsNullOrEmpty(pLogPath) || string.IsNullOrEmpty(pBaseName))
                 return errInvalidParameter;
+            pLogPath = OnDisk(pLogPath);
+            pDbListArray = Array.ConvertAll(pDbListArray, db => string.IsNullOrEmpty(db) ? db : OnDisk(db));
 
             if (!Directory.Exists(pLogPath) || Directory.GetFiles(pLogPath, pBaseName + "*.log").Length == 0)
                 return errRequiredLogFilesMissing;
@@ -38,6 +41,22 @@ namespace ReplayManagerVerifyUtil
             }
 
             return errSuccess;
+        }
+
+        /// <summary>
+        /// ESE opens files as NTFS finds them, whatever the case of the name (the verification service
+        /// passes paths upper-cased); here each part of the path is looked up ignoring case.
+        /// </summary>
+        private static string OnDisk(string path)
+        {
+            path = path.Replace('\\', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar);
+            string parent = Path.GetDirectoryName(path);
+            if (File.Exists(path) || Directory.Exists(path) || string.IsNullOrEmpty(parent))
+                return path;
+            parent = OnDisk(parent);
+            string match = Directory.Exists(parent) ? Directory.EnumerateFileSystemEntries(parent)
+                .FirstOrDefault(e => string.Equals(Path.GetFileName(e), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)) : null;
+            return match ?? Path.Combine(parent, Path.GetFileName(path));
         }
 
         public void Dispose()

@@ -108,7 +108,7 @@ namespace WindowsVssStandIn
                         new XAttribute("Number", number),
                         new XAttribute("DeviceID", @"\\.\PHYSICALDRIVE" + number),
                         new XAttribute("Caption", lun.VendorId + " " + lun.ProductId + " SCSI Disk Device"),
-                        new XAttribute("SerialNumber", lun.SerialNumber.Replace("-", "").ToUpperInvariant()),
+                        new XAttribute("SerialNumber", lun.SerialNumber),
                         new XAttribute("Vendor", lun.VendorId ?? ""),
                         new XAttribute("Product", lun.ProductId ?? ""),
                         new XAttribute("Revision", units[0].ProductRev ?? ""),

@@ -18,11 +18,11 @@ namespace ReplayManagerCommon.Tests
             Assert.Same(db, volumes.GetVolumeByMount(@"c:\mounts\db\"));
             Assert.Equal(@"C:\Mounts\DB\|E:\", db.GetJoinedMountPointString());
             DiskInfoClass disk = db.VolumeDisks.Single();
-            Assert.Equal("000064D10000001A", disk.DiskSerialNumber);
+            Assert.Equal("000064d1-0000001a", disk.DiskSerialNumber);
             Assert.Equal("COMPELNT", disk.DiskVendorID);
             Assert.Equal("25809", disk[DiskInfoClass.INFO_SSN]);
             Assert.Equal("Exchange DB", disk[DiskInfoClass.INFO_VOLNAME]);
-            Assert.Same(disk, volumes.GetDiskBySerialNumber("000064d10000001a"));
+            Assert.Same(disk, volumes.GetDiskBySerialNumber("000064D1-0000001A"));
             Assert.Equal(db.VolumeDeviceID, volumes.GetVolumeNameByMount(@"E:\"));
         }
 

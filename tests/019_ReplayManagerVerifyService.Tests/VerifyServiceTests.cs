@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using ReplayManager.Tests.Shared;
+using ReplayManagerAPI.Server;
 using ReplayManagerCommon.Common;
 using ReplayManagerLib.Communication;
 using ReplayManagerVerifyLib;
@@ -21,6 +24,7 @@ namespace ReplayManagerVerifyService.Tests
         public static readonly int Port = XmlConfig.GetVerifyServerPort(29176);
         private readonly Process process;
         public readonly string WorkDir;
+        public readonly string OutDir;
 
         public StartedVerifyService()
         {
@@ -28,6 +32,11 @@ namespace ReplayManagerVerifyService.Tests
             while (dir != null && !File.Exists(Path.Combine(dir, "out", "ReplayManagerVerifyService.exe")))
                 dir = Path.GetDirectoryName(dir);
             Assert.NotNull(dir);
+            OutDir = Path.Combine(dir, "out");
+
+            // Another run's verification service (020's tests start one too) still holds the port.
+            for (int i = 0; i < 240 && PortAnswers(); i++)
+                Thread.Sleep(500);
 
             WorkDir = Path.Combine(Path.GetTempPath(), "rm-verify-" + Path.GetRandomFileName());
             Directory.CreateDirectory(WorkDir);
@@ -64,6 +73,19 @@ namespace ReplayManagerVerifyService.Tests
             }
         }
 
+        private static bool PortAnswers()
+        {
+            try
+            {
+                using (new System.Net.Sockets.TcpClient("127.0.0.1", Port))
+                    return true;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
+            }
+        }
+
         /// <summary>The client side as 020 DbVerification sets it up.</summary>
         public T Call<T>(Func<VerificationService, T> call)
         {
@@ -92,7 +114,11 @@ namespace ReplayManagerVerifyService.Tests
         }
     }
 
-    public class VerifyServiceTests : IClassFixture<StartedVerifyService>
+    [CollectionDefinition("verify")]
+    public class VerifyCollection : ICollectionFixture<StartedVerifyService> { }
+
+    [Collection("verify")]
+    public class VerifyServiceTests
     {
         private readonly StartedVerifyService service;
 
@@ -119,14 +145,167 @@ namespace ReplayManagerVerifyService.Tests
             Assert.Equal(VerificationStatus.Failed, service.Call(svc => svc.SubmitVerificationCheck(null)));
         }
 
-        [Fact(Skip = "Needs the VDS stand-in (issue 10): without VDS the disk utility cannot start and the check answers Failed.")]
-        public void SnapshotWhoseVolumesNeverAppearComesBackAsNotFound()
+        /// <summary>
+        /// A check of a database and its logs on E:\ (disk 1 of WindowsStorageStandIn.xml, partition 1):
+        /// the service finds the disk by its LUN serial through VDS, mounts its volume under its own
+        /// folder, runs the ESE check on the mounted files and removes the mount again.
+        /// </summary>
+        private VerificationStatus CheckDatabaseOnE(string database)
         {
-            var dbs = new List<ExchangeDbInfo> { new ExchangeDbInfo(@"D:\DB\MAIL.EDB", null, @"D:\", "NEVER-ARRIVES-1") };
-            var logs = new ExchangeLogInfo(@"E:\LOGS", "E00", @"E:\", "NEVER-ARRIVES-2");
-            var component = new VerificationComponentInfo(dbs, logs, 0) { ComponentName = "First Storage Group" };
+            const string serial = "000064d1-0000001a";
+            string folder = Path.Combine(service.OutDir, "E:", "rm-019-check");
+            Directory.CreateDirectory(Path.Combine(folder, "Logs"));
+            File.WriteAllText(Path.Combine(folder, "Mail.edb"), database);
+            File.WriteAllText(Path.Combine(folder, "Logs", "E05.log"), "log generation 1");
+            try
+            {
+                var dbs = new List<ExchangeDbInfo> { new ExchangeDbInfo(@"E:\rm-019-check\Mail.edb", null, @"E:\", serial) { Extent = 1 } };
+                var logs = new ExchangeLogInfo(@"E:\rm-019-check\Logs", "E05", @"E:\", serial) { Extent = 1 };
+                var component = new VerificationComponentInfo(dbs, logs, 0) { ComponentName = "rm-019 check" };
 
-            Assert.Equal(VerificationStatus.UnableToVerify, service.Call(svc => svc.SubmitVerificationCheck(component)));
+                VerificationStatus status = service.Call(svc => svc.SubmitVerificationCheck(component));
+
+                Assert.False(Directory.Exists(Path.Combine(service.OutDir, "mounts", serial)), "the mount was not removed");
+                return status;
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void CheckOfADatabaseOnAnArrivedLunMountsItAndAnswersSuccess()
+        {
+            Assert.Equal(VerificationStatus.Success, CheckDatabaseOnE("database pages"));
+        }
+
+        [Fact]
+        public void CheckOfAnEmptyDatabaseAnswersFailed()
+        {
+            Assert.Equal(VerificationStatus.Failed, CheckDatabaseOnE(""));
+        }
+    }
+
+    /// <summary>
+    /// The main service (its turn taken first, so the verification port is not held while
+    /// waiting) and then the verification service.
+    /// </summary>
+    public sealed class BothServices : IDisposable
+    {
+        public readonly RunningService Service = new RunningService();
+        public readonly StartedVerifyService Verify;
+
+        public BothServices()
+        {
+            try
+            {
+                Verify = new StartedVerifyService();
+            }
+            catch
+            {
+                Service.Dispose();
+                throw;
+            }
+        }
+
+        public void Dispose()
+        {
+            Verify.Dispose();
+            Service.Dispose();
+        }
+    }
+
+    [CollectionDefinition("main service")]
+    public class MainServiceCollection : ICollectionFixture<BothServices> { }
+
+    /// <summary>
+    /// The main service's verification settings through the 011 API, with the verification
+    /// service started as README says.
+    /// </summary>
+    [Collection("main service")]
+    public class MainServiceVerificationSettingsTests
+    {
+        const string Host = RunningService.Host;
+
+        public MainServiceVerificationSettingsTests(BothServices services)
+        {
+            ReplayManagerAPI.ReplayManagerService.Authenticate(Host, services.Service.UserName, services.Service.Password);
+        }
+
+        [Fact]
+        public void TestVerifyServerReachesTheStartedServiceAndNotAClosedPort()
+        {
+            string error;
+            Assert.True(RMVerificationSettings.CheckServerAndPort(Host, "127.0.0.1", StartedVerifyService.Port, out error), error);
+
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int closedPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Assert.False(RMVerificationSettings.CheckServerAndPort(Host, "127.0.0.1", closedPort, out error));
+            Assert.Contains(closedPort.ToString(), error);
+        }
+
+        [Fact]
+        public void SetPointsTheServiceAtTheStartedServiceAndGetReadsItBack()
+        {
+            RMVerificationSettings settings = RMVerificationSettings.Get(Host);
+            Assert.True(settings != null, ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+            string oldHost = settings.VerificationHost;
+            try
+            {
+                settings.VerificationHost = "127.0.0.1";
+                settings.Port = StartedVerifyService.Port;
+                Assert.True(settings.ModifyObject(Host), ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+
+                RMVerificationSettings read = RMVerificationSettings.Get(Host);
+                Assert.Equal("127.0.0.1", read.VerificationHost);
+                Assert.Equal(StartedVerifyService.Port, read.Port);
+                string error;
+                Assert.True(RMVerificationSettings.CheckServerAndPort(Host, read.VerificationHost, read.Port, out error), error);
+            }
+            finally
+            {
+                // The port stays: it is the one the verification service listens on.
+                settings.VerificationHost = oldHost;
+                settings.ModifyObject(Host);
+            }
+        }
+
+        [Fact]
+        public void SetVerifyServerMapsAnArraySystemAndGetReadsItBack()
+        {
+            // The array stand-in in this process, on a loopback address of its own.
+            string arrayHost = Environment.GetEnvironmentVariable("RMS_VERIFY_ARRAY_STANDIN_ADDRESS") ?? "127.0.0.19";
+            const uint systemSN = 64319;
+            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", systemSN);
+            using (var server = new StorageArrayStandIn.ArrayServer(array, StorageArrayStandIn.Certificate.MakeSelfSigned(arrayHost), arrayHost, 443))
+            {
+                server.Start();
+                RMStorageCenter leftover = RMStorageCenter.Get(Host, systemSN);
+                if (leftover != null)
+                    leftover.Delete(Host);
+                RMStorageCenter added = RMStorageCenter.Create(Host, arrayHost, "Admin", "mmm", "rm-verify array");
+                Assert.True(added != null, ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+                try
+                {
+                    RMVerificationSettings settings = RMVerificationSettings.Get(Host);
+                    Assert.True(settings != null, ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+                    RMVerificationServerMappings mapping = settings.SetVerificationServer(Host, systemSN, 3, "verify-host");
+                    Assert.True(mapping != null, ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+                    Assert.Equal(3u, mapping.VerifyServerIndex);
+
+                    RMVerificationServerMappings read = RMVerificationSettings.Get(Host).VerifyServerMappings.Single(m => m.SystemSN == systemSN);
+                    Assert.Equal(3u, read.VerifyServerIndex);
+                    Assert.Equal("verify-host", read.VerifyServerName);
+                    Assert.Equal(arrayHost, read.Host);
+                }
+                finally
+                {
+                    Assert.True(added.Delete(Host), ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
+                }
+            }
         }
     }
 }

@@ -93,7 +93,10 @@ namespace MsStorLib.VDS
 
                 // A null or empty host, or the local machine name matched case-insensitively, uses
                 // a local COM activation. Any other host goes through DCOM remote activation.
-                if(string.IsNullOrEmpty(hostName) || (string.Compare(hostName, Environment.MachineName, true) == 0))
+                // Off Windows no ole32 answers: the VDS stand-in, loaded by name, is the loader.
+                if(Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    ptmpObject = Activator.CreateInstance(Type.GetType("WindowsVssStandIn.VdsServiceLoader, WindowsVssStandIn", true));
+                else if(string.IsNullOrEmpty(hostName) || (string.Compare(hostName, Environment.MachineName, true) == 0))
                 {
                     Trace.WriteLine("Attempting to create instance of VdsLoader on localhost.", Utils.GetCurrentMethodName());
                     hr = CoCreateInstance(ref guidLoader, null, CLSCTX_LOCAL_SERVER, ref guidObject, out ptmpObject);

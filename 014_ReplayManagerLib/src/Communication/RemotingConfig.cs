@@ -213,6 +213,8 @@ namespace ReplayManagerLib.Communication
 				channelProps.Add("port", 0);
 				// Mono keeps the connection of each call open: with no limit per server, later calls do not wait for one.
 				channelProps.Add("clientConnectionLimit", int.MaxValue);
+				// Mono's client stops waiting for an answer after 100 s unless a timeout is set; it waits as long as on Windows.
+				channelProps.Add("timeout", int.MaxValue);
 
 				clientChannel =
 					new HttpClientChannel(

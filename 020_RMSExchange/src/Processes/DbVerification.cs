@@ -152,8 +152,6 @@ namespace RMSExchange.Processes
 
           restorePoint.VerificationComplete = System.DateTime.Now;
 
-          // Here Failed maps to ConfigurationError, not VerifyUnsuccessful. Callers that check
-          // for a failed verification must expect that code.
           switch( status )
           {
             case VerificationStatus.Success:
@@ -163,7 +161,7 @@ namespace RMSExchange.Processes
               retVal = BackupResult.VerifyUnableToStart;
               break;
             case VerificationStatus.Failed:
-              retVal = BackupResult.ConfigurationError;
+              retVal = BackupResult.VerifyUnsuccessful;
               break;
             case VerificationStatus.NotVerified:
               retVal = BackupResult.UnableToComplete;
