@@ -185,6 +185,20 @@ namespace ReplayManagerVerifyService.Tests
         {
             Assert.Equal(VerificationStatus.Failed, CheckDatabaseOnE(""));
         }
+
+        /// <summary>
+        /// A snapshot whose LUN never arrives: the service rescans for it 21 times (the code's fixed
+        /// waits, about 13 minutes) and gives up.
+        /// </summary>
+        [Fact]
+        public void CheckOfVolumesThatNeverAppearAnswersUnableToVerify()
+        {
+            const string serial = "000064d1-0000ffff";
+            var dbs = new List<ExchangeDbInfo> { new ExchangeDbInfo(@"G:\Mail.edb", null, @"G:\", serial) { Extent = 1 } };
+            var logs = new ExchangeLogInfo(@"G:\Logs", "E05", @"G:\", serial) { Extent = 1 };
+            var component = new VerificationComponentInfo(dbs, logs, 0) { ComponentName = "rm-019 missing" };
+            Assert.Equal(VerificationStatus.UnableToVerify, service.Call(svc => svc.SubmitVerificationCheck(component)));
+        }
     }
 
     /// <summary>
