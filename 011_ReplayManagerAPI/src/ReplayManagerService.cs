@@ -159,7 +159,7 @@ namespace ReplayManagerAPI
             RMServiceClient client = CreateClient(hostName, HttpClientCredentialType.None, RMSERVICE_NAME, (binding, address) => new RMServiceClient(binding, address));
             try
             {
-                bool result = client.Ping();
+                bool result = WithoutSyncContext(() => client.Ping());
                 SetHostType(hostName, optHostType);
                 return result;
             }
@@ -254,7 +254,7 @@ namespace ReplayManagerAPI
                 WinAuthClient winAuth = CreateClient(hostName, HttpClientCredentialType.Windows, WINAUTH_NAME, (binding, address) => new WinAuthClient(binding, address));
                 try
                 {
-                    key = winAuth.GetAuthKey();
+                    key = WithoutSyncContext(() => winAuth.GetAuthKey());
                 }
                 catch (Exception ex) when (ex is FaultException || ex is MessageSecurityException || ex is SecurityNegotiationException || ex is SecurityAccessDeniedException)
                 {
@@ -274,7 +274,7 @@ namespace ReplayManagerAPI
             CredAuthClient credAuth = CreateClient(hostName, HttpClientCredentialType.None, CREDAUTH_NAME, (binding, address) => new CredAuthClient(binding, address));
             try
             {
-                key = credAuth.GetAuthKey(userName, password);
+                key = WithoutSyncContext(() => credAuth.GetAuthKey(userName, password));
             }
             catch (FaultException ex)
             {
@@ -320,6 +320,25 @@ namespace ReplayManagerAPI
         private static EndpointAddress CreateAddress(Binding binding, string hostName, string serviceName)
         {
             return new EndpointAddress(string.Format("{0}://{1}:{2}/{3}", binding.Scheme, hostName, SERVICE_PORT, serviceName));
+        }
+
+        /// <summary>
+        /// Runs a service call with no SynchronizationContext: Mono's HttpWebRequest posts some of
+        /// its continuations to the caller's context, so a call made on a UI thread, which blocks
+        /// that thread until the reply, would wait for itself until it timed out.
+        /// </summary>
+        private static T WithoutSyncContext<T>(Func<T> call)
+        {
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         private static void CloseClient(ICommunicationObject client)
@@ -447,12 +466,12 @@ namespace ReplayManagerAPI
             IClientChannel clientChannel = channel is RMServiceClient ? ((RMServiceClient)channel).InnerChannel : channel as IClientChannel;
             if (clientChannel == null)
             {
-                return call();
+                return WithoutSyncContext(call);
             }
             using (new OperationContextScope(clientChannel))
             {
                 OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader(AUTHKEY_HEADER, AUTHKEY_NAMESPACE, authKey));
-                return call();
+                return WithoutSyncContext(call);
             }
         }
 

@@ -122,7 +122,8 @@ namespace DevExpress.XtraTreeList
         internal TreeListMultiSelection(TreeList treeList) { this.treeList = treeList; }
 
         public int Count { get { return nodes.Count; } }
-        public TreeListNode this[int index] { get { return nodes[index]; } }
+        // An index past the selection gives null (callers read Selection[0] of an empty selection).
+        public TreeListNode this[int index] { get { return index >= 0 && index < nodes.Count ? nodes[index] : null; } }
         public void Add(TreeListNode node) { if (node != null && !nodes.Contains(node)) { nodes.Add(node); treeList.Invalidate(); } }
         public void Add(IEnumerable<TreeListNode> range) { foreach (TreeListNode node in range) Add(node); }
         public void Remove(TreeListNode node) { if (nodes.Remove(node)) treeList.Invalidate(); }
