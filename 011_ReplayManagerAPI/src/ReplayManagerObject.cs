@@ -279,8 +279,9 @@ namespace ReplayManagerAPI
         }
 
         /// <summary>
-        /// Sends SET with the key attributes and the changed attributes. When the service answers
-        /// with an asynchronous job, asyncProcess holds it; with waitForCompletion the job is waited
+        /// Sends SET with the key attributes and the changed attributes. Without waitForCompletion
+        /// the service is asked to answer with an asynchronous job (AsyncResponse), which
+        /// asyncProcess then holds; with waitForCompletion a job the service answers with is waited
         /// for and its result is returned instead (asyncProcess is then null).
         /// </summary>
         protected CommandResult ExecuteModifyObject(string hostName, string extension, bool waitForCompletion, out AsyncProcess asyncProcess)
@@ -297,6 +298,11 @@ namespace ReplayManagerAPI
                     arguments[kvp.Key] = kvp.Value.Value;
                     sent.Add(kvp.Value);
                 }
+            }
+
+            if (!waitForCompletion)
+            {
+                arguments["AsyncResponse"] = "1";
             }
 
             CommandResult result = CommandResult.ExecuteCommandMethod(ReplayManagerService.GetService(hostName), extension, GetObjectType(), "SET", arguments);

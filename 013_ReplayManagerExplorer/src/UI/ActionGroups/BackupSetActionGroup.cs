@@ -259,6 +259,8 @@ namespace ReplayManagerExplorer.UI.ActionGroups
                     if (selectedBackupSet.AsyncResponse)
                     {
                         AsyncProcess async = selectedBackupSet.ModifyObjectBegin(this.selected.RMDataSource.ServerHostName);
+                        // No job comes back when nothing was changed or the change failed.
+                        if (async != null)
                         using (AsyncProcessDialog asyncProcessDialog = new AsyncProcessDialog(new ProgressiveAsyncProcess(this.selected.RMDataSource.ServerHostName, async, "Modifying Backup Set"))) 
                         {
                             asyncProcessDialog.ShowDialog();
