@@ -302,7 +302,8 @@ namespace ReplayManagerRequestor
                         {
                             continue;
                         }
-                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        // The full path first: Mono makes \\server\share\dir/file \\server/share/dir, a UNC path it refuses.
+                        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(target)));
                         File.Copy(file, target, true);
                         restored++;
                     }

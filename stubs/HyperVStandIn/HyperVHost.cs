@@ -174,10 +174,12 @@ namespace HyperVStandIn
         }
 
         /// <summary>
-        /// The device id of the volume whose mount point is the longest one holding the path.
+        /// The device id of the volume whose mount point is the longest one holding the path, or the share that holds it.
         /// </summary>
         private static string VolumeOf(VolumeUtilEx volumes, string path)
         {
+            if (WindowsUtil.IsUNCPath(path)) // a file on an SMB share: the share (\\server\share\)
+                return string.Join("\\", path.Split('\\').Take(4)) + "\\";
             string device = string.Empty;
             int longest = 0;
             foreach (VolumeInfoClass volume in volumes.VolumeInformation)

@@ -4,7 +4,8 @@
 // name lookups. The machine's disks and volumes are those of the Windows storage stand-in
 // (WindowsStorageStandIn.xml); arriving disks are added there, with the inquiry data the array gives for them.
 // A volume's files lie in the folder its first mount point names beside that file (E:\ is <out>/E:); a snapshot
-// volume's files lie in <out>/WindowsVssStandIn.volumes/{snapshot id}, and that folder is its device name.
+// volume's files lie in <out>/WindowsVssStandIn.volumes/{snapshot id}, and that folder is its device name (so do a
+// file share's shadow copy's; the share \\server\share is the folder /server/share, as Mono reads it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -157,6 +158,8 @@ namespace WindowsVssStandIn
             XElement original = XElement.Load(DataFile).Elements("Volume").FirstOrDefault(v => Same((string)v.Attribute("DeviceID"), snapshot.OriginalVolumeName));
             string mount = original == null ? "" : ((string)original.Attribute("MountPoints") ?? "").Split('|')[0];
             string source = Path.Combine(Path.GetDirectoryName(DataFile), Path.Combine(mount.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries)));
+            if (WindowsUtil.IsUNCPath(snapshot.OriginalVolumeName)) // a file share: the folder its UNC path names
+                mount = source = Path.GetFullPath(snapshot.OriginalVolumeName).TrimEnd('/');
             Directory.CreateDirectory(folder);
             if (mount.Length == 0 || !Directory.Exists(source))
                 return;

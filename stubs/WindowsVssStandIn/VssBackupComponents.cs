@@ -1,11 +1,13 @@
 // Stand-in for the Volume Shadow Copy service as a requestor sees it: the backup components object that
 // vssapi.dll's CreateVssBackupComponents returns (IVssBackupComponents and its Ex2-Ex4 forms) with the objects
 // it hands out (IVssAsync, IVssExamineWriterMetadata, IVssEnumObject). It gathers writers, keeps the snapshot
-// set, drives the registered hardware provider through its calls in the order VSS makes them, surfaces,
+// set, drives the registered hardware provider through its calls in the order VSS makes them (file shares go to
+// the File Share Shadow Copy provider instead: their shadow copies are folders of this machine), surfaces,
 // imports, exposes, breaks, masks, resynchronizes and deletes shadow copies, writes and reads the backup
 // components document, and at PostRestore hands each writer what the requestor set for its restored components.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
@@ -24,6 +26,8 @@ namespace WindowsVssStandIn
         public const uint VSS_E_BAD_STATE = 0x80042301, VSS_E_PROVIDER_NOT_REGISTERED = 0x80042304, VSS_E_PROVIDER_VETO = 0x80042306;
         public const uint VSS_E_OBJECT_NOT_FOUND = 0x80042308, VSS_E_VOLUME_NOT_SUPPORTED = 0x8004230C, VSS_E_OBJECT_ALREADY_EXISTS = 0x8004230D;
         public const uint VSS_E_UNEXPECTED_PROVIDER_ERROR = 0x8004230F;
+        // VSS's File Share Shadow Copy provider.
+        private static readonly Guid FileShareProviderId = new Guid("89300202-3cec-4981-9171-19f59559e0f2");
 
         // VSS's OnLunStateChange notifications (vsprov.h).
         private const int NOTIFY_READ_WRITE = 0x1, NOTIFY_LUN_PRE_RECOVERY = 0x2, NOTIFY_LUN_POST_RECOVERY = 0x4, DO_MASK_LUNS = 0x8;
@@ -286,6 +290,8 @@ namespace WindowsVssStandIn
                 return VSS_E_BAD_STATE;
             if (ProviderId != Guid.Empty && ProviderId != ProviderHost.ProviderId)
                 return VSS_E_PROVIDER_NOT_REGISTERED;
+            if (WindowsUtil.IsUNCPath(pwszVolumeName))
+                return AddShareToSnapshotSet(pwszVolumeName, ref pidSnapshot);
             VolumeInfoClass volume = string.IsNullOrEmpty(pwszVolumeName) ? null : Vds.FindVolume(pwszVolumeName);
             if (volume == null)
                 return VSS_E_OBJECT_NOT_FOUND;
@@ -318,6 +324,34 @@ namespace WindowsVssStandIn
             return S_OK;
         }
 
+        /// <summary>
+        /// A file share (\\server\share\) is no volume of this machine: VSS hands it to the File Share Shadow Copy
+        /// provider, whose agent on the file server takes the share's shadow copy; such shadow copies are never
+        /// transportable. The share is the folder its UNC path names here (MONO_IOMAP=all reads \\server\share as
+        /// /server/share).
+        /// </summary>
+        private uint AddShareToSnapshotSet(string share, ref Guid pidSnapshot)
+        {
+            share = share.TrimEnd('\\') + "\\";
+            if ((context & TRANSPORTABLE) != 0)
+                return VSS_E_VOLUME_NOT_SUPPORTED;
+            if (!Directory.Exists(share))
+                return VSS_E_OBJECT_NOT_FOUND;
+            if (document.Snapshots.Any(s => string.Equals(s.OriginalVolumeName, share, StringComparison.OrdinalIgnoreCase)))
+                return VSS_E_OBJECT_ALREADY_EXISTS;
+            pidSnapshot = Guid.NewGuid();
+            document.Snapshots.Add(new SnapshotRecord
+            {
+                SnapshotId = pidSnapshot,
+                SnapshotSetId = document.SnapshotSetId,
+                OriginalVolumeName = share,
+                OriginatingMachine = Environment.MachineName,
+                ServiceMachine = share.Split('\\')[2],
+                ProviderId = FileShareProviderId
+            });
+            return S_OK;
+        }
+
         public uint DoSnapshotSet(out IVssAsync ppAsync)
         {
             ppAsync = null;
@@ -328,10 +362,11 @@ namespace WindowsVssStandIn
         }
 
         /// <summary>
-        /// The provider's part of DoSnapshotSet, in VSS's order: BeginPrepareSnapshot for each snapshot,
+        /// The provider's part of DoSnapshotSet, in VSS's order: BeginPrepareSnapshot for each snapshot on its LUNs,
         /// EndPrepareSnapshots, PreCommitSnapshots, CommitSnapshots (writers frozen between the two),
         /// PostCommitSnapshots, GetTargetLuns for each snapshot, the non-transportable LUNs surfaced and
-        /// checked with FillInLunInfo, then PreFinalCommitSnapshots and PostFinalCommitSnapshots.
+        /// checked with FillInLunInfo, then PreFinalCommitSnapshots and PostFinalCommitSnapshots. The provider is
+        /// not called for a set of file shares only.
         /// </summary>
         private uint CreateSnapshots()
         {
@@ -339,17 +374,27 @@ namespace WindowsVssStandIn
             Guid setId = document.SnapshotSetId;
             bool transportable = (context & TRANSPORTABLE) != 0;
             providerPreparing = true;
-            foreach (SnapshotRecord s in document.Snapshots)
+            List<SnapshotRecord> onLuns = document.Snapshots.Where(s => !WindowsUtil.IsUNCPath(s.OriginalVolumeName)).ToList();
+            foreach (SnapshotRecord s in onLuns)
             {
                 if (provider.BeginPrepareSnapshot(setId, s.SnapshotId, context, s.SourceDevices.ToArray(), s.SourceLuns.ToArray()) != S_OK)
                     return Abort(provider, VSS_E_PROVIDER_VETO);
             }
-            if (provider.EndPrepareSnapshots(setId) != S_OK || provider.PreCommitSnapshots(setId) != S_OK || provider.CommitSnapshots(setId) != S_OK
-                || provider.PostCommitSnapshots(setId, document.Snapshots.Count) != S_OK)
+            if (onLuns.Count > 0 && (provider.EndPrepareSnapshots(setId) != S_OK || provider.PreCommitSnapshots(setId) != S_OK || provider.CommitSnapshots(setId) != S_OK
+                || provider.PostCommitSnapshots(setId, onLuns.Count) != S_OK))
                 return Abort(provider, VSS_E_PROVIDER_VETO);
 
             long created = DateTime.Now.ToFileTime();
-            foreach (SnapshotRecord s in document.Snapshots)
+            foreach (SnapshotRecord s in document.Snapshots.Except(onLuns))
+            {
+                // The share's shadow copy, taken by the file server's agent, is reached as the folder that holds it.
+                s.SnapshotsCount = document.Snapshots.Count;
+                s.CreationTimestamp = created;
+                s.Attributes = context & 0xFFFF;
+                Vds.Capture(s);
+                s.SnapshotDeviceObject = Vds.SnapshotFolder(s) + "\\";
+            }
+            foreach (SnapshotRecord s in onLuns)
             {
                 Lun[] destinations;
                 if (provider.GetTargetLuns(s.SourceDevices.ToArray(), s.SourceLuns.ToArray(), out destinations) != S_OK)
@@ -362,13 +407,13 @@ namespace WindowsVssStandIn
             }
             if (!transportable)
             {
-                foreach (SnapshotRecord s in document.Snapshots)
+                foreach (SnapshotRecord s in onLuns)
                 {
                     if (!Surface(provider, s))
                         return Abort(provider, VSS_E_UNEXPECTED_PROVIDER_ERROR);
                 }
             }
-            if (provider.PreFinalCommitSnapshots(setId) != S_OK || provider.PostFinalCommitSnapshots(setId) != S_OK)
+            if (onLuns.Count > 0 && (provider.PreFinalCommitSnapshots(setId) != S_OK || provider.PostFinalCommitSnapshots(setId) != S_OK))
                 return Abort(provider, VSS_E_PROVIDER_VETO);
             providerPreparing = false;
             snapshotSetCreated = true;

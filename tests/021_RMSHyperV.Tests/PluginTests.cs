@@ -12,7 +12,7 @@ namespace RMSHyperV.Tests
 {
     /// <summary>
     /// The plug-in's own code in this process, against the Hyper-V host stand-in
-    /// (HyperVStandIn.xml: WEB01 and APP02 running, TEST03 off).
+    /// (HyperVStandIn.xml: WEB01, APP02 and FS04 running, TEST03 off).
     /// </summary>
     [Collection("hyper-v host")]
     public class PluginTests

@@ -93,10 +93,10 @@ namespace RMSHyperV.Tests
         {
             var components = RMComponentInfo.GetBulk(Host, "HyperV", true);
 
-            Assert.Equal(new[] { "APP02", "TEST03", "WEB01" }, components.Select(c => c.Name));
-            Assert.Equal(new[] { "OK", "Stopped", "OK" }, components.Select(c => c.Info));
+            Assert.Equal(new[] { "APP02", "FS04", "TEST03", "WEB01" }, components.Select(c => c.Name));
+            Assert.Equal(new[] { "OK", "OK", "Stopped", "OK" }, components.Select(c => c.Info));
             // The volumes come from the Hyper-V VSS writer's component of each VM, matched by VM id.
-            Assert.Equal(new[] { "Exchange Logs", "Exchange DB", "Exchange DB" }, components.Select(c => c.VolumeInfo.Single().Label));
+            Assert.Equal(new[] { "Exchange Logs", "Exchange DB", "Exchange DB" }, components.Where(c => c.Name != "FS04").Select(c => c.VolumeInfo.Single().Label));
         }
 
         [Fact]
@@ -181,6 +181,52 @@ namespace RMSHyperV.Tests
             finally
             {
                 set.Delete(Host);
+            }
+        }
+
+        [Fact]
+        public void RestoreOfAMachineOnAnSmbShareNeedsTheSharesShadowCopy()
+        {
+            // FS04's files (HyperVStandIn.xml) on the SMB share \\tmp\hyperv, the folder /tmp/hyperv here.
+            string disk = "/tmp/hyperv/FS04/Virtual Hard Disks/FS04.vhdx";
+            Directory.CreateDirectory(Path.GetDirectoryName(disk));
+            Directory.CreateDirectory("/tmp/hyperv/FS04/Virtual Machines");
+            File.WriteAllText("/tmp/hyperv/FS04/Virtual Machines/5D3F7E21-8B4C-4F0A-9E6D-2A1B3C4D5E6F.xml", "<configuration />");
+            File.WriteAllText(disk, "FS04 disk at backup");
+            foreach (RMBackupSet leftover in RMBackupSet.GetBulk(Host, "HyperV").Where(s => s.BackupSubject == "rm-test-smb"))
+                leftover.Delete(Host);
+            RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-smb", new[] { "fs04" }, "Full", "NonTransportable", "Sets", 1);
+            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
+            try
+            {
+                RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, set.SubmitBegin(Host));
+                Assert.True(restorePoint != null, ReplayManagerObject.ErrorMessage);
+                restorePoint = RMRestorePoint.Get(Host, "HyperV", restorePoint.SnapshotSetID);
+                RMSnapshot share = Assert.Single(restorePoint.Snapshots);
+                Assert.Equal(@"\\tmp\hyperv\", share.OriginalMountPoint);
+                File.WriteAllText(disk, "FS04 disk changed after the backup");
+
+                // Without the share's shadow copy the restore stops before the machine is turned off.
+                string copy = share.ExposedMountPoint.TrimEnd('\\');
+                Directory.Move(copy, copy + ".gone");
+                try
+                {
+                    Assert.False(restorePoint.Restore(Host, new List<string>(), false, null));
+                    Assert.Equal("Unable to find the files needed to perform the restore.", ReplayManagerObject.ErrorMessage);
+                    Assert.Equal("OK", RMComponentInfo.GetBulk(Host, "HyperV", true).Single(c => c.Name == "FS04").Info);
+                }
+                finally
+                {
+                    Directory.Move(copy + ".gone", copy);
+                }
+
+                Assert.True(restorePoint.Restore(Host, new List<string>(), false, null), ReplayManagerObject.ErrorMessage + restorePoint.GetReportText(Host));
+                Assert.Equal("FS04 disk at backup", File.ReadAllText(disk));
+            }
+            finally
+            {
+                set.Delete(Host);
+                Directory.Delete("/tmp/hyperv", true);
             }
         }
     }

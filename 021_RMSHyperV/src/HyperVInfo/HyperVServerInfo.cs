@@ -282,8 +282,9 @@ namespace RMSHyperV.HyperVInfo
                                     foreach (String diskId in component.AffectedVolumes)
                                     {
                                         // Volume names are upper-cased to match the keys of the
-                                        // host volume lookup.
-                                        machine.MachineVolumes.Add(volumes.GetVolumeByName(diskId.ToUpper()));
+                                        // host volume lookup. A share (\\server\share) is no volume here.
+                                        if (volumes.GetVolumeByName(diskId.ToUpper()) != null)
+                                            machine.MachineVolumes.Add(volumes.GetVolumeByName(diskId.ToUpper()));
                                     }                                                                                                              
                                 }
 
