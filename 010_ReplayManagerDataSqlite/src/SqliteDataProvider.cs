@@ -30,7 +30,10 @@ namespace ReplayManager.Data.Sqlite
         private static string dbLocationFormat = @"{0}\{1}";
         private static string dbLocation = string.Format(dbLocationFormat, dataFolder, dbFileName);
 
-        private static string connectionStringFormat = @"Data Source={0}";
+        // The mappers begin their own transactions, so a connection must not join an ambient one: under
+        // Mono each thread that opens a WS-* channel keeps one that never ends, and a connection enlisted
+        // in it holds the database's write lock for as long.
+        private static string connectionStringFormat = @"Data Source={0};Enlist=False";
         private static string connectionString = string.Format(connectionStringFormat, dbLocation);
 
         /// <summary>

@@ -25,14 +25,6 @@ namespace ReplayManagerRequestor.Tests
         [Fact]
         public void Delete_NonTransportable_ThroughVss_RemovesShadowCopyReplayAndRecord()
         {
-            // As on the service's own threads: no ambient transaction (one met on a test-host thread
-            // after the service tests made SQLite enlist and fail with 'database is locked').
-            using (new System.Transactions.TransactionScope(System.Transactions.TransactionScopeOption.Suppress))
-                DeleteThroughVss();
-        }
-
-        private void DeleteThroughVss()
-        {
             BackupSet set = new BackupSet
             {
                 BackupSetID = Guid.NewGuid(), Description = "volume E", ExtensionName = "Volumes", CreateTimeStamp = DateTime.Now,

@@ -182,7 +182,7 @@ namespace RMSExchange.Tests
             Assert.Equal(VerificationState.NotVerified, restorePoint.Verified);
         }
 
-        [Fact(Skip = "In one of two clean runs the service met \"database is locked\" during the verified backup and later tests failed with it; held until the cause is found (issue 13).")]
+        [Fact]
         public void Backup_WithVerification_RecordsTheVerificationServiceResult()
         {
             // The array's server for this machine (index 1) takes the verification copies.
