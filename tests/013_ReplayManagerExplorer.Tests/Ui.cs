@@ -74,8 +74,8 @@ namespace ReplayManagerExplorer.Tests
             PumpUntil(() => false, milliseconds);
         }
 
-        /// <summary> Answers the next shown form that matches, once. </summary>
-        public static void Answer(Func<Form, bool> match, Action<Form> answer)
+        /// <summary> Answers the next shown form that matches, once (disposing the timer returned withdraws the answer). </summary>
+        public static System.Windows.Forms.Timer Answer(Func<Form, bool> match, Action<Form> answer)
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -92,12 +92,13 @@ namespace ReplayManagerExplorer.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         /// <summary> Answers the next form of the given name, filling the named edits first. </summary>
-        public static void Answer(string formName, DialogResult result, params string[] editAndText)
+        public static System.Windows.Forms.Timer Answer(string formName, DialogResult result, params string[] editAndText)
         {
-            Answer(f => f.Name == formName, f =>
+            return Answer(f => f.Name == formName, f =>
             {
                 for (int i = 0; i < editAndText.Length; i += 2)
                 {
@@ -108,10 +109,10 @@ namespace ReplayManagerExplorer.Tests
         }
 
         /// <summary> Closes a progress dialog still open after the time is up (a failed job waits for the user). </summary>
-        public static void CloseIfStuck(int milliseconds)
+        public static System.Windows.Forms.Timer CloseIfStuck(int milliseconds)
         {
             DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
-            Answer(f => f.Name == "AsyncProcessDialog" && DateTime.Now > until, f => f.Close());
+            return Answer(f => f.Name == "AsyncProcessDialog" && DateTime.Now > until, f => f.Close());
         }
 
         /// <summary> Answers the next message box. </summary>

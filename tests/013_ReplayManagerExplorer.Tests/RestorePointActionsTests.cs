@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using DevExpress.XtraNavBar;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
+using ReplayManager.Tests.Shared;
+using ReplayManagerAPI;
+using ReplayManagerAPI.Extension;
+using ReplayManagerAPI.Server;
+using ReplayManagerCommon.UI;
+using ReplayManagerExplorer.Extensions.Common;
+using ReplayManagerExplorer.Extensions.Volume;
+using ReplayManagerExplorer.UI.ActionGroups;
+using ReplayManagerExplorer.UI.Internal;
+using StorageArrayStandIn;
+using Xunit;
+
+namespace ReplayManagerExplorer.Tests
+{
+    /// <summary>
+    /// The array stand-in (Storage Center 25809, volume 26 under E:) on a loopback address of its
+    /// own, one for the class: the service keeps its session to an array address.
+    /// </summary>
+    public sealed class ActionsArray : IDisposable
+    {
+        public const uint Serial = 25809;
+        public static readonly string Host = Environment.GetEnvironmentVariable("RM013_ACTIONS_ARRAY_ADDRESS") ?? "127.0.0.113";
+        readonly ArrayState array = new ArrayState("Admin", "mmm", Serial);
+        readonly string session;
+        readonly ArrayServer server;
+
+        public ActionsArray()
+        {
+            session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
+            Command("NAME_CREATE", "VOLUME", null, "<Index>26</Index><Name>Exchange DB</Name><ExpandBlockCount>2097152</ExpandBlockCount>");
+            Command("NAME_METHOD", "VOLUME", "SetSCSIVPD", "<Index>26</Index><SCSIVPDDeviceID>26</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID>");
+            server = new ArrayServer(array, Certificate.MakeSelfSigned(Host), Host, 443);
+            server.Start();
+        }
+
+        public string Command(string name, string type, string method, string objectXml)
+        {
+            string reply = array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>" + name + "</cmdname><cmdtype>TYPE_" + type + "</cmdtype>"
+                + (method == null ? "" : "<cmdmethod>" + method + "</cmdmethod>") + "<object>" + objectXml + "</object></cmd></xml>");
+            Assert.Contains("<errcode>0</errcode>", reply);
+            return reply;
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Restore-point actions of the Restore Points and Transfer groups on a point the service makes
+    /// (E: on the array stand-in's volume 26): expose and unexpose, unimport
+    /// of a point the service imported (the explorer offers no import), resync, restore of a
+    /// Hyper-V point (WEB01's files on E:), and transport to another server (here this service by
+    /// another name, which already holds the point).
+    /// </summary>
+    [Collection("explorer")]
+    public class RestorePointActionsTests : IClassFixture<ActionsArray>
+    {
+        const uint Serial = ActionsArray.Serial;
+        readonly Explorer explorer;
+        readonly ActionsArray array;
+
+        public RestorePointActionsTests(Explorer explorer, ActionsArray array)
+        {
+            this.explorer = explorer;
+            this.array = array;
+        }
+
+        /// <summary> Runs the test on the explorer's thread, connected, with the array added as the service's Storage Center. </summary>
+        private void OnArray(Action<string> test)
+        {
+            File.Copy(Path.Combine(explorer.Service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(explorer.Service.OutDir, "WindowsStorageStandIn.xml"), true);
+            Ui.RunSta(() =>
+            {
+                explorer.Connect();
+                string host = Rm.Data.ServerHostName;
+                RMStorageCenter.Get(host, Serial)?.Delete(host); // left by another run
+                Assert.True(RMStorageCenter.Create(host, ActionsArray.Host, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
+                System.Windows.Forms.Timer stuck = Ui.CloseIfStuck(120000);
+                try
+                {
+                    test(host);
+                }
+                finally
+                {
+                    stuck.Dispose();
+                    RMStorageCenter.Get(host, Serial)?.Delete(host);
+                }
+            });
+        }
+
+        /// <summary> A set of one component (an earlier run's set of that name removed first) and its first restore point. </summary>
+        private static Selection Point(string host, string extension, string component, string subject, bool transportable)
+        {
+            foreach (RMBackupSet left in RMBackupSet.GetBulk(host, extension).Where(s => s.BackupSubject == subject))
+                left.Delete(host);
+            RMBackupSet set = RMBackupSet.Create(host, extension, subject, new[] { component }, "Full", transportable ? "Transportable" : "NonTransportable", "Sets", 3);
+            Assert.True(set != null, ReplayManagerObject.ErrorMessage);
+            RMRestorePoint point = RMBackupSet.SubmitEnd(host, set.SubmitBegin(host));
+            Assert.True(point != null, ReplayManagerObject.ErrorMessage);
+            return new Selection { SelectedBackupSet = set, SelectedRestorePointList = new List<RMRestorePoint> { RMRestorePoint.Get(host, extension, point.SnapshotSetID) } };
+        }
+
+        private static RMRestorePoint Reread(string host, Selection selection)
+        {
+            RMRestorePoint point = selection.SelectedRestorePointList[0];
+            selection.SelectedRestorePointList = new List<RMRestorePoint> { RMRestorePoint.Get(host, point.Extension, point.SnapshotSetID) };
+            return selection.SelectedRestorePointList[0];
+        }
+
+        private static NavBarItem Button(object group, string name)
+        {
+            return Ui.Field<NavBarItem>(group, name);
+        }
+
+        [Fact]
+        public void Expose_AtAFreeDriveLetter_Unexpose()
+        {
+            OnArray(host =>
+            {
+                Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 expose", false);
+                var group = new RestorePointActionGroup(new VolumeMainPaneInterfaces(), selection, new DefaultSupportedActions());
+                group.OnSelectionChanged(null, EventArgs.Empty);
+                Assert.True(Button(group, "btnExpose").Enabled);
+
+                // The dialog lists the point's volume; the user picks the first free drive letter for it.
+                string letter = null;
+                using (Ui.Answer(f => f.Name == "ExposeSnapshotDialog", f =>
+                {
+                    var details = f.Controls.OfType<ExposeSnapshotDetailsWinControl>().Single();
+                    TreeList volumes = details.getrestoreTreeList();
+                    volumes.FocusedNode = volumes.Nodes[0];
+                    var mountPoint = Ui.Field<ExposeControl>(details, "mountPointControl");
+                    mountPoint.DriveGroup.SelectedIndex = 0;
+                    mountPoint.DriveBox.SelectedIndex = 0;
+                    letter = mountPoint.DriveBox.Text;
+                    Ui.Call(f, "btnExpose_Click", null, EventArgs.Empty);
+                }))
+                    Ui.Call(group, "btnExpose_LinkClicked", null, null);
+                RMRestorePoint point = Reread(host, selection);
+                Assert.True(point.Exposed);
+                Assert.Equal(letter, point.Snapshots.Single().ExposedMountPoint);
+
+                group.OnSelectionChanged(null, EventArgs.Empty);
+                Assert.True(Button(group, "btnUnexpose").Enabled);
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                Ui.Call(group, "btnUnexpose_LinkClicked", null, null);
+                point = Reread(host, selection);
+                Assert.False(point.Exposed);
+                Assert.Equal("", point.Snapshots.Single().ExposedMountPoint);
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void Unimport_APointTheServiceImported()
+        {
+            OnArray(host =>
+            {
+                Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 unimport", true);
+                Assert.True(selection.SelectedRestorePointList[0].Import(host), ReplayManagerObject.ErrorMessage);
+                Assert.True(Reread(host, selection).Imported);
+                var group = new RestorePointActionGroup(null, selection, new DefaultSupportedActions());
+                group.OnSelectionChanged(null, EventArgs.Empty);
+                Assert.True(Button(group, "btnUnimport").Enabled);
+
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                Ui.Call(group, "btnMask_LinkClicked", null, null);
+                Assert.False(Reread(host, selection).Imported);
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void Resync_AttachesTheReplayToTheVolume()
+        {
+            OnArray(host =>
+            {
+                Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 resync", true);
+                var group = new RestorePointActionGroup(null, selection, new DefaultSupportedActions());
+                using (Ui.Answer("ResyncSnapshotDialog", DialogResult.OK))
+                    Ui.Call(group, "btnResync_LinkClicked", null, null);
+                string replay = Regex.Match(array.Command("NAME_GETBULK", "PITC", null, ""), "<PITC>\\s*<History>26</History>\\s*<Index>(\\d+)</Index>(?:(?!</PITC>)[\\s\\S])*?<AppIdStr>"
+                    + selection.SelectedRestorePointList[0].SnapshotSetID.ToString("N")).Groups[1].Value;
+                Assert.NotEqual("", replay);
+                Assert.Contains("<AttachedPitcIndex>" + replay + "</AttachedPitcIndex>", array.Command("NAME_GET", "VOLUME", null, "<Index>26</Index>"));
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void Restore_HyperVPoint_PutsTheMachinesFilesBack()
+        {
+            // WEB01's files (HyperVStandIn.xml) on E:\, which is out/E: for the service.
+            string folder = Path.Combine(explorer.Service.OutDir, "E:", "Hyper-V", "WEB01");
+            string disk = Path.Combine(folder, "Virtual Hard Disks", "WEB01.vhdx");
+            Directory.CreateDirectory(Path.Combine(folder, "Virtual Machines"));
+            Directory.CreateDirectory(Path.GetDirectoryName(disk));
+            File.WriteAllText(Path.Combine(folder, "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml"), "<configuration />");
+            File.WriteAllText(disk, "WEB01 disk at backup");
+            OnArray(host =>
+            {
+                Selection selection = Point(host, "HyperV", "web01", "rm-013 restore", false);
+                File.WriteAllText(disk, "WEB01 disk changed after the backup");
+                var group = new RestorePointActionGroup(null, selection, new DefaultSupportedActions());
+                group.OnSelectionChanged(null, EventArgs.Empty);
+                Assert.True(Button(group, "btnRestore").Enabled);
+
+                // All of the point's components stay checked; Restore.
+                using (Ui.Answer(f => f.Name == "RestoreSnapshotDialog", f => Ui.Call(f, "btnRestore_Click", null, EventArgs.Empty)))
+                    Ui.Call(group, "btnRestore_LinkClicked", null, null);
+                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void TransportToServer_TheSameServiceByAnotherName_IsRefused()
+        {
+            OnArray(host =>
+            {
+                Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 transport", true);
+                var group = new TransportActionGroup(selection, new DefaultSupportedActions());
+                group.OnSelectionChanged(null, EventArgs.Empty);
+                Assert.True(Button(group, "btnTransport").Enabled);
+
+                // The target: this service by another name (a second one cannot run here), in the
+                // server list and logged in to. The explorer takes both for Windows servers (it
+                // pings a listed server as one), so 011's host checks pass and the move itself
+                // finds the point already on the target.
+                ReplayManagerService.Authenticate("localhost", explorer.Service.UserName, explorer.Service.Password, ReplayManagerServiceHostType.Unknown, true);
+                Assert.True(Rm.Data.SetAuthentication("localhost", explorer.Service.UserName, RMGlobalDataSource.ConvertToSecureString(explorer.Service.Password)));
+                TreeListNode target = explorer.AddServer("localhost", "rm-test target");
+                try
+                {
+                    System.Windows.Forms.Timer select = Ui.Answer(f => f.Name == "SelectServerDialog", f =>
+                    {
+                        TreeList servers = Ui.Field<TreeList>(f, "serverTreeList");
+                        servers.FocusedNode = servers.Nodes.Cast<TreeListNode>().Single(n => (n.Tag as XmlConnectionServer)?.Address == "localhost");
+                        Ui.Call(f, "btnOK_Click", null, EventArgs.Empty);
+                    });
+                    // A failed move waits for the user: its result is read, then the dialog closed.
+                    string result = null;
+                    System.Windows.Forms.Timer read = Ui.Answer(f => f.Name == "AsyncProcessDialog", f =>
+                    {
+                        var move = Ui.Field<ReplayManagerExplorer.Common.Processes.IProgressiveOperation>(f, "process");
+                        Ui.PumpUntil(() => move.State != ReplayManagerExplorer.Common.Processes.OperationState.Running, 60000);
+                        result = move.State + ": " + move.GetResult();
+                        f.Close();
+                    });
+                    using (select)
+                    using (read)
+                        Ui.Call(group, "btnTransport_LinkClicked", null, null);
+                    Assert.Matches("^Failed: .*The Restore Point at time .* already exists on localhost", result);
+                    // Nothing moved: the point is still the source set's, and no "[Transported]" set was made.
+                    Assert.Equal(selection.SelectedBackupSet.BackupSetID, Reread(host, selection).BackupSetID);
+                    Assert.DoesNotContain(RMBackupSet.GetBulk(host, Rm.Volumes), s => s.BackupSubject.StartsWith("[Transported] - rm-013"));
+                }
+                finally
+                {
+                    Ui.AnswerMessageBox(DialogResult.Yes);
+                    explorer.ServerList.RemoveServer(target);
+                }
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+    }
+}
