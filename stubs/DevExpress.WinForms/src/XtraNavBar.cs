@@ -83,8 +83,8 @@ namespace DevExpress.XtraNavBar
         public bool Enabled { get { return enabled; } set { enabled = value; Changed(); } }
         public bool CanDrag { get; set; } = true;
 
-        internal void RaiseLinkPressed(NavBarItemLink link) { LinkPressed?.Invoke(navBar, new NavBarLinkEventArgs(link)); }
-        internal void RaiseLinkClicked(NavBarItemLink link) { LinkClicked?.Invoke(navBar, new NavBarLinkEventArgs(link)); }
+        internal void RaiseLinkPressed(NavBarItemLink link) { LinkPressed?.Invoke(this, new NavBarLinkEventArgs(link)); }
+        internal void RaiseLinkClicked(NavBarItemLink link) { LinkClicked?.Invoke(this, new NavBarLinkEventArgs(link)); }
     }
 
     /// <summary>The links that show an item (one per group it is in).</summary>
