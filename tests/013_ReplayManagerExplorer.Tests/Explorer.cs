@@ -9,7 +9,7 @@ using Xunit;
 namespace ReplayManagerExplorer.Tests
 {
     [CollectionDefinition("explorer")]
-    public class ExplorerCollection : ICollectionFixture<Explorer> { }
+    public class ExplorerCollection : ICollectionFixture<Explorer>, ICollectionFixture<ActionsArray> { }
 
     /// <summary>
     /// The explorer's one main window for the test run, as the program opens one per process: it

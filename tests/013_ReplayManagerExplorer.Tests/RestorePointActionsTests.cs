@@ -23,7 +23,7 @@ namespace ReplayManagerExplorer.Tests
 {
     /// <summary>
     /// The array stand-in (Storage Center 25809, volume 26 under E:) on a loopback address of its
-    /// own, one for the class: the service keeps its session to an array address.
+    /// own, one for the test run: the service keeps its session to an array address.
     /// </summary>
     public sealed class ActionsArray : IDisposable
     {
@@ -64,7 +64,7 @@ namespace ReplayManagerExplorer.Tests
     /// another name, which already holds the point).
     /// </summary>
     [Collection("explorer")]
-    public class RestorePointActionsTests : IClassFixture<ActionsArray>
+    public class RestorePointActionsTests
     {
         const uint Serial = ActionsArray.Serial;
         readonly Explorer explorer;
