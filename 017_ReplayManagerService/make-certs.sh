@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Makes the service's certificates for this machine (none is kept in the repo):
-#   RootCert.der  - the root that signs the two below (the service installs it in the trusted roots)
+#   RootCert.der  - "Replay Manager Root <host>", the root that signs the two below (the service
+#                   installs it in the trusted roots; named by host, as roots are kept by name)
 #   RMService.p12 - "Replay Manager Service", naming this host, localhost and 127.0.0.1 (also as a
 #                   DNS name: Mono's TLS checks an address given as host name against DNS names only)
 #   RMClient.p12  - "Replay Manager Client"
@@ -27,7 +28,7 @@ tmp="$(mktemp -d)"
 trap 'rm -rf "$tmp"' EXIT
 cd "$tmp"
 
-openssl req -x509 -newkey rsa:2048 -nodes -keyout root.key -out root.pem -days 3650 -subj "/CN=Replay Manager Root" \
+openssl req -x509 -newkey rsa:2048 -nodes -keyout root.key -out root.pem -days 3650 -subj "/CN=Replay Manager Root $host" \
     -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign" 2>/dev/null
 
 make_cert() { # name cn eku san

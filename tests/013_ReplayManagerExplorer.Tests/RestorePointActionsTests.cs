@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraTreeList;
@@ -57,11 +59,80 @@ namespace ReplayManagerExplorer.Tests
     }
 
     /// <summary>
+    /// A second service, the target of a transport: out/ copied to a folder of its own and run
+    /// in a network namespace of its own at 10.27.44.2 (a veth pair to this one), so it holds
+    /// port 27444 there, with its own data folder (bound on /usr/share/Galnoren), HOME (the
+    /// listener's certificate) and host name: its address, which make-certs.sh then names in its
+    /// certificate. It logs in the first service's account.
+    /// </summary>
+    public sealed class TargetService : IDisposable
+    {
+        public const string Host = "10.27.44.2";
+        const string Name = "rm-013-target";
+        readonly string dir = Path.Combine(Path.GetTempPath(), Name);
+        readonly Process service;
+
+        public TargetService(RunningService source)
+        {
+            Shell($"ip netns del {Name}; ip link del rmt0; rm -rf {dir}; " // left by a run that did not end
+                + $"ip netns add {Name} && ip link add rmt0 type veth peer name rmt1 netns {Name} && ip addr add 10.27.44.1/30 dev rmt0 && ip link set rmt0 up"
+                + $" && ip netns exec {Name} sh -c 'ip link set lo up && ip addr add {Host}/30 dev rmt1 && ip link set rmt1 up'"
+                + $" && mkdir -p {dir}/data {dir}/home /usr/share/Galnoren && cp -r {source.OutDir} {dir}/out");
+            var start = new ProcessStartInfo("bash", $"-c \"exec ip netns exec {Name} unshare -m -u bash -c 'hostname {Host} && mount --bind {dir}/data /usr/share/Galnoren"
+                + $" && bash {source.RepoDir}/017_ReplayManagerService/make-certs.sh {dir}/out && cd {dir}/out && exec mono-service --no-daemon -l:{dir}/lock ReplayManagerService.exe' > {dir}/service.out 2>&1\"")
+            { UseShellExecute = false };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            start.EnvironmentVariables["HOME"] = dir + "/home";
+            service = Process.Start(start);
+            DateTime until = DateTime.Now.AddSeconds(90);
+            while (!Answers())
+            {
+                if (service.HasExited || DateTime.Now > until)
+                    throw new InvalidOperationException("The target service did not answer: " + File.ReadAllText(dir + "/service.out"));
+                Thread.Sleep(500);
+            }
+            ReplayManagerService.Authenticate(Host, source.UserName, source.Password, ReplayManagerServiceHostType.Unknown, true);
+        }
+
+        private static bool Answers()
+        {
+            try
+            {
+                return ReplayManagerService.Ping(Host);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static void Shell(string command)
+        {
+            using (Process shell = Process.Start(new ProcessStartInfo("bash", "-c \"" + command + "\"") { UseShellExecute = false }))
+            {
+                shell.WaitForExit();
+                if (shell.ExitCode != 0)
+                    throw new InvalidOperationException(command + ": exit code " + shell.ExitCode);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (!service.HasExited)
+            {
+                service.Kill();
+                service.WaitForExit();
+            }
+            Shell($"ip netns del {Name}; ip link del rmt0 2>/dev/null; rm -rf {dir}; true");
+        }
+    }
+
+    /// <summary>
     /// Restore-point actions of the Restore Points and Transfer groups on a point the service makes
     /// (E: on the array stand-in's volume 26): expose and unexpose, unimport
     /// of a point the service imported (the explorer offers no import), resync, restore of a
     /// Hyper-V point (WEB01's files on E:), and transport to another server (here this service by
-    /// another name, which already holds the point).
+    /// another name, which already holds the point, and a second service).
     /// </summary>
     [Collection("explorer")]
     public class RestorePointActionsTests
@@ -224,6 +295,63 @@ namespace ReplayManagerExplorer.Tests
             });
         }
 
+        /// <summary>
+        /// Clicks Transport to Server on the group, picks the target in the server list and returns
+        /// how the move ended: "Completed: " or "Failed: " and its result.
+        /// </summary>
+        private static string Transport(TransportActionGroup group, string target)
+        {
+            System.Windows.Forms.Timer select = Ui.Answer(f => f.Name == "SelectServerDialog", f =>
+            {
+                TreeList servers = Ui.Field<TreeList>(f, "serverTreeList");
+                servers.FocusedNode = servers.Nodes.Cast<TreeListNode>().Single(n => (n.Tag as XmlConnectionServer)?.Address == target);
+                Ui.Call(f, "btnOK_Click", null, EventArgs.Empty);
+            });
+            // A completed move closes its dialog by itself; a failed one waits for the user.
+            string result = null;
+            System.Windows.Forms.Timer read = Ui.Answer(f => f.Name == "AsyncProcessDialog", f =>
+            {
+                var move = Ui.Field<ReplayManagerExplorer.Common.Processes.IProgressiveOperation>(f, "process");
+                Ui.PumpUntil(() => move.State != ReplayManagerExplorer.Common.Processes.OperationState.Running, 60000);
+                result = move.State + ": " + move.GetResult();
+                if (move.State != ReplayManagerExplorer.Common.Processes.OperationState.Completed)
+                    f.Close();
+            });
+            using (select)
+            using (read)
+                Ui.Call(group, "btnTransport_LinkClicked", null, null);
+            return result;
+        }
+
+        [Fact]
+        public void TransportToServer_AnotherService_MovesThePoint()
+        {
+            using (var target = new TargetService(explorer.Service))
+                OnArray(host =>
+                {
+                    Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 move", true);
+                    Guid point = selection.SelectedRestorePointList[0].SnapshotSetID;
+                    var group = new TransportActionGroup(selection, new DefaultSupportedActions());
+                    group.OnSelectionChanged(null, EventArgs.Empty);
+                    Assert.True(Rm.Data.SetAuthentication(TargetService.Host, explorer.Service.UserName, RMGlobalDataSource.ConvertToSecureString(explorer.Service.Password)));
+                    TreeListNode node = explorer.AddServer(TargetService.Host, "rm-test target");
+                    try
+                    {
+                        Assert.Equal("Completed: ", Transport(group, TargetService.Host));
+                        // The set is copied under a "[Transported]" name with the point; the point leaves the source.
+                        RMBackupSet copy = RMBackupSet.GetBulk(TargetService.Host, Rm.Volumes).Single(s => s.BackupSubject == "[Transported] - rm-013 move");
+                        Assert.Equal(copy.BackupSetID, RMRestorePoint.Get(TargetService.Host, Rm.Volumes, point).BackupSetID);
+                        Assert.Null(RMRestorePoint.Get(host, Rm.Volumes, point));
+                    }
+                    finally
+                    {
+                        Ui.AnswerMessageBox(DialogResult.Yes);
+                        explorer.ServerList.RemoveServer(node);
+                    }
+                    selection.SelectedBackupSet.Delete(host);
+                });
+        }
+
         [Fact]
         public void TransportToServer_TheSameServiceByAnotherName_IsRefused()
         {
@@ -234,34 +362,16 @@ namespace ReplayManagerExplorer.Tests
                 group.OnSelectionChanged(null, EventArgs.Empty);
                 Assert.True(Button(group, "btnTransport").Enabled);
 
-                // The target: this service by another name (a second one cannot run here), in the
-                // server list and logged in to. The explorer takes both for Windows servers (it
-                // pings a listed server as one), so 011's host checks pass and the move itself
-                // finds the point already on the target.
+                // The target: this service by another name, in the server list and logged in to.
+                // The explorer takes both for Windows servers (it pings a listed server as one),
+                // so 011's host checks pass and the move itself finds the point already on the
+                // target.
                 ReplayManagerService.Authenticate("localhost", explorer.Service.UserName, explorer.Service.Password, ReplayManagerServiceHostType.Unknown, true);
                 Assert.True(Rm.Data.SetAuthentication("localhost", explorer.Service.UserName, RMGlobalDataSource.ConvertToSecureString(explorer.Service.Password)));
                 TreeListNode target = explorer.AddServer("localhost", "rm-test target");
                 try
                 {
-                    System.Windows.Forms.Timer select = Ui.Answer(f => f.Name == "SelectServerDialog", f =>
-                    {
-                        TreeList servers = Ui.Field<TreeList>(f, "serverTreeList");
-                        servers.FocusedNode = servers.Nodes.Cast<TreeListNode>().Single(n => (n.Tag as XmlConnectionServer)?.Address == "localhost");
-                        Ui.Call(f, "btnOK_Click", null, EventArgs.Empty);
-                    });
-                    // A failed move waits for the user: its result is read, then the dialog closed.
-                    string result = null;
-                    System.Windows.Forms.Timer read = Ui.Answer(f => f.Name == "AsyncProcessDialog", f =>
-                    {
-                        var move = Ui.Field<ReplayManagerExplorer.Common.Processes.IProgressiveOperation>(f, "process");
-                        Ui.PumpUntil(() => move.State != ReplayManagerExplorer.Common.Processes.OperationState.Running, 60000);
-                        result = move.State + ": " + move.GetResult();
-                        f.Close();
-                    });
-                    using (select)
-                    using (read)
-                        Ui.Call(group, "btnTransport_LinkClicked", null, null);
-                    Assert.Matches("^Failed: .*The Restore Point at time .* already exists on localhost", result);
+                    Assert.Matches("^Failed: .*The Restore Point at time .* already exists on localhost", Transport(group, "localhost"));
                     // Nothing moved: the point is still the source set's, and no "[Transported]" set was made.
                     Assert.Equal(selection.SelectedBackupSet.BackupSetID, Reread(host, selection).BackupSetID);
                     Assert.DoesNotContain(RMBackupSet.GetBulk(host, Rm.Volumes), s => s.BackupSubject.StartsWith("[Transported] - rm-013"));
