@@ -9,7 +9,8 @@
 # serves on the service port: ~/.config/.mono/httplistener/27444.cer and 27444.pvk. The service
 # installs RootCert.der in the machine's trusted roots itself (Mono's older store); Mono's TLS
 # (btls) reads the newer one, so the root goes into /usr/share/.mono/new-certs/Trust here too.
-# Usage: make-certs.sh [OUTDIR]   (default: ../out beside this script). Existing files are kept.
+# Usage: make-certs.sh [OUTDIR]   (default: ../out beside this script). Existing files are kept while
+# the trusted root of this host's name is theirs.
 set -euo pipefail
 out="${1:-$(cd "$(dirname "$0")/.." && pwd)/out}"
 port=27444
@@ -20,7 +21,7 @@ trust=/usr/share/.mono/new-certs/Trust
 mkdir -p "$out" "$listener" "$trust"
 
 if [ -f "$out/RootCert.der" ] && [ -f "$out/RMService.p12" ] && [ -f "$out/RMClient.p12" ] && [ -f "$listener/$port.cer" ] && [ -f "$listener/$port.pvk" ] \
-    && [ -f "$trust/$(openssl x509 -inform DER -in "$out/RootCert.der" -noout -subject_hash).0" ]; then
+    && openssl x509 -inform DER -in "$out/RootCert.der" | cmp -s - "$trust/$(openssl x509 -inform DER -in "$out/RootCert.der" -noout -subject_hash).0"; then
     exit 0
 fi
 
@@ -31,8 +32,18 @@ cd "$tmp"
 openssl req -x509 -newkey rsa:2048 -nodes -keyout root.key -out root.pem -days 3650 -subj "/CN=Replay Manager Root $host" \
     -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign" 2>/dev/null
 
+# Mono's TLS fails with a key whose private exponent or CRT values are shorter than their full
+# size (a leading zero byte, some keys in a hundred), so such a key is made again.
+short_key() { # key file
+    openssl rsa -in "$1" -text -noout | awk '
+        function check() { sub(/^00/, "", hex); if (name != "" && length(hex) < (name == "privateExponent:" ? 512 : 256)) short = 1 }
+        /^[a-zA-Z]/ { check(); name = ($1 ~ /^(privateExponent|prime1|prime2|exponent1|exponent2|coefficient):$/) ? $1 : ""; hex = ""; next }
+        /^ / { gsub(/[ :]/, ""); hex = hex $0 }
+        END { check(); exit !short }'
+}
 make_cert() { # name cn eku san
-    openssl req -newkey rsa:2048 -nodes -keyout "$1.key" -out "$1.csr" -subj "/CN=$2" 2>/dev/null
+    while openssl genrsa -out "$1.key" 2048 2>/dev/null; short_key "$1.key"; do :; done
+    openssl req -new -key "$1.key" -out "$1.csr" -subj "/CN=$2"
     printf 'basicConstraints=CA:FALSE\nkeyUsage=digitalSignature,keyEncipherment\nextendedKeyUsage=%s\n%s\n' "$3" "$4" > "$1.ext"
     openssl x509 -req -in "$1.csr" -CA root.pem -CAkey root.key -CAcreateserial -days 3650 -extfile "$1.ext" -out "$1.pem" 2>/dev/null
     # Mono reads only the older PKCS#12 encryption.
