@@ -109,8 +109,11 @@ namespace ReplayManagerExplorer
             }
 
             // The splash runs on its own thread with its own modal loop so it can paint while the
-            // main thread builds the ribbon.
-            if (runSplash)
+            // main thread builds the ribbon. Off Windows, GDI+ (libgdiplus) is not safe for text
+            // drawn on two threads at once (windows lost their text, or the process crashed): there
+            // the main thread shows it, below.
+            bool splashOnMainThread = Environment.OSVersion.Platform != PlatformID.Win32NT;
+            if (runSplash && !splashOnMainThread)
             {
                 // Create splash screen
                 splashThread = new Thread(ShowSplash) { Priority = ThreadPriority.AboveNormal };
@@ -119,6 +122,11 @@ namespace ReplayManagerExplorer
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            if (runSplash && splashOnMainThread)
+            {
+                Splash.GetSplash().Show();
+                Application.DoEvents();
+            }
             // The logger is set up only on the UI path, after the cleanup branch has already used
             // it.
             Logger.InitializeLogger("Galnoren Replay Manager", "C:\\Work\\Temp\\ReplayManagerExplorer.log", true);

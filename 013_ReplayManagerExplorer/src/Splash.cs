@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace ReplayManagerExplorer
 {
     /// <summary>
-    /// Start-up screen shown on its own thread (Program.ShowSplash) until the main window has
-    /// loaded and calls HideSplash.
+    /// Start-up screen shown on its own thread (Program.ShowSplash; off Windows by the main thread)
+    /// until the main window has loaded and calls HideSplash.
     /// </summary>
     public class Splash : Form
     {
