@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using ReplayManagerAPI.Extension;
 using ReplayManagerExplorer.Data;
@@ -13,8 +14,8 @@ using Xunit;
 namespace ReplayManagerExplorer.Tests
 {
     /// <summary>
-    /// Jobs: a set given a schedule appears in the schedule list; the Jobs group suspends, resumes
-    /// and deletes its schedule.
+    /// Jobs: a set given a schedule appears in the schedule list with its extension and name; the
+    /// Jobs group suspends, resumes and deletes its schedule.
     /// </summary>
     [Collection("explorer")]
     public class JobsTests
@@ -41,7 +42,10 @@ namespace ReplayManagerExplorer.Tests
                 var schedules = Ui.Field<ScheduleManagerControl>(explorer.Main, "scheduleManagerControl");
                 schedules.RefreshPage();
                 var tree = Ui.Field<TreeList>(schedules, "scheduleTreeList");
-                Assert.Contains(tree.Nodes.Cast<TreeListNode>(), n => ((RMBackupSet)Ui.Call(schedules, "GetNodeData", n))?.BackupSetID == set.BackupSetID);
+                TreeListNode node = tree.Nodes.Cast<TreeListNode>().Single(n => ((RMBackupSet)Ui.Call(schedules, "GetNodeData", n))?.BackupSetID == set.BackupSetID);
+                // The row shows the set's extension and name.
+                Assert.Equal(Rm.Volumes, node.GetDisplayText(Ui.Field<TreeListColumn>(schedules, "columnExtension")));
+                Assert.Equal("rm-013 jobs", node.GetDisplayText(Ui.Field<TreeListColumn>(schedules, "columnSubject")));
 
                 var jobs = new ScheduleActionGroup(selection, new DefaultSupportedActions());
                 Ui.Call(jobs, "suspendNowNavBarItem_LinkClicked", null, null);

@@ -621,11 +621,13 @@ namespace DevExpress.XtraTreeList
             }
         }
 
+        /// <summary>A bound node's cell value: its record's FieldName field, for an unbound column too when the
+        /// record has that field.</summary>
         internal bool TryGetRecordValue(TreeListNode node, TreeListColumn column, out object value)
         {
             value = null;
             object record;
-            if (column.UnboundType != Data.UnboundColumnType.Bound || !records.TryGetValue(node, out record))
+            if (!records.TryGetValue(node, out record))
                 return false;
             value = GetRecordValue(record, column.FieldName);
             return true;
