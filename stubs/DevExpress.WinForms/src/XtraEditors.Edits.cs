@@ -257,6 +257,7 @@ namespace DevExpress.XtraEditors
             dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             ToolStripControlHost host = new ToolStripControlHost(content) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = content.Size };
             dropDown.Items.Add(host);
+            content.Visible = true;
             dropDown.Closed += (s, e) => { OnPopupClosed(); Closed?.Invoke(this, EventArgs.Empty); };
             dropDown.Show(this, new Point(0, Height));
             Popup?.Invoke(this, EventArgs.Empty);
@@ -1056,7 +1057,14 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
     {
-        public PopupContainerControl PopupControl { get; set; }
+        private PopupContainerControl popupControl;
+
+        /// <summary>The control dropped down; it stays hidden where the designer placed it until then.</summary>
+        public PopupContainerControl PopupControl
+        {
+            get { return popupControl; }
+            set { popupControl = value; if (value != null) value.Visible = false; }
+        }
     }
 
     public class RepositoryItemComboBox : RepositoryItemPopupBase
