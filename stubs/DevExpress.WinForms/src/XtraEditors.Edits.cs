@@ -224,6 +224,8 @@ namespace DevExpress.XtraEditors
     public class PopupBaseEdit : ButtonEdit
     {
         private ToolStripDropDown dropDown;
+        // Closed from code: Mono's message loop keeps it as its keyboard capture until another drop-down shows.
+        private ToolStripDropDown closedDropDown;
 
         public event CancelEventHandler QueryPopUp;
         public event CancelEventHandler QueryCloseUp;
@@ -257,9 +259,12 @@ namespace DevExpress.XtraEditors
             dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             ToolStripControlHost host = new ToolStripControlHost(content) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = content.Size };
             dropDown.Items.Add(host);
+            content.Location = Point.Empty;
             content.Visible = true;
             dropDown.Closed += (s, e) => { OnPopupClosed(); Closed?.Invoke(this, EventArgs.Empty); };
             dropDown.Show(this, new Point(0, Height));
+            closedDropDown?.Dispose();
+            closedDropDown = null;
             Popup?.Invoke(this, EventArgs.Empty);
         }
 
@@ -281,7 +286,7 @@ namespace DevExpress.XtraEditors
                 host.Control.Parent = null;
             }
             closing.Close();
-            closing.Dispose();
+            closedDropDown = closing;
         }
 
         public void CancelPopup() { ClosePopup(); }
