@@ -19,6 +19,7 @@ host="$(hostname)"
 listener="$HOME/.config/.mono/httplistener"
 trust=/usr/share/.mono/new-certs/Trust
 mkdir -p "$out" "$listener" "$trust"
+out="$(cd "$out" && pwd)" # the files are written from a temporary folder
 
 if [ -f "$out/RootCert.der" ] && [ -f "$out/RMService.p12" ] && [ -f "$out/RMClient.p12" ] && [ -f "$listener/$port.cer" ] && [ -f "$listener/$port.pvk" ] \
     && openssl x509 -inform DER -in "$out/RootCert.der" | cmp -s - "$trust/$(openssl x509 -inform DER -in "$out/RootCert.der" -noout -subject_hash).0"; then
