@@ -10,6 +10,7 @@ using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
+using System.Xml.Linq;
 
 namespace StorageArrayStandIn
 {
@@ -91,6 +92,24 @@ namespace StorageArrayStandIn
                 Add(t, "Index", "1", "Name", host, "IPAddress", "127.0.0.1", "ParentFolder", "0", "OSName", "Windows 2012", "Parent", "0", "ServerType", "1");
             foreach (string t in new[] { "MAPPINGREMOTEPERSONALITY", "SERVER_WWNAME" })
                 Add(t, "Index", "1", "ServerID", "1", "PortType", "3", "PortWWN", "iqn.1991-05.com.microsoft:" + host.ToLowerInvariant());
+        }
+
+        /// <summary>
+        /// The array that a machine's disks name (the Windows storage stand-in's data file): the serial (SSN) of their
+        /// OperDefinition, holding each disk's volume (VOL, VolName) with the LUN serial SSN-VOL the disk reports.
+        /// </summary>
+        public static ArrayState OfDisks(string user, string password, string disksFile)
+        {
+            var disks = XElement.Load(disksFile).Elements("Disk")
+                .Select(d => ((string)d.Attribute("OperDefinition") ?? "").Split('|').Where(p => p.Contains(':')).ToDictionary(p => p.Split(':')[0], p => p.Substring(p.IndexOf(':') + 1)))
+                .Where(d => d.ContainsKey("SSN") && d.ContainsKey("VOL")).ToList();
+            var array = new ArrayState(user, password, uint.Parse(disks[0]["SSN"]));
+            foreach (var disk in disks)
+            {
+                var volume = array.Create("VOLUME", new Dictionary<string, string> { { "Index", disk["VOL"] }, { "Name", disk["VolName"] }, { "ExpandBlockCount", "2097152" } });
+                array.Method("VOLUME", "SetSCSIVPD", volume, new Dictionary<string, string> { { "SCSIVPDDeviceID", disk["VOL"] }, { "SCSIVPDSystemID", disk["SSN"] } });
+            }
+            return array;
         }
 
         void Define(string type, string xmlKey, params string[] keys)

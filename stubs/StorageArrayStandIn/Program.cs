@@ -1,6 +1,7 @@
 // Stand-in for the storage array (its XML-over-HTTPS management endpoint) that 005_StorageCenterAPI talks to.
 // Start: mono StorageArrayStandIn.exe [--address 127.0.0.1] [--port 443] [--user Admin] [--password mmm]
 //        [--pfx file.pfx --pfx-password pw]   (without --pfx a self-signed certificate is made at start with openssl)
+//        [--disks WindowsStorageStandIn.xml]   (the array those disks name, holding their volumes; else an empty array)
 using System;
 using System.Threading;
 
@@ -10,7 +11,7 @@ namespace StorageArrayStandIn
     {
         public static int Main(string[] args)
         {
-            string address = "127.0.0.1", user = "Admin", password = "mmm", pfx = null, pfxPassword = null;
+            string address = "127.0.0.1", user = "Admin", password = "mmm", pfx = null, pfxPassword = null, disks = null;
             int port = 443;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -22,11 +23,12 @@ namespace StorageArrayStandIn
                     case "--password": password = args[i + 1]; break;
                     case "--pfx": pfx = args[i + 1]; break;
                     case "--pfx-password": pfxPassword = args[i + 1]; break;
+                    case "--disks": disks = args[i + 1]; break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
 
-            var array = new ArrayState(user, password);
+            var array = disks == null ? new ArrayState(user, password) : ArrayState.OfDisks(user, password, disks);
             var cert = pfx == null ? Certificate.MakeSelfSigned(address) : Certificate.Load(pfx, pfxPassword);
             using (var server = new ArrayServer(array, cert, address, port))
             {

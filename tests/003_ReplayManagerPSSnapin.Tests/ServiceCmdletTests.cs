@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
-using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using Xunit;
 
@@ -106,14 +105,7 @@ namespace ReplayManagerPSSnapin.Tests
         {
             File.Copy(Path.Combine(service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(service.OutDir, "WindowsVssStandIn.snapshots.xml"));
-            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
-            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (var volume in new[] { "<Index>26</Index><Name>Exchange DB</Name>", "<Index>27</Index><Name>Exchange Logs</Name>" })
-            {
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object>" + volume + "<ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
-                string index = Regex.Match(volume, "<Index>(.*?)</Index>").Groups[1].Value;
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID></object></cmd></xml>");
-            }
+            var array = StorageArrayStandIn.ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks);
             // A Storage Center 25809 another run left in the service's settings is removed first.
             addArray = "Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null; " +
                 "Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName SC25809 | Out-Null; ";

@@ -24,22 +24,20 @@ using Xunit;
 namespace ReplayManagerExplorer.Tests
 {
     /// <summary>
-    /// The array stand-in (Storage Center 25809, volume 26 under E:) on a loopback address of its
+    /// The array stand-in (Storage Center 25809 of the machine's disks, volume 26 under E:) on a loopback address of its
     /// own, one for the test run: the service keeps its session to an array address.
     /// </summary>
     public sealed class ActionsArray : IDisposable
     {
         public const uint Serial = 25809;
         public static readonly string Host = Environment.GetEnvironmentVariable("RM013_ACTIONS_ARRAY_ADDRESS") ?? "127.0.0.113";
-        readonly ArrayState array = new ArrayState("Admin", "mmm", Serial);
+        readonly ArrayState array = ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks);
         readonly string session;
         readonly ArrayServer server;
 
         public ActionsArray()
         {
             session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            Command("NAME_CREATE", "VOLUME", null, "<Index>26</Index><Name>Exchange DB</Name><ExpandBlockCount>2097152</ExpandBlockCount>");
-            Command("NAME_METHOD", "VOLUME", "SetSCSIVPD", "<Index>26</Index><SCSIVPDDeviceID>26</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID>");
             server = new ArrayServer(array, Certificate.MakeSelfSigned(Host), Host, 443);
             server.Start();
         }

@@ -20,7 +20,7 @@ namespace ReplayManagerRequestor.Tests
     {
         public const uint Serial = 25809;
         public static readonly string Host = Environment.GetEnvironmentVariable("RM016_ARRAY_ADDRESS") ?? "127.0.0.16";
-        public readonly ArrayState State = new ArrayState("Admin", "mmm", Serial);
+        public readonly ArrayState State = ArrayState.OfDisks("Admin", "mmm", ReplayManager.Tests.Shared.RunningService.InstalledDisks);
         private readonly ArrayServer server;
         private readonly string session;
 
@@ -29,14 +29,6 @@ namespace ReplayManagerRequestor.Tests
             server = new ArrayServer(State, Certificate.MakeSelfSigned(Host), Host, 443);
             server.Start();
             session = Regex.Match(State.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            AddVolume(26, "Exchange DB");
-            AddVolume(27, "Exchange Logs");
-        }
-
-        private void AddVolume(uint index, string name)
-        {
-            Command("NAME_CREATE", "VOLUME", null, "<Index>" + index + "</Index><Name>" + name + "</Name><ExpandBlockCount>2097152</ExpandBlockCount>");
-            Command("NAME_METHOD", "VOLUME", "SetSCSIVPD", "<Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID>");
         }
 
         /// <summary> One command to the array, as 005 sends it; the reply's XML. </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
@@ -55,12 +54,10 @@ namespace ReplayManagerService.Tests
         {
             string repo = service.RepoDir;
             File.Copy(Path.Combine(repo, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
-            var array = new ArrayState("Admin", "mmm", ArraySerial);
-            using (var server = new ArrayServer(array, Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443))
+            using (var server = new ArrayServer(ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks), Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443))
             using (var smtp = new SmtpServer("127.0.0.1", 25))
             {
                 server.Start();
-                Seed(array);
                 smtp.Start();
                 // An entry for this serial left by an earlier run points elsewhere; this run adds its own.
                 RMStorageCenter.Get(Host, ArraySerial)?.Delete(Host);
@@ -112,21 +109,6 @@ namespace ReplayManagerService.Tests
                 email.CustomSubject = saved.CustomSubject;
                 email.SuccessEnabled = saved.SuccessEnabled;
                 Assert.True(email.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
-            }
-        }
-
-        /// <summary> The array volumes 26 and 27 that the Windows storage stand-in reports as disks 1 and 2. </summary>
-        private static void Seed(ArrayState array)
-        {
-            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (uint index in new uint[] { 26, 27 })
-            {
-                foreach (string cmd in new[] {
-                    "<cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + index + "</Index><Name>Volume " + index + "</Name><ExpandBlockCount>2097152</ExpandBlockCount></object>",
-                    "<cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + ArraySerial + "</SCSIVPDSystemID></object>" })
-                {
-                    Assert.Contains("<errcode>0</errcode>", array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd>" + cmd + "</cmd></xml>"));
-                }
             }
         }
     }

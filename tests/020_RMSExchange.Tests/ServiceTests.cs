@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
@@ -14,9 +13,10 @@ using Xunit;
 namespace RMSExchange.Tests
 {
     /// <summary>
-    /// Installs the Exchange stand-in in out/ (databases on E:, logs on F:, the array volumes 26/27 of
-    /// Storage Center 25809 as WindowsStorageStandIn.xml has them), starts the array stand-in at a
-    /// loopback address of its own and the service, and adds the array as the service's Storage Center.
+    /// Installs the Exchange stand-in in out/ by its setup, as README does (databases on E:, logs on F:,
+    /// the array volumes 26/27 of Storage Center 25809 as WindowsStorageStandIn.xml has them), starts the
+    /// array stand-in at a loopback address of its own and the service, and adds the array as the
+    /// service's Storage Center.
     /// </summary>
     public sealed class ServiceWithExchange : IDisposable
     {
@@ -29,19 +29,17 @@ namespace RMSExchange.Tests
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
             string outDir = Path.Combine(root, "out");
-            ExchangeServerStandIn.ExchangeShell.Install(outDir);
+            using (Process setup = Process.Start(new ProcessStartInfo("mono", "ExchangeServerSetup.exe") { WorkingDirectory = outDir, UseShellExecute = false }))
+            {
+                setup.WaitForExit();
+                if (setup.ExitCode != 0)
+                    throw new InvalidOperationException("ExchangeServerSetup.exe failed: " + setup.ExitCode);
+            }
             File.Copy(Path.Combine(root, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(outDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(outDir, "WindowsVssStandIn.snapshots.xml"));
 
-            var state = new StorageArrayStandIn.ArrayState("Admin", "mmm", Serial);
-            array = new StorageArrayStandIn.ArrayServer(state, StorageArrayStandIn.Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
+            array = new StorageArrayStandIn.ArrayServer(StorageArrayStandIn.ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks), StorageArrayStandIn.Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
             array.Start();
-            string session = Regex.Match(state.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (uint index in new uint[] { 26, 27 })
-            {
-                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + index + "</Index><Name>Exchange " + index + "</Name><ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
-                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID></object></cmd></xml>");
-            }
 
             Service = new RunningService();
             ReplayManagerService.Authenticate(RunningService.Host, Service.UserName, Service.Password);

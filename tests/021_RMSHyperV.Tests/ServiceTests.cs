@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
@@ -26,14 +25,7 @@ namespace RMSHyperV.Tests
 
         public ServiceWithArray()
         {
-            ArrayState state = new ArrayState("Admin", "mmm", Serial);
-            string session = Regex.Match(state.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (var volume in new[] { Tuple.Create(26, "Exchange DB"), Tuple.Create(27, "Exchange Logs") })
-            {
-                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + volume.Item1 + "</Index><Name>" + volume.Item2 + "</Name><ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
-                state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + volume.Item1 + "</Index><SCSIVPDDeviceID>" + volume.Item1 + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID></object></cmd></xml>");
-            }
-            array = new ArrayServer(state, Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
+            array = new ArrayServer(ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks), Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
             array.Start();
 
             Service = new RunningService();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using ReplayManager.Tests.Shared;
 using ReplayManagerAPI;
@@ -38,16 +37,8 @@ namespace RMSSqlServer.Tests
             File.Copy(Path.Combine(outDir, "..", "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(outDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(outDir, "WindowsVssStandIn.snapshots.xml"));
 
-            var state = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
-            array = new StorageArrayStandIn.ArrayServer(state, StorageArrayStandIn.Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
+            array = new StorageArrayStandIn.ArrayServer(StorageArrayStandIn.ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks), StorageArrayStandIn.Certificate.MakeSelfSigned(ArrayHost), ArrayHost, 443);
             array.Start();
-            string session = Regex.Match(state.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (uint index in new uint[] { 26, 27 })
-            {
-                foreach (string cmd in new[] { "<cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object><Index>" + index + "</Index><Name>SQL " + index + "</Name><ExpandBlockCount>2097152</ExpandBlockCount>",
-                    "<cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID>" })
-                    Assert.Contains("<errcode>0</errcode>", state.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd>" + cmd + "</object></cmd></xml>"));
-            }
 
             try
             {

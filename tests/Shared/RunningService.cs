@@ -25,6 +25,12 @@ namespace ReplayManager.Tests.Shared
         /// <summary> The service's log file (the log path C:\Work\Temp under the working dir). </summary>
         public readonly string LogFile;
 
+        /// <summary> This machine's disks as installed (the Windows storage stand-in's data file in the sources). </summary>
+        public static string InstalledDisks
+        {
+            get { return Path.Combine(FindRepo(), "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"); }
+        }
+
         private readonly FileStream turn;
         private readonly Process service;
         private readonly string lockFile;
