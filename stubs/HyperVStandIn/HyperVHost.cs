@@ -1,8 +1,9 @@
 // Stand-in for a Hyper-V host and its WMI provider (namespace root\virtualization\v2) on machines
 // that are not Windows. It holds the virtual machines of HyperVStandIn.xml (beside this assembly)
-// with their state and files, answers WQL queries and the Msvm_KvpExchangeComponent association
-// for the Msvm_* classes below, and carries out Msvm_ComputerSystem.RequestStateChange
-// (2 = turn on, 3 = turn off). The state lives in this process: it starts as the data file says.
+// with their state and files (it makes the files missing when it first reads the machines), answers
+// WQL queries and the Msvm_KvpExchangeComponent association for the Msvm_* classes below, and carries
+// out Msvm_ComputerSystem.RequestStateChange (2 = turn on, 3 = turn off). The state lives in this
+// process: it starts as the data file says.
 // It also plays the host's Hyper-V VSS writer: its metadata document (one component per VM, named by
 // the VM's id, with the VM's files) is registered with the VSS stand-in (WindowsVssStandIn.WriterSource,
 // found by name) when the machines are first read, and again whenever a VM's state changes.
@@ -122,9 +123,28 @@ namespace HyperVStandIn
                     CSDVersion = (string)vm.Attribute("CSDVersion") ?? string.Empty,
                     Files = vm.Elements("File").Select(f => (string)f.Attribute("Path")).ToList()
                 }).ToList();
+                // The host holds its machines' files: those missing are made.
+                foreach (VirtualSystem vm in machines)
+                {
+                    foreach (string file in vm.Files.Select(Local).Where(f => !File.Exists(f)))
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(file));
+                        File.WriteAllText(file, vm.Name + " " + Path.GetFileName(file));
+                    }
+                }
                 PublishWriter();
             }
             return machines;
+        }
+
+        /// <summary>
+        /// A file of a VM on this machine: on a drive, under the folder of the data file (E:\ is the folder
+        /// "E:" there); on a share, where Mono with MONO_IOMAP=all reads it (\\tmp\hyperv is /tmp/hyperv).
+        /// </summary>
+        private static string Local(string path)
+        {
+            string[] parts = path.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            return WindowsUtil.IsUNCPath(path) ? "/" + string.Join("/", parts) : Path.Combine(Path.GetDirectoryName(DataFile), Path.Combine(parts));
         }
 
         /// <summary>

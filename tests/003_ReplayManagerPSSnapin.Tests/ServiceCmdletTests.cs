@@ -187,13 +187,8 @@ namespace ReplayManagerPSSnapin.Tests
         [Fact]
         public void RestorePoint_Restore_HyperV()
         {
-            // WEB01's files as HyperVStandIn.xml lists them, on E:\ (a folder under out/).
+            // WEB01's disk as HyperVStandIn.xml lists it (made by the host stand-in), on E:\ (a folder under out/).
             string disk = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Hard Disks", "WEB01.vhdx");
-            string config = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(disk));
-            Directory.CreateDirectory(Path.GetDirectoryName(config));
-            File.WriteAllText(config, "<configuration />");
-            File.WriteAllText(disk, "WEB01 disk at backup");
             string addArray;
             using (SeededArray("127.0.0.36", out addArray))
             {
@@ -204,13 +199,12 @@ namespace ReplayManagerPSSnapin.Tests
                     "$set = New-RMBackupSet" + HyperV + " -Name rm-ps-restore -Components web01 -SnapshotType Non-Transportable; " +
                     "(Submit-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
                     "$rp = Get-RMRestorePoint" + HyperV + " -BackupSetID $set.BackupSetID; " +
-                    "Set-Content -LiteralPath '" + disk + "' 'WEB01 disk changed after the backup' -NoNewline; " +
-                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; " +
+                    "$atBackup = Get-Content -LiteralPath '" + disk + "' -Raw; Set-Content -LiteralPath '" + disk + "' 'WEB01 disk changed after the backup " + Guid.NewGuid() + "' -NoNewline; " +
+                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; (Get-Content -LiteralPath '" + disk + "' -Raw) -eq $atBackup; " +
                     "Remove-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
 
                 NoErrors(errors);
-                Assert.Equal(new object[] { true, true }, output);
-                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                Assert.Equal(new object[] { true, true, true }, output);
             }
         }
 

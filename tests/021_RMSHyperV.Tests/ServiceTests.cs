@@ -134,13 +134,8 @@ namespace RMSHyperV.Tests
         [Fact]
         public void RestoreTurnsTheMachineOffPutsItsFilesBackAndTurnsItOn()
         {
-            // WEB01's files (HyperVStandIn.xml) on E:\, which is out/E: for the service.
-            string folder = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01");
-            string disk = Path.Combine(folder, "Virtual Hard Disks", "WEB01.vhdx");
-            Directory.CreateDirectory(Path.Combine(folder, "Virtual Machines"));
-            Directory.CreateDirectory(Path.GetDirectoryName(disk));
-            File.WriteAllText(Path.Combine(folder, "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml"), "<configuration />");
-            File.WriteAllText(disk, "WEB01 disk at backup");
+            // WEB01's files (HyperVStandIn.xml, made by the host stand-in) on E:\, which is out/E: for the service.
+            string disk = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Hard Disks", "WEB01.vhdx");
             foreach (RMBackupSet leftover in RMBackupSet.GetBulk(Host, "HyperV").Where(s => s.BackupSubject == "rm-test-restore"))
                 leftover.Delete(Host);
             RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-restore", new[] { "web01" }, "Full", "NonTransportable", "Sets", 1);
@@ -150,12 +145,13 @@ namespace RMSHyperV.Tests
                 RMRestorePoint restorePoint = RMBackupSet.SubmitEnd(Host, set.SubmitBegin(Host));
                 Assert.True(restorePoint != null, ReplayManagerObject.ErrorMessage);
                 restorePoint = RMRestorePoint.Get(Host, "HyperV", restorePoint.SnapshotSetID);
-                File.WriteAllText(disk, "WEB01 disk changed after the backup");
+                string atBackup = File.ReadAllText(disk);
+                File.WriteAllText(disk, "WEB01 disk changed after the backup " + Guid.NewGuid());
                 long logStart = new FileInfo(service.LogFile).Length;
 
                 Assert.True(restorePoint.Restore(Host, new List<string>(), false, null), ReplayManagerObject.ErrorMessage + restorePoint.GetReportText(Host));
 
-                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                Assert.Equal(atBackup, File.ReadAllText(disk));
                 string log = "";
                 for (int i = 0; i < 20 && !log.Contains("VM [WEB01] turned on"); i++) // the log is written every 2 s
                 {
@@ -179,12 +175,8 @@ namespace RMSHyperV.Tests
         [Fact]
         public void RestoreOfAMachineOnAnSmbShareNeedsTheSharesShadowCopy()
         {
-            // FS04's files (HyperVStandIn.xml) on the SMB share \\tmp\hyperv, the folder /tmp/hyperv here.
+            // FS04's files (HyperVStandIn.xml, made by the host stand-in) on the SMB share \\tmp\hyperv, the folder /tmp/hyperv here.
             string disk = "/tmp/hyperv/FS04/Virtual Hard Disks/FS04.vhdx";
-            Directory.CreateDirectory(Path.GetDirectoryName(disk));
-            Directory.CreateDirectory("/tmp/hyperv/FS04/Virtual Machines");
-            File.WriteAllText("/tmp/hyperv/FS04/Virtual Machines/5D3F7E21-8B4C-4F0A-9E6D-2A1B3C4D5E6F.xml", "<configuration />");
-            File.WriteAllText(disk, "FS04 disk at backup");
             foreach (RMBackupSet leftover in RMBackupSet.GetBulk(Host, "HyperV").Where(s => s.BackupSubject == "rm-test-smb"))
                 leftover.Delete(Host);
             RMBackupSet set = RMBackupSet.Create(Host, "HyperV", "rm-test-smb", new[] { "fs04" }, "Full", "NonTransportable", "Sets", 1);
@@ -196,7 +188,8 @@ namespace RMSHyperV.Tests
                 restorePoint = RMRestorePoint.Get(Host, "HyperV", restorePoint.SnapshotSetID);
                 RMSnapshot share = Assert.Single(restorePoint.Snapshots);
                 Assert.Equal(@"\\tmp\hyperv\", share.OriginalMountPoint);
-                File.WriteAllText(disk, "FS04 disk changed after the backup");
+                string atBackup = File.ReadAllText(disk);
+                File.WriteAllText(disk, "FS04 disk changed after the backup " + Guid.NewGuid());
 
                 // Without the share's shadow copy the restore stops before the machine is turned off.
                 string copy = share.ExposedMountPoint.TrimEnd('\\');
@@ -213,12 +206,11 @@ namespace RMSHyperV.Tests
                 }
 
                 Assert.True(restorePoint.Restore(Host, new List<string>(), false, null), ReplayManagerObject.ErrorMessage + restorePoint.GetReportText(Host));
-                Assert.Equal("FS04 disk at backup", File.ReadAllText(disk));
+                Assert.Equal(atBackup, File.ReadAllText(disk));
             }
             finally
             {
                 set.Delete(Host);
-                Directory.Delete("/tmp/hyperv", true);
             }
         }
     }
