@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ReplayManagerCommon.Common;
 using Xunit;
 
@@ -28,6 +29,18 @@ namespace ReplayManagerCommon.Tests
                 Assert.Equal("SC25809", system.FriendlyName);
                 Assert.Equal(30, system.ConnectionTimeout);
                 Assert.Equal(200, XmlConfig.GetServerHighMapLUN());
+            }
+        }
+
+        [Fact]
+        public void ValuesSetFromSeveralThreadsAtOnceAreAllKept()
+        {
+            using (new SettingsFolder())
+            {
+                // As the service starts, each plug-in writes its trial record on a thread-pool thread.
+                Parallel.For(0, 500, i => XmlConfig.SetNamedString("value" + i, "v" + i));
+
+                Assert.All(Enumerable.Range(0, 500), i => Assert.Equal("v" + i, XmlConfig.GetNamedString("value" + i, "")));
             }
         }
 

@@ -141,9 +141,10 @@ namespace ReplayManagerCommon.Common
 
 		public KeyValue SetValue(string name, object value, ProtectionLevel protect = ProtectionLevel.NotProtected, bool synchronize = false)
 		{
-			KeyValue val = _values.Where(v => v.Name == name).DefaultIfEmpty(null).FirstOrDefault();
+			KeyValue val;
 			lock(_values)
 			{
+				val = _values.Where(v => v.Name == name).DefaultIfEmpty(null).FirstOrDefault();
 				if(val == null)
 					_values.Add(new KeyValue(this, name, value, protect, synchronize));
 				else
@@ -155,7 +156,9 @@ namespace ReplayManagerCommon.Common
 
 		public object GetValue(string name, object defaultValue = null)
 		{
-			KeyValue val = _values.Where(v => v.Name == name).DefaultIfEmpty(null).FirstOrDefault();
+			KeyValue val;
+			lock(_values)
+				val = _values.Where(v => v.Name == name).DefaultIfEmpty(null).FirstOrDefault();
 			if(val != null)
 				return val.Value;
 
