@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
-using System.Text.RegularExpressions;
 using ReplayManager.Tests.Shared;
 using Xunit;
 
@@ -106,14 +105,7 @@ namespace ReplayManagerPSSnapin.Tests
         {
             File.Copy(Path.Combine(service.RepoDir, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(service.OutDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(service.OutDir, "WindowsVssStandIn.snapshots.xml"));
-            var array = new StorageArrayStandIn.ArrayState("Admin", "mmm", 25809);
-            string session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            foreach (var volume in new[] { "<Index>26</Index><Name>Exchange DB</Name>", "<Index>27</Index><Name>Exchange Logs</Name>" })
-            {
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_CREATE</cmdname><cmdtype>TYPE_VOLUME</cmdtype><object>" + volume + "<ExpandBlockCount>2097152</ExpandBlockCount></object></cmd></xml>");
-                string index = Regex.Match(volume, "<Index>(.*?)</Index>").Groups[1].Value;
-                array.Handle("<xml><sessionKey>" + session + "</sessionKey><cmd><cmdname>NAME_METHOD</cmdname><cmdtype>TYPE_VOLUME</cmdtype><cmdmethod>SetSCSIVPD</cmdmethod><object><Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>25809</SCSIVPDSystemID></object></cmd></xml>");
-            }
+            var array = StorageArrayStandIn.ArrayState.OfDisks("Admin", "mmm", RunningService.InstalledDisks);
             // A Storage Center 25809 another run left in the service's settings is removed first.
             addArray = "Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null; " +
                 "Add-RMSystemSettings -Computer " + Host + " -HostName " + arrayHost + " -UserName Admin -Password (ConvertTo-SecureString mmm -AsPlainText -Force) -DisplayName SC25809 | Out-Null; ";
@@ -195,13 +187,8 @@ namespace ReplayManagerPSSnapin.Tests
         [Fact]
         public void RestorePoint_Restore_HyperV()
         {
-            // WEB01's files as HyperVStandIn.xml lists them, on E:\ (a folder under out/).
+            // WEB01's disk as HyperVStandIn.xml lists it (made by the host stand-in), on E:\ (a folder under out/).
             string disk = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Hard Disks", "WEB01.vhdx");
-            string config = Path.Combine(service.OutDir, "E:", "Hyper-V", "WEB01", "Virtual Machines", "1CB58662-10B5-4A9A-9824-189E253EB158.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(disk));
-            Directory.CreateDirectory(Path.GetDirectoryName(config));
-            File.WriteAllText(config, "<configuration />");
-            File.WriteAllText(disk, "WEB01 disk at backup");
             string addArray;
             using (SeededArray("127.0.0.36", out addArray))
             {
@@ -212,13 +199,12 @@ namespace ReplayManagerPSSnapin.Tests
                     "$set = New-RMBackupSet" + HyperV + " -Name rm-ps-restore -Components web01 -SnapshotType Non-Transportable; " +
                     "(Submit-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
                     "$rp = Get-RMRestorePoint" + HyperV + " -BackupSetID $set.BackupSetID; " +
-                    "Set-Content -LiteralPath '" + disk + "' 'WEB01 disk changed after the backup' -NoNewline; " +
-                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; " +
+                    "$atBackup = Get-Content -LiteralPath '" + disk + "' -Raw; Set-Content -LiteralPath '" + disk + "' 'WEB01 disk changed after the backup " + Guid.NewGuid() + "' -NoNewline; " +
+                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; (Get-Content -LiteralPath '" + disk + "' -Raw) -eq $atBackup; " +
                     "Remove-RMBackupSet" + HyperV + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
 
                 NoErrors(errors);
-                Assert.Equal(new object[] { true, true }, output);
-                Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                Assert.Equal(new object[] { true, true, true }, output);
             }
         }
 
