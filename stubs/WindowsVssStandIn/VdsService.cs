@@ -426,13 +426,15 @@ namespace WindowsVssStandIn
         }
 
         /// <summary>
-        /// Asks each array of the settings which volumes it maps to this machine's server. Disks brought in before
-        /// whose array answers and maps them no longer leave; LUNs not yet on the machine arrive.
+        /// Asks each array of the settings as they are now (read afresh, so an array added since this program started
+        /// is asked too) which volumes it maps to this machine's server. Disks brought in before whose array answers
+        /// and maps them no longer leave; LUNs not yet on the machine arrive.
         /// </summary>
         internal static void Reenumerate()
         {
             Dictionary<string, Presented> presented = new Dictionary<string, Presented>();
             HashSet<uint> asked = new HashSet<uint>();
+            XmlConfig.Refresh();
             foreach (SystemInfo si in XmlConfig.EnumerateSystems())
             {
                 StorageCenter sc = ConnectionHandler.Connect((uint)si.Ordinal) ?? ConnectionHandler.ConnectToSC(si.Host);

@@ -185,11 +185,14 @@ namespace RMSExchange.Tests
         [Fact]
         public void Backup_WithVerification_RecordsTheVerificationServiceResult()
         {
-            // The array's server for this machine (index 1) takes the verification copies.
-            RMVerificationSettings settings = RMVerificationSettings.Get(Host);
-            Assert.True(settings?.SetVerificationServer(Host, ServiceWithExchange.Serial, 1, Environment.MachineName) != null, ReplayManagerObject.ErrorMessage);
+            // The verification service starts before the array is added, as a new user starts them.
+            Assert.True(RMStorageCenter.Get(Host, ServiceWithExchange.Serial).Delete(Host), ReplayManagerObject.ErrorMessage);
             using (new StartedVerifyService())
             {
+                Assert.True(RMStorageCenter.Create(Host, ServiceWithExchange.ArrayHost, "Admin", "mmm", "SC25809") != null, ReplayManagerObject.ErrorMessage);
+                // The array's server for this machine (index 1) takes the verification copies.
+                RMVerificationSettings settings = RMVerificationSettings.Get(Host);
+                Assert.True(settings?.SetVerificationServer(Host, ServiceWithExchange.Serial, 1, Environment.MachineName) != null, ReplayManagerObject.ErrorMessage);
                 RMRestorePoint restorePoint = Backup("rm-020-verified", "Mailbox Database 02", "VERIFY");
 
                 Assert.True(VerificationState.Success == restorePoint.Verified, restorePoint.GetReportText(Host));
