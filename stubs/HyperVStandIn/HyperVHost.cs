@@ -13,7 +13,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using HyperVStandIn.Management;
-using ReplayManagerCommon.Utils;
+using WindowsVssStandIn;
 
 namespace HyperVStandIn
 {
@@ -128,72 +128,23 @@ namespace HyperVStandIn
         }
 
         /// <summary>
-        /// The Hyper-V VSS writer's metadata document as the requestor reads it (ReplayManagerCommon's
-        /// VssWriter): one file-group component per VM, named by its id, captioned "Online\name" while it
-        /// runs and "Offline\name" while it is off, with a descriptor for each of its files on the
-        /// volume that holds it.
+        /// The Hyper-V VSS writer's metadata document as VSS hands it to a requestor: one file-group component
+        /// per VM, named by its id, captioned "Online\name" while it runs and "Offline\name" while it is off,
+        /// with a descriptor for each of its files.
         /// </summary>
         public static string WriterMetadataDocument()
         {
             lock (sync)
             {
-                VolumeUtilEx volumes = VolumeUtilEx.CreateVolumeInfo();
-                XElement writer = new XElement("writer",
-                    new XElement("name", WriterName),
-                    new XElement("id", WriterId.ToString("B")),
-                    new XElement("instancename", string.Empty),
-                    new XElement("instanceid", WriterInstanceId.ToString("B")),
-                    new XElement("usage", 3),   // user data
-                    new XElement("source", 1),  // transacted database
-                    new XElement("method", 2),  // restore if can replace
-                    new XElement("restore", 3), // writer always involved
-                    new XElement("reboot", 0));
+                WriterDocument document = new WriterDocument(WriterName, WriterId, WriterInstanceId, string.Empty);
                 foreach (VirtualSystem vm in Machines())
                 {
-                    XElement component = new XElement("component",
-                        new XElement("name", vm.Id),
-                        new XElement("path", string.Empty),
-                        new XElement("caption", (vm.Running ? @"Online\" : @"Offline\") + vm.Name),
-                        new XElement("type", 2), // file group
-                        new XElement("selectable", 1),
-                        new XElement("notify", 1),
-                        new XElement("fullpath", @"\" + vm.Id));
+                    XElement component = document.Component(WriterDocument.FileGroup, string.Empty, vm.Id, (vm.Running ? @"Online\" : @"Offline\") + vm.Name);
                     foreach (string file in vm.Files)
-                    {
-                        component.Add(new XElement("filedescriptor",
-                            new XElement("type", 2), // file list
-                            new XElement("path", file.Substring(0, file.LastIndexOf('\\'))),
-                            new XElement("filespec", file.Substring(file.LastIndexOf('\\') + 1)),
-                            new XElement("recursive", 0),
-                            new XElement("affectedvolume", VolumeOf(volumes, file))));
-                    }
-                    writer.Add(component);
+                        WriterDocument.File(component, WriterDocument.FileList, file, false);
                 }
-                return new XElement("writers", writer).ToString();
+                return document.ToString();
             }
-        }
-
-        /// <summary>
-        /// The device id of the volume whose mount point is the longest one holding the path, or the share that holds it.
-        /// </summary>
-        private static string VolumeOf(VolumeUtilEx volumes, string path)
-        {
-            if (WindowsUtil.IsUNCPath(path)) // a file on an SMB share: the share (\\server\share\)
-                return string.Join("\\", path.Split('\\').Take(4)) + "\\";
-            string device = string.Empty;
-            int longest = 0;
-            foreach (VolumeInfoClass volume in volumes.VolumeInformation)
-            {
-                foreach (string mount in volume.VolumeMountPoints)
-                {
-                    if (mount.Length > longest && path.StartsWith(mount, StringComparison.OrdinalIgnoreCase))
-                    {
-                        longest = mount.Length;
-                        device = volume.VolumeDeviceID;
-                    }
-                }
-            }
-            return device;
         }
 
         /// <summary>

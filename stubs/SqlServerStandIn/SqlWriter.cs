@@ -1,6 +1,6 @@
 // Stand-in for SQL Server's VSS writer (SqlServerWriter) on this machine: its metadata document (one
 // database component per database but tempdb, under the logical path of its server, with a descriptor
-// for each data file, log file and full-text catalog on the volume that holds it) is registered with
+// for each data file, log file and full-text catalog; built by WindowsVssStandIn.WriterDocument) is registered with
 // the VSS stand-in (WindowsVssStandIn.WriterSource, found by name) when a program first reaches an
 // instance through SMO, as the writer runs while SQL Server does. At PostRestore it attaches each database
 // restored (SqlInstances.Attach).
@@ -8,7 +8,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using ReplayManagerCommon.Utils;
+using WindowsVssStandIn;
 
 namespace SqlServerStandIn
 {
@@ -18,82 +18,31 @@ namespace SqlServerStandIn
         public static readonly Guid WriterId = new Guid("a65faa63-5ea8-4ebc-9dbd-a0c4db26912a");
         private static readonly Guid WriterInstanceId = new Guid("3b1e2a64-6f0c-4d6e-9a51-0c2f1d7e5a13");
 
-        private const int DatabaseFile = 3, DatabaseLogFile = 4;
-
         private static readonly object sync = new object();
         private static string registeredWriterDocument;
 
         /// <summary>
-        /// The writer's metadata document as the requestor reads it (ReplayManagerCommon's VssWriter).
+        /// The writer's metadata document as VSS hands it to a requestor.
         /// </summary>
         public static string WriterMetadataDocument()
         {
-            VolumeUtilEx volumes = VolumeUtilEx.CreateVolumeInfo();
-            XElement writer = new XElement("writer",
-                new XElement("name", WriterName),
-                new XElement("id", WriterId.ToString("B")),
-                new XElement("instancename", string.Empty),
-                new XElement("instanceid", WriterInstanceId.ToString("B")),
-                new XElement("usage", 3),   // user data
-                new XElement("source", 1),  // transacted database
-                new XElement("method", 2),  // restore if can replace
-                new XElement("restore", 3), // writer always involved
-                new XElement("reboot", 0));
+            WriterDocument document = new WriterDocument(WriterName, WriterId, WriterInstanceId, string.Empty);
             foreach (XElement instance in SqlInstances.Instances())
             {
                 string server = SqlInstances.ServerName(instance);
                 foreach (XElement database in instance.Elements("Database").Where(d => (string)d.Attribute("Name") != "tempdb"))
                 {
                     string name = (string)database.Attribute("Name");
-                    XElement component = new XElement("component",
-                        new XElement("name", name),
-                        new XElement("path", server),
-                        new XElement("caption", name),
-                        new XElement("type", 1), // database
-                        new XElement("selectable", 1),
-                        new XElement("notify", 1),
-                        new XElement("fullpath", string.Format(@"\{0}\{1}", server, name)));
+                    XElement component = document.Component(WriterDocument.Database, server, name, name);
                     foreach (XElement file in database.Elements("FileGroup").Elements("File"))
-                        component.Add(Descriptor(volumes, DatabaseFile, (string)file.Attribute("FileName"), false));
+                        WriterDocument.File(component, WriterDocument.DatabaseFiles, (string)file.Attribute("FileName"), false);
                     foreach (XElement file in database.Elements("LogFile"))
-                        component.Add(Descriptor(volumes, DatabaseLogFile, (string)file.Attribute("FileName"), false));
+                        WriterDocument.File(component, WriterDocument.DatabaseLogFiles, (string)file.Attribute("FileName"), false);
                     foreach (XElement catalog in database.Elements("FullTextCatalog"))
-                        component.Add(Descriptor(volumes, DatabaseFile, (string)catalog.Attribute("RootPath") + @"\*", true));
-                    writer.Add(component);
+                        WriterDocument.File(component, WriterDocument.DatabaseFiles, (string)catalog.Attribute("RootPath") + @"\*", true);
                 }
             }
-            return new XElement("writers", writer).ToString();
-        }
-
-        private static XElement Descriptor(VolumeUtilEx volumes, int type, string file, bool recursive)
-        {
-            return new XElement("filedescriptor",
-                new XElement("type", type),
-                new XElement("path", file.Substring(0, file.LastIndexOf('\\'))),
-                new XElement("filespec", file.Substring(file.LastIndexOf('\\') + 1)),
-                new XElement("recursive", recursive ? 1 : 0),
-                new XElement("affectedvolume", VolumeOf(volumes, file)));
-        }
-
-        /// <summary>
-        /// The device id of the volume whose mount point is the longest one holding the path.
-        /// </summary>
-        private static string VolumeOf(VolumeUtilEx volumes, string path)
-        {
-            string device = string.Empty;
-            int longest = 0;
-            foreach (VolumeInfoClass volume in volumes.VolumeInformation)
-            {
-                foreach (string mount in volume.VolumeMountPoints)
-                {
-                    if (mount.Length > longest && path.StartsWith(mount, StringComparison.OrdinalIgnoreCase))
-                    {
-                        longest = mount.Length;
-                        device = volume.VolumeDeviceID;
-                    }
-                }
-            }
-            return device;
+            return document.ToString();
         }
 
         /// <summary>

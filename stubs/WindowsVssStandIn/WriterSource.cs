@@ -1,15 +1,14 @@
 // Stand-in for the VSS writers that answer GatherWriterMetadata on Windows (the applications' writers: SQL
-// Server, Exchange, Hyper-V). Their writer metadata documents come from the hosts' stand-ins: documents
-// registered in this process, and *.xml files in the VssWriters folder beside this assembly. A machine with
-// only volumes to back up has none.
+// Server, Exchange, Hyper-V). Their writer metadata documents (in VSS's own schema, see WriterDocument) come from
+// the hosts' stand-ins: documents registered in this process, and *.xml files in the VssWriters folder beside this
+// assembly. A machine with only volumes to back up has none.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml;
+using System.Xml.Linq;
 using MsStorLib.VSS;
 using MsStorLib.VSS.Interfaces;
-using ReplayManagerCommon.VSS;
 
 namespace WindowsVssStandIn
 {
@@ -77,12 +76,9 @@ namespace WindowsVssStandIn
             List<Writer> writers = new List<Writer>();
             foreach (string document in documents)
             {
-                VssWriter writer = new VssWriter();
-                using (XmlTextReader reader = new XmlTextReader(new StringReader(document)))
-                {
-                    writer.Initialize(reader);
-                }
-                writers.Add(new Writer { Document = document, Name = writer.Name, InstanceId = writer.InstanceId, WriterId = writer.ID });
+                XElement identity = XElement.Parse(document).Element(WriterDocument.Namespace + "IDENTIFICATION");
+                writers.Add(new Writer { Document = document, Name = (string)identity.Attribute("friendlyName"),
+                    InstanceId = (Guid)identity.Attribute("instanceId"), WriterId = (Guid)identity.Attribute("writerId") });
             }
             return writers;
         }
