@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
@@ -219,6 +220,44 @@ namespace ReplayManagerPSSnapin.Tests
                 NoErrors(errors);
                 Assert.Equal(new object[] { true, true }, output);
                 Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+            }
+        }
+
+        [Fact]
+        public void RestorePoint_SqlServerRestoreOptions_RestoreUnderNewNameAndPath()
+        {
+            // SQL Server installed on this machine as README says (Sales and Inventory on F:\, the array's volume 27).
+            using (Process install = Process.Start(new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = service.OutDir }))
+                install.WaitForExit();
+            string copy = Path.Combine(service.OutDir, "F:", "SQLCopyPS");
+            if (Directory.Exists(copy))
+                Directory.Delete(copy, true);
+            string addArray;
+            using (SeededArray("127.0.0.37", out addArray))
+            {
+                const string Sql = " -Computer " + Host + " -ExtensionType SqlServer";
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray +
+                    "Get-RMBackupSet" + Sql + " -BackupSet rm-ps-sql | % { Remove-RMBackupSet" + Sql + " -BackupSetID $_.BackupSetID -Confirm:$false } | Out-Null; " +
+                    "$set = New-RMBackupSet" + Sql + " -Name rm-ps-sql -Components Sales,Inventory -SnapshotType Non-Transportable; " +
+                    "(Submit-RMBackupSet" + Sql + " -BackupSetID $set.BackupSetID -WaitForCompletion).BackupSetID -eq $set.BackupSetID; " +
+                    "$rp = Get-RMRestorePoint" + Sql + " -BackupSetID $set.BackupSetID; " +
+                    "$options = Get-RMComponentRestoreOptions -RMRestorePoint $rp; " +
+                    "$options | Sort-Object ComponentName | % { $_.InstanceName + '\\' + $_.ComponentName; $_.FileGroupPaths | % { $_.OriginalPath + ' ' + $_.FileSpec } }; " +
+                    "$options | ? ComponentName -ne Sales | % { $_.ExcludeComponent = $true }; " +
+                    "$options | ? ComponentName -eq Sales | % { $_.NewName = 'Sales_ps'; $_.FileGroupPaths | % { $_.NewPath = 'F:\\SQLCopyPS' } }; " +
+                    "Restore-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -ComponentOptions $options -Confirm:$false; " +
+                    "Remove-RMBackupSet" + Sql + " -BackupSetID $set.BackupSetID -Confirm:$false | Out-Null; Remove-RMSystemSettings -Computer " + Host + " 25809 | Out-Null", out errors);
+
+                NoErrors(errors);
+                string server = Environment.MachineName;
+                Assert.Equal(new object[] { true,
+                    server + "\\Inventory", "F:\\SQLData Inventory.mdf, Inventory_archive.ndf", "F:\\SQLLogs Inventory_log.ldf", "F:\\SQLData\\FTData *",
+                    server + "\\Sales", "F:\\SQLData Sales.mdf", "F:\\SQLLogs Sales_log.ldf", true }, output);
+                Assert.Equal(File.ReadAllText(Path.Combine(service.OutDir, "F:", "SQLData", "Sales.mdf")), File.ReadAllText(Path.Combine(copy, "Sales.mdf")));
+                Assert.True(File.Exists(Path.Combine(copy, "Sales_log.ldf")));
+                // SQL Server attached it under the new name, from there.
+                Assert.Contains("FileName=\"F:\\SQLCopyPS\\Sales.mdf\"", File.ReadAllText(Path.Combine(service.OutDir, "SqlServerStandIn.restored.xml")));
             }
         }
 

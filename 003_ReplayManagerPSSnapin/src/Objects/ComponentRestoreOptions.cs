@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 using ReplayManagerAPI;
 using ReplayManagerCommon.Utils;
@@ -103,7 +104,8 @@ namespace ReplayManagerPSSnapin.Objects
 				{
 					// A UNC original must keep the same share root, compared ignoring case. For
 					// example, \\srv\share\a can move to \\srv\share\b but not to \\srv\other\b.
-					// Any other original needs a rooted new path.
+					// Any other original needs a rooted new path: a path of the service's Windows
+					// machine, rooted by a drive letter or a backslash whatever system runs the snap-in.
 					if (WindowsUtil.IsUNCPath(this.OriginalPath))
 					{
 						if (Path.GetPathRoot(value).ToUpper() != Path.GetPathRoot(this.OriginalPath).ToUpper())
@@ -111,7 +113,7 @@ namespace ReplayManagerPSSnapin.Objects
 							throw new Exception(string.Format("The new path for {0} must be on the same SMB share.", this.OriginalPath));
 						}
 					}
-					else if (!Path.IsPathRooted(value))
+					else if (!Path.IsPathRooted(value) && !Regex.IsMatch(value, @"^([A-Za-z]:|\\)"))
 					{
 						throw new Exception(string.Format("The new path for {0} is invalid.  Please enter a valid path.", this.OriginalPath));
 					}
