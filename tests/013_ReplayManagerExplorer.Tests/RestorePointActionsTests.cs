@@ -17,6 +17,7 @@ using ReplayManagerCommon.UI;
 using ReplayManagerExplorer.Extensions.Common;
 using ReplayManagerExplorer.Extensions.Volume;
 using ReplayManagerExplorer.UI.ActionGroups;
+using ReplayManagerExplorer.UI.Controls;
 using ReplayManagerExplorer.UI.Internal;
 using StorageArrayStandIn;
 using Xunit;
@@ -24,7 +25,7 @@ using Xunit;
 namespace ReplayManagerExplorer.Tests
 {
     /// <summary>
-    /// The array stand-in (Storage Center 25809, volume 26 under E:) on a loopback address of its
+    /// The array stand-in (Storage Center 25809, volume 26 under E:, 27 under F:) on a loopback address of its
     /// own, one for the test run: the service keeps its session to an array address.
     /// </summary>
     public sealed class ActionsArray : IDisposable
@@ -38,8 +39,11 @@ namespace ReplayManagerExplorer.Tests
         public ActionsArray()
         {
             session = Regex.Match(array.Handle("<xml><cmd><cmdname>NAME_OPEN</cmdname><cmdtype>TYPE_SESSION</cmdtype><object><username>Admin</username><userpassword>mmm</userpassword></object></cmd></xml>"), "<key>(.*?)</key>").Groups[1].Value;
-            Command("NAME_CREATE", "VOLUME", null, "<Index>26</Index><Name>Exchange DB</Name><ExpandBlockCount>2097152</ExpandBlockCount>");
-            Command("NAME_METHOD", "VOLUME", "SetSCSIVPD", "<Index>26</Index><SCSIVPDDeviceID>26</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID>");
+            foreach (int index in new[] { 26, 27 })
+            {
+                Command("NAME_CREATE", "VOLUME", null, "<Index>" + index + "</Index><Name>Volume " + index + "</Name><ExpandBlockCount>2097152</ExpandBlockCount>");
+                Command("NAME_METHOD", "VOLUME", "SetSCSIVPD", "<Index>" + index + "</Index><SCSIVPDDeviceID>" + index + "</SCSIVPDDeviceID><SCSIVPDSystemID>" + Serial + "</SCSIVPDSystemID>");
+            }
             server = new ArrayServer(array, Certificate.MakeSelfSigned(Host), Host, 443);
             server.Start();
         }
@@ -291,6 +295,40 @@ namespace ReplayManagerExplorer.Tests
                 using (Ui.Answer(f => f.Name == "RestoreSnapshotDialog", f => Ui.Call(f, "btnRestore_Click", null, EventArgs.Empty)))
                     Ui.Call(group, "btnRestore_LinkClicked", null, null);
                 Assert.Equal("WEB01 disk at backup", File.ReadAllText(disk));
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void Restore_SqlServerPoint_DialogReadsTheFileGroupsOfTheWriterMetadata()
+        {
+            // SQL Server installed on this machine as README says (Sales on F:\).
+            using (Process install = Process.Start(new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = explorer.Service.OutDir, UseShellExecute = false }))
+                install.WaitForExit();
+            OnArray(host =>
+            {
+                Rm.Refresh(done => Rm.Data.ForceUpdateComponentInfo("SqlServer", done));
+                Selection selection = Point(host, "SqlServer", "Sales", "rm-013 sql restore", false);
+                var group = new RestorePointActionGroup(null, selection, new DefaultSupportedActions());
+                DatabaseInfo sales = null;
+                IDictionary<string, DatabaseRestoreInfo> restoreInfo = null;
+                // The user picks Sales and restores it as Sales_new with its files in F:\SQLNew; then cancels.
+                using (Ui.Answer(f => f.Name == "RestoreSnapshotDialog", f =>
+                {
+                    sales = Ui.Field<Dictionary<string, IList<DatabaseInfo>>>(f, "sqlInstanceInfo")[Environment.MachineName].Single(d => d.DBName == "Sales");
+                    var control = Ui.Field<RestoreSnapshotControl>(f, "restoreSnapshotControl");
+                    Ui.Field<CheckedListBox>(control, "componentList").SelectedIndex = 0;
+                    Ui.Field<DevExpress.XtraEditors.TextEdit>(control, "restoreNameEdit").Text = "Sales_new";
+                    Ui.Field<DevExpress.XtraEditors.TextEdit>(control, "restoreFolderEdit").Text = @"F:\SQLNew";
+                    restoreInfo = control.RestoreInfo;
+                    f.DialogResult = DialogResult.Cancel;
+                }))
+                    Ui.Call(group, "btnRestore_LinkClicked", null, null);
+                Assert.Equal(new[] { @"F:\SQLData\Sales.mdf", @"F:\SQLLogs\Sales_log.ldf" }, sales.FileSpecPaths);
+                DatabaseRestoreInfo info = restoreInfo[@"\" + Environment.MachineName + @"\Sales"];
+                Assert.Equal("Sales_new", info.RestoreName);
+                Assert.Equal(new[] { @"F:\SQLData", @"F:\SQLLogs" }, info.RestorePaths.Keys.OrderBy(k => k));
+                Assert.All(info.RestorePaths.Values, path => Assert.Equal(@"F:\SQLNew", path));
                 selection.SelectedBackupSet.Delete(host);
             });
         }

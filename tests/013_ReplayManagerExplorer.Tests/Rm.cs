@@ -28,7 +28,7 @@ namespace ReplayManagerExplorer.Tests
 
         public static RMGlobalDataSource Data { get { return RMGlobalDataSource.GetInstance(); } }
 
-        private static void Refresh(Action<EventWaitHandle> force)
+        public static void Refresh(Action<EventWaitHandle> force)
         {
             using (var done = new ManualResetEvent(false))
             {

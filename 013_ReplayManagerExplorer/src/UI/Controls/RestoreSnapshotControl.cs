@@ -63,10 +63,13 @@ namespace ReplayManagerExplorer.UI.Controls
             return SqlSystemDatabases.Contains(dbName, StringComparer.InvariantCultureIgnoreCase);
         }
 
+        // Kept apart from the panel's Visible, which reads false until the dialog is shown.
+        private bool showSqlExtensions;
+
         public bool ShowSqlExtensions
         {
-            get { return sqlPanel.Visible; }
-            set { sqlPanel.Visible = value; }
+            get { return showSqlExtensions; }
+            set { sqlPanel.Visible = showSqlExtensions = value; }
         }
 
         public bool ShowAuthorizeUpdatingCSVDiskOwner
@@ -171,13 +174,16 @@ namespace ReplayManagerExplorer.UI.Controls
                     continue;
                 }
                 string[] parts = component.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+                // A component named without its instance (as a SQL Server restore point keeps it) is
+                // on the instance it was saved from.
+                ReplayManagerAPI.Server.RMSavedComponentInfo saved = rp.SavedComponents.FirstOrDefault(c => c.DisplayName == component);
                 var entry = new ComponentEntry
                 {
                     Component = component,
                     Database = new DatabaseInfo
                     {
                         DBName = parts.Length > 0 ? parts[parts.Length - 1] : component,
-                        InstanceName = parts.Length > 1 ? parts[parts.Length - 2] : string.Empty
+                        InstanceName = parts.Length > 1 ? parts[parts.Length - 2] : saved != null ? saved.ServerInstance : string.Empty
                     }
                 };
                 if (wmd != null)
