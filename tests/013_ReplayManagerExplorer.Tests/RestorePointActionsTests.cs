@@ -307,6 +307,7 @@ namespace ReplayManagerExplorer.Tests
                 var group = new RestorePointActionGroup(null, selection, new DefaultSupportedActions());
                 DatabaseInfo sales = null;
                 IDictionary<string, DatabaseRestoreInfo> restoreInfo = null;
+                string shownFiles = null;
                 // The user picks Sales and restores it as Sales_new with its files in F:\SQLNew; then cancels.
                 using (Ui.Answer(f => f.Name == "RestoreSnapshotDialog", f =>
                 {
@@ -316,10 +317,12 @@ namespace ReplayManagerExplorer.Tests
                     Ui.Field<DevExpress.XtraEditors.TextEdit>(control, "restoreNameEdit").Text = "Sales_new";
                     Ui.Field<DevExpress.XtraEditors.TextEdit>(control, "restoreFolderEdit").Text = @"F:\SQLNew";
                     restoreInfo = control.RestoreInfo;
+                    shownFiles = Ui.Field<DevExpress.XtraEditors.LabelControl>(control, "filesLabel").Text;
                     f.DialogResult = DialogResult.Cancel;
                 }))
                     Ui.Call(group, "btnRestore_LinkClicked", null, null);
                 Assert.Equal(new[] { @"F:\SQLData\Sales.mdf", @"F:\SQLLogs\Sales_log.ldf" }, sales.FileSpecPaths);
+                Assert.Equal(string.Join(Environment.NewLine, sales.FileSpecPaths), shownFiles);
                 DatabaseRestoreInfo info = restoreInfo[@"\" + Environment.MachineName + @"\Sales"];
                 Assert.Equal("Sales_new", info.RestoreName);
                 Assert.Equal(new[] { @"F:\SQLData", @"F:\SQLLogs" }, info.RestorePaths.Keys.OrderBy(k => k));

@@ -42,6 +42,7 @@ namespace ReplayManagerExplorer.UI.Controls
         private Panel sqlPanel;
         private TextEdit restoreNameEdit;
         private TextEdit restoreFolderEdit;
+        private LabelControl filesLabel;
 
         public event EventHandler SelectionChanged;
 
@@ -234,6 +235,9 @@ namespace ReplayManagerExplorer.UI.Controls
             restoreNameEdit.Enabled = restoreFolderEdit.Enabled = entry != null;
             restoreNameEdit.Text = entry != null ? entry.RestoreName : string.Empty;
             restoreFolderEdit.Text = entry != null ? entry.RestoreFolder : string.Empty;
+            // The database's files, as its writer metadata names them.
+            filesLabel.Text = entry == null ? string.Empty : string.Join(Environment.NewLine, entry.FileGroups.SelectMany(
+                g => g.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(file => g.Key + "\\" + file)));
             loading = false;
         }
 
@@ -256,6 +260,7 @@ namespace ReplayManagerExplorer.UI.Controls
             this.sqlPanel = new Panel();
             this.restoreNameEdit = new TextEdit();
             this.restoreFolderEdit = new TextEdit();
+            this.filesLabel = new LabelControl();
             this.SuspendLayout();
             this.componentList.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.componentList.CheckOnClick = true;
@@ -267,7 +272,7 @@ namespace ReplayManagerExplorer.UI.Controls
             this.componentList.SelectedIndexChanged += new EventHandler(this.componentList_SelectedIndexChanged);
             this.sqlPanel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Right;
             this.sqlPanel.Location = new Point(488, 0);
-            this.sqlPanel.Size = new Size(290, 150);
+            this.sqlPanel.Size = new Size(290, 176);
             this.sqlPanel.Controls.Add(new LabelControl { Location = new Point(0, 4), Text = "Restore selected database as:" });
             this.restoreNameEdit.Location = new Point(0, 22);
             this.restoreNameEdit.Size = new Size(280, 20);
@@ -282,6 +287,10 @@ namespace ReplayManagerExplorer.UI.Controls
             this.noRecoveryCheckEdit.Size = new Size(280, 19);
             this.noRecoveryCheckEdit.Text = "Restore with no recovery";
             this.sqlPanel.Controls.Add(this.noRecoveryCheckEdit);
+            this.filesLabel.AutoSizeMode = LabelAutoSizeMode.None;
+            this.filesLabel.Location = new Point(0, 120);
+            this.filesLabel.Size = new Size(280, 54);
+            this.sqlPanel.Controls.Add(this.filesLabel);
             this.sqlPanel.Visible = false;
             this.authorizeCsvCheckEdit.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             this.authorizeCsvCheckEdit.Location = new Point(488, 180);
