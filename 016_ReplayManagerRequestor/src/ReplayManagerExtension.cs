@@ -253,7 +253,7 @@ namespace ReplayManagerRequestor
         }
 
         /// <summary>
-        /// Copies the component's files from the snapshot that holds their volume back to their
+        /// Copies the component's files from the restore point's snapshot that holds their volume back to their
         /// restore path (or original path). Files matching a filter ("path\filespec", lower case)
         /// are skipped.
         /// </summary>
@@ -269,7 +269,7 @@ namespace ReplayManagerRequestor
                 string sourceRoot = null;
                 string volumeRoot = null;
                 string sourcePath = string.IsNullOrEmpty(descriptor.ExpandedPath) ? descriptor.Path : descriptor.ExpandedPath;
-                foreach (VSS_SNAPSHOT_PROP prop in snapshotProperties.Values)
+                foreach (VSS_SNAPSHOT_PROP prop in snapshotProperties.Values.Where(p => p.m_SnapshotSetId == restorePoint.RestorePointID))
                 {
                     foreach (string mount in VolumeMountPoints(prop.m_pwszOriginalVolumeName))
                     {

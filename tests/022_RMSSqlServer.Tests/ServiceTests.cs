@@ -159,6 +159,20 @@ namespace RMSSqlServer.Tests
         }
 
         [Fact]
+        public void Restore_CopiesTheFilesOfItsOwnRestorePoint()
+        {
+            string sales = Path.Combine(OutDir, "F:", "SQLData", "Sales.mdf");
+            File.WriteAllText(sales, "Sales at the first backup");
+            Assert.True(Backup("Sales first", "Sales").Import(Host), ReplayManagerObject.ErrorMessage);
+            File.WriteAllText(sales, "Sales at the second backup");
+            RMRestorePoint second = Backup("Sales second", "Sales");
+            File.WriteAllText(sales, "Sales changed since");
+
+            Assert.True(second.Restore(Host, new List<string>(), false, null), ReplayManagerObject.ErrorMessage);
+            Assert.Equal("Sales at the second backup", File.ReadAllText(sales));
+        }
+
+        [Fact]
         public void Restore_RefusesNameOfExistingDatabase()
         {
             RMRestorePoint restorePoint = Backup("Sales to Inventory", "Sales");
