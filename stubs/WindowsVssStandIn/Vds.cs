@@ -170,6 +170,23 @@ namespace WindowsVssStandIn
         }
 
         /// <summary>
+        /// The snapshot's LUNs are copied back onto a volume's: the volume's files become the snapshot's.
+        /// </summary>
+        public static void Resync(SnapshotRecord snapshot, string volumeDevice)
+        {
+            XElement volume = XElement.Load(DataFile).Elements("Volume").FirstOrDefault(v => Same((string)v.Attribute("DeviceID"), volumeDevice));
+            string files = volume == null ? null : VdsLuns.FilesOf(volume);
+            if (files == null || !Directory.Exists(SnapshotFolder(snapshot)))
+                return;
+            Directory.CreateDirectory(files);
+            foreach (string dir in Directory.GetDirectories(files))
+                Directory.Delete(dir, true);
+            foreach (string file in Directory.GetFiles(files))
+                File.Delete(file);
+            VdsLuns.Copy(SnapshotFolder(snapshot), files);
+        }
+
+        /// <summary>
         /// The snapshot is deleted: its files go.
         /// </summary>
         public static void Discard(SnapshotRecord snapshot)

@@ -543,7 +543,7 @@ namespace WindowsVssStandIn
             return null;
         }
 
-        private static void Copy(string source, string target)
+        internal static void Copy(string source, string target)
         {
             Directory.CreateDirectory(target);
             foreach (string dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))

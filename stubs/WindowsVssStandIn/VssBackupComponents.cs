@@ -668,7 +668,8 @@ namespace WindowsVssStandIn
 
         /// <summary>
         /// Resync: each snapshot's LUNs are copied back onto the original volume's LUNs (or those of the
-        /// destination volume given), announced to the provider before and after.
+        /// destination volume given), announced to the provider before and after; the volume then holds the
+        /// snapshot's files.
         /// </summary>
         private uint Recover()
         {
@@ -677,12 +678,14 @@ namespace WindowsVssStandIn
             {
                 SnapshotRecord s = item.Key;
                 Lun[] targets = s.SourceLuns.ToArray();
+                string targetVolume = s.OriginalVolumeName;
                 if (!string.IsNullOrEmpty(item.Value))
                 {
                     VolumeInfoClass destination = Vds.FindVolume(item.Value);
                     if (destination == null)
                         return VSS_E_OBJECT_NOT_FOUND;
                     targets = Vds.SourceLuns(destination).Select(l => l.Value).ToArray();
+                    targetVolume = destination.VolumeDeviceID;
                 }
                 Lun[] sources = s.DestinationLuns.ToArray();
                 if (targets.Length != sources.Length)
@@ -692,6 +695,7 @@ namespace WindowsVssStandIn
                 uint status = provider.ResyncLuns(sources, targets);
                 if (status != S_OK && status != VSS_S_ASYNC_FINISHED)
                     return status;
+                Vds.Resync(s, targetVolume);
                 if (provider.OnLunStateChange(sources, targets, NOTIFY_LUN_POST_RECOVERY) != S_OK)
                     return VSS_E_PROVIDER_VETO;
             }

@@ -191,9 +191,15 @@ namespace ReplayManagerRequestor.Tests
         [Fact]
         public void Resync_Transportable_AttachesTheReplayToTheVolume()
         {
+            string file = Path.Combine(machine.Service.OutDir, "E:", "rm-016-resync.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "at the backup");
             RMRestorePoint restorePoint = RunNow(NewSet("rm-016-resync", true));
+            File.WriteAllText(file, "changed after the backup");
 
             Assert.True(restorePoint.Resync(Host), ReplayManagerObject.ErrorMessage);
+
+            Assert.Equal("at the backup", File.ReadAllText(file));
 
             string replay = Regex.Match(machine.Array.Command("NAME_GETBULK", "PITC", null, ""), "<PITC>\\s*<History>26</History>\\s*<Index>(\\d+)</Index>(?:(?!</PITC>)[\\s\\S])*?<AppIdStr>" + restorePoint.SnapshotSetID.ToString("N")).Groups[1].Value;
             Assert.NotEqual("", replay);
