@@ -232,33 +232,27 @@ namespace ReplayManagerRequestor
                                 }
 
                             }
-                            else
-                            {
-                                // Still not clustered. The finally block sleeps before the next
-                                // check, so the loop does not spin.
-                                continue;
-                            }
                         }
                         catch (Exception ex)
                         {
                             Logger.WriteLog("Cluster check threw exception: {0}", ex);
-                            continue;
                         }
-                        finally
+
+                        // The sleep runs on every path that did not find a cluster, including the
+                        // exception path, so the loop does not spin. It is not in a finally block:
+                        // an abort waits until a finally block ends, and the runtime aborts this
+                        // background thread to end the process when the service stops.
+                        if (foundClusterServiceNodes == false)
                         {
-                            // The sleep runs on every path that did not find a cluster, including
-                            // the exception path, whose continue still passes through finally.
-                            if (foundClusterServiceNodes == false)
+                            try
                             {
-                                try
-                                {
-                                    Thread.Sleep(GetSleepTimeToNextClusterCheck(threadStartTime));
-                                }
-                                catch (Exception ex)
-                                {
-                                    Logger.WriteLog("No cluster found yet, but Exception was thrown while attempting to sleep: {0}", ex);
-                                }
+                                Thread.Sleep(GetSleepTimeToNextClusterCheck(threadStartTime));
                             }
+                            catch (Exception ex)
+                            {
+                                Logger.WriteLog("No cluster found yet, but Exception was thrown while attempting to sleep: {0}", ex);
+                            }
+                            continue;
                         }
                     }
 

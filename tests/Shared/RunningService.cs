@@ -95,21 +95,24 @@ namespace ReplayManager.Tests.Shared
             }
         }
 
+        /// <summary> Stops the service as README does (SIGTERM); a service still running 30 s later is killed and fails the run. </summary>
         public void Dispose()
         {
+            bool hung = false;
             if (service != null && !service.HasExited)
             {
-                // mono-service removes its lock file once OnStop has run. Mono then lets a
-                // background thread finish the finally block it sleeps in before the process
-                // ends, so the process is ended once the service has stopped.
                 Run("kill", "-TERM " + service.Id);
-                for (int i = 0; i < 600 && File.Exists(lockFile) && !service.HasExited; i++)
-                    Thread.Sleep(100);
-                if (!service.WaitForExit(3000))
+                if (hung = !service.WaitForExit(30000))
+                {
+                    Run("kill", "-QUIT " + service.Id); // Mono writes its threads to the output
+                    Thread.Sleep(1000);
                     service.Kill();
+                }
             }
             Run("userdel", UserName);
             turn.Dispose();
+            if (hung)
+                throw new TimeoutException("The service did not end within 30 s of SIGTERM (its threads are in /tmp/rms-tests.out).");
         }
 
         /// <summary> Waits (up to 2 minutes) until no other service holds the port. </summary>
