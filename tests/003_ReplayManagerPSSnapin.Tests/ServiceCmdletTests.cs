@@ -212,9 +212,7 @@ namespace ReplayManagerPSSnapin.Tests
         [Fact]
         public void RestorePoint_SqlServerRestoreOptions_RestoreUnderNewNameAndPath()
         {
-            // SQL Server installed on this machine as README says (Sales and Inventory on F:\, the array's volume 27).
-            using (Process install = Process.Start(new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = service.OutDir }))
-                install.WaitForExit();
+            // SQL Server on this machine as the fixture installed it (Sales and Inventory on F:\, the array's volume 27).
             string copy = Path.Combine(service.OutDir, "F:", "SQLCopyPS");
             if (Directory.Exists(copy))
                 Directory.Delete(copy, true);

@@ -297,9 +297,7 @@ namespace ReplayManagerExplorer.Tests
         [Fact]
         public void Restore_SqlServerPoint_DialogReadsTheFileGroupsOfTheWriterMetadata()
         {
-            // SQL Server installed on this machine as README says (Sales on F:\).
-            using (Process install = Process.Start(new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = explorer.Service.OutDir, UseShellExecute = false }))
-                install.WaitForExit();
+            // SQL Server on this machine as the service fixture installed it (Sales on F:\).
             OnArray(host =>
             {
                 Rm.Refresh(done => Rm.Data.ForceUpdateComponentInfo("SqlServer", done));

@@ -13,7 +13,7 @@ using Xunit;
 namespace RMSExchange.Tests
 {
     /// <summary>
-    /// Installs the Exchange stand-in in out/ by its setup, as README does (databases on E:, logs on F:,
+    /// The Exchange stand-in installed by its setup, as README does (databases on E:, logs on F:,
     /// the array volumes 26/27 of Storage Center 25809 as WindowsStorageStandIn.xml has them), starts the
     /// array stand-in at a loopback address of its own and the service, and adds the array as the
     /// service's Storage Center.
@@ -29,12 +29,6 @@ namespace RMSExchange.Tests
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".."));
             string outDir = Path.Combine(root, "out");
-            using (Process setup = Process.Start(new ProcessStartInfo("mono", "ExchangeServerSetup.exe") { WorkingDirectory = outDir, UseShellExecute = false }))
-            {
-                setup.WaitForExit();
-                if (setup.ExitCode != 0)
-                    throw new InvalidOperationException("ExchangeServerSetup.exe failed: " + setup.ExitCode);
-            }
             File.Copy(Path.Combine(root, "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(outDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(outDir, "WindowsVssStandIn.snapshots.xml"));
 

@@ -13,8 +13,8 @@ using Xunit;
 namespace RMSSqlServer.Tests
 {
     /// <summary>
-    /// SQL Server installed on this machine (the stand-in's SqlServerStandIn.exe run in out/, as its
-    /// README line says), the machine's disks as installed, no shadow copies, the array stand-in
+    /// SQL Server installed on this machine (RunningService runs the stand-in's SqlServerStandIn.exe in
+    /// out/, as its README line says), the machine's disks as installed, no shadow copies, the array stand-in
     /// (Storage Center 25809 with volumes 26 and 27, disks 1 and 2: E:\ and F:\) on a loopback address
     /// of its own, then the service started with the array added.
     /// </summary>
@@ -27,13 +27,6 @@ namespace RMSSqlServer.Tests
         public SqlServerAndService()
         {
             string outDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "out"));
-            var install = new ProcessStartInfo("mono", "SqlServerStandIn.exe") { WorkingDirectory = outDir, UseShellExecute = false };
-            using (Process p = Process.Start(install))
-            {
-                p.WaitForExit();
-                if (p.ExitCode != 0)
-                    throw new InvalidOperationException("SqlServerStandIn.exe failed: " + p.ExitCode);
-            }
             File.Copy(Path.Combine(outDir, "..", "stubs", "WindowsStorageStandIn", "WindowsStorageStandIn.xml"), Path.Combine(outDir, "WindowsStorageStandIn.xml"), true);
             File.Delete(Path.Combine(outDir, "WindowsVssStandIn.snapshots.xml"));
 

@@ -49,6 +49,10 @@ namespace ReplayManager.Tests.Shared
             flock(turn.SafeFileHandle.DangerousGetHandle().ToInt32(), LOCK_EX);
 
             Run("bash", Path.Combine(RepoDir, "017_ReplayManagerService", "make-certs.sh") + " " + OutDir);
+            // SQL Server and Exchange on this machine before the service starts, as README's start has them.
+            foreach (string setup in new[] { "SqlServerStandIn.exe", "ExchangeServerSetup.exe" })
+                if (Run("bash", "-c \"cd '" + OutDir + "' && mono " + setup + " > /dev/null\"") != 0)
+                    throw new InvalidOperationException(setup + " failed.");
             Directory.CreateDirectory(Path.GetDirectoryName(LogFile));
             Run("userdel", UserName); // left by a run that did not end
             Run("useradd", "-M " + UserName);
