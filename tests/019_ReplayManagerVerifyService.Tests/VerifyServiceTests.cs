@@ -310,7 +310,9 @@ namespace ReplayManagerVerifyService.Tests
                     Assert.True(mapping != null, ReplayManagerAPI.ReplayManagerObject.ErrorMessage);
                     Assert.Equal(3u, mapping.VerifyServerIndex);
 
-                    RMVerificationServerMappings read = RMVerificationSettings.Get(Host).VerifyServerMappings.Single(m => m.SystemSN == systemSN);
+                    IList<RMVerificationServerMappings> mappings = RMVerificationSettings.Get(Host).VerifyServerMappings;
+                    Assert.Equal(RMStorageCenter.GetBulk(Host).Count, mappings.Count);
+                    RMVerificationServerMappings read = mappings.Single(m => m.SystemSN == systemSN);
                     Assert.Equal(3u, read.VerifyServerIndex);
                     Assert.Equal("verify-host", read.VerifyServerName);
                     Assert.Equal(arrayHost, read.Host);

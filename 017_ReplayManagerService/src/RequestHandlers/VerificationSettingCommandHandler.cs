@@ -48,12 +48,10 @@ namespace ReplayManagerService.RequestHandlers
             XmlUtil.AddXmlNode(sb, "HighMapLUN", XmlConfig.GetVerifyServerHighMapLUN(254));
             XmlUtil.AddXmlNode(sb, "VerificationHost", XmlConfig.GetVerifyServerHost());
             XmlUtil.AddXmlNode(sb, "Port", XmlConfig.GetVerifyServerPort(29176));
-            sb.AppendFormat("<{0}>", MAPPINGS);
             foreach (SystemInfo system in XmlConfig.EnumerateSystems())
             {
                 FormatMapping(sb, system);
             }
-            sb.AppendFormat("</{0}>", MAPPINGS);
             sb.AppendFormat("</{0}>", "VERIFICATIONSETTINGS");
             return sb.ToString();
         }

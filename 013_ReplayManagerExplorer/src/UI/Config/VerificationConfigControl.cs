@@ -230,10 +230,13 @@ namespace ReplayManagerExplorer.UI.Config
             this.hostEdit = AddEdit("Verification Host:", 12, new TextEdit());
             this.portSpinEdit = AddEdit("Port:", 40, new SpinEdit());
             this.portSpinEdit.Properties.MaxValue = 65535;
+            this.portSpinEdit.Properties.IsFloatValue = false;
             this.lowLunSpinEdit = AddEdit("Lowest Mapping LUN:", 68, new SpinEdit());
             this.lowLunSpinEdit.Properties.MaxValue = 4095;
+            this.lowLunSpinEdit.Properties.IsFloatValue = false;
             this.highLunSpinEdit = AddEdit("Highest Mapping LUN:", 96, new SpinEdit());
             this.highLunSpinEdit.Properties.MaxValue = 4095;
+            this.highLunSpinEdit.Properties.IsFloatValue = false;
             this.btnTest = new CompButton { Location = new Point(360, 10), Size = new Size(90, 23), Text = "Test", Name = "btnTest" };
             this.btnTest.Click += new EventHandler(this.btnTest_Click);
             this.mappingList = new ListView { Location = new Point(12, 130), Size = new Size(440, 160), View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
