@@ -28,10 +28,10 @@ namespace Galnoren.Common.Logging
 
 
         /// <summary>
-        /// The queue is static, so all writers share it. Whichever writer flushes writes every
-        /// queued message into its own file.
+        /// Each writer has its own queue, so a flush writes only that writer's messages into its
+        /// own file.
         /// </summary>
-        private static List<string> messageQueue = new List<string>();
+        private List<string> messageQueue = new List<string>();
 
 
         private LogWriter(string logFile)
@@ -96,8 +96,8 @@ namespace Galnoren.Common.Logging
         /// <param name="methodName"></param>
         internal void WriteLogString(string logEntry, string methodName)
         {
-            // This is a per-instance lock around a static queue, so it serializes only callers
-            // that share the same writer.
+            // This is a per-instance lock around this writer's own queue, so it serializes all
+            // callers that share the queue.
             lock (lockObject)
             {
                 // Build the messages.

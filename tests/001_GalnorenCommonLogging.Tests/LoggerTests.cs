@@ -25,5 +25,23 @@ namespace GalnorenCommonLogging.Tests
             Logger.FlushLog();
             Assert.Contains("shown debug entry", File.ReadAllText(file));
         }
+
+        [Fact]
+        public void EachLogFileGetsOnlyItsOwnEntries()
+        {
+            string first = Path.Combine(Path.GetTempPath(), "rm-logger-" + Path.GetRandomFileName() + ".log");
+            string second = Path.Combine(Path.GetTempPath(), "rm-logger-" + Path.GetRandomFileName() + ".log");
+            Logger.InitializeLogger("LoggerTests", first, false);
+            Logger.WriteLog("entry for the first log");
+            Logger.InitializeLogger("LoggerTests", second, false);
+            Logger.WriteLog("entry for the second log");
+            Logger.FlushLog();
+            Assert.Contains("entry for the second log", File.ReadAllText(second));
+            Assert.DoesNotContain("entry for the first log", File.ReadAllText(second));
+
+            Logger.InitializeLogger("LoggerTests", first, false);
+            Logger.FlushLog();
+            Assert.Contains("entry for the first log", File.ReadAllText(first));
+        }
     }
 }
