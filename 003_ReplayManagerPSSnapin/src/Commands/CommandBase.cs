@@ -148,10 +148,11 @@ namespace ReplayManagerPSSnapin.Commands
             // No valid host types, means all are valid.
             // Or Type is contained.
             if (validHostTypes == null
+                || validHostTypes.Length == 0
                 || validHostTypes.Contains(type))
             {
-                // A null or empty list of types is meant to allow every host type; with params,
-                // calling with no arguments passes an empty array, which Contains rejects.
+                // A null or empty list of types allows every host type; with params, calling
+                // with no arguments passes an empty array.
                 return true;
             }
             return false;
