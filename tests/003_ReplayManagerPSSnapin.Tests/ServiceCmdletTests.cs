@@ -97,6 +97,20 @@ namespace ReplayManagerPSSnapin.Tests
             Assert.Equal(new object[] { "Active", "Suspended", "Active", false }, output);
         }
 
+        [Fact]
+        public void Schedule_SetOnPipedSets_InvertsEachWindow()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$sets = 'rm-ps-inverted1', 'rm-ps-inverted2' | % { New-RMBackupSet" + Volumes + " -Name $_ -Components 'E:\\' -SnapshotType Non-Transportable }; " +
+                "$sets | Set-RMBackupSetSchedule" + Volumes + " -Recurring -Daily -StartTime 08:00 -EndTime 18:00 -MinuteInterval 60 -InvertTimingWindow -Confirm:$false | Out-Null; " +
+                "$sets | % { (Get-RMBackupSet" + Volumes + " -BackupSetID $_.BackupSetID).Schedule | % { $_.StartTime; $_.EndTime } }; " +
+                "$sets | % { Remove-RMBackupSet" + Volumes + " -BackupSetID $_.BackupSetID -Confirm:$false } | Out-Null", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { "18:00:00", "08:00:00", "18:00:00", "08:00:00" }, output);
+        }
+
         /// <summary>
         /// The array stand-in as the Storage Center of WindowsStorageStandIn.xml (serial 25809, volumes 26 and 27),
         /// the machine's disks as installed and no shadow copies yet. Each test gives its own address: the service

@@ -399,21 +399,22 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
             // Inverting swaps start and end before parsing; with no EndTime there is nothing to
             // swap and the flag has no effect.
+            string startTime = StartTime;
+            string endTime = EndTime;
             if (invertWindow && !String.IsNullOrEmpty(EndTime))
             {
-                string temp = StartTime;
-                StartTime = EndTime;
-                EndTime = temp; 
+                startTime = EndTime;
+                endTime = StartTime; 
             }
 
 
             try
             {
-                if (!string.IsNullOrEmpty(this.StartTime))
+                if (!string.IsNullOrEmpty(startTime))
                 {
                     // Normalises to 24-hour HH:mm:ss, e.g. "2:30 PM" becomes "14:30:00", so both
                     // times reach the service in one format.
-                    this.StartTime = ReplayManagerAPI.Extension.RMBackupSet.ParseStartTime(this.StartTime).ToString("HH:mm:ss");
+                    startTime = ReplayManagerAPI.Extension.RMBackupSet.ParseStartTime(startTime).ToString("HH:mm:ss");
                 }
             }
             catch
@@ -425,9 +426,9 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
             try
             {
-                if (!string.IsNullOrEmpty(this.EndTime))
+                if (!string.IsNullOrEmpty(endTime))
                 {
-                    this.EndTime = ReplayManagerAPI.Extension.RMBackupSet.ParseStartTime(this.EndTime).ToString("HH:mm:ss");
+                    endTime = ReplayManagerAPI.Extension.RMBackupSet.ParseStartTime(endTime).ToString("HH:mm:ss");
                 }
 
             }
@@ -486,7 +487,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
             {
                 // When omitted, the backup set's current retry settings are kept so this call does
                 // not reset them.
-                RetryCount = set.MaximumRetryCount; 
+                retryCount = set.MaximumRetryCount; 
             }
 
             if (setRetryInterval)
@@ -496,10 +497,10 @@ namespace ReplayManagerPSSnapin.Commands.Extension
             }
             else
             {
-                RetryInterval = set.RetryInterval; 
+                retryInterval = set.RetryInterval; 
             }
 
-            if (!set.SetSchedule(rmHost, recurring, daily, weekly, monthly, wdays, wmonth, MonthDay, OccursEvery, rmSoapStartDate, StartTime, EndTime, minuteInterval, RetryInterval, RetryCount))
+            if (!set.SetSchedule(rmHost, recurring, daily, weekly, monthly, wdays, wmonth, MonthDay, OccursEvery, rmSoapStartDate, startTime, endTime, minuteInterval, RetryInterval, RetryCount))
             {
                 WriteErrorMessage("SetFailed", ErrorCategory.InvalidResult, BackupSetID, "Error updating backup set schedule. {0}", ReplayManagerObject.ErrorMessage);
                 WriteObject(false);
@@ -572,9 +573,8 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
                 if (Days == null || Days.Count == 0)
                 {
-                    // No days given for a weekly schedule means today's weekday name, formatted by
-                    // the current culture.
-                    Days.Add(System.DateTime.Now.ToString("dddd"));
+                    // No days given for a weekly schedule means today's weekday name.
+                    Days.Add(System.DateTime.Now.DayOfWeek.ToString());
                 }
             }
             else if (base.ParameterSetName.EndsWith("Monthly") == true)
@@ -607,7 +607,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
                     if (Days == null || Days.Count == 0)
                     {
-                        Days.Add(System.DateTime.Now.ToString("dddd"));
+                        Days.Add(System.DateTime.Now.DayOfWeek.ToString());
                         return;
                     }
                 }
@@ -622,7 +622,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
                 if (Days == null || Days.Count == 0)
                 {
-                    Days.Add(System.DateTime.Now.ToString("dddd"));
+                    Days.Add(System.DateTime.Now.DayOfWeek.ToString());
                 }
 
                 if (string.IsNullOrEmpty(DayOfMonth))
