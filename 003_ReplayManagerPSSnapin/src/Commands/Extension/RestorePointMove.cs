@@ -9,8 +9,9 @@ using ReplayManagerPSSnapin.Objects;
 namespace ReplayManagerPSSnapin.Commands.Extension
 {
 	/// <summary>
-	/// Validation and target backup set setup run once in BeginProcessing; each restore point is
-	/// then copied to the target and removed from the source in ProcessRecordInternal.
+	/// Validation and target backup set setup run once in BeginProcessing (or in EndProcessing for
+	/// piped restore points); each restore point is then copied to the target and removed from the
+	/// source in ProcessRecordInternal.
 	/// </summary>
 	[Cmdlet(VerbsCommon.Move, "RMRestorePoint",SupportsShouldProcess=true, ConfirmImpact=ConfirmImpact.Medium, DefaultParameterSetName="GuidExt")]
 	internal class RestorePointMove : RestorePointCommandBase
@@ -24,6 +25,7 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 		private Guid _targetBackupSetId = Guid.Empty;
 		private string targetExtension = "Volumes";
 		private bool validToContinue;
+		private List<RestorePoint> pipedRestorePoints;
 
 		[Parameter(ParameterSetName="GuidExt", Mandatory=true, Position=1, HelpMessage="Snapshot set ID to restore.")]
 		public string[] SnapshotSetID { get; set; }
@@ -49,7 +51,17 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 		protected override void BeginProcessing()
 		{
 			base.BeginProcessing();
-			// Every early return in BeginProcessing leaves validToContinue false, so
+			if (ParameterSetName == "RestorePoint" && RMRestorePoint == null)
+			{
+				pipedRestorePoints = new List<RestorePoint>();
+				return;
+			}
+			PrepareMove();
+		}
+
+		private void PrepareMove()
+		{
+			// Every early return here leaves validToContinue false, so
 			// ProcessRecordInternal does nothing.
 			if (!IsValidServerType(ReplayManagerAPI.ReplayManagerServiceHostType.Windows))
 			{
@@ -270,8 +282,26 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 			validToContinue = true;
 		}
 
+		protected override void EndProcessing()
+		{
+			if (pipedRestorePoints != null && pipedRestorePoints.Count > 0)
+			{
+				RMRestorePoint = pipedRestorePoints.ToArray();
+				pipedRestorePoints = null;
+				PrepareMove();
+				ProcessRecordInternal();
+			}
+			base.EndProcessing();
+		}
+
 		protected override void ProcessRecordInternal()
 		{
+			if (pipedRestorePoints != null)
+			{
+				if (RMRestorePoint != null)
+					pipedRestorePoints.AddRange(RMRestorePoint);
+				return;
+			}
 			if (!validToContinue)
 				return;
 
