@@ -275,6 +275,19 @@ namespace ReplayManagerPSSnapin.Tests
         }
 
         [Fact]
+        public void EmailSettings_SetRecipientsWithASpaceAfterEachSeparator()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$saved = Get-RMEmailSettings -Computer " + Host + "; " +
+                "(Set-RMEmailSettings -Computer " + Host + " -ToAddress 'ops@example.test; dev@example.test, qa@example.test').ToAddress; " +
+                "Set-RMEmailSettings -Computer " + Host + " -ToAddress $saved.ToAddress | Out-Null", out errors);
+
+            NoErrors(errors);
+            Assert.Equal(new object[] { "ops@example.test; dev@example.test, qa@example.test" }, output);
+        }
+
+        [Fact]
         public void ServiceOptions_Set_Get()
         {
             List<ErrorRecord> errors;

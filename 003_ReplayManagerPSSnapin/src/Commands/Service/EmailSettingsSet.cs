@@ -199,9 +199,8 @@ namespace ReplayManagerPSSnapin.Commands.Service
                             // Ignore empty values.
                             continue;
                         }
-                        // The untrimmed entry is matched, so a space after a separator makes that
-                        // entry fail the anchored pattern.
-                        if (!emailRegex.IsMatch(email))
+                        // The trimmed entry is matched, so a space after a separator is allowed.
+                        if (!emailRegex.IsMatch(email.Trim()))
                         {
                             WriteErrorMessage("InvalidFormat", ErrorCategory.InvalidArgument, email, 
                                 "Email address does not appear to be in correct format.");
@@ -250,8 +249,12 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 WriteErrorMessage("EmailResultError", ErrorCategory.InvalidResult, null,
                     "Error updating email settings. {0}", ReplayManagerObject.ErrorMessage);
                 // On failure the settings are read again so the output shows what the server
-                // really holds; if that read also fails rmEmail is null and the next line throws.
+                // really holds; if that read also fails nothing more is written.
                 rmEmail = RMEmailSettings.Get(rmHost);
+                if (rmEmail == null)
+                {
+                    return;
+                }
             }
             this.WriteObject(new EmailSettings(rmEmail.SMTPServer, rmEmail.FromAddress, rmEmail.ToAddress, rmEmail.CustomSubject, rmEmail.SuccessEnabled, rmEmail.FailureEnabled, rmEmail.ExchVerificationFailureEnabled));
         }
