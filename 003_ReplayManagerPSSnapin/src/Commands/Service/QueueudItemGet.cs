@@ -106,8 +106,9 @@ namespace ReplayManagerPSSnapin.Commands.Service
         {
             set
             {
-                CheckIfItemSet("BackupSetId", "RMBackupSet", this.bsId);
+                CheckIfItemSet("BackupSetId", "RMBackupSet", this.bsFromBackupSet ? null : this.bsId);
                 this.bsId = value.BackupSetID;
+                this.bsFromBackupSet = true;
             }
         }
 
@@ -133,8 +134,9 @@ namespace ReplayManagerPSSnapin.Commands.Service
         {
             set
             {
-                CheckIfItemSet("SnapshotSetId", "RMRestorePoint", this.rpId);
+                CheckIfItemSet("SnapshotSetId", "RMRestorePoint", this.rpFromRestorePoint ? null : this.rpId);
                 this.rpId = value.SnapshotSetID;
+                this.rpFromRestorePoint = true;
             }
         }
 
@@ -160,6 +162,11 @@ namespace ReplayManagerPSSnapin.Commands.Service
             {
                 // Ids from ItemIds and ItemId add up; a job matching any of them passes the
                 // filter.
+                foreach (var id in this.lastItemIds)
+                {
+                    this.itemIds.Remove(id);
+                }
+                this.lastItemIds = new List<UInt64>(value);
                 this.itemIds.AddRange(value);
             }
         }
@@ -218,6 +225,9 @@ namespace ReplayManagerPSSnapin.Commands.Service
         private string extension;
         private ProcessQueueType? queue;
         private List<UInt64> itemIds = new List<ulong>();
+        private List<UInt64> lastItemIds = new List<ulong>();
+        private bool bsFromBackupSet;
+        private bool rpFromRestorePoint;
         #endregion
 
         /// <summary>
