@@ -65,6 +65,17 @@ namespace NormeNia.Tests
         }
 
         [Fact]
+        public void DecimalBoxTakesALeadingPointAsTheDecimalPoint()
+        {
+            TypingBox box = new TypingBox { ValidateFor = ValidationType.Decimal, MaxNumberAfterDecimals = 2 };
+            ((TextBox)box).Text = ".";
+            Assert.True(box.Type('1'));
+            Assert.False(box.Type('.'));
+            ((TextBox)box).Text = ".14";
+            Assert.False(box.Type('1'));
+        }
+
+        [Fact]
         public void VersionBoxesPadPartsAndAllowAtMostThreePeriods()
         {
             TypingBox box = new TypingBox { ValidateFor = ValidationType.Version };

@@ -276,10 +276,8 @@ namespace NormeNia.CompControls
                     {
                         // Check if we have valid decimal points yet
                         int iDecimalPos = sCur.IndexOf('.');
-                        // Uses > 0, so a leading period at index 0 is not seen as a decimal point;
-                        // after it, further periods and digits beyond the limit are still
-                        // accepted.
-                        if (iDecimalPos > 0)       // Decimal already specified
+                        // Uses >= 0, so a leading period at index 0 is also seen as a decimal point.
+                        if (iDecimalPos >= 0)       // Decimal already specified
                         {
                             // This is valid, do not handle as long as the digits after the decimal point stay within the limit
                             if (char.IsDigit(kpe.KeyChar) && (sCur.Length - iDecimalPos - 1) < maxNumberAfterDecimals)
