@@ -581,16 +581,26 @@ namespace StorageCenterAPI
 
 			foreach (KeyValuePair<string, AttributeValue> kvp in attributes)
 			{
-				// Change flags are cleared as the values are collected, before the request is
-				// sent. Changes whose value is null are not sent and keep their flag.
+				// Change flags are cleared only after the request succeeds. Changes whose value
+				// is null are not sent and keep their flag.
 				if (kvp.Value.HasChanged && kvp.Value.Value != null)
 				{
 					indexes.Add(kvp.Key, kvp.Value.Value);
-					kvp.Value.HasChanged = false;
 				}
 			}
 
-			return NorvaNorFactory.ModifyObject(iSystemCom, GetObjectType(), indexes, GetObjectSubtype()).ErrorCode == ErrorCode.NoError;
+			bool success = NorvaNorFactory.ModifyObject(iSystemCom, GetObjectType(), indexes, GetObjectSubtype()).ErrorCode == ErrorCode.NoError;
+
+			if (success)
+			{
+				foreach (KeyValuePair<string, AttributeValue> kvp in attributes)
+				{
+					if (kvp.Value.HasChanged && kvp.Value.Value != null)
+						kvp.Value.HasChanged = false;
+				}
+			}
+
+			return success;
 		}
 
 		protected bool RunMethod(StorageCenter iSystemCom, string iMethod, Dictionary<string, string> iArguments, bool iAsync)

@@ -95,6 +95,21 @@ namespace StorageCenterAPI.Tests
         }
 
         [Fact]
+        public void FailedModify_IsSentAgainOnRetry()
+        {
+            StorageCenter sc = StorageCenter.Connect(array.Host, "Admin", "mmm");
+            VolumeObject volume = VolumeObject.Create(sc, "rm-rename", 2048, 1);
+            Assert.NotNull(volume);
+
+            volume.Name = "rm-renamed";
+            Assert.False(volume.ModifyObject(new StorageCenter(array.Host, "Admin", "wrong")));
+            Assert.True(volume.ModifyObject(sc));
+            Assert.Equal("rm-renamed", VolumeObject.Get(sc, volume.Index).Name);
+
+            Assert.True(volume.DeleteObject(sc));
+        }
+
+        [Fact]
         public void WrongPassword_IsNotLoggedOn()
         {
             Assert.Null(StorageCenter.Connect(array.Host, "Admin", "wrong"));
