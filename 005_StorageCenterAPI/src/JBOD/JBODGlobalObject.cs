@@ -98,8 +98,8 @@ namespace StorageCenterAPI.JBOD
       // Reset the attributes to their default values.
       //
       UpdatesAllowed = false;
-      // UpdatesAvailable is set to true, unlike the other two flags, which are set to false.
-      UpdatesAvailable = true;
+      // UpdatesAvailable is set to false, like the other two flags.
+      UpdatesAvailable = false;
       // All three values are assigned before ModifyObject runs, so one call sends them together.
       UpdatesInProgress = false;
 
@@ -150,8 +150,8 @@ namespace StorageCenterAPI.JBOD
     public bool UpdatesAvailable
     {
       set => SetAttributeBool(ATTRIBUTE_UpdatesAvailable, value, 1, 0);
-      // Reads 1 as true and 0 as false, with false as the fallback, even though ResetDefaultValues
-      // sets this flag to true.
+      // Reads 1 as true and 0 as false, with false as the fallback, the same value that
+      // ResetDefaultValues sets.
       get => GetAttributeBool(ATTRIBUTE_UpdatesAvailable, 1, 0, false);
     }
 
