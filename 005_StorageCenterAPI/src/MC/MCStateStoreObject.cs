@@ -59,14 +59,14 @@ namespace StorageCenterAPI.MC
         }
 
         /// <summary>
-        /// Only the index goes into the filter; the controller ID argument is accepted but not
-        /// added, so entries with the same index on different controllers are not told apart by
-        /// this filter.
+        /// Both the controller ID and the index go into the filter, so entries with the same index
+        /// on different controllers are told apart by this filter.
         /// </summary>
         public static MCStateStoreObject Get(StorageCenter iSystemCom, UInt32 iControllerID, UInt32 iIndex, params String[] attributes)
         {
             // Build Unique Object Attribute filter
-            Dictionary<String, String> objectAttributesFilter = new Dictionary<String, String>(1);
+            Dictionary<String, String> objectAttributesFilter = new Dictionary<String, String>(2);
+            objectAttributesFilter.Add(ATTRIBUTE_ControllerID, Convert.ToString(iControllerID));
             objectAttributesFilter.Add(ATTRIBUTE_Index, Convert.ToString(iIndex));
 
             // The extra attribute names are passed on to limit which attributes are fetched.
