@@ -207,9 +207,11 @@ namespace StorageCenterAPI.Mapping
             List<MappingProfileObject> vList = new List<MappingProfileObject>();
 
             List<XmlNodeList> vNodes = GetBulkInternalRegEx(storageCenter, null, iFilter, false, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY);
-            // Unlike GetBulk, there is no null check on the reply before iterating it.
-            foreach (XmlNodeList child in vNodes) {
-                vList.Add(new MappingProfileObject(child));
+            // As in GetBulk, a null reply gives an empty list.
+            if (vNodes != null) {
+                foreach (XmlNodeList child in vNodes) {
+                    vList.Add(new MappingProfileObject(child));
+                }
             }
             return vList;
         }
