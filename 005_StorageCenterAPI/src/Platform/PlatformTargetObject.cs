@@ -262,8 +262,8 @@ namespace StorageCenterAPI.Platform
         // instead of dividing by zero.
         if (total == 0) return 0;
 
-        // Example: sizes 100 + 300 with free 100 + 0 gives 100 / 400 * 100 = 25.0.
-        return (free / total) * 100.0;
+        // Example: sizes 100 + 300 with free 100 + 0 gives (400 - 100) / 400 * 100 = 75.0.
+        return ((total - free) / total) * 100.0;
       }
     }
 
