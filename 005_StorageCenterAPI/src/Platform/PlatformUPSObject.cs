@@ -109,12 +109,12 @@ namespace StorageCenterAPI.Platform
         }
         ///////////////////////////////////////////////////////////////////////////////
         public static PlatformUPSObject Create(StorageCenter iSystemCom, System.Net.IPAddress iIPAddress) {
-            // Stays 0 when the conversion below fails, so an address that cannot be packed is
-            // still passed on as 0 to the uint overload.
+            // Stays 0 until the conversion below succeeds; an address that cannot be packed is
+            // reported as an error and is not passed on to the uint overload.
             uint formatedIPV4Addr = 0x0;
             // convert the address bytes into a uint the hard way
             try {
-                // A null address throws here and is also swallowed, again sending 0 to the server.
+                // A null address throws here and is reported as an error below.
                 byte[] ipaddbytes = iIPAddress.GetAddressBytes();
                 System.Text.StringBuilder ipString = new System.Text.StringBuilder();
                 foreach (byte curByte in ipaddbytes) {
@@ -122,10 +122,14 @@ namespace StorageCenterAPI.Platform
                 }
                 ipString.Insert(0, @"0x");
                 // An IPv6 address yields 16 bytes, 32 hex digits, which overflows a uint; the
-                // catch below swallows that and the value stays 0.
+                // catch below reports that as an error.
                 formatedIPV4Addr = Convert.ToUInt32(ipString.ToString(),16);
             }
-            catch { }
+            catch {
+                iSystemCom.ErrorCode = 999;
+                iSystemCom.ErrorString = @"Invalid IP address passed to PlatformUPSObject create";
+                return null;
+            }
 
             return Create(iSystemCom, formatedIPV4Addr);
         }
