@@ -556,10 +556,13 @@ namespace StorageCenterAPI.Ports
             get
             {
                 // Starts from Unknown and ORs in every enum member whose name occurs anywhere in
-                // the stored string. This is a text match, not a numeric parse, so a member's name
-                // only has to appear as a substring.
+                // the stored string, so a member's name only has to appear as a substring.
                 iSCSIFlags flags = iSCSIFlags.Unknown;
                 String val = GetAttributeString(ATTRIBUTE_iSCSIFlags);
+                // A value stored by the setter below is numeric text, so it is read back as a number.
+                int numericFlags;
+                if (int.TryParse(val, out numericFlags))
+                    return flags | (iSCSIFlags)numericFlags;
                 // Enum.GetValues includes Unknown itself. If its name appears in the string, it is
                 // ORed in again, which changes nothing.
                 foreach (object flag in Enum.GetValues(typeof(iSCSIFlags)))
@@ -572,7 +575,7 @@ namespace StorageCenterAPI.Ports
             set
             {
                 // The setter stores the numeric value of the combined flags, e.g. two flags 1 and
-                // 4 are stored as 5. The getter, by contrast, looks for member names in the text.
+                // 4 are stored as 5, which the getter reads back as a number.
                 SetAttributeInt(ATTRIBUTE_iSCSIFlags, (int)value);
             }
         }
