@@ -439,6 +439,13 @@ namespace StorageCenterAPI.Ports
                 // The array reports the flags as text containing flag names, not as a number; a
                 // null string would make Contains throw below.
                 string init_flags = GetAttributeString(ATTRIBUTE_iSCSIFlags);
+
+                // A value stored by the setter below is numeric text, so it is read back as a number.
+                int numeric_flags;
+                if(int.TryParse(init_flags, out numeric_flags))
+                {
+                    return temp_flag | (iSCSIFlags)numeric_flags;
+                }
             
                 foreach(object one_iscsi_enum in Enum.GetValues(typeof(iSCSIFlags)))
                 {
@@ -455,8 +462,7 @@ namespace StorageCenterAPI.Ports
 
             set
             {
-                // The setter writes the numeric value while the getter parses names, so one value
-                // does not simply round-trip as the same text.
+                // The setter writes the numeric value, which the getter reads back as a number.
                 SetAttributeInt(ATTRIBUTE_iSCSIFlags, (int)value);
             }
         }
