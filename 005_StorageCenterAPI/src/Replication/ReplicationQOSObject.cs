@@ -226,8 +226,8 @@ namespace StorageCenterAPI.Replication {
 			opts.Add(ATTRIBUTE_LinkSpeed, Convert.ToString(iLinkSpeed));
 			// Limiting is always switched on and expressed as a percent for policies created this
 			// way.
-			opts.Add(ATTRIBUTE_BWLimitEnable, "true");
-			opts.Add(ATTRIBUTE_LimitByPercent, "true");
+			opts.Add(ATTRIBUTE_BWLimitEnable, "1");
+			opts.Add(ATTRIBUTE_LimitByPercent, "1");
 			opts.Add(ATTRIBUTE_ScheduleAdminStatus, "1");
 
 			return ReplicationQOSObject.Create(iSystemCom, opts);
@@ -250,8 +250,8 @@ namespace StorageCenterAPI.Replication {
 			opts.Add(ATTRIBUTE_GlobalMaxNumIos, Convert.ToString(iGlobalMaxNumberIOs));
 			opts.Add(ATTRIBUTE_GlobalMaxSecPerIO, Convert.ToString(iGlobalMaxSectorsPerIO));
 			opts.Add(ATTRIBUTE_DestMaxSectors, Convert.ToString(iDestinationMaxSectors));
-			opts.Add(ATTRIBUTE_BWLimitEnable, "true");
-			opts.Add(ATTRIBUTE_LimitByPercent, "true");
+			opts.Add(ATTRIBUTE_BWLimitEnable, "1");
+			opts.Add(ATTRIBUTE_LimitByPercent, "1");
 			opts.Add(ATTRIBUTE_ScheduleAdminStatus, "1");
 
 			return ReplicationQOSObject.Create(iSystemCom, opts);
@@ -273,8 +273,8 @@ namespace StorageCenterAPI.Replication {
 			opts.Add(ATTRIBUTE_GlobalMaxNumIos, Convert.ToString(iGlobalMaxNumberIOs));
 			opts.Add(ATTRIBUTE_GlobalMaxSecPerIO, Convert.ToString(iGlobalMaxSectorsPerIO));
 			opts.Add(ATTRIBUTE_DestMaxSectors, Convert.ToString(iDestinationMaxSectors));
-			opts.Add(ATTRIBUTE_BWLimitEnable, "true");
-			opts.Add(ATTRIBUTE_LimitByPercent, "true");
+			opts.Add(ATTRIBUTE_BWLimitEnable, "1");
+			opts.Add(ATTRIBUTE_LimitByPercent, "1");
 			opts.Add(ATTRIBUTE_ScheduleAdminStatus, "1");
 
 			return ReplicationQOSObject.Create(iSystemCom, opts);

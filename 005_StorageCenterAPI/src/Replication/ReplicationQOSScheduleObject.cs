@@ -176,7 +176,7 @@ namespace StorageCenterAPI.Replication {
 			opts.Add(ReplicationQOSScheduleObject.ATTRIBUTE_Day6Mask, Convert.ToString(iDay6Mask));
 			opts.Add(ReplicationQOSScheduleObject.ATTRIBUTE_Day7Mask, Convert.ToString(iDay7Mask));
 			// New schedule entries are always created enabled.
-			opts.Add(ReplicationQOSScheduleObject.ATTRIBUTE_Enable, "true");
+			opts.Add(ReplicationQOSScheduleObject.ATTRIBUTE_Enable, "1");
 
 			XMLResult result = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, opts);
 			ReplicationQOSScheduleObject repQOSSchedule = null;
