@@ -49,9 +49,9 @@ namespace StorageCenterAPI.SRM
 
         protected override List<string> GetKeyAttributes()
         {
-            // Only Index is listed as the key here, unlike the history class, so PoolIndex and
-            // DevIndex are ordinary settable attributes.
-            return new List<string>(1) { ATTRIBUTE_Index };
+            // Index, PoolIndex and DevIndex together identify one record, as a class index may
+            // appear under several pools or devices.
+            return new List<string>(3) { ATTRIBUTE_Index, ATTRIBUTE_PoolIndex, ATTRIBUTE_DevIndex };
         }
 
         private SRMPagepoolClassStatsObject(XmlNodeList iNodes)
