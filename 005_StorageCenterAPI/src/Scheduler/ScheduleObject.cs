@@ -213,9 +213,9 @@ namespace StorageCenterAPI.Scheduler
             attributeFilter.Add(ATTRIBUTE_IntervalValue,    Convert.ToString(iIntervalValue));
             attributeFilter.Add(ATTRIBUTE_StartDate,        iStartDate);
             attributeFilter.Add(ATTRIBUTE_EndTime,          iEndTime);
-            // Convert.ToString on a bool produces "True" or "False". The NoDelete property instead
-            // reads and writes the attribute as 1 or 0.
-            attributeFilter.Add(ATTRIBUTE_NoDelete,         Convert.ToString(iNoDelete));
+            // The NoDelete property reads and writes the attribute as 1 or 0, so the flag is sent
+            // the same way.
+            attributeFilter.Add(ATTRIBUTE_NoDelete,         iNoDelete ? "1" : "0");
 
 
 
