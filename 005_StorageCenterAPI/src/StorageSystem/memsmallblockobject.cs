@@ -76,9 +76,8 @@ namespace StorageCenterAPI.StorageSystem
         {
             Dictionary<string, string> iKeys = new Dictionary<string,string>(3);
             iKeys.Add(ATTRIBUTE_ControllerHSN, iControllerID.ToString());
-            // Subsystem goes in through the enum's ToString, while GetBulkByController below sends
-            // the numeric value.
-            iKeys.Add(ATTRIBUTE_SubsystemId, iSubsystemID.ToString());
+            // Subsystem goes in as its numeric value, the same as GetBulkByController below sends.
+            iKeys.Add(ATTRIBUTE_SubsystemId, Convert.ToString((int)iSubsystemID));
             iKeys.Add(ATTRIBUTE_Index, iIndex.ToString());
             return (MemSmallBlockObject)GalnorenObject.GetInternal<MemSmallBlockObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
         }
