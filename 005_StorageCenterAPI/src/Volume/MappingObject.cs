@@ -249,9 +249,8 @@ namespace StorageCenterAPI.Volume
 			argDictionary.Add(ATTRIBUTE_RemotePort, iRemotePort);
 			argDictionary.Add(ATTRIBUTE_Instance, Convert.ToString(iControllerID));
 			argDictionary.Add(ATTRIBUTE_MibDevice, Convert.ToString(iControllerID));
-			// Sent as the text "True" or "False" from Convert.ToString, not as the 1/0 form the
-			// WriteProtect property uses.
-			argDictionary.Add(ATTRIBUTE_WriteProtect, Convert.ToString(iReadOnly));
+			// Sent as 1 or 0, the same form the WriteProtect property uses.
+			argDictionary.Add(ATTRIBUTE_WriteProtect, iReadOnly ? "1" : "0");
 			
 			XMLResult result = NorvaNorFactory.CreateObject(iSystemCom, OBJECT_TYPE, argDictionary);
 			
