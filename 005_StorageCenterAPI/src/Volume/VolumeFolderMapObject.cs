@@ -62,13 +62,15 @@ namespace StorageCenterAPI.Volume
 
 
 		/// <summary>
-		/// The flag is passed where the other readers pass iDoAsync. There is no null check on the
-		/// node lists, so a null from GetBulkInternal would throw.
+		/// The flag is passed where the other readers pass iDoAsync. A null from GetBulkInternal
+		/// yields an empty list.
 		/// </summary>
 		public static List<VolumeFolderMapObject> GetBulk(StorageCenter iSystemCom, string[] iAttributes, Dictionary<string, string> iFilter, bool iDoSync)
 		{
 			List<VolumeFolderMapObject> tempCCOVectorBase = new List<VolumeFolderMapObject>();
 			List<XmlNodeList> nodeLists = GetBulkInternal(iSystemCom, iAttributes, iFilter, iDoSync, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY);
+			if (nodeLists == null)
+				return tempCCOVectorBase;
 			foreach (XmlNodeList nodeList in nodeLists)
 			{
 				tempCCOVectorBase.Add(new VolumeFolderMapObject(nodeList));
