@@ -70,7 +70,7 @@ namespace StorageCenterAPI.Volume
             List<VolumeFolderObject> list = new List<VolumeFolderObject>();
             List<XmlNodeList> nodeList = GetBulkInternal(iSystemCom, iAttributes, iFilter, iDoSync, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY);
 
-            foreach (XmlNodeList nodes in nodeList)
+            foreach (XmlNodeList nodes in nodeList ?? new List<XmlNodeList>())
             {
                 list.Add(new VolumeFolderObject(nodes));
             }
