@@ -125,6 +125,7 @@ namespace StorageCenterAPI.XML
                     httpResponse.Close();
                     httpResponse = null;
                 }
+                throw;
             }
 
 			return streamResponse;			
