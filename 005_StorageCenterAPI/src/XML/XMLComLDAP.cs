@@ -173,7 +173,7 @@ namespace StorageCenterAPI.XML
 				Logger.WriteVerbose("null response from storage center logout command.");
 			}
 
-			return result.ToString();
+			return result == null ? null : result.ToString();
 		}
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace StorageCenterAPI.XML
                                                                      networkCredential.Password)));
                 }
                 else
-                    req.Headers.Add("Set-Cookie", requestKey);
+                    req.Headers.Add("Cookie", requestKey);
             }
 
 		    byte[] data = Encoding.UTF8.GetBytes(" ");
