@@ -107,14 +107,14 @@ namespace MsStorLib.VDS.Interfaces
         uint GetLun([Out] out IntPtr ppLun);
 
         /// <summary>
-        /// A bare LPArray out parameter has no size hint, so the marshaller cannot know the
-        /// returned length from plNumberOfExtents.
+        /// SizeParamIndex 1 gives the LPArray out parameter its size hint, so the marshaller takes
+        /// the returned length from plNumberOfExtents.
         /// </summary>
         [PreserveSig]
-        uint QueryExtents([Out][MarshalAs(UnmanagedType.LPArray)] out VDS_DRIVE_EXTENT[] ppExtentArray, out Int32 plNumberOfExtents);
+        uint QueryExtents([Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] out VDS_DRIVE_EXTENT[] ppExtentArray, out Int32 plNumberOfExtents);
 
         [PreserveSig]
-        uint QueryHints([Out] out VDS_HINTS[] pHints);
+        uint QueryHints([Out] out VDS_HINTS pHints);
 
         [PreserveSig]
         uint ApplyHints(VDS_HINTS pHints);
@@ -174,14 +174,14 @@ namespace MsStorLib.VDS.Interfaces
     public interface IVdsLunMpio
     {
         /// <summary>
-        /// The count is declared as an in-only Int32, so the path count produced natively is not
+        /// The count is declared as an out Int32, so the path count produced natively is
         /// copied back to the caller.
         /// </summary>
         [PreserveSig]
-        uint GetPathInfo([Out][MarshalAs(UnmanagedType.LPArray)] VDS_PATH_INFO[] ppPaths, [Out] Int32 plNumberOfPaths);
+        uint GetPathInfo([Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] out VDS_PATH_INFO[] ppPaths, [Out] out Int32 plNumberOfPaths);
 
         [PreserveSig]
-        uint GetLoadBalancePolicy(out VDS_LOADBALANCE_POLICY_ENUM pPolicy, [Out][MarshalAs(UnmanagedType.LPArray)] VDS_PATH_POLICY[] ppPaths, [Out] Int32 plNumberOfPaths);
+        uint GetLoadBalancePolicy(out VDS_LOADBALANCE_POLICY_ENUM pPolicy, [Out][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] out VDS_PATH_POLICY[] ppPaths, [Out] out Int32 plNumberOfPaths);
 
         [PreserveSig]
         uint SetLoadBalancePolicy(VDS_LOADBALANCE_POLICY_ENUM policy, [In][MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] VDS_PATH_POLICY[] pPaths, Int32 lNumberOfPaths);

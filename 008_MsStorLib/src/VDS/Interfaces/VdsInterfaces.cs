@@ -353,11 +353,11 @@ namespace MsStorLib.VDS.Interfaces
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetSubSystem(out IntPtr ppSubSystem);
         /// <summary>
-        /// An LPArray out parameter carries no SizeParamIndex, so the marshaller does not take its
-        /// length from plNumberOfExtents.
+        /// SizeParamIndex 1 gives the LPArray out parameter its size hint, so the marshaller takes
+        /// its length from plNumberOfExtents.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        uint QueryExtents([MarshalAs(UnmanagedType.LPArray)] out VDS_DRIVE_EXTENT[] ppExtentArray, out int plNumberOfExtents);
+        uint QueryExtents([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] out VDS_DRIVE_EXTENT[] ppExtentArray, out int plNumberOfExtents);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint SetFlags(uint ulFlags);
         [MethodImpl(MethodImplOptions.PreserveSig)]
