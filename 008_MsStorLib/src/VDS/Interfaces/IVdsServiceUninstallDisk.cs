@@ -29,6 +29,6 @@ namespace MsStorLib.VDS.Interfaces {
             [In] uint ulCount,
             [In] [MarshalAs(UnmanagedType.Bool)] bool bForce,
             [Out] [In] [MarshalAs(UnmanagedType.Bool)] ref bool pbReboot,
-            [Out] out uint pResults);
+            [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] uint[] pResults);
     }
 }
