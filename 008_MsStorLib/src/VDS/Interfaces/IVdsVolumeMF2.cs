@@ -17,8 +17,8 @@ namespace MsStorLib.VDS.Interfaces {
 
         [PreserveSig]
         uint QueryFileSystemFormatSupport(
-            IntPtr ppFileSystemSupportProps,
-            int plNumberOfFileSystems);
+            out IntPtr ppFileSystemSupportProps,
+            out int plNumberOfFileSystems);
 
         /// <summary>
         /// These bool parameters carry no MarshalAs, so each goes out as the default 4-byte Win32
