@@ -47,14 +47,16 @@ namespace MsStorLib.VDS.Interfaces
     {
         /// <summary>
         /// Both GUIDs are passed by value and the three strings are marshalled as null-terminated
-        /// UTF-16. Without PreserveSig, a failing HRESULT is raised as an exception instead of
-        /// being returned.
+        /// UTF-16. With PreserveSig, a failing HRESULT is returned instead of being raised as an
+        /// exception.
         /// </summary>
+        [MethodImpl(MethodImplOptions.PreserveSig)]
         uint RegisterProvider(Guid providerId, Guid providerClsid, [MarshalAs(UnmanagedType.LPWStr)] string pwszName, uint type, [MarshalAs(UnmanagedType.LPWStr)] string pwszMachineName, [MarshalAs(UnmanagedType.LPWStr)] string pwszVersion, Guid guidVersionId);
         /// <summary>
-        /// Also lacks PreserveSig, so a failing HRESULT surfaces as an exception rather than as the
-        /// returned value.
+        /// Also uses PreserveSig, so a failing HRESULT surfaces as the returned value rather than as
+        /// an exception.
         /// </summary>
+        [MethodImpl(MethodImplOptions.PreserveSig)]
         uint UnregisterProvider(Guid providerId);
     }
     /// <summary>
