@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using MsStorLib.VDS;
 using MsStorLib.VDS.Interfaces;
+using MsStorLib.VDS.Structures;
 using MsStorLib.VSS.Structures;
 using Xunit;
 
@@ -88,6 +89,14 @@ namespace MsStorLib.Tests
         {
             Assert.Equal(Marshal.SizeOf(typeof(long)), (int)Marshal.OffsetOf(typeof(VSS_OBJECT_PROP), "Obj"));
             Assert.True(Marshal.SizeOf(typeof(VSS_OBJECT_PROP)) >= 16 + Marshal.SizeOf(typeof(long)));
+        }
+
+        // The third union of a path record holds one of two pointers, so a path record is 56
+        // bytes plus a pointer and an array of them is read at that stride.
+        [Fact]
+        public void VdsPathInfo_LastUnionIsOnePointer()
+        {
+            Assert.Equal(56 + IntPtr.Size, Marshal.SizeOf(typeof(VDS_PATH_INFO)));
         }
     }
 }

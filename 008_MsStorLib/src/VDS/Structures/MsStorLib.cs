@@ -597,14 +597,13 @@ namespace MsStorLib.VDS.Structures
 	public struct _VDS_PATH_INFO_UNION_3
 	{
 		[FieldOffset( 0 )]
-		public VDS_HBAPORT_PROP pHbaPortProp;
+		public IntPtr pHbaPortProp;
 
 		/// <summary>
-		/// An object reference and a struct overlap at offset 0. The runtime rejects a type that
-		/// overlaps a reference with non-reference fields, so loading this type can fail.
+		/// Two pointers overlap at offset 0; only one of them holds meaningful data.
 		/// </summary>
 		[FieldOffset( 0 )]
-		public object pInitiatorPortalIpAddr;
+		public IntPtr pInitiatorPortalIpAddr;
 	}
 
 	#endregion _VDS_PATH_INFO_UNION_3
