@@ -11,10 +11,10 @@ namespace MsStorLib.VDS.Structures
         public VDS_INTERCONNECT_ADDRESS_TYPE m_addressType;
         public uint m_cbPort;
         /// <summary>
-        /// Port and address are read as single bytes here, with their byte counts kept separately.
+        /// Port and address are pointers to native byte buffers, with their byte counts kept separately.
         /// </summary>
-        public byte m_pbPort;
+        public System.IntPtr m_pbPort;
         public uint m_cbAddress;
-        public byte m_pbAddress;
+        public System.IntPtr m_pbAddress;
     }
 }
