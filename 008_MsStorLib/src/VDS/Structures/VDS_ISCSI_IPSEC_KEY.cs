@@ -3,12 +3,12 @@ using System.Runtime.InteropServices;
 namespace MsStorLib.VDS.Structures
 {
     /// <summary>
-    /// Key and its size are read as a single byte and a count.
+    /// Key is read as a native pointer, and its size as a count.
     /// </summary>
     [ComVisible(false)]
     public struct VDS_ISCSI_IPSEC_KEY
     {
-        public byte pKey;
+        public System.IntPtr pKey;
         public uint ulKeySize;
     }
 }
