@@ -98,5 +98,14 @@ namespace MsStorLib.Tests
         {
             Assert.Equal(56 + IntPtr.Size, Marshal.SizeOf(typeof(VDS_PATH_INFO)));
         }
+
+        // A GPT partition record holds its name as 36 UTF-16 characters, so the record is 112
+        // bytes and the partition properties around it 144.
+        [Fact]
+        public void VdsPartitionInfoGpt_NameTakesWideCharacters()
+        {
+            Assert.Equal(112, Marshal.SizeOf(typeof(VDS_PARTITION_INFO_GPT)));
+            Assert.Equal(144, Marshal.SizeOf(typeof(VDS_PARTITION_PROP)));
+        }
     }
 }

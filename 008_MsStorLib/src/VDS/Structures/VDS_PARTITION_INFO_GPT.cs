@@ -6,6 +6,7 @@ namespace MsStorLib.VDS.Structures
     /// <summary>
     /// Field order sets native offsets.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     [ComVisible(false)]
     public struct VDS_PARTITION_INFO_GPT
     {
@@ -16,7 +17,7 @@ namespace MsStorLib.VDS.Structures
         /// Thirty-six inline characters; the array must hold exactly that many entries when
         /// marshalled back.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36, ArraySubType = UnmanagedType.U2)]
         public Char[] name;
     }
 }
