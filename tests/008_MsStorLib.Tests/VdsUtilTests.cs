@@ -107,5 +107,29 @@ namespace MsStorLib.Tests
             Assert.Equal(112, Marshal.SizeOf(typeof(VDS_PARTITION_INFO_GPT)));
             Assert.Equal(144, Marshal.SizeOf(typeof(VDS_PARTITION_PROP)));
         }
+
+        // An MBR partition record as VDS returns it: type byte, two one-byte BOOLEAN flags, then
+        // the hidden sector count at offset 4.
+        [Fact]
+        public void VdsPartitionInfoMbr_ReadsNativeRecord()
+        {
+            IntPtr native = Marshal.AllocHGlobal(8);
+            try
+            {
+                Marshal.Copy(new byte[] { 0x07, 1, 1, 0, 0x00, 0x08, 0, 0 }, 0, native, 8);
+
+                VDS_PARTITION_INFO_MBR mbr = (VDS_PARTITION_INFO_MBR)Marshal.PtrToStructure(native, typeof(VDS_PARTITION_INFO_MBR));
+
+                Assert.Equal(8, Marshal.SizeOf(typeof(VDS_PARTITION_INFO_MBR)));
+                Assert.Equal(0x07, mbr.partitionType);
+                Assert.True(mbr.bootIndicator);
+                Assert.True(mbr.recognizedPartition);
+                Assert.Equal(2048, mbr.hiddenSectors);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(native);
+            }
+        }
     }
 }
