@@ -1149,6 +1149,13 @@ namespace MsStorLib.VDS
                             // The volume is formatted as NTFS with the caller's label and
                             // allocation unit size.
                             hr = mfVolume.Format(VDS_FILE_SYSTEM_TYPE.VDS_FST_NTFS, label, allocationSize, false, true, false, out async);
+                            if(hr != 0 || async == null)
+                            {
+                                this.LastErrorMessage = "Virtual Disk Service call to format the volume failed.";
+                                this.LastErrorCode = hr;
+                                Trace.WriteLine($"Result from Format call was 0x{hr:x}", Utils.GetCurrentMethodName());
+                                return null;
+                            }
 
                             percentComplete = 0;
                             do
