@@ -731,7 +731,7 @@ namespace WindowsVssStandIn
         public uint AddAlternativeLocationMapping(Guid writerId, VSS_COMPONENT_TYPE componentType, string wszLogicalPath, string wszComponentName, string wszPath, string wszFilespec, bool bRecursive, string wszDestination) { return E_NOTIMPL; }
         public uint AddRestoreSubcomponent(Guid writerId, VSS_COMPONENT_TYPE componentType, string wszLogicalPath, string wszComponentName, string wszSubComponentLogicalPath, string wszSubComponentName, bool bRepair) { return E_NOTIMPL; }
         public uint SetRangesFilePath(Guid writerId, VSS_COMPONENT_TYPE ct, string wszLogicalPath, string wszComponentName, uint iPartialFile, string wszRangesFile) { return E_NOTIMPL; }
-        public uint IsVolumeSupported(Guid ProviderId, string pwszVolumeName, bool pbSupportedByThisProvider) { return E_NOTIMPL; }
+        public uint IsVolumeSupported(Guid ProviderId, string pwszVolumeName, out bool pbSupportedByThisProvider) { pbSupportedByThisProvider = false; return E_NOTIMPL; }
         public uint DisableWriterClasses(Guid rgWriterClassId, uint cClassId) { return E_NOTIMPL; }
         public uint EnableWriterClasses(Guid rgWriterClassId, uint cClassId) { return E_NOTIMPL; }
         public uint DisableWriterInstances(Guid rgWriterInstanceId, uint cInstanceId) { return E_NOTIMPL; }

@@ -234,7 +234,7 @@ namespace MsStorLib.VSS.Interfaces
             [MarshalAs(UnmanagedType.Interface), Out] out IVssEnumObject ppEnum);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        uint IsVolumeSupported(Guid ProviderId, [MarshalAs(UnmanagedType.LPWStr), In] string pwszVolumeName, [MarshalAs(UnmanagedType.Bool), In] bool pbSupportedByThisProvider);
+        uint IsVolumeSupported(Guid ProviderId, [MarshalAs(UnmanagedType.LPWStr), In] string pwszVolumeName, [MarshalAs(UnmanagedType.Bool), Out] out bool pbSupportedByThisProvider);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint DisableWriterClasses([In] Guid rgWriterClassId, uint cClassId);
