@@ -25,7 +25,7 @@ namespace MsStorLib.VSS.Interfaces
         /// or more is an error.
         /// </summary>
         [PreserveSig]
-        uint GetComponentType(VSS_COMPONENT_TYPE pct);
+        uint GetComponentType(out VSS_COMPONENT_TYPE pct);
 
         /// <summary>
         /// Out strings with no MarshalAs use the default string marshalling for COM interfaces,
@@ -221,9 +221,9 @@ namespace MsStorLib.VSS.Interfaces
         uint iDifferencedFile,
         out string pbstrPath,
         out string pbstrFilespec,
-        out string pbRecursive,
+        [MarshalAs(UnmanagedType.Bool)] out bool pbRecursive,
         out string pbstrLsnString,
-        FILETIME pftLastModifyTime);
+        out FILETIME pftLastModifyTime);
     };
 
 }
