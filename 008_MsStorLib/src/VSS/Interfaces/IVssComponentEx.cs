@@ -23,7 +23,7 @@ namespace MsStorLib.VSS.Interfaces
         uint GetLogicalPath(out string pbstrPath);
 
         [PreserveSig]
-        uint GetComponentType(VSS_COMPONENT_TYPE pct);
+        uint GetComponentType(out VSS_COMPONENT_TYPE pct);
 
         [PreserveSig]
         uint GetComponentName(out string pbstrName);
@@ -179,9 +179,9 @@ namespace MsStorLib.VSS.Interfaces
         uint iDifferencedFile,
         out string pbstrPath,
         out string pbstrFilespec,
-        out string pbRecursive,
+        [MarshalAs(UnmanagedType.Bool)] out bool pbRecursive,
         out string pbstrLsnString,
-        FILETIME pftLastModifyTime);
+        out FILETIME pftLastModifyTime);
 
         #region Extended Methods
 
