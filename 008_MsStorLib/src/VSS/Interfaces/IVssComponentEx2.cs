@@ -21,11 +21,11 @@ namespace MsStorLib.VSS.Interfaces
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetLogicalPath([MarshalAs(UnmanagedType.BStr)] out string pbstrPath);
         /// <summary>
-        /// The type is passed by value here, so the native side cannot write a result back through
+        /// The type is passed by reference here, so the native side writes its result back through
         /// this parameter.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        uint GetComponentType(VSS_COMPONENT_TYPE pct);
+        uint GetComponentType(out VSS_COMPONENT_TYPE pct);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetComponentName([MarshalAs(UnmanagedType.BStr)] out string pbstrName);
         [MethodImpl(MethodImplOptions.PreserveSig)]
@@ -159,17 +159,17 @@ namespace MsStorLib.VSS.Interfaces
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetDifferencedFilesCount(out uint pcDifferencedFiles);
         /// <summary>
-        /// The time struct is passed by value, so any value the native side writes to it never
-        /// reaches the caller. The recursion flag is received as a string, not a bool.
+        /// The time struct is passed by reference, so the value the native side writes to it
+        /// reaches the caller. The recursion flag is received as a bool.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetDifferencedFile(
             uint iDifferencedFile,
             [MarshalAs(UnmanagedType.BStr)] out string pbstrPath,
             [MarshalAs(UnmanagedType.BStr)] out string pbstrFilespec,
-            [MarshalAs(UnmanagedType.BStr)] out string pbRecursive,
+            [MarshalAs(UnmanagedType.Bool)] out bool pbRecursive,
             [MarshalAs(UnmanagedType.BStr)] out string pbstrLsnString,
-            Structures.FILETIME pftLastModifyTime);
+            out Structures.FILETIME pftLastModifyTime);
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint SetPrepareForBackupFailureMsg([MarshalAs(UnmanagedType.LPWStr)] string wszFailureMsg);
         [MethodImpl(MethodImplOptions.PreserveSig)]
