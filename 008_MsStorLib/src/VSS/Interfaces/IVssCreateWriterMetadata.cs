@@ -104,12 +104,11 @@ namespace MsStorLib.VSS.Interfaces
         uint GetDocument(
             out System.IntPtr pDoc);
         /// <summary>
-        /// A value passed into a plain string parameter cannot carry data back to the caller, so no
-        /// XML is returned through it.
+        /// The XML is returned to the caller through an output BSTR parameter.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint SaveAsXML(
-            string pbstrXML);
+            [MarshalAs(UnmanagedType.BStr)] out string pbstrXML);
     }
 
 }
