@@ -120,11 +120,11 @@ namespace MsStorLib.VSS.Interfaces
             out System.IntPtr pDoc);
 
         /// <summary>
-        /// The XML does not come back through this parameter. A by-value string cannot return data.
+        /// The XML comes back through this parameter as a BSTR, which the runtime converts and releases.
         /// </summary>
         [PreserveSig]
         uint SaveAsXML(
-            string pbstrXML);
+            [MarshalAs(UnmanagedType.BStr)] out string pbstrXML);
 
         //IVssCreateWriterMetadataEx
         [PreserveSig]
