@@ -649,7 +649,7 @@ namespace MsStorLib.VSS.Interfaces
 
         //get the writer instance ID and ID
         [PreserveSig]
-        uint GetWriterInfo(System.Guid pidInstance, System.Guid pidWriter);
+        uint GetWriterInfo(out System.Guid pidInstance, out System.Guid pidWriter);
     }
 
     #endregion
