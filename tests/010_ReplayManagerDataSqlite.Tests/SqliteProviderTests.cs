@@ -155,6 +155,23 @@ namespace ReplayManagerDataSqlite.Tests
             Assert.NotNull(BackupSet.GetBackupSet(oldActive.BackupSetID));
         }
 
+        [Fact]
+        public void SyncingAnOlderCopyWithoutScheduleKeepsTheStoredSchedule()
+        {
+            var stored = NewBackupSet("stored");
+            stored.Schedule = new ExecutionSchedule { Enabled = true, Recurring = true, Daily = true, OccursEvery = 1, ScheduleStart = new DateTime(2024, 1, 5, 22, 0, 0) };
+            stored.Save();
+
+            // An older copy of the same set from another node, as cluster sync builds it.
+            var older = new BackupSet { BackupSetID = stored.BackupSetID, Description = "older", LastModified = stored.LastModified - 1, SyncObject = true };
+            older.CreateCopy();
+
+            ExecutionSchedule schedule = ExecutionSchedule.GetExecutionSchedule(stored.BackupSetID);
+            Assert.False(schedule.Deleted);
+            Assert.True(schedule.Enabled);
+            Assert.Equal("stored", BackupSet.GetBackupSet(stored.BackupSetID).Description);
+        }
+
         /// <summary>
         /// Starts the provider in its own application domain, as a fresh service process would.
         /// </summary>

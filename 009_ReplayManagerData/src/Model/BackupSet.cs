@@ -622,7 +622,7 @@ namespace ReplayManager.Data.Model
             }
             else
             {
-                if (savedSchedule != null)
+                if (savedSchedule != null && saveRequired)
                 {
                     // A stored schedule with no local one is kept and marked deleted, so the
                     // deletion is written instead of leaving the old schedule active.
