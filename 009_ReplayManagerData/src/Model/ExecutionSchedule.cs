@@ -325,9 +325,9 @@ namespace ReplayManager.Data.Model
             };
 
             #region Calculate a hashcode
-            // The seed is base.GetHashCode(), the reference hash. Two separate instances that
-            // compare equal can therefore still return different hash codes.
-            StringBuilder hashBuilder = new StringBuilder(base.GetHashCode().ToString());
+            // The builder starts empty, so the result depends only on the fields that Equals
+            // compares, and instances that compare equal return the same hash code.
+            StringBuilder hashBuilder = new StringBuilder();
             foreach (object item in items)
             {
                 if (item == null)
