@@ -64,12 +64,15 @@ FROM BackupSets ORDER BY LastModified DESC LIMIT 1";
             using (var connection = new SQLiteConnection(SqliteDataProvider.ConnectionString))
             {
                 connection.Open();
+                bool wasPersisted = item.Persisted;
+                List<BackupSetComponentInfo> unsavedComponents = item.SelectedComponents.Where(c => !c.Persisted).ToList();
                 using (var transaction = connection.BeginTransaction())
                     try
                     {
                         ComponentDataMapper cdm = new ComponentDataMapper();
-                        // Persisted is set before the components are written. If a later step
-                        // throws, the flag stays true even though the insert was rolled back.
+                        // Persisted is set on the set and its components as they are written. If
+                        // a later step throws, the flags are restored when the insert is rolled
+                        // back.
                         SqliteHelper.ExecuteNonQuery(connection, insertCommand, GetParameters(item));
                         item.Persisted = true;
 
@@ -90,6 +93,8 @@ FROM BackupSets ORDER BY LastModified DESC LIMIT 1";
                     catch (System.Exception ex)
                     {
                         Logger.WriteLog("There was an exception adding backup set {0}. Exception: {1}", item.BackupSetID, ex);
+                        item.Persisted = wasPersisted;
+                        unsavedComponents.ForEach(c => c.Persisted = false);
                         transaction.Rollback();
                         throw;
                     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
+using System.Linq;
 using System.Text;
 using Galnoren.Common.Logging;
 using ReplayManager.Data.Model;
@@ -95,6 +96,9 @@ FROM RestorePoints ORDER BY LastModified DESC LIMIT 1";
             using (var con = new SQLiteConnection(SqliteDataProvider.ConnectionString))
             {
                 con.Open();
+                bool wasPersisted = item.Persisted;
+                List<RestorePointComponentInfo> unsavedComponents = item.SelectedComponents.Where(c => !c.Persisted).ToList();
+                List<Snapshot> unsavedSnapshots = item.Snapshots.Where(s => !s.Persisted).ToList();
                 using (SQLiteTransaction transaction = con.BeginTransaction())
                 {
                     try
@@ -105,9 +109,9 @@ FROM RestorePoints ORDER BY LastModified DESC LIMIT 1";
                         // The parent row goes in first so that the component and snapshot rows
                         // written next can refer to its ID.
                         SqliteHelper.ExecuteNonQuery(con, insertCommand, GetParameters(item));
-                        // Set before commit; if a later step throws, the transaction rolls back
-                        // but Persisted stays true, so a retry through Update will run the UPDATE
-                        // path.
+                        // Set before commit, as on the components and snapshots written next; if
+                        // a later step throws, the flags are restored when the transaction rolls
+                        // back.
                         item.Persisted = true;
                         foreach (var rpComponent in item.SelectedComponents)
                         {
@@ -146,6 +150,9 @@ FROM RestorePoints ORDER BY LastModified DESC LIMIT 1";
                     {
                         Logger.WriteLog("There was an exception adding restore point {0}. Exception: {1}",
                             item.RestorePointID, ex);
+                        item.Persisted = wasPersisted;
+                        unsavedComponents.ForEach(c => c.Persisted = false);
+                        unsavedSnapshots.ForEach(s => s.Persisted = false);
                         // Rollback undoes only the database changes; files saved or deleted before
                         // the exception are not restored.
                         transaction.Rollback();
