@@ -71,7 +71,7 @@ namespace ReplayManager.Data.Sqlite
             {
                 // Setting the schedule to null deletes the stored schedule at once, outside any
                 // backup set transaction.
-                if (value == null && base.Schedule != null)
+                if (value == null && this.Schedule != null)
                 {
                     ExecutionSchedule.Delete(base.Schedule);
                 }
