@@ -844,6 +844,13 @@ namespace ReplayManager.Data.Sqlite
                 {
                     try
                     {
+                        // Moves committed write-ahead log pages into the main file before copying it.
+                        using (SQLiteConnection connection = new SQLiteConnection(SqliteDataProvider.ConnectionString))
+                        {
+                            connection.Open();
+                            SqliteHelper.ExecuteScalar(connection, @"PRAGMA wal_checkpoint(FULL);");
+                        }
+
                         // Overwrites the previous replica copy of the database file.
                         File.Copy(SqliteDataProvider.dbLocation, string.Format(@"{0}\{1}", targetFolder, SqliteDataProvider.dbFileName), true);
                     }
