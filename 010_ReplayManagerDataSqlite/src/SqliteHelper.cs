@@ -203,17 +203,18 @@ namespace ReplayManager.Data.Sqlite
                     // Append the operator and plug in a location for the parameter name
                     if (criteria.Operator != CriteriaOperator.IsNull && criteria.Operator != CriteriaOperator.IsNotNull)
                     {
-                        // The property name becomes both the column text and the parameter name.
-                        // Two criteria on the same property therefore both produce @Name. For
-                        // example, "Size > @Size AND Size < @Size" adds two parameters named
-                        // @Size.
-                        outputString.AppendFormat (" {0} {1} @{0} AND",
+                        // The property name becomes the column text. The parameter name is the
+                        // property name followed by the parameter index, so two criteria on the
+                        // same property get separate names. For example,
+                        // "Size > @Size_0 AND Size < @Size_1".
+                        outputString.AppendFormat (" {0} {1} @{0}_{2} AND",
                                                    criteria.PropertyName,
-                                                   GetOperatorForOperatorType (criteria.Operator));
+                                                   GetOperatorForOperatorType (criteria.Operator),
+                                                   queryParams.Count);
 
 
                         // Add a parameter
-                        SQLiteParameter param = new SQLiteParameter (string.Format ("@{0}", criteria.PropertyName))
+                        SQLiteParameter param = new SQLiteParameter (string.Format ("@{0}_{1}", criteria.PropertyName, queryParams.Count))
                         {
                             Value = criteria.Value
                         };

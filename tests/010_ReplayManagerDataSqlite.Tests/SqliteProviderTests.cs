@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ReplayManager.Data;
 using ReplayManager.Data.Model;
+using ReplayManager.Data.QueryModel;
 using ReplayManager.Data.Sqlite;
 using ReplayManagerAPI.Extension;
 using Xunit;
@@ -170,6 +171,23 @@ namespace ReplayManagerDataSqlite.Tests
             Assert.False(schedule.Deleted);
             Assert.True(schedule.Enabled);
             Assert.Equal("stored", BackupSet.GetBackupSet(stored.BackupSetID).Description);
+        }
+
+        [Fact]
+        public void RangeOnOnePropertyReturnsTheRowsBetweenItsBounds()
+        {
+            var first = NewBackupSet("range first");
+            first.Save();
+            var middle = NewBackupSet("range middle");
+            middle.Save();
+            var last = NewBackupSet("range last");
+            last.Save();
+
+            var query = new Query();
+            query.Criteria.Add(new Criterion("LastModified", CriteriaOperator.GreaterThan, first.LastModified));
+            query.Criteria.Add(new Criterion("LastModified", CriteriaOperator.LesserThan, last.LastModified));
+
+            Assert.Equal(new[] { middle.BackupSetID }, Provider.GetByCriteria<BackupSet>(query).Select(b => b.BackupSetID));
         }
 
         /// <summary>
