@@ -225,9 +225,9 @@ namespace ReplayManagerAPI
                         if (dayOccurrenceInMonth == WeekOfMonth.None) {
                             return string.Format("Occurs day {0} every {1} months at {2:t}{3}", dayNumber, everyX, scheduleStart, retryPolicy);
                         } else {
-                            // This and the other week-of-month branches below index days[0]
-                            // directly and throw IndexOutOfRangeException when no day flag is set.
-                            return string.Format("Occurs the {0} {1} every {2} months at {3:t}{4}", dayOccurrenceInMonth, days[0], everyX, scheduleStart, retryPolicy);
+                            // This and the other week-of-month branches below print the first day
+                            // name, or leave it blank when no day flag is set.
+                            return string.Format("Occurs the {0} {1} every {2} months at {3:t}{4}", dayOccurrenceInMonth, days.FirstOrDefault(), everyX, scheduleStart, retryPolicy);
                         }
                     }
                 } else {
@@ -235,13 +235,13 @@ namespace ReplayManagerAPI
                         if (dayOccurrenceInMonth == WeekOfMonth.None) {
                             return string.Format("Occurs day {0} every month every {1} minutes {2}{3}", dayNumber, minuteInterval, scheduleEnd, retryPolicy);
                         } else {
-                            return string.Format("Occurs the {0} {1} every month every {2} minutes {3}{4}", dayOccurrenceInMonth, days[0], minuteInterval, scheduleEnd, retryPolicy);
+                            return string.Format("Occurs the {0} {1} every month every {2} minutes {3}{4}", dayOccurrenceInMonth, days.FirstOrDefault(), minuteInterval, scheduleEnd, retryPolicy);
                         }
                     } else {
                         if (dayOccurrenceInMonth == WeekOfMonth.None) {
                             return string.Format("Occurs day {0} every {1} months every {2} minutes {3}{4}", dayNumber, everyX, minuteInterval, scheduleEnd, retryPolicy);
                         } else {
-                            return string.Format("Occurs the {0} {1} every {2} months every {3} minutes {4}{5}", dayOccurrenceInMonth, days[0], everyX, minuteInterval, scheduleEnd, retryPolicy);
+                            return string.Format("Occurs the {0} {1} every {2} months every {3} minutes {4}{5}", dayOccurrenceInMonth, days.FirstOrDefault(), everyX, minuteInterval, scheduleEnd, retryPolicy);
                         }
                     }
                 }
