@@ -113,11 +113,14 @@ namespace ReplayManagerAPI
                 filter[ATTR_AsyncID] = string.Join(",", strIds.ToArray());
             }
 
-            // IsErrored is not checked here; a reply that never loaded makes GetChildNodes return
-            // null, and the foreach then throws NullReferenceException.
+            // An errored reply records its error message and yields an empty list.
             CommandResult result = CommandResult.ExecuteCommandMethod(rmService, OBJECT_TYPE, "GETBULK", filter);
 
             List<AsyncProcess> asyncProcesses = new List<AsyncProcess>();
+            if (result.IsErrored) {
+                errorMessage = result.ErrorMessage;
+                return SortAsyncProcessList(asyncProcesses);
+            }
 
             foreach (XmlNodeList processNodes in result.GetChildNodes(OBJECT_TYPE)) {
                 asyncProcesses.Add(new AsyncProcess(processNodes));
@@ -185,8 +188,8 @@ namespace ReplayManagerAPI
                 filter[ATTR_Failed] = ((bool)failed) ? "1" : "0";
             }
 
-            // A Guid.Empty ID is not sent to the server, but the local check below still requires
-            // a match, so only jobs whose ID is empty are kept.
+            // A Guid.Empty ID is not sent to the server and is not checked locally either, so it
+            // does not filter the jobs.
             if (backupSetId != null) {
                 if (Guid.Empty != (Guid)backupSetId) {
                     filter[ATTR_BackupSetId] = backupSetId.ToString();
@@ -212,11 +215,15 @@ namespace ReplayManagerAPI
                 filter[ATTR_AsyncID] = string.Join(",", strIds.ToArray());
             }
 
-            // As in the ID-only overload, an errored reply whose XML never loaded throws at
-            // GetChildNodes in the foreach.
+            // As in the ID-only overload, an errored reply records its error message and yields
+            // an empty list.
             CommandResult result = CommandResult.ExecuteCommandMethod(rmService, OBJECT_TYPE, "GETBULK", filter);
 
             List<AsyncProcess> asyncProcesses = new List<AsyncProcess>();
+            if (result.IsErrored) {
+                errorMessage = result.ErrorMessage;
+                return SortAsyncProcessList(asyncProcesses);
+            }
 
             foreach (XmlNodeList processNodes in result.GetChildNodes(OBJECT_TYPE)) {
                 AsyncProcess process = new AsyncProcess(processNodes);
@@ -233,13 +240,13 @@ namespace ReplayManagerAPI
                     continue;
                 }
 
-                if (backupSetId != null) {
+                if (backupSetId != null && Guid.Empty != (Guid)backupSetId) {
                     if (process.BackupSetId == null || (Guid)backupSetId != (Guid)process.BackupSetId) {
                         continue;
                     }
                 }
 
-                if (restorePointId != null) {
+                if (restorePointId != null && Guid.Empty != (Guid)restorePointId) {
                     if (process.RestorePointId == null || (Guid)restorePointId != (Guid)process.RestorePointId) {
                         continue;
                     }
@@ -325,9 +332,9 @@ namespace ReplayManagerAPI
             int asyncFailures = 0;
             ulong asyncID = asyncProcess.AsyncID;
 
-            // The job is finished only when every step is counted and a completion or failure flag
-            // is set; a finished object skips polling entirely.
-            if (asyncProcess.CurrentStep < asyncProcess.TotalSteps || (!asyncProcess.IsComplete && !asyncProcess.IsFailed)) {
+            // The job is finished when its failure flag is set, or when every step is counted and
+            // the completion flag is set; a finished object skips polling entirely.
+            if (!asyncProcess.IsFailed && (asyncProcess.CurrentStep < asyncProcess.TotalSteps || !asyncProcess.IsComplete)) {
                 //wait for process to complete
                 while (true) {
                     asyncProcess = AsyncProcess.Get(hostName, asyncID);
@@ -340,7 +347,7 @@ namespace ReplayManagerAPI
                         // already reported the error from Get
                         return true;
                     }
-                    if (asyncProcess.CurrentStep >= asyncProcess.TotalSteps && (asyncProcess.IsComplete || asyncProcess.IsFailed)) {
+                    if (asyncProcess.IsFailed || (asyncProcess.CurrentStep >= asyncProcess.TotalSteps && asyncProcess.IsComplete)) {
                         break;
                     }
                     Thread.Sleep(500);

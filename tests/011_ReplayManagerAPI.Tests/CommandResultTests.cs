@@ -88,6 +88,21 @@ namespace ReplayManagerAPI.Tests
         }
 
         [Fact]
+        public void WaitingEndsForAJobThatFailedPartway()
+        {
+            int polls = 0;
+            ServiceChannel channel = Connect("failed-host", request => ++polls <= 5
+                ? "<rmCommandResult><ASYNC><AsyncID>7</AsyncID><TotalSteps>4</TotalSteps><CurrentStep>2</CurrentStep><Complete>0</Complete><Failed>1</Failed></ASYNC></rmCommandResult>"
+                : "<rmCommandResult><errorMessage>gone</errorMessage></rmCommandResult>");
+
+            AsyncProcess job = AsyncProcess.Get("failed-host", 7);
+            Assert.True(job.IsFailed);
+            Assert.True(AsyncProcess.WaitForCompletion("failed-host", job));
+            // The failed job is finished, so it is not polled again.
+            Assert.Single(channel.Requests);
+        }
+
+        [Fact]
         public void AnErrorReplyGivesNoObjectAndItsMessage()
         {
             Connect("error-host", request => "<rmCommandResult><errorMessage>Requested backup set was not found.</errorMessage></rmCommandResult>");
