@@ -135,10 +135,9 @@ namespace ReplayManagerAPI.Server
             // CurrentServerTime parses back with RoundtripKind.
             ele.AppendChild(doc.CreateElement(RMServerTimeInfo.ATTR_ServerCurrentTime)).InnerText = currentServerTime.ToString("O");
 
-            // The zone's DisplayName is stored under TZID, and ServerTimeZone later looks that
-            // value up as a system zone id. A display name that is not also an id is not found
-            // there, so ServerTimeZone returns null and no conversion is done.
-            ele.AppendChild(doc.CreateElement(RMServerTimeInfo.ATTR_ServerTimeZoneID)).InnerText = serverTimeZone.DisplayName;
+            // The zone's Id is stored under TZID, and ServerTimeZone later looks that
+            // value up as a system zone id.
+            ele.AppendChild(doc.CreateElement(RMServerTimeInfo.ATTR_ServerTimeZoneID)).InnerText = serverTimeZone.Id;
 
             // Stored as "True" or "False", which Convert.ToBoolean in HasDaylightSavingsSet reads
             // back.
