@@ -338,10 +338,10 @@ namespace ReplayManagerAPI.Server
         /// </returns>
         public WinOSVersionTypes GetWindowsVersion()
         {
-            // The name is ordered against "Windows" ignoring case, and only a name that sorts
-            // after it counts as not Windows. An empty name or "Linux" sorts before it and goes on
-            // to the version checks.
-            if (String.Compare(GetAttributeString(ATTR_HostOsName),"Windows", StringComparison.InvariantCultureIgnoreCase) > 0)
+            // The name is searched for "Windows" ignoring case, and a non-empty name without it
+            // counts as not Windows. An empty name goes on to the version checks.
+            var hostOsName = GetAttributeString(ATTR_HostOsName);
+            if (!String.IsNullOrEmpty(hostOsName) && hostOsName.IndexOf("Windows", StringComparison.InvariantCultureIgnoreCase) < 0)
                 return WinOSVersionTypes.NotWindows;
             
             // The ladder is the same as the static overload, only reading the host attributes
