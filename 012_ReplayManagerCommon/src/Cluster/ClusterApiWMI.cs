@@ -280,9 +280,7 @@ namespace ReplayManagerCommon.Cluster
                         {
                             foreach (ManagementObject diskPartition in resourceCollection)
                             {
-                                // This line is outside any try block, so a partition with a null
-                                // VolumeLabel throws and aborts the whole listing.
-                                clusterInfo.VolumeLabel = diskPartition.Properties["VolumeLabel"].Value.ToString();
+                                clusterInfo.VolumeLabel = (string)diskPartition.Properties["VolumeLabel"].Value;
                                 try
                                 {
                                     clusterInfo.DeviceName = (string)diskPartition.Properties["Path"].Value;
@@ -378,9 +376,6 @@ namespace ReplayManagerCommon.Cluster
                             }
                             nodeResults.Dispose();
                         }
-                        // Disposes the result collection while it is still being enumerated; the
-                        // outer foreach keeps using it afterwards.
-                        results.Dispose();
                         using (var diskResults = resource.GetRelated("MSCluster_Disk"))
                         {
                             foreach (ManagementObject disk in diskResults)
@@ -560,17 +555,12 @@ namespace ReplayManagerCommon.Cluster
                                         // fields from later disks show up in every one of those
                                         // entries.
                                         infoList.Add(clusterInfo);
-                                        // Disposes the disk collection from inside its own foreach
-                                        // loop, and the resource collection likewise below.
-                                        diskResults.Dispose();
                                         disk.Dispose();
                                     }
                                     resource.Dispose();
-                                    resourceResults.Dispose();
                                 }
                             }
                         }
-                        results.Dispose();
                         csv.Dispose();
                     }
                 }
@@ -642,13 +632,12 @@ namespace ReplayManagerCommon.Cluster
                         {
                             foreach (ManagementObject partiton in partitionResults)
                             {
-                                // This part is not inside a try block. A partition without mount
-                                // points, path or label throws, and the exception propagates out
-                                // of the whole call.
+                                // This part is not inside a try block. A partition without a path
+                                // throws, and the exception propagates out of the whole call.
                                 string[] paths = (string[])partiton.Properties["MountPoints"].Value;
-                                clusterInfo.DeviceName = paths[0];
+                                clusterInfo.DeviceName = paths != null && paths.Length > 0 ? paths[0] : null;
                                 clusterInfo.VolumeGuidName = partiton.Properties["Path"].Value.ToString();
-                                clusterInfo.VolumeLabel = partiton.Properties["VolumeLabel"].Value.ToString();
+                                clusterInfo.VolumeLabel = (string)partiton.Properties["VolumeLabel"].Value;
                                 using (var diskResults = partiton.GetRelated("MSCluster_Disk"))
                                 {
 
@@ -662,11 +651,9 @@ namespace ReplayManagerCommon.Cluster
                                         catch (Exception ) { }
                                         try
                                         {
-                                            // Convert.ToInt32 throws OverflowException for a
-                                            // signature of 0x80000000 or above. The exception is
-                                            // caught, so DiskSignature stays 0 instead of wrapping
-                                            // negative as it does on the other paths.
-                                            clusterInfo.DiskSignature = Convert.ToInt32(disk.Properties["Signature"].Value);
+                                            // The signature is read as an unsigned 32-bit value
+                                            // and reinterpreted as int, as on the other paths.
+                                            clusterInfo.DiskSignature = (int)Convert.ToUInt32(disk.Properties["Signature"].Value);
                                         }
                                         catch (Exception ) { }
                                         try
@@ -759,19 +746,19 @@ namespace ReplayManagerCommon.Cluster
                                             resourceInfo.IntProperties.Add(prop.Name, (int)(uint)prop.Value);
                                             break;                                                                             
                                         default:
-                                            // Any other CIM type is unboxed straight to int, which
-                                            // throws InvalidCastException for types such as
-                                            // UInt16, UInt64 or arrays.
-                                            resourceInfo.IntProperties.Add(prop.Name, (int)prop.Value);
+                                            // Any other CIM type is converted to int; values that
+                                            // cannot be converted, such as arrays, are skipped.
+                                            try
+                                            {
+                                                resourceInfo.IntProperties.Add(prop.Name, Convert.ToInt32(prop.Value));
+                                            }
+                                            catch (Exception) { }
                                             break;
                                     }
                                 }                                
                             }
                             privateProps.Dispose();
                         }
-                        // Disposes the result collection while it is still being enumerated, once
-                        // per resource.
-                        results.Dispose();
                         resource.Dispose();
                         resources.Add(resourceInfo);
                     }
@@ -795,8 +782,8 @@ namespace ReplayManagerCommon.Cluster
                     {
                         using (resource)
                         {
-                            // Invokes "Takeoffline" on each matching resource.
-                            resource.InvokeMethod("Takeoffline", null, null);
+                            // Invokes "BringOnline" on each matching resource.
+                            resource.InvokeMethod("BringOnline", null, null);
                         }
                     }
                 }
@@ -878,7 +865,12 @@ namespace ReplayManagerCommon.Cluster
                 else
                 {
                     Logger.WriteLog("Failed to change virtual system state");
+                    throw new InvalidOperationException(String.Format("Failed to change the state of virtual machine '{0}'.", vmGUID));
                 }
+            }
+            else if (outParams != null && ((uint)outParams["ReturnValue"] == ReturnCode.Failed || (uint)outParams["ReturnValue"] == ReturnCode.AccessDenied))
+            {
+                throw new InvalidOperationException(String.Format("Failed to change the state of virtual machine '{0}', return value {1}.", vmGUID, outParams["ReturnValue"]));
             }
         }
 
