@@ -269,7 +269,7 @@ namespace ReplayManagerCommon.Cluster
                             // object type back through the out parameter.
                             UInt32 lpdwType = (uint)4;
                             UInt32 lpcchName = 512;
-                            IntPtr lpNodeName = Marshal.AllocHGlobal((int)lpcchName);
+                            IntPtr lpNodeName = Marshal.AllocHGlobal((int)lpcchName * 2);
                             try
                             {
                                 result = ClusterEnum(hClusterEnum, dwIndex++, out lpdwType, lpNodeName, ref lpcchName);
@@ -397,7 +397,7 @@ namespace ReplayManagerCommon.Cluster
                         UInt32 dwIndex = 0;
                         UInt32 lpdwType = (uint)4;
                         UInt32 lpcchName = 512;
-                        IntPtr lpNodeName = Marshal.AllocHGlobal((int)lpcchName);
+                        IntPtr lpNodeName = Marshal.AllocHGlobal((int)lpcchName * 2);
                         try
                         {
                             result = ClusterEnum(hEnum, dwIndex++, out lpdwType, lpNodeName, ref lpcchName);
@@ -632,7 +632,7 @@ namespace ReplayManagerCommon.Cluster
                         UInt32 dwIndex = 0;
                         UInt32 lpdwType = (uint)4;
                         UInt32 lpcchName = 512;
-                        IntPtr lpResourceName = Marshal.AllocHGlobal((int)lpcchName);
+                        IntPtr lpResourceName = Marshal.AllocHGlobal((int)lpcchName * 2);
                         try
                         {
                             result = ClusterEnum(hEnum, dwIndex++, out lpdwType, lpResourceName, ref lpcchName);
@@ -710,7 +710,7 @@ namespace ReplayManagerCommon.Cluster
                     UInt32 dwIndex = 0;
                     UInt32 lpdwType = (uint)4;
                     UInt32 lpcchName = 512;
-                    IntPtr lpResourceName = Marshal.AllocHGlobal((int)lpcchName);
+                    IntPtr lpResourceName = Marshal.AllocHGlobal((int)lpcchName * 2);
                     try
                     {
                         result = ClusterEnum(hEnum, dwIndex++, out lpdwType, lpResourceName, ref lpcchName);
@@ -945,10 +945,10 @@ namespace ReplayManagerCommon.Cluster
             string nodeName;
             UInt32 nodeLength = 512;
             UInt32 groupLength = 512;
-            IntPtr lpszNodeName = Marshal.AllocHGlobal((int)nodeLength);
+            IntPtr lpszNodeName = Marshal.AllocHGlobal((int)nodeLength * 2);
             try
             {
-                IntPtr lpszGroupName = Marshal.AllocHGlobal((int)groupLength);
+                IntPtr lpszGroupName = Marshal.AllocHGlobal((int)groupLength * 2);
                 try
                 {
                     int state = GetClusterResourceState(hResource, lpszNodeName, ref nodeLength, lpszGroupName, ref groupLength);
@@ -994,7 +994,7 @@ namespace ReplayManagerCommon.Cluster
                     resultPtr += 4;
                     T result = (T)Marshal.PtrToStructure(resultPtr, typeof(T));
                     list.Add(result);
-                    resultPtr += length / 8;
+                    resultPtr += (length + 3) & ~3;
                 }
                 else
                 {
