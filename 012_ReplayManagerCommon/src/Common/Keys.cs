@@ -146,7 +146,10 @@ namespace ReplayManagerCommon.Common
 			{
 				val = _values.Where(v => v.Name == name).DefaultIfEmpty(null).FirstOrDefault();
 				if(val == null)
-					_values.Add(new KeyValue(this, name, value, protect, synchronize));
+				{
+					val = new KeyValue(this, name, value, protect, synchronize);
+					_values.Add(val);
+				}
 				else
 					val.SetValue(value, protect, synchronize);
 			}
