@@ -62,6 +62,28 @@ namespace ReplayManagerCommon.Tests
         }
 
         [Fact]
+        public void LoadingKeepsTheSettingsOfAnApplicationNameSetBeforehand()
+        {
+            string applicationName = XmlConfig.ApplicationName;
+            using (new SettingsFolder())
+            {
+                try
+                {
+                    XmlConfig.ApplicationName = "ReplayManager";
+                    XmlConfig.SetServerHighMapLUN(200);
+                    XmlConfig.Save(false);
+
+                    XmlConfig.Refresh();
+                    Assert.Equal(200, XmlConfig.GetServerHighMapLUN());
+                }
+                finally
+                {
+                    XmlConfig.ApplicationName = applicationName;
+                }
+            }
+        }
+
+        [Fact]
         public void RemovingAStorageCenterByHostFindsItsOrdinal()
         {
             using (var settings = new SettingsFolder())

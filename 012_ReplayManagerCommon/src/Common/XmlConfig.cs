@@ -208,7 +208,7 @@ namespace ReplayManagerCommon.Common
                                 // ToList takes a snapshot first, so subkeys can be deleted while
                                 // looping. Any root subkey other than the application key is
                                 // removed.
-                                foreach (var badKey in _localMachineKey.GetSubKeys().Where(key => !KeysToImport.Contains(key.Name)).ToList())
+                                foreach (var badKey in _localMachineKey.GetSubKeys().Where(key => !KeysToImport.Contains(key.Name) && key.Name != appKeyName).ToList())
                                 {
                                     Logger.WriteLog("Deleting badly imported key: [{0}]", badKey.Name);
                                     _localMachineKey.DeleteSubKey(badKey.Name, false);
@@ -1406,8 +1406,8 @@ namespace ReplayManagerCommon.Common
 
             if (synchronize && clustered)
             {
-                var synchData = new KeyValuePair<Key, IList<string>>(synchronizedSettingsKey, deletedKeyNames);
-                if (synchronizedSettingsKey.SubKeyCount > 0)
+                var synchData = new KeyValuePair<Key, IList<string>>(synchronizedSettingsKey.SubKeyCount > 0 ? synchronizedSettingsKey : null, deletedKeyNames);
+                if (synchronizedSettingsKey.SubKeyCount > 0 || deletedKeyNames.Count > 0)
                 {
 
                     // Runs on the thread pool after the lock is released, so remote calls never
