@@ -539,7 +539,10 @@ namespace ReplayManagerCommon.UI.Legacy
 					IList<ConnectionItemBase> childs = item.GetChildNodes();
 
 					// Upgrade child items
-					UpgradeToXml(ref subitem, childs);
+					if (childs != null)
+					{
+						UpgradeToXml(ref subitem, childs);
+					}
 
 					// Add converted folder to root
 					root.SubFolders.Add(subitem);
