@@ -147,7 +147,7 @@ namespace ReplayManagerCommon.Utils
                 if (WindowsUtil.IsWindows2012Up() && WindowsUtil.IsUNCPath(volumeName))
                 {
                     string key = Path.GetPathRoot(volumeName).ToUpper();
-                    if (!volumeInfoByPath.ContainsKey(key))
+                    if (!volumeInfoByName.ContainsKey(key))
                     {
                         var volInfo = new VolumeInfoClass()
                         {
@@ -158,7 +158,7 @@ namespace ReplayManagerCommon.Utils
                         volumeInfoByName[key] = volInfo;
                         return volInfo;
                     }
-                    return volumeInfoByName[volumeName];
+                    return volumeInfoByName[key];
                 }
                 else if (volumeInfoByName.ContainsKey(volumeName))
                 {
@@ -618,6 +618,19 @@ namespace ReplayManagerCommon.Utils
         /// </summary>
         [OptionalField(VersionAdded = 2)]
         private List<string> mountPoints = new List<string>();
+
+        [OnDeserialized]
+        private void OnDeserializedMountPoints(StreamingContext context)
+        {
+            if (mountPoints == null)
+            {
+                mountPoints = new List<string>();
+            }
+            if (attributes == null)
+            {
+                attributes = new HashSet<string>();
+            }
+        }
 
         public ReadOnlyCollection<string> VolumeMountPoints
         {
