@@ -95,7 +95,9 @@ namespace ReplayManagerExplorer.Common.Processes
 								running = false;
 								string error = ReplayManagerObject.ErrorMessage;
 								Logger.WriteLog("Process came back null. Msg: '{0}'", error);
+								FinishProcessSafely(false);
 								this.OnOperationEnd(false);
+								return;
 							}
 							else
 							{
