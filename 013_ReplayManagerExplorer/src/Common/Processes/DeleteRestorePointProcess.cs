@@ -78,9 +78,11 @@ namespace ReplayManagerExplorer.Common.Processes
 					process = point.RemoveBegin(ServerHostName);
 					if (process != null)
 					{
-						// Only the outcome of the last removal is kept in result. A missing async
-						// process stops the loop, and the points before it are already deleted.
-						result = AsyncProcess.WaitForCompletion(ServerHostName, process);
+						// Only the outcome of the last removal is kept in result. A failed removal or a
+						// missing async process stops the loop, and the points before it are already deleted.
+						result = RMRestorePoint.RemoveEnd(ServerHostName, process);
+						if (!result)
+							throw new ApplicationException(String.Format("Restore point removal did not complete successfully.  RMRestorePoint.ErrorMessage: {0}", ReplayManagerObject.ErrorMessage));
 					}
 					else
 					{
