@@ -43,9 +43,13 @@ namespace ReplayManagerExplorer.Data
 
         public override int GetHashCode()
         {
-            // Uses reference identity, so equal instances usually hash differently and will not
-            // match each other in hash-based collections.
-            return base.GetHashCode();
+            // Hashes Name and Path with the same invariant-culture comparison that Equals uses,
+            // so equal instances hash alike.
+            unchecked
+            {
+                int hash = this.Name == null ? 0 : StringComparer.InvariantCulture.GetHashCode(this.Name);
+                return (hash * 397) ^ (this.Path == null ? 0 : StringComparer.InvariantCulture.GetHashCode(this.Path));
+            }
         }
 
         public override string ToString()
