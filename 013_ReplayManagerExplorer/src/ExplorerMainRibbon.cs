@@ -1225,7 +1225,7 @@ namespace ReplayManagerExplorer
                                 // OSType is parsed only when it names a defined host type.
                                 // Anything else keeps the default, so a missing or unknown value
                                 // never throws here.
-                                if (Enum.IsDefined(typeof(ReplayManagerServiceHostType), connection.OSType))
+                                if (connection.OSType != null && Enum.IsDefined(typeof(ReplayManagerServiceHostType), connection.OSType))
                                 {
                                     osType =
                                         (ReplayManagerServiceHostType)Enum.Parse(
@@ -1239,7 +1239,7 @@ namespace ReplayManagerExplorer
                     {
                         selectServer = ((XmlConnectionServer)node.Tag).Name.ToString();
                         selectServerNode = ((XmlConnectionServer)node.Tag).Address.ToString();
-                        if (Enum.IsDefined(typeof(ReplayManagerServiceHostType), ((XmlConnectionServer)node.Tag).OSType))
+                        if (((XmlConnectionServer)node.Tag).OSType != null && Enum.IsDefined(typeof(ReplayManagerServiceHostType), ((XmlConnectionServer)node.Tag).OSType))
                         {
                             osType =
                                 (ReplayManagerServiceHostType)Enum.Parse(typeof(ReplayManagerServiceHostType), ((XmlConnectionServer)node.Tag).OSType);
@@ -1713,7 +1713,7 @@ namespace ReplayManagerExplorer
                 {
                     if (ctl == null) continue;
                     var nc = ctl.GetNavigationControl();
-                    if (sender == nc.NavItem)
+                    if (nc != null && sender == nc.NavItem)
                     {
                         current = ctl;
                     }
