@@ -46,7 +46,9 @@ namespace ReplayManagerExplorer.Extensions.Common
 			{
 				// Elements are compared by hash code alone, so two different elements with the
 				// same hash count as equal.
-				if (x[i].GetHashCode().CompareTo(y[i].GetHashCode()) != 0)
+				if ((x[i] == null) != (y[i] == null))
+					return false;
+				if (x[i] != null && x[i].GetHashCode().CompareTo(y[i].GetHashCode()) != 0)
 					return false;
 			}
 			return true;
