@@ -37,7 +37,6 @@ namespace ReplayManagerExplorer.Extensions.Common
             {
                 if (tree != null)
                 {
-                    tree.Dispose();
                     tree = null;
                 }
             }
