@@ -779,6 +779,24 @@ namespace ReplayManagerExplorer.Extensions.Common
       ShowReportFile(backup, null);
     }
 
+    private bool ShowCachedReport(Guid snapshotSetID)
+    {
+      if (reportText.InvokeRequired)
+      {
+        return (bool)reportText.Invoke(new Func<bool>(() => ShowCachedReport(snapshotSetID)));
+      }
+      if ((DateTime.Now - currentReportTime).TotalMinutes > 1)
+      {
+        ClearReportCache();
+      }
+      if (!currentReportShown.Equals(snapshotSetID))
+      {
+        return false;
+      }
+      reportText.Text = lastReportText;
+      return true;
+    }
+
     private void ShowReportFile(RMRestorePoint backup, AutoResetEvent are)
     {
       try
@@ -792,16 +810,11 @@ namespace ReplayManagerExplorer.Extensions.Common
 
         // The cached report is used for at most a minute. After that it is fetched again even for
         // the same snapshot set.
-        if ((DateTime.Now - currentReportTime).TotalMinutes > 1)
-        {
-          ClearReportCache();
-        }
 
         // The cache key is the snapshot set ID, so selecting the same restore point again reuses
         // the text without another server call.
-        if (currentReportShown.Equals(backup.SnapshotSetID))
+        if (ShowCachedReport(backup.SnapshotSetID))
         {          
-          reportText.Text = lastReportText;
           return;
         }
         StringBuilder newReportText = new StringBuilder();
