@@ -60,7 +60,7 @@ namespace ReplayManagerExplorer.Extensions.VMwareDS
         /// <returns>A string that uniquely identifies the application.</returns>
         string Common.IPrepareBackupDialog.GetApplicationType()
         {
-            return Resources.VolumesResource.MatchingExtensionName;
+            return Resources.VMwareDataStoresResource.MatchingExtensionName;
         }
 
         /// <summary>
