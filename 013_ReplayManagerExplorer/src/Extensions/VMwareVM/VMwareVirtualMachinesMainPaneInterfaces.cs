@@ -61,7 +61,7 @@ namespace ReplayManagerExplorer.Extensions.VMwareVM
         /// <returns>A string that uniquely identifies the application.</returns>
         string Common.IPrepareBackupDialog.GetApplicationType()
         {
-            return Resources.VolumesResource.MatchingExtensionName;
+            return Resources.VMwareVirtualMachinesResource.MatchingExtensionName;
         }
 
         /// <summary>
