@@ -737,6 +737,10 @@ namespace ReplayManagerExplorer
         /// <returns></returns>
         private Boolean CheckVolumeInfo(IList<RMVolumeInfo> volumeInfo1, IList<RMVolumeInfo> volumeInfo2)
         {
+            if (volumeInfo1.Count != volumeInfo2.Count)
+            {
+                return true;
+            }
             for (int i = 0; i < volumeInfo1.Count; i++)
             {
                 if (volumeInfo2[i].Device != volumeInfo1[i].Device ||
@@ -2035,6 +2039,7 @@ namespace ReplayManagerExplorer
                                     _backupSetsDictionary.Remove(extName);
                                     _restorePointsDictionary.Remove(extName);
                                 }
+                                lockDictionaryLists.Remove(extName);
                             }
                         }
                     }
@@ -2077,6 +2082,10 @@ namespace ReplayManagerExplorer
                         }
 
                         //update list of extensions
+                        ExtensionList = extList;
+                    }
+                    else if (myExtKeysNotFound != null && myExtKeysNotFound.Count() > 0)
+                    {
                         ExtensionList = extList;
                     }
 
@@ -2281,8 +2290,12 @@ namespace ReplayManagerExplorer
                     Logger.WriteLog(String.Format("RMComponentInfo.GetBulk exception with server [{0}] on extension [{1}].  Err: {2}\n\tException: {3}", host, extensionName, ReplayManagerObject.ErrorMessage, ex));
                     return false;
                 }
-                // After failed attempts the result is stored as an empty list. This fills the null
-                // slot, so IsComponentDataReady stops asking for a restart.
+                if (cInfo == null && !IsServerAvailable)
+                {
+                    return false;
+                }
+                // After failed attempts while the server answers, the result is stored as an empty
+                // list. This fills the null slot, so IsComponentDataReady stops asking for a restart.
                 if(cInfo == null)
                 {
                     cInfo = new List<RMComponentInfo>();
@@ -3160,6 +3173,7 @@ namespace ReplayManagerExplorer
             try
             {
                 // clear existing data
+                using (new ReaderWriterLockSlimExtension.WriteLockHelper(lockExtensionList))
                 using (new ReaderWriterLockSlimExtension.WriteLockHelper(lockDictionaries))
                 {
                     savedPings = 0;
