@@ -250,9 +250,12 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 						Logger.WriteLog("There was an error saving the new schedule for {0}: Err: {1}", new object[] { selectedBackupSet.BackupSetID, errorMessage });
 						XtraMessageBox.Show(String.Format("There was an error saving the new schedule:\n\nError Message: {0}", errorMessage));
 					}
-                    // The dialog result is cast with "as", but this line runs even when the cast
+                    // The dialog result is cast with "as", so this line is skipped when the cast
                     // gave null.
-                    backupSet.SetComponentsWithPaths();
+                    if (backupSet != null)
+                    {
+                        backupSet.SetComponentsWithPaths();
+                    }
                     // Sets with an async response are modified through a progress dialog, and the
                     // error text is checked afterwards. Otherwise the blocking ModifyObject call
                     // reports failure through its return value.
