@@ -352,6 +352,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 				{
 					dialog.ShowDialog();
 				}
+				this.OnSelectedObjectModified();
 			}
 		}
 
@@ -531,7 +532,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 
 					IList<RMComponentInfo> rmComponentInfo = selected.RMDataSource.GetComponentInfo(selected.SelectedRestorePointList[0].Extension);
 					string[] restorePointComponentInfo = selected.SelectedRestorePointList[0].Components;
-					if (rmComponentInfo != null)
+					if (rmComponentInfo != null && restorePointComponentInfo != null)
 					{
 						// The nested loops stop as soon as any volume of any matching component is
 						// a Cluster Shared Volume.
@@ -732,7 +733,7 @@ namespace ReplayManagerExplorer.UI.ActionGroups
 				var allowsResync = true;
 				// The system database check runs only for a single selection, because Restore and
 				// Resync need one item anyway.
-				if (isSingleSelected)
+				if (isSingleSelected && restorePoint.Components != null)
 				{
 					foreach (var c in restorePoint.Components)
 					{
