@@ -190,7 +190,7 @@ namespace ReplayManagerExplorer.UI
             // delayCloseInterval ms pass, so completion stays on screen at least that long;
             // failures skip the wait. The wait runs before the marshal to the UI thread, so it
             // blocks the raising thread rather than the UI.
-            if (this.process.State == OperationState.Completed)
+            if (this.process != null && this.process.State == OperationState.Completed)
                 this.delayCloseEvent.WaitOne(this.delayCloseInterval); //Wait for the minimum time the progress bar to show completion...
 
             if (this.InvokeRequired)
