@@ -314,6 +314,10 @@ namespace ReplayManagerExplorer.UI
             if (e.KeyData == Keys.Space)
             {
                 TreeListNode focusedNode = this.backupSelectorTreeList.FocusedNode;
+                if (focusedNode == null)
+                {
+                    return;
+                }
 
                 this.SetCheckedMultipleNodes(focusedNode);
             }
