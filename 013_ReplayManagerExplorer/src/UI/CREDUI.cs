@@ -46,6 +46,8 @@ namespace ReplayManagerExplorer.UI
         public static extern bool CredUnPackAuthenticationBuffer(uint dwFlags, IntPtr pAuthBuffer, uint cbAuthBuffer, StringBuilder pszUserName, ref uint pcchMaxUserName, StringBuilder pszDomainName, ref uint pcchMaxDomainName, StringBuilder pszPassword, ref uint pcchMaxPassword);
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "RtlZeroMemory")]
         public static extern void ZeroMemory(IntPtr destination, uint size);
+        [DllImport("advapi32.dll", EntryPoint = "CredFree")]
+        private static extern void CredFree(IntPtr buffer);
 
         // Nested Types
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
@@ -99,6 +101,9 @@ namespace ReplayManagerExplorer.UI
                 public string userName;
             }
 
+            [ThreadStatic]
+            private static IntPtr allocatedBlock;
+
             public void CleanUpManagedData(object ManagedObj)
             {
             }
@@ -107,7 +112,15 @@ namespace ReplayManagerExplorer.UI
             {
                 if (pNativeData != IntPtr.Zero)
                 {
-                    Marshal.FreeCoTaskMem(pNativeData);
+                    if (pNativeData == allocatedBlock)
+                    {
+                        allocatedBlock = IntPtr.Zero;
+                        Marshal.FreeCoTaskMem(pNativeData);
+                    }
+                    else
+                    {
+                        CredFree(pNativeData);
+                    }
                 }
             }
 
@@ -170,6 +183,7 @@ namespace ReplayManagerExplorer.UI
                 // fDeleteOld is false because the destination is freshly allocated and holds no
                 // earlier structure to release.
                 Marshal.StructureToPtr(structure, destination, false);
+                allocatedBlock = destination;
                 return destination;
             }
 
