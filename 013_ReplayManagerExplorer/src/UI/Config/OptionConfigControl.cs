@@ -406,6 +406,12 @@ namespace ReplayManagerExplorer.UI.Config
         {
             bool res = true;
 
+            // Without the server options there is nothing to save into.
+            if (IsDirty && options == null)
+            {
+                return false;
+            }
+
             // If the config options werent changed, don't change anything.
             if (IsDirty)
             {
