@@ -430,7 +430,8 @@ namespace ReplayManagerExplorer.UI.Controls
                     }
                 }
 
-                updateDetails(ap);
+                if (ReferenceEquals(ap, gridView1.GetFocusedRow()))
+                    updateDetails(ap);
             }
             catch (Exception e2)
             {
