@@ -102,6 +102,9 @@ namespace ReplayManagerExplorer.UI.Internal
 			this.hoursRadioGroup.SelectedIndex = 0;
 			this.recurRadioGroup.SelectedIndex = 0;
 			this.schedTypeRadioGroup.SelectedIndex = 0;
+			this.hoursRadioGroup_SelectedIndexChanged(this, EventArgs.Empty);
+			this.recurRadioGroup_SelectedIndexChanged(this, EventArgs.Empty);
+			this.schedTypeRadioGroup_SelectedIndexChanged(this, EventArgs.Empty);
 			try
 			{
                 // Failure is logged and swallowed. The panel then falls back to the local clock
