@@ -70,7 +70,7 @@ namespace ReplayManagerExplorer.UI.Internal
 
         private void btnCopyScriptToClipboard_Click(object sender, EventArgs e)
         {
-            Clipboard.SetText(fullTextEdit.Text);
+            Clipboard.SetDataObject(fullTextEdit.Text ?? string.Empty, true);
         }
 
         /// <summary>
