@@ -150,7 +150,7 @@ namespace ReplayManagerExplorer.UI.Internal
         {
             // In drive mode a letter is required; in folder mode the path must pass the verify
             // callback before the popup may close.
-            if (driveRadioGroup.SelectedIndex == 0)
+            if (driveRadioGroup.SelectedIndex != 1)
             {
                 if (string.IsNullOrEmpty(driveBoxEdit.Text))
                 {
