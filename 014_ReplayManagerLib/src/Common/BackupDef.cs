@@ -94,9 +94,8 @@ namespace ReplayManagerLib.Common
                     foreach (Type t in asm.GetTypes())
                     {
                         // Only direct subclasses match, and the check is by simple type name. A
-                        // type with a null BaseType, such as an interface, throws, and the rest of
-                        // that file is skipped.
-                        if (t.BaseType.Name == "BackupSetBuilder")
+                        // type with a null BaseType, such as an interface, is passed over.
+                        if (t.BaseType != null && t.BaseType.Name == "BackupSetBuilder")
                         {
                             BackupSetBuilder baseType = Activator.CreateInstance(t) as BackupSetBuilder;
                             if (baseType != null && baseType.GetName() == pluginName)
