@@ -860,6 +860,7 @@ namespace ReplayManagerLib.Communication
             catch (Exception ex)
             {
                 Logger.WriteLog(ex.ToString());
+                throw new Exception(string.Format("Error saving transportable snapshot restore info. Error returned: {0}", ex.Message));
             }
 
             try
