@@ -111,20 +111,14 @@ namespace ReplayManagerLib.Communication
         {
             StorageCenter storConnect = null;
             bool isCached;
-            // The lock is dropped between the check and the read, so another thread may remove the
-            // entry in between; the check and the read are not one atomic step.
+            // The check and the read happen under one lock, as one atomic step.
             lock (connectionList)
             {
-                isCached = connectionList.ContainsKey(SystemIP) && connectionList[SystemIP] != null;
+                isCached = connectionList.TryGetValue(SystemIP, out storConnect) && storConnect != null;
             }
 
             if (isCached)
             {
-                lock (connectionList)
-                {
-                    storConnect = connectionList[SystemIP];
-                }
-
                 // The user name is compared ignoring case, but the password must match exactly.
                 // Valid sessions held under other credentials are not reused.
                 bool UserNameIsEqual = string.Equals(storConnect.User, UserName, StringComparison.CurrentCultureIgnoreCase) &&
@@ -196,15 +190,11 @@ namespace ReplayManagerLib.Communication
 
                     lock (connectionList)
                     {
-                        isCached = connectionList.ContainsKey(si.Host);
+                        isCached = connectionList.TryGetValue(si.Host, out storConnect);
                     }
 
                     if (isCached)
                     {
-                        lock (connectionList)
-                        {
-                            storConnect = connectionList[si.Host];
-                        }
 
                         if (ValidateConnection(storConnect))
                         {
@@ -249,15 +239,11 @@ namespace ReplayManagerLib.Communication
                     // the first connect attempt was running.
                     lock (connectionList)
                     {
-                        isCached = connectionList.ContainsKey(si.Host);
+                        isCached = connectionList.TryGetValue(si.Host, out storConnect);
                     }
 
                     if (isCached)
                     {
-                        lock (connectionList)
-                        {
-                            storConnect = connectionList[si.Host];
-                        }
 
                         if (ValidateConnection(storConnect))
                         {
@@ -408,15 +394,11 @@ namespace ReplayManagerLib.Communication
             bool isCachedKey;
             lock (connectionList)
             {
-                isCachedKey = connectionList.ContainsKey(systemIP);
+                isCachedKey = connectionList.TryGetValue(systemIP, out storConnect);
             }
 
             if (isCachedKey)
             {
-                lock (connectionList)
-                {
-                    storConnect = connectionList[systemIP];
-                }
 
                 // A cached session whose array was removed from configuration is evicted even if
                 // it still answers, so removed systems stop being used.
@@ -467,7 +449,7 @@ namespace ReplayManagerLib.Communication
                     else
                     {
                         Logger.WriteLog("Session Validation failed on [{0}]/[{1}], removing system.", systemIP, hostName);
-                        RemoveConnectionListItem(systemIP);
+                        RemoveConnectionListItem(hostName);
                     }
                 }
             }
