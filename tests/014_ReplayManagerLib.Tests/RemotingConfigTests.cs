@@ -45,5 +45,24 @@ namespace ReplayManagerLib.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Server_side_reports_a_failure_when_its_port_is_taken()
+        {
+            TcpListener busy = TcpListener.Create(0);
+            busy.Start();
+            int port = ((IPEndPoint)busy.LocalEndpoint).Port;
+            try
+            {
+                using (RemotingConfig server = new RemotingConfig { RemotingType = typeof(ProviderCommand), RemotingPort = port, RemotingServiceName = "BusyProviderCommand", RemotingChannelName = "test busy channel", RemotingApplicationName = "ReplayManagerProvider" })
+                {
+                    Assert.False(server.SetupServerSide(), server.RemotingLastError);
+                }
+            }
+            finally
+            {
+                busy.Stop();
+            }
+        }
     }
 }

@@ -26,6 +26,7 @@ namespace ReplayManagerLib.Communication
 		string remotingDestination = Environment.MachineName;
 
 		HttpServerChannel listenerChannel;
+		HttpServerChannel listenerChannelIPv6;
 		HttpClientChannel clientChannel;
 		ILease remotingLease;
 		System.Timers.Timer remotingLeaseTimer;
@@ -47,7 +48,7 @@ namespace ReplayManagerLib.Communication
 						StopClientSide();
 					}
 
-					if (listenerChannel != null)
+					if (listenerChannel != null || listenerChannelIPv6 != null)
 					{
 						StopServerSide();
 					}
@@ -119,7 +120,7 @@ namespace ReplayManagerLib.Communication
 		{
 			try
 			{
-				if (listenerChannel != null)
+				if (listenerChannel != null || listenerChannelIPv6 != null)
 				{
 					StopServerSide();
 				}
@@ -132,6 +133,7 @@ namespace ReplayManagerLib.Communication
 				sinkProps ["typeFilterLevel"] = "Low";
 
 				ListDictionary channelProps = new ListDictionary();
+				bool listening = false;
 				try
 				{
 					channelProps.Add("name", channelName);
@@ -145,6 +147,7 @@ namespace ReplayManagerLib.Communication
 					{
 						ChannelServices.RegisterChannel(listenerChannel, false);
 					}
+					listening = true;
 				}
 				catch (Exception ex)
 				{
@@ -158,18 +161,25 @@ namespace ReplayManagerLib.Communication
 					channelProps.Add("name", ipv6ChannelName);
 					channelProps.Add("port", port);
 					channelProps.Add("bindTo", "[::]");
-					listenerChannel = new HttpServerChannel(
+					listenerChannelIPv6 = new HttpServerChannel(
 						channelProps,
 						new BinaryServerFormatterSinkProvider(sinkProps, null));
 
 					if (ChannelServices.GetChannel(ipv6ChannelName) == null)
 					{
-						ChannelServices.RegisterChannel(listenerChannel, false);
+						ChannelServices.RegisterChannel(listenerChannelIPv6, false);
 					}
+					listening = true;
 				}
 				catch (Exception ex)
 				{
 					Logger.WriteLog("Unable to create IPv6 remoting channel.  Exception: {0}", ex.Message);
+				}
+
+				if (!listening)
+				{
+					remotingLastError = "Unable to create remoting channel.";
+					return false;
 				}
 
 				if (RemotingConfiguration.ApplicationName != applicationName)
@@ -255,6 +265,17 @@ namespace ReplayManagerLib.Communication
 					ChannelServices.UnregisterChannel(listenerChannel);
 					listenerChannel.StopListening(remotingListenUri);
 					listenerChannel = null;
+				}
+			}
+			catch { }
+
+			try
+			{
+				if (listenerChannelIPv6 != null)
+				{
+					ChannelServices.UnregisterChannel(listenerChannelIPv6);
+					listenerChannelIPv6.StopListening(remotingListenUri);
+					listenerChannelIPv6 = null;
 				}
 			}
 			catch { }
