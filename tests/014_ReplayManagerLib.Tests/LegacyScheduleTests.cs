@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using DevExpress.XtraScheduler;
 using ReplayManagerCommon.Common;
 using ReplayManagerLib.Scheduler;
@@ -79,6 +80,15 @@ namespace ReplayManagerLib.Tests
             ScheduleSummaryClass c = SchedulerHelper.RestoreBackupSetSchedule(setC, null);
             Assert.True(c.IsOneTime);
             Assert.Equal(new DateTime(2024, 1, 5, 9, 30, 0), c.OneTime);
+        }
+
+        [Fact]
+        public void A_schedule_of_several_runs_a_day_without_a_frequency_is_counted_without_hanging()
+        {
+            ScheduleSummaryClass schedule = new ScheduleSummaryClass { IsOneTime = false, IsDailyOnce = false };
+            Task<double> hits = Task.Run(() => schedule.HitsPerPeriod(7));
+            Assert.True(hits.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(0, hits.Result);
         }
 
         [Fact]

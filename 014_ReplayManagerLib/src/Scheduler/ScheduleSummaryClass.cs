@@ -64,14 +64,33 @@ namespace ReplayManagerLib.Scheduler
             this.isEnabled = sumClass.IsEnabled;
             this.isOneTime = sumClass.IsOneTime;
             this.oneTime = sumClass.OneTime;
-            // The recurrence object is shared with the source rather than copied, so changes
-            // through either instance show up in both.
-            this.reccurInfo = sumClass.Recurrence;
+            // The recurrence object is copied so changes through either instance stay separate.
+            this.reccurInfo = CopyRecurrence(sumClass.Recurrence);
             this.isDailyOnce = sumClass.IsDailyOnce;
             this.dailyOnce = sumClass.DailyOnce;
             this.dailyFrequency = sumClass.DailyFrequency;
             this.dailyStart = sumClass.DailyStart;
             this.dailyEnd = sumClass.DailyEnd;
+        }
+
+        private static RecurrenceInfo CopyRecurrence(RecurrenceInfo src)
+        {
+            if (src == null)
+                return null;
+            RecurrenceInfo copy = new RecurrenceInfo();
+            copy.AllDay = src.AllDay;
+            copy.DayNumber = src.DayNumber;
+            copy.Start = src.Start;
+            copy.End = src.End;
+            copy.Month = src.Month;
+            copy.OccurrenceCount = src.OccurrenceCount;
+            copy.Periodicity = src.Periodicity;
+            copy.Range = src.Range;
+            copy.Type = src.Type;
+            copy.WeekDays = src.WeekDays;
+            copy.WeekOfMonth = src.WeekOfMonth;
+            copy.Duration = src.Duration;
+            return copy;
         }
         #endregion Constructors
 
@@ -180,8 +199,8 @@ namespace ReplayManagerLib.Scheduler
                     // Counts slots from midnight stepping by DailyFrequency minutes that fall
                     // inside the daily window, both ends included. With 60 minutes and 08:00 to
                     // 17:00 that gives 10 hits. A DailyFrequency of zero or less never moves ts,
-                    // so the loop does not end.
-                    while (ts.TotalHours < 24) // Start hour hour
+                    // so the loop is skipped and no hits are counted.
+                    while (ts.TotalHours < 24 && this.DailyFrequency > 0) // Start hour hour
                     {
                         DateTime startIteration = firstDay + ts;
                         if (startIteration.TimeOfDay < this.DailyStart.TimeOfDay || startIteration.TimeOfDay > this.DailyEnd.TimeOfDay)

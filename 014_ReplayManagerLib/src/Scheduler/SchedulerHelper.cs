@@ -343,9 +343,9 @@ namespace ReplayManagerLib.Scheduler
                     // Example: start 08:00, end 17:00, every 180 minutes gives 08:00, 11:00, 14:00
                     // and 17:00. A slot that lands exactly on DailyEnd is included. The 24-hour
                     // walk crosses midnight, so later steps can be compared against the window
-                    // again by time of day only. A DailyFrequency of zero or less never moves
-                    // timeDiff forward, and the loop never ends.
-                    while (timeDiff.TotalHours < 24)
+                    // again by time of day only. A DailyFrequency of zero or less would never
+                    // move timeDiff forward, so the loop is skipped and no slot is stored.
+                    while (timeDiff.TotalHours < 24 && schedule.DailyFrequency > 0)
                     {
                         DateTime curDate = startDay + timeDiff;
                         if ((curDate.TimeOfDay < schedule.DailyStart.TimeOfDay) || (curDate.TimeOfDay > schedule.DailyEnd.TimeOfDay))
@@ -725,8 +725,8 @@ namespace ReplayManagerLib.Scheduler
                     // Does the same slot walk as StoreBackupSetSchedule, but it anchors at today's
                     // midnight instead of DailyStart. Because only times of day are compared, the
                     // slots come out the same, dated today. The same rule applies: a
-                    // DailyFrequency of zero or less loops forever.
-                    while (timeDiff.TotalHours < 24)
+                    // DailyFrequency of zero or less gives no slot.
+                    while (timeDiff.TotalHours < 24 && schedule.DailyFrequency > 0)
                     {
                         DateTime schDate = startDay + timeDiff;
                         if ((schDate.TimeOfDay < schedule.DailyStart.TimeOfDay) || (schDate.TimeOfDay > schedule.DailyEnd.TimeOfDay))
