@@ -122,6 +122,14 @@ namespace ReplayManagerLib.Tests
             Assert.Equal(0, Conflicts(new TimeSpan(12, 30, 0), week));
         }
 
+        [Fact]
+        public void A_new_schedule_conflicts_with_the_stored_runs_of_a_later_week()
+        {
+            TimeInterval laterWeek = new TimeInterval(DateTime.Today.AddDays(14), TimeSpan.FromDays(7));
+            Assert.Equal(2, Conflicts(new TimeSpan(12, 10, 0), laterWeek));
+            Assert.Equal(0, Conflicts(new TimeSpan(12, 30, 0), laterWeek));
+        }
+
         static int Conflicts(TimeSpan timeOfDay, TimeInterval interval)
         {
             ScheduleSummaryClass schedule = new ScheduleSummaryClass { IsOneTime = false, IsDailyOnce = true, DailyOnce = new DateTime(2020, 1, 1) + timeOfDay };

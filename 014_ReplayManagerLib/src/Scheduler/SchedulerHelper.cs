@@ -170,10 +170,8 @@ namespace ReplayManagerLib.Scheduler
                 {
                     Resource res = schdStorage.Resources[i];
                     // A prefix match without regard to case. The caption is "plugin|enabled", so
-                    // the plugin name must match from its start. A name that is a prefix of
-                    // another plugin's name also matches that plugin. An empty pluginName matches
-                    // every resource.
-                    if (string.Compare(res.Caption, 0, pluginName, 0, pluginName.Length, true) == 0)
+                    // the plugin name followed by '|' must match from its start.
+                    if (string.Compare(res.Caption, 0, pluginName + "|", 0, pluginName.Length + 1, true) == 0)
                     {
                         // clean up any old stuff
                         for (int j = (schdStorage.Appointments.Count - 1); j >= 0; j--)
@@ -721,9 +719,9 @@ namespace ReplayManagerLib.Scheduler
                 {
                     TimeSpan timeDiff = new TimeSpan(0, 0, 0);
                     DateTime curDate = DateTime.Now;
-                    DateTime startDay = new DateTime(curDate.Year, curDate.Month, curDate.Day);
-                    // Does the same slot walk as StoreBackupSetSchedule, but it anchors at today's
-                    // midnight instead of DailyStart. Because only times of day are compared, the
+                    DateTime startDay = new DateTime(curDate.Year, curDate.Month, curDate.Day) + schedule.DailyStart.TimeOfDay;
+                    // Does the same slot walk as StoreBackupSetSchedule, but it anchors at DailyStart's
+                    // time of day on today's date. Because only times of day are compared, the
                     // slots come out the same, dated today. The same rule applies: a
                     // DailyFrequency of zero or less gives no slot.
                     while (timeDiff.TotalHours < 24 && schedule.DailyFrequency > 0)
@@ -800,10 +798,10 @@ namespace ReplayManagerLib.Scheduler
             if (appointment.Type == AppointmentType.Pattern)
             {
                 // Both the checked appointment and every stored pattern are changed in place.
-                // Their ranges are cut to end at today plus the interval length, so occurrence
+                // Their ranges are cut to end at the end of the interval, so occurrence
                 // expansion stays finite. The change persists on the caller's objects.
                 appointment.RecurrenceInfo.Range = RecurrenceRange.EndByDate;
-                appointment.RecurrenceInfo.End = DateTime.Today + interval.Duration;
+                appointment.RecurrenceInfo.End = interval.End;
             }
 
             for (int i = 0; i < count; i++)
@@ -813,7 +811,7 @@ namespace ReplayManagerLib.Scheduler
                 if (apt.Type == AppointmentType.Pattern)
                 {
                     apt.RecurrenceInfo.Range = RecurrenceRange.EndByDate;
-                    apt.RecurrenceInfo.End = DateTime.Today + interval.Duration;
+                    apt.RecurrenceInfo.End = interval.End;
                 }
 
                 TimeInterval timeInterval = new TimeInterval(apt.Start, apt.Duration);
