@@ -1656,7 +1656,7 @@ namespace ReplayManagerProvider
 
                             // Unmanaged buffers hang off the destination LUN the caller reads
                             // after return, so they must not be freed here.
-                            IntPtr idPtr = Marshal.AllocHGlobal(svrAssignedId.Length);
+                            IntPtr idPtr = Marshal.AllocCoTaskMem(svrAssignedId.Length);
 
                             Marshal.Copy(svrAssignedId, 0, idPtr, svrAssignedId.Length);
 
@@ -1667,7 +1667,7 @@ namespace ReplayManagerProvider
                             storageID.m_cbIdentifier = (uint)svrAssignedId.Length;
                             storageID.m_rgbIdentifier = idPtr;
 
-                            IntPtr idsP = Marshal.AllocHGlobal(Marshal.SizeOf(storageID));
+                            IntPtr idsP = Marshal.AllocCoTaskMem(Marshal.SizeOf(storageID));
 
                             Marshal.StructureToPtr(storageID, idsP, true);
 
