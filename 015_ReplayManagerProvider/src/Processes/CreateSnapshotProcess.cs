@@ -99,10 +99,10 @@ namespace ReplayManagerProvider.Processes
             }
             catch(Exception e)
             {
-                // If the exception came from snapInfo.Volume being null, building this log message
-                // throws again and escapes to RunProcess. Failed is then left false.
+                // If the exception came from snapInfo.Volume being null, the log message uses an
+                // empty volume name.
                 Logger.WriteEventError(CGalnorenVSSProvider.localeManager.GetString("PRV_Message17"),
-                    this.snapInfo.Volume.Name.Trim(),
+                    this.snapInfo.Volume != null ? this.snapInfo.Volume.Name.Trim() : string.Empty,
                     this.snapInfo[SnapshotInfo.INFO_SSN].Trim(),
                     this.snapInfo[SnapshotInfo.INFO_SYSNAME].Trim(),
                     this.snapshotSetId);
