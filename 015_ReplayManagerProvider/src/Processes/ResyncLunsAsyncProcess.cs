@@ -87,7 +87,7 @@ namespace ReplayManagerProvider.Processes
             }
 
             // The final code depends only on OperationFailed. An exception caught inside a worker
-            // does not set it, so that worker still counts as a success.
+            // sets it too, so that worker counts as a failure.
             if (this.OperationFailed)
             {
                 this.processHResult = 0x80042306;
@@ -311,6 +311,7 @@ namespace ReplayManagerProvider.Processes
             catch (Exception e)
             {
                 Logger.WriteEventError("Error Resyncing: {0}", e);
+                this.OperationFailed = true;
             }
             finally
             {
