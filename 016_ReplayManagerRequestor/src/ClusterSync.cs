@@ -265,6 +265,11 @@ namespace ReplayManagerRequestor
                         if (node != null)
                         {
                             Logger.WriteLog(String.Format("Synchronizing with node: {0}", node.NodeName));
+                            int resetCount;
+                            lock (threadLock)
+                            {
+                                resetCount = node.ResetCount;
+                            }
                             try
                             {
                                 RMVersion remoteVersion = RMVersion.Get(node.NodeName);
@@ -275,13 +280,16 @@ namespace ReplayManagerRequestor
                                     // 0..5) are retried every 10 minutes. After that the entry
                                     // waits 1440 minutes, which is a day, between attempts. The
                                     // entry stays queued until a sync succeeds.
-                                    if (node.Retries < 6)
+                                    lock (threadLock)
                                     {
-                                        node.TryAgain(10);
-                                    }
-                                    else
-                                    {
-                                        node.TryAgain(1440);
+                                        if (node.Retries < 6)
+                                        {
+                                            node.TryAgain(10);
+                                        }
+                                        else
+                                        {
+                                            node.TryAgain(1440);
+                                        }
                                     }
                                 }
                                 else
@@ -298,9 +306,13 @@ namespace ReplayManagerRequestor
                                     {
                                         throw new Exception("Invalid synchronization type");
                                     }
-                                    // Removed only after a successful sync. On failure the entry
-                                    // stays, keeping its watermark, for the retry.
-                                    RemoveSyncNode(node);
+                                    // Removed only after a successful sync with no newer notification
+                                    // meanwhile. On failure the entry stays, keeping its watermark, for the retry.
+                                    lock (threadLock)
+                                    {
+                                        if (node.ResetCount == resetCount)
+                                            RemoveSyncNode(node);
+                                    }
                                 }
                             }
                             catch (Exception ex)
@@ -308,13 +320,16 @@ namespace ReplayManagerRequestor
                                 Logger.WriteLog("Exception synchronizing with node {0}.  Exception : {1}", node.NodeName, ex.Message);
                                 // A failed sync uses the same backoff as a version mismatch: 10
                                 // minutes for the first six retries, then 1440 minutes.
-                                if (node.Retries < 6)
+                                lock (threadLock)
                                 {
-                                    node.TryAgain(10);
-                                }
-                                else
-                                {
-                                    node.TryAgain(1440);
+                                    if (node.Retries < 6)
+                                    {
+                                        node.TryAgain(10);
+                                    }
+                                    else
+                                    {
+                                        node.TryAgain(1440);
+                                    }
                                 }
                             }
                         }
@@ -581,7 +596,7 @@ namespace ReplayManagerRequestor
                     {
                         var savedComponent = new RestorePointComponentInfo()
                         {
-                            RestorePointID = componentInfo.BackupSetID
+                            RestorePointID = restorePoint.RestorePointID
                         };
                         savedComponent.Caption = componentInfo.Caption;
                         savedComponent.DisplayName = componentInfo.DisplayName;
@@ -621,6 +636,7 @@ namespace ReplayManagerRequestor
         public long LastModified { get; set; }
         public DateTime NextTry { get; set; }
         public int Retries { get; set; }
+        public int ResetCount { get; set; }
 
         public ClusterInfo(string nodeName, ClusterSyncType syncType, long lastModified)
         {
@@ -640,6 +656,7 @@ namespace ReplayManagerRequestor
                 LastModified = lastModified;
             NextTry = DateTime.Now;
             Retries = 0;
+            ResetCount++;
         }
 
         public void TryAgain(int minutes)
