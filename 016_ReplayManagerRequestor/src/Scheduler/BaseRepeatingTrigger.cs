@@ -22,7 +22,7 @@ namespace ReplayManagerRequestor.Scheduler
             this.minuteInterval = minuteInterval;
 
             // A start later than the end means the window wraps midnight, e.g. 22:00 to 02:00.
-            this.invertTimingWindow = startTime > endTime;
+            this.invertTimingWindow = startTime.TimeOfDay > endTime.TimeOfDay;
 
             // Only the time of day is kept, so the window can be laid on any date.
             this.startingTimeOffset = startTime - startTime.Date;
