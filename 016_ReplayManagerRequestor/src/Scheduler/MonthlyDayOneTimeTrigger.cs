@@ -46,13 +46,15 @@ namespace ReplayManagerRequestor.Scheduler
             if (!afterTimeLocal.HasValue)
                 afterTimeLocal = DateTime.Now;
 
-            // A start time still in the future wins, but it is moved forward when its month is too
-            // short for the day, the day has already passed in that month, or the time does not
-            // exist locally.
+            // A start time still in the future wins, moved forward to the day in its month, or to a
+            // later month when its month is too short for the day, the day has already passed in
+            // that month, or the time does not exist locally.
             if (startTime > afterTimeLocal)
             {
                 nextFireTime = startTime;
                 bool moveToNextMonth = DateTime.DaysInMonth(nextFireTime.Year, nextFireTime.Month) < day || nextFireTime.Day > day;
+                if (!moveToNextMonth && nextFireTime.Day < day)
+                    nextFireTime = nextFireTime.AddDays(day - nextFireTime.Day);
                 while (moveToNextMonth || TimeZoneInfo.Local.IsInvalidTime(nextFireTime))
                 {
                     // Go to the first of the month, step the interval, then land on the requested
