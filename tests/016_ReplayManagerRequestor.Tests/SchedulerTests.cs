@@ -22,5 +22,21 @@ namespace ReplayManagerRequestor.Tests
 
             Assert.Equal(new DateTime(2030, 3, 20, 10, 0, 0), NextFireAfter(trigger, new DateTime(2030, 3, 1, 9, 0, 0)));
         }
+
+        [Fact]
+        public void MonthlyDayRepeating_StartBeforeTheDay_FiresOnTheDay()
+        {
+            var trigger = new MonthlyDayRepeatingTrigger("t", "g", new DateTime(2030, 3, 5, 8, 0, 0), new DateTime(2030, 3, 5, 10, 0, 0), 20, 1, 60);
+
+            Assert.Equal(new DateTime(2030, 3, 20, 8, 0, 0), NextFireAfter(trigger, new DateTime(2030, 3, 1, 9, 0, 0)));
+        }
+
+        [Fact]
+        public void Weekly_StartOnAnUnselectedDay_FiresOnTheSelectedDay()
+        {
+            var trigger = new WeeklyOneTimeTrigger("t", "g", new DateTime(2030, 3, 5, 10, 0, 0), ReplayManagerAPI.WeekDays.Monday, 1);
+
+            Assert.Equal(new DateTime(2030, 3, 11, 10, 0, 0), NextFireAfter(trigger, new DateTime(2030, 3, 1, 9, 0, 0)));
+        }
     }
 }

@@ -58,7 +58,7 @@ namespace ReplayManagerRequestor.Scheduler
             }
 
             if (startTime > afterTimeLocal)
-                return startTime;
+                afterTimeLocal = startTime.AddTicks(-1);
 
             DateTime lastFiredOfMonth = startTime.Date.AddDays(-startTime.Day + 1);
             DateTime runTimeOfMonth = afterTimeLocal.Value.AddDays(-afterTimeLocal.Value.Day + 1).Date;

@@ -46,7 +46,7 @@ namespace ReplayManagerRequestor.Scheduler
                 afterTimeLocal = DateTime.Now;
 
             if (startTime > afterTimeLocal)
-                return startTime;
+                afterTimeLocal = startTime.AddTicks(-1);
 
             // Whole days since start, rounded, then cut down to a multiple of the week interval;
             // e.g. 17 days with a 2-week interval gives 14.

@@ -19,8 +19,8 @@ namespace ReplayManagerRequestor.Scheduler
         }
 
         /// <summary>
-        /// A null afterTimeLocal means the current local time; any time before startTime yields
-        /// startTime itself.
+        /// A null afterTimeLocal means the current local time; any time before startTime searches
+        /// from startTime itself.
         /// </summary>
         protected override DateTime NextFireTimeLocal(DateTime? afterTimeLocal)
         {
@@ -30,7 +30,7 @@ namespace ReplayManagerRequestor.Scheduler
             }
             if (this.startTime > afterTimeLocal)
             {
-                return this.startTime;
+                afterTimeLocal = this.startTime.AddTicks(-1);
             }
             // Whole weekInterval-week periods elapsed since startTime, truncated; for example 20
             // days after start with weekInterval 2 gives 20 / 14 = 1.
