@@ -38,5 +38,13 @@ namespace ReplayManagerRequestor.Tests
 
             Assert.Equal(new DateTime(2030, 3, 11, 10, 0, 0), NextFireAfter(trigger, new DateTime(2030, 3, 1, 9, 0, 0)));
         }
+
+        [Fact]
+        public void MonthlyWeekDay_LaterTimeOfDayInTheStartMonth_FiresThisMonth()
+        {
+            var trigger = new MonthlyWeekDayOneTimeTrigger("t", "g", new DateTime(2030, 3, 1, 8, 0, 0), ReplayManagerAPI.WeekOfMonth.Last, ReplayManagerAPI.WeekDays.Friday, 1);
+
+            Assert.Equal(new DateTime(2030, 3, 29, 8, 0, 0), NextFireAfter(trigger, new DateTime(2030, 3, 2, 12, 0, 0)));
+        }
     }
 }

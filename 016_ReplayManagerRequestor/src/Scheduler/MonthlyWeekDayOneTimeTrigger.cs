@@ -65,7 +65,7 @@ namespace ReplayManagerRequestor.Scheduler
             DateTime lastFiredOfMonth = startTime.AddDays(-startTime.Day + 1);
             DateTime runTimeOfMonth = afterTimeLocal.Value.AddDays(-afterTimeLocal.Value.Day + 1);
 
-            while (lastFiredOfMonth < runTimeOfMonth)
+            while (lastFiredOfMonth.Date < runTimeOfMonth.Date)
             {
                 lastFiredOfMonth = lastFiredOfMonth.AddMonths(occurEveryXMonths);
 
