@@ -1408,6 +1408,10 @@ namespace ReplayManagerRequestor
                                     return true;
                                 }
                             }
+                            else
+                            {
+                                return true;
+                            }
 						}
 						catch (Exception ex)
 						{
@@ -2661,6 +2665,11 @@ namespace ReplayManagerRequestor
 			if (rval != VSS_S_OK)
 			{
 				ReportLog(backupSet, restorePoint, "VSS Backup component StartSnapshotSet failed, {0}. Exiting...", VssVdsErrorCode.GetErrorString(rval));
+				if (restorePoint != null)
+				{
+					restorePoint.BackupState = BackupStatus.Failed;
+					restorePoint.Save();
+				}
 				return false;
 			}
 
