@@ -53,9 +53,9 @@ namespace ReplayManagerService
             bool emailExchVerification = ReplayManagerCommon.Common.XmlConfig.getEmailExchVerification();
             
             // emailTo, emailFrom, emailServer and emailSubject are logged before the empty check,
-            // so a null value from the config throws here, outside the try block.
+            // so a null value from the config is logged as empty text.
             Logger.WriteLogDebug("EMail Config Rules [emailSuccess][emailFailed][emailExchVerification]:[{0}][{1}][{2}]", emailSuccess.ToString(), emailFailure.ToString(), emailExchVerification.ToString());
-            Logger.WriteLogDebug("EMail Config Settings [emailToText][emailFromText][emailSvrText][emailSubject]:[{0}][{1}][{2}][{3}]", emailTo.ToString(), emailFrom.ToString(), emailServer.ToString(), emailSubject.ToString());
+            Logger.WriteLogDebug("EMail Config Settings [emailToText][emailFromText][emailSvrText][emailSubject]:[{0}][{1}][{2}][{3}]", emailTo, emailFrom, emailServer, emailSubject);
             Logger.WriteLogDebug("Backup Status: [restorePoint.BackupState][restorePoint.VerificationResult]:[{0}][{1}]", restorePoint.BackupState.ToString(), restorePoint.VerificationResult.ToString());
 
             if ((String.IsNullOrEmpty(emailServer)) || (String.IsNullOrEmpty(emailTo)) || (String.IsNullOrEmpty(emailFrom)))
@@ -160,12 +160,12 @@ namespace ReplayManagerService
         private string FormatMessageBody(bool backupSuccessful)
         {
             StringBuilder message = new StringBuilder();
-            // The elapsed time is stored as a DateTime so it can be printed as a time of day.
-            // Example: a run of 1 h 2 min 3 s prints as "01:02:03". Runs of 24 hours or more wrap
-            // around, and a completion time earlier than the create time makes the DateTime
-            // constructor throw.
+            // The elapsed time is printed as hours, minutes and seconds.
+            // Example: a run of 1 h 2 min 3 s prints as "01:02:03". Hours do not wrap at 24, and
+            // a completion time earlier than the create time prints as "00:00:00".
             TimeSpan prolonged = restorePoint.CompleteTimeStamp.Subtract(restorePoint.CreateTimeStamp);
-            DateTime time = new DateTime(prolonged.Ticks);
+            if (prolonged < TimeSpan.Zero) prolonged = TimeSpan.Zero;
+            string time = String.Format("{0:00}:{1:00}:{2:00}", (long)prolonged.TotalHours, prolonged.Minutes, prolonged.Seconds);
 
             message.Append(
                 @"<table style=""font-family: Arial, Helvetica, sans-serif; font-size: 10pt;"">
@@ -229,7 +229,7 @@ namespace ReplayManagerService
                 // The rows alternate between lightsteelblue and white backgrounds, and each row's
                 // colour is written out by hand, so adding or removing a row shifts the pattern.
                 message.AppendFormat(@"<tr style=""background-color: lightsteelblue;""><td>Create time:</td><td>{0}</td>", restorePoint.CreateTimeStamp);
-                message.AppendFormat(@"<tr style=""background-color: white;""><td>Execution time:</td><td>{0}</td>", time.ToString("HH:mm:ss"));
+                message.AppendFormat(@"<tr style=""background-color: white;""><td>Execution time:</td><td>{0}</td>", time);
                 message.AppendFormat(@"<tr style=""background-color: lightsteelblue;""><td>Created by extension:</td><td>{0}</td>", backupSet.ExtensionName);
                 message.AppendFormat(@"<tr style=""background-color: white;""><td>Verification Result:</td><td>{0}</td>", restorePoint.VerificationResult);
             }
