@@ -306,7 +306,7 @@ namespace ReplayManagerService
                             }
 
                             // Have to find the backupcomponentdocument file out in the wild because it doesn't exist in the legacy data format
-                            rp.BackupComponentDocument = FindAndReadXMLDocumentFile(dataDirectory, rpScheduledBackupSet.SetID, rpScheduledBackupSet.TimeExecuted, preparedSet.TransportPath);
+                            rp.BackupComponentDocument = FindAndReadXMLDocumentFile(dataDirectory, rpScheduledBackupSet.SetID, rpScheduledBackupSet.TimeExecuted, rpScheduledBackupSet.TransportPath);
 
                             rp.Save();
                         }
@@ -723,7 +723,7 @@ namespace ReplayManagerService
 
             try
             {
-                string queryStr = string.Format("SELECT VolumeName FROM Win32_ShadowCopy WHERE ID = {{{0}}} AND SetID = {{{1}}}", snapshotID, snapshotSetLookup.SetID);
+                string queryStr = string.Format("SELECT VolumeName FROM Win32_ShadowCopy WHERE ID = '{{{0}}}' AND SetID = '{{{1}}}'", snapshotID, snapshotSetLookup.SetID);
 
                 using (ManagementObjectSearcher mos = new ManagementObjectSearcher(new ManagementScope(@"root\cimv2"), new ObjectQuery(queryStr)))
                 {
