@@ -71,12 +71,12 @@ namespace ReplayManagerService.RequestHandlers
 		private string SetOptions()
 		{
 			var nodes = xml.DocumentElement.ChildNodes;
-			int minLUN = 1;
-			int maxLUN = 254;
-            // Settings missing from the request still get written with these starting values, so
-            // an omitted timeout saves 0 and an omitted path clears the copy path.
-            int timeout = 0;
-            string path = String.Empty;
+			int minLUN = XmlConfig.GetServerLowMapLUN(1);
+			int maxLUN = XmlConfig.GetServerHighMapLUN(254);
+            // Settings missing from the request keep their saved values, read with the same
+            // defaults as GET.
+            int timeout = XmlConfig.GetStorageCenterTimeout(5 * 60 * 1000);
+            string path = XmlConfig.GetReplicationPath();
 			foreach (XmlNode node in nodes)
 			{
 				string settingValue = node.InnerText;
