@@ -123,13 +123,13 @@ namespace ReplayManagerService
         /// <param name="job"></param>
         private static void RunQueuedBackupJob(JobInfo job)
         {
-            // Fetched before the try so the catch can log its description; if the lookup returned
-            // null and a later step throws, that logging call throws a null reference out of the
-            // catch.
-            BackupSet backupSet = BackupSet.GetBackupSet(job.BackupSet.BackupSetID);
+            // Declared before the try so the catch can log its description when the lookup
+            // succeeded.
+            BackupSet backupSet = null;
             IProgressReporter progressReporter = job.ProgressReporter;
             try
             {
+                backupSet = BackupSet.GetBackupSet(job.BackupSet.BackupSetID);
                 if (progressReporter == null)
                 {
                     // Jobs queued without a reporter get a fresh one with 8 steps so failures are
@@ -169,7 +169,7 @@ namespace ReplayManagerService
             }
             catch (Exception ex)
             {
-                Logger.WriteLog("Error running backup request '{0}' [{1}].\r\n\r\nError message:\r\n{2}", backupSet.Description, backupSet.BackupSetID, ex);
+                Logger.WriteLog("Error running backup request '{0}' [{1}].\r\n\r\nError message:\r\n{2}", backupSet != null ? backupSet.Description : null, backupSet != null ? (object)backupSet.BackupSetID : null, ex);
 
                 if (progressReporter != null)
                 {
@@ -292,6 +292,7 @@ namespace ReplayManagerService
             // Read from the refetched set, so the list covers the point created by this run if the
             // set holds it.
             restorePointList.AddRange(backupSet.RestorePoints);
+            restorePointList.RemoveAll(delegate(RestorePoint rp) { return rp == null; });
             /*Sorting restore point list */
             restorePointList.Sort(delegate(RestorePoint x, RestorePoint y)
             {
@@ -302,9 +303,9 @@ namespace ReplayManagerService
                 else if (y == null) return 1;
                 else return y.CreateTimeStamp.CompareTo(x.CreateTimeStamp);
             });
-            // Throws if the set has no restore points. A retry is queued only while the count is
+            // Skipped if the set has no restore points. A retry is queued only while the count is
             // below the maximum; the count is not reset here.
-            if (restorePointList[0].BackupState == BackupStatus.Failed && backupSet.Schedule != null
+            if (restorePointList.Count > 0 && restorePointList[0].BackupState == BackupStatus.Failed && backupSet.Schedule != null
                 && backupSet.Schedule.RetryCount < backupSet.Schedule.MaximumRetryCount)
             {
                 backupSet.Schedule.RetryCount++;
