@@ -213,7 +213,7 @@ namespace ReplayManagerVerifyLib
                                             break;
                                         }
 
-                                        Logger.WriteLogDebug(Marshal.GetExceptionForHR((int)result).ToString());
+                                        Logger.WriteLogDebug("{0}", Marshal.GetExceptionForHR((int)result));
 
                                         Thread.Sleep(500);
                                     } while (count++ < 8);
