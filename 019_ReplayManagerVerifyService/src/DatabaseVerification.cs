@@ -93,6 +93,8 @@ namespace ReplayManagerVerifyService
         private VerificationStatus VerifyDatabase(ReplayManagerVerifyLib.ComponentInfo.VerificationComponentInfo componentInfo)
         {
             Dictionary<string, List<ulong>> deviceMap = new Dictionary<string, List<ulong>>();
+            Dictionary<string, Dictionary<ulong, string>> volumeMountPoints = null;
+            FileSystemUtil vutil = null;
             Logger.WriteLogDebug("Calling Verification service delegate");
             // The name is read null-safely here because the null check on componentInfo comes only
             // afterwards.
@@ -105,7 +107,7 @@ namespace ReplayManagerVerifyService
                     Logger.WriteLogDebug("Passed NULL parameter to Verification service");
                     return VerificationStatus.Failed;
                 }
-                FileSystemUtil vutil = new FileSystemUtil();
+                vutil = new FileSystemUtil();
 
                 // First rescan local volumes
                 vutil.Rescan();
@@ -180,7 +182,7 @@ namespace ReplayManagerVerifyService
                 // Now that we have confirmed that all our volumes arrived we need to
                 // retrieve their volume mount points. This allows us to generate fully
                 // qualified db paths and to confirm that we didn't find any duplicates
-                Dictionary<string, Dictionary<ulong, string>> volumeMountPoints = vutil.GetVolumeMountPoints(deviceMap);
+                volumeMountPoints = vutil.GetVolumeMountPoints(deviceMap);
 
                 // clear the device map we are done with it
                 deviceMap = null;
@@ -254,6 +256,7 @@ namespace ReplayManagerVerifyService
                 // Time to clean up
                 // Remove volume mount points
                 vutil.RemoveVolumeMountPoints(volumeMountPoints);
+                volumeMountPoints = null;
 
                 // Re-scan to make sure the image driver tossed the volumes
                 vutil.Rescan();
@@ -265,6 +268,18 @@ namespace ReplayManagerVerifyService
             catch (System.Exception exp)
             {
                 Logger.WriteEventError("Verification process failed, exeception error {0}", exp.ToString());
+                if (volumeMountPoints != null && vutil != null)
+                {
+                    try
+                    {
+                        vutil.RemoveVolumeMountPoints(volumeMountPoints);
+                        vutil.Rescan();
+                    }
+                    catch (Exception cleanup_exp)
+                    {
+                        Logger.WriteLogDebug(cleanup_exp.ToString());
+                    }
+                }
             }
             return VerificationStatus.Failed;
         }
