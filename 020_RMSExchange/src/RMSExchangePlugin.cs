@@ -713,6 +713,8 @@ namespace RMSExchange
                 // Only the segment above the GUID becomes a wildcard; the GUID segments stay
                 // literal. For example, "A\B\<guid>" gives the pattern "^A\\[^\\]+\\<guid>$",
                 // which also matches "A\X\<guid>" in any letter case.
+                for (int j = 0; j < strPathParts.Length; j++)
+                    strPathParts[j] = Regex.Escape(strPathParts[j]);
                 strPathParts[grandParentPartialPath] = @"[^\\]+";
                 rino = new Regex(string.Format("^{0}$", string.Join("\\\\", strPathParts)), RegexOptions.IgnoreCase);
             }
