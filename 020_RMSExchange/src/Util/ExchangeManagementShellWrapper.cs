@@ -109,10 +109,8 @@ namespace RMSExchange.Util
                 if (warning != null)
                 {
                     Logger.WriteEventWarning("Configuration warning for Exchange PowerShell [{0}]", warning.Message);
-                    // This returns without creating a runspace, so runSpace stays null. The
-                    // caller's next step then dereferences null, and every later call retries the
-                    // snap-in load.
-                    return;
+                    // A snap-in warning is not fatal, so the runspace is still created.
+                    this.runSpace = RunspaceFactory.CreateRunspace(this.runConfig);
                 }
                 else
                 {
