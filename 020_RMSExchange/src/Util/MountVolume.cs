@@ -113,7 +113,7 @@ namespace RMSExchange.Util
                 if (testVolume == null)
                 {
                     Logger.WriteLog("Failed to get volume [{0}] info from Storage Center [ip: {1}, ssn: {2}]",
-                        vol.Orig.VolumeID, vol.View.System, vol.View.StorageCenterSSN);
+                        vol.Orig.VolumeID, vol.Orig.System, vol.Orig.StorageCenterSSN);
                     noProblem = false;
                     break;
                 }
@@ -689,6 +689,7 @@ namespace RMSExchange.Util
                 {
                     // find free luns
                     freeLuns.SetAll(true);
+                    mapLunValueToUse = -1;
 
                     foreach (MappingObject map in maps)
                     {
@@ -759,6 +760,8 @@ namespace RMSExchange.Util
                 return null;
 
             List<RMLocalPortObject> localports = RMLocalPortObject.GetBulkPrimary(storageCenter);
+            if (localports == null)
+                return null;
             foreach (RMLocalPortObject localport in localports)
             {
                 // A port belongs to the controller when its GroupID equals the controller's index.
