@@ -218,8 +218,8 @@ namespace RMSHyperV
             List<BackupSetComponentInfo> localVMs = new List<BackupSetComponentInfo>();
             HyperVInfo.HyperVServerInfo hvServerInfo = null;
 
-            // Only SelectedComponents is guarded for null here; the availability test below reads
-            // its Count regardless.
+            // Only SelectedComponents is guarded for null here; the availability test below treats
+            // a null list as empty.
             if (backupSet.SelectedComponents != null)
             {
                 //
@@ -270,14 +270,15 @@ namespace RMSHyperV
             //  None       : Can not resolve any Resources
             //  Partial    : Can back-up some of the selected resources, but not all of them
             //  Everything : Can resolve all resources
-            if (backupSet.SelectedComponents.Count == found)
+            int selectedCount = backupSet.SelectedComponents == null ? 0 : backupSet.SelectedComponents.Count;
+            if (selectedCount == found)
                 availability = NodeComponentAvailability.Everything;
             else if (found == 0)
                 availability = NodeComponentAvailability.None;
             else
                 availability = NodeComponentAvailability.Something;
 
-            Logger.WriteLog("Found [{0}] of [{1}] Resources", found, backupSet.SelectedComponents.Count);
+            Logger.WriteLog("Found [{0}] of [{1}] Resources", found, selectedCount);
             return availability;
         }
 

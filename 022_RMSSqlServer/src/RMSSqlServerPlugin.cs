@@ -270,10 +270,10 @@ namespace RMSSqlServer
 
             }
 
-            // SelectedComponents is read here even when it was null above, so a null list raises
-            // NullReferenceException at this line. An empty list has a count of 0, which matches
+            // A null list counts as empty. An empty list has a count of 0, which matches
             // availableCount 0 and yields Everything.
-            if (backupSet.SelectedComponents.Count == availableCount)
+            int selectedCount = backupSet.SelectedComponents == null ? 0 : backupSet.SelectedComponents.Count;
+            if (selectedCount == availableCount)
             {
                 availability = NodeComponentAvailability.Everything;
             }
@@ -285,7 +285,7 @@ namespace RMSSqlServer
             {
                 availability = NodeComponentAvailability.Something;
             }
-            Logger.WriteLog("Found {2} [{0}] of [{1}] Resources", availableCount, backupSet.SelectedComponents.Count, availability.ToString());
+            Logger.WriteLog("Found {2} [{0}] of [{1}] Resources", availableCount, selectedCount, availability.ToString());
             return availability;
         }
 
