@@ -123,11 +123,10 @@ namespace RMSSqlServer.RequestHandlers
                                 // empty.
                                 string[] serverTokens = ssInfo.Name.Split(new char[] { '\\' });
 
+                                alias = string.Empty;
                                 if (serverTokens.Length > 1)
                                 {
-                                    // Alias is only assigned when a backslash is present, so a
-                                    // value from an earlier named instance carries over to a later
-                                    // default instance in the same scan.
+                                    // Alias is only assigned when a backslash is present.
                                     alias = serverTokens[1];
                                 }
                                 hostname = serverTokens[0];
