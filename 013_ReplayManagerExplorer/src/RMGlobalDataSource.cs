@@ -16,7 +16,7 @@ using System.Security.Principal;
 using ReplayManagerCommon.Utils;
 using ReplayManagerExplorer.Extensions.Common;
 using System.ComponentModel;
-using ReaderWriterLockTest;
+using ReplayManagerExplorer.Util;
 
 namespace ReplayManagerExplorer
 {
@@ -605,11 +605,11 @@ namespace ReplayManagerExplorer
         /// <returns></returns>
         private ReaderWriterLockSlim GetLockExtension(String extensionName)
         {
-            using (new ReaderWriterLockTest.ReaderWriterLockSlimExtension.UpgradeableReadLockHelper(lockDictionaries))
+            using (new ReplayManagerExplorer.Util.ReaderWriterLockSlimExtension.UpgradeableReadLockHelper(lockDictionaries))
             {
                 if (!lockDictionaryLists.ContainsKey(extensionName))
                 {
-                    using (new ReaderWriterLockTest.ReaderWriterLockSlimExtension.WriteLockHelper(lockDictionaries))
+                    using (new ReplayManagerExplorer.Util.ReaderWriterLockSlimExtension.WriteLockHelper(lockDictionaries))
                     {
                         lockDictionaryLists[extensionName] = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
                         _componentInfoDictionary[extensionName] = null;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 
-namespace ReaderWriterLockTest
+namespace ReplayManagerExplorer.Util
 {
     /// <summary>
     /// "using" forms of ReaderWriterLockSlim: each helper takes the lock when made and releases it

@@ -9,7 +9,7 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.ServiceModel;
 using ReplayManagerExplorer.Extensions.Common;
-using ReaderWriterLockTest;
+using ReplayManagerExplorer.Util;
 
 namespace ReplayManagerExplorer.Common.Processes
 {

@@ -14,7 +14,7 @@ using DevExpress.XtraNavBar;
 using ReplayManagerAPI;
 using ReplayManagerExplorer.Extensions.Common;
 using ReplayManagerExplorer.Properties;
-using ReaderWriterLockTest;
+using ReplayManagerExplorer.Util;
 using Galnoren.Common.Logging;
 using DevExpress.XtraTab;
 
