@@ -160,7 +160,7 @@ namespace ADODB
 			Guid riid = new Guid(riidBytes);
 			// pCP stays null unless the container supplies a connection point for this identifier.
 			m_ConnectionPointContainer.FindConnectionPoint(ref riid,out pCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pCP;
+			m_ConnectionPoint = pCP;
 			// A new empty list is created each time. Any earlier list was dropped together with
 			// the previous connection point.
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
