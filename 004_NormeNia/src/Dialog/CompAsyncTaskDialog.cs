@@ -323,7 +323,7 @@ namespace NormeNia.Dialog
             // 
             // titleLable
             // 
-            this.titleLable.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.titleLable.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.titleLable.AutoSize = true;
             this.titleLable.Location = new System.Drawing.Point(3, 111);
             this.titleLable.Name = "titleLable";
@@ -333,7 +333,7 @@ namespace NormeNia.Dialog
             // 
             // progressBar1
             // 
-            this.progressBar1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.progressBar1.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             this.progressBar1.Location = new System.Drawing.Point(6, 127);
             this.progressBar1.Name = "progressBar1";
             this.progressBar1.Size = new System.Drawing.Size(343, 19);
