@@ -114,7 +114,7 @@ namespace ReplayManagerPSSnapin.Commands.Service
             set
             {
                 ServerName = value.Name;
-                ServerIndex = (uint)value.Index;
+                ServerIndex = value.Index;
             }
         }
 
@@ -138,9 +138,9 @@ namespace ReplayManagerPSSnapin.Commands.Service
 
             // The stored values are copied first so that any one of them can be overridden while
             // the rest keep what the service already holds.
-            int high = (int)settings.HighMapLun;
-            int low = (int)settings.LowMapLun;
-            int rmPort = (int)settings.Port;
+            int high = settings.HighMapLun;
+            int low = settings.LowMapLun;
+            int rmPort = settings.Port;
             string rmHost = settings.VerificationHost;
             IList<RMVerificationServerMappings> map = settings.VerifyServerMappings;
 
@@ -202,9 +202,9 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 return;
             }
 
-            high = (int)settings.HighMapLun;
-            low = (int)settings.LowMapLun;
-            rmPort = (int)settings.Port;
+            high = settings.HighMapLun;
+            low = settings.LowMapLun;
+            rmPort = settings.Port;
             rmHost = settings.VerificationHost;
             map = settings.VerifyServerMappings;
 
