@@ -57,7 +57,7 @@ namespace StorageCenterAPI.JBOD
             // GetInternal is generic over this type, but its result is still cast. If the base
             // ever returned another subtype, the cast would throw InvalidCastException rather than
             // hand back a wrong object.
-            return (JBODPowerSupplyObject)GetInternal<JBODPowerSupplyObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+            return GetInternal<JBODPowerSupplyObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
         }
 
         /// <summary>Refer to the Storage Center Object Reference Guide for documentation of this object and its attributes.</summary>

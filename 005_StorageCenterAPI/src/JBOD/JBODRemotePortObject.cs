@@ -53,7 +53,7 @@ namespace StorageCenterAPI.JBOD
             keyAttributes.Add(ATTRIBUTE_Index, Convert.ToString(iRemotePortIndex));
             // The cast fails with an exception, rather than returning a wrong object, if
             // GetInternal ever yields another type.
-            return (JBODRemotePortObject)GetInternal<JBODRemotePortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+            return GetInternal<JBODRemotePortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
         }
 
         /// <summary>Refer to the Storage Center Object Reference Guide for documentation of this object and its attributes.</summary>

@@ -49,7 +49,7 @@ namespace StorageCenterAPI.JBOD
             keyAttributes.Add(ATTRIBUTE_PortXEvr, Convert.ToString(iPortXEvr));
             // The cast throws instead of returning a mismatched object if the base returns another
             // type.
-            return (JBODSCSIPortObject)GetInternal<JBODSCSIPortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+            return GetInternal<JBODSCSIPortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
         }
 
         /// <summary>Refer to the Storage Center Object Reference Guide for documentation of this object and its attributes.</summary>

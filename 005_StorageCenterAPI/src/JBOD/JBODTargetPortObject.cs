@@ -48,7 +48,7 @@ namespace StorageCenterAPI.JBOD
             // server uses as the key.
             keyAttributes.Add(ATTRIBUTE_TgtPort, Convert.ToString(iTargetPort));
             // The cast throws on a type mismatch rather than returning a wrong object.
-            return (JBODTargetPortObject)GetInternal<JBODTargetPortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+            return GetInternal<JBODTargetPortObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
         }
 
         /// <summary>Refer to the Storage Center Object Reference Guide for documentation of this object and its attributes.</summary>

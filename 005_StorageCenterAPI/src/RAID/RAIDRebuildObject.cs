@@ -43,7 +43,7 @@ namespace StorageCenterAPI.RAID
 			aDict.Add(ATTRIBUTE_ExtentIndex, iExtentIndex.ToString());
 			// The cast relies on GetInternal building the instance for the type argument given, so
 			// the type argument and the cast must match.
-			return (RAIDRebuildObject)GetInternal<RAIDRebuildObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
+			return GetInternal<RAIDRebuildObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
         }
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace StorageCenterAPI.RAID
 		{
 			Dictionary<string, string> aDict = new Dictionary<string, string>(1);
 			aDict.Add(ATTRIBUTE_Controller, iControllerIndex.ToString());
-			return (RAIDScrubLauncherObject)GetInternal<RAIDScrubLauncherObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
+			return GetInternal<RAIDScrubLauncherObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
         }
 
 		/// <summary>
@@ -157,7 +157,7 @@ namespace StorageCenterAPI.RAID
         {
 			Dictionary<string, string> aDict = new Dictionary<string, string>(1);
 			aDict.Add(ATTRIBUTE_RaidIndex, iRAIDIndex.ToString());
-			return (RAIDScrubObject)GetInternal<RAIDScrubObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
+			return GetInternal<RAIDScrubObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
         }
 
 		/// <summary>

@@ -38,7 +38,7 @@ namespace StorageCenterAPI.RAID
 			Dictionary<string, string> aDict = new Dictionary<string, string>(2);
 			aDict.Add(ATTRIBUTE_ControllerIndex, iControllerIndex.ToString());
 			aDict.Add(ATTRIBUTE_SubIndex, iSubIndex.ToString());
-			return (XORObject)GetInternal<XORObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
+			return GetInternal<XORObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, aDict, attributes);
         }
 
 		/// <summary>

@@ -79,7 +79,7 @@ namespace StorageCenterAPI.StorageSystem
             // Subsystem goes in as its numeric value, the same as GetBulkByController below sends.
             iKeys.Add(ATTRIBUTE_SubsystemId, Convert.ToString((int)iSubsystemID));
             iKeys.Add(ATTRIBUTE_Index, iIndex.ToString());
-            return (MemSmallBlockObject)GalnorenObject.GetInternal<MemSmallBlockObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
+            return GalnorenObject.GetInternal<MemSmallBlockObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace StorageCenterAPI.StorageSystem
             Dictionary<string, string> iKeys = new Dictionary<string, string>(2);
             iKeys.Add(ATTRIBUTE_SystemSN, iSystemComSN.ToString());
             iKeys.Add(ATTRIBUTE_HardwareSN, iControllerSN.ToString());
-            return (RemoteControllerObject)GalnorenObject.GetInternal<RemoteControllerObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
+            return GalnorenObject.GetInternal<RemoteControllerObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace StorageCenterAPI.StorageSystem
         {
             Dictionary<string, string> iKeys = new Dictionary<string, string>(1);
             iKeys.Add(ATTRIBUTE_SystemSN, iSystemComSN.ToString());
-            return (RemoteSystemObject)GalnorenObject.GetInternal<RemoteSystemObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
+            return GalnorenObject.GetInternal<RemoteSystemObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, iKeys, attributes);
         }
 
         /// <summary>

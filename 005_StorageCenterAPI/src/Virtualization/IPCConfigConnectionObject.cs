@@ -125,7 +125,7 @@ namespace StorageCenterAPI.Virtualization
             filter.Add(ATTRIBUTE_DestAppId, Convert.ToString(iDstAppID));
             filter.Add(ATTRIBUTE_Instance, Convert.ToString(iInstance));
             // The application IDs are passed here, not the IPCApp enums.
-            return (IPCConfigConnectionObject)GetInternal<IPCConfigConnectionObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
+            return GetInternal<IPCConfigConnectionObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
         }
         /// <summary>
         /// The list is always non-null. It is empty when the array returns nothing.

@@ -164,7 +164,7 @@ namespace StorageCenterAPI.Virtualization
             // Fetches only the entry that matches both keys. An empty attributes array is passed
             // through as given, and the shown code does not decide what happens when nothing
             // matches.
-            return (IPCConfigDestinationObject)GetInternal<IPCConfigDestinationObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
+            return GetInternal<IPCConfigDestinationObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
         }
         /// <summary>
         /// Returns one object per entry in the order GetBulkInternal yields them. An empty result

@@ -142,7 +142,7 @@ namespace StorageCenterAPI.Virtualization
             filter.Add(ATTRIBUTE_Type, Convert.ToString(iType));
             filter.Add(ATTRIBUTE_Inst, Convert.ToString(iInstance));
             // The filter carries every key attribute, so at most one path is meant to match.
-            return (IPCConfigPathObject)GetInternal<IPCConfigPathObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
+            return GetInternal<IPCConfigPathObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
         }
         /// <summary>
         /// The result list is always non-null. It holds one path per returned node list.

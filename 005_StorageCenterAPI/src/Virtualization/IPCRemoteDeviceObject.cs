@@ -76,7 +76,7 @@ namespace StorageCenterAPI.Virtualization
             // The single key is the index, sent as decimal text.
             Dictionary<string, string> filter = new Dictionary<string, string>(1);
             filter.Add(ATTRIBUTE_Index, Convert.ToString(iIndex));
-            return (IPCRemoteDeviceObject)GetInternal<IPCRemoteDeviceObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
+            return GetInternal<IPCRemoteDeviceObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
         }
         /// <summary>
         /// The list is always non-null, with one device per returned node list.

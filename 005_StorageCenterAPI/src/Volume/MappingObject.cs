@@ -125,7 +125,7 @@ namespace StorageCenterAPI.Volume
             keyAttributes.Add(ATTRIBUTE_MibDevice, iMIBDevice.ToString());
             keyAttributes.Add(ATTRIBUTE_MZIndex, iMZIndex.ToString());
 
-			return (MappingObject)GetInternal<MappingObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+			return GetInternal<MappingObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
 		}
 
 

@@ -57,7 +57,7 @@ namespace StorageCenterAPI.Volume
             keyAttributes.Add(ATTRIBUTE_FolderIndex, iFolderIndex.ToString());
             keyAttributes.Add(ATTRIBUTE_ObjectIndex, iObjectIndex.ToString());
 
-			return (VolumeFolderMapObject)GetInternal<VolumeFolderMapObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
+			return GetInternal<VolumeFolderMapObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keyAttributes, attributes);
 		}
 
 

@@ -938,7 +938,7 @@ namespace StorageCenterAPI.Volume
             }
             set
             {
-                this.SetAttributeUInt(VolumeObject.ATTRIBUTE_ReplNodeId, (UInt32)value);
+                this.SetAttributeUInt(VolumeObject.ATTRIBUTE_ReplNodeId, value);
             }
         }
 
