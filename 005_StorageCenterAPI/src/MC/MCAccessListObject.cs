@@ -44,8 +44,7 @@ namespace StorageCenterAPI.MC
 
         protected override List<string> GetKeyAttributes()
         {
-            List<String> keyAtts = new List<String>(1) { ATTRIBUTE_Index };
-            return keyAtts;
+            return new List<String>(1) { ATTRIBUTE_Index };
         }
 
         private MCAccessListObject(System.Xml.XmlNodeList iNodes) : base (iNodes)
@@ -62,9 +61,7 @@ namespace StorageCenterAPI.MC
             Dictionary<string, string> keys = new Dictionary<String, String>(1);
             keys.Add(ATTRIBUTE_Index, Convert.ToString(iIndex));
 
-            MCAccessListObject mcAccessList = GalnorenObject.GetInternal<MCAccessListObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keys, attributes);
-
-            return mcAccessList;
+            return GalnorenObject.GetInternal<MCAccessListObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keys, attributes);
         }
 
         /// <summary>

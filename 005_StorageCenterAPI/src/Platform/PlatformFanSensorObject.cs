@@ -102,8 +102,7 @@ namespace StorageCenterAPI.Platform
     /// </summary>
     protected override List<String> GetKeyAttributes()
     {
-      List<String> attributeList = new List<String>(1){PlatformFanSensorObject.ATTRIBUTE_FanIndex};
-      return attributeList;
+      return new List<String>(1){PlatformFanSensorObject.ATTRIBUTE_FanIndex};
     }
 
     /// <summary>

@@ -58,8 +58,7 @@ namespace StorageCenterAPI.Platform
     /// </summary>
     protected override List<String> GetKeyAttributes()
     {
-      List<String> attributeList = new List<String>(1){PlatformPowerSupplyObject.ATTRIBUTE_PowerSupplyIndex};
-      return attributeList;
+      return new List<String>(1){PlatformPowerSupplyObject.ATTRIBUTE_PowerSupplyIndex};
     }
 
     /// <summary>

@@ -150,8 +150,7 @@ namespace StorageCenterAPI.Platform
         /// </summary>
         protected override List<string> GetKeyAttributes()
         {
-            List<String> keyAtts = new List<String>(1) { ATTRIBUTE_VoltageIndex };
-            return keyAtts;
+            return new List<String>(1) { ATTRIBUTE_VoltageIndex };
         }
 
         /// <summary>
@@ -174,9 +173,7 @@ namespace StorageCenterAPI.Platform
             // The index goes into the key dictionary as its decimal text, so index 3 becomes "3".
             keys.Add(ATTRIBUTE_VoltageIndex, Convert.ToString(iVoltageIndex));
 
-            PlatformVoltageSensorObject platformVoltSensor = GalnorenObject.GetInternal<PlatformVoltageSensorObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keys, attributes);
-
-            return platformVoltSensor;
+            return GalnorenObject.GetInternal<PlatformVoltageSensorObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, keys, attributes);
         }
 
         /// <summary>

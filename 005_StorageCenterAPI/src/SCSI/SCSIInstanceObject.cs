@@ -77,8 +77,7 @@ namespace StorageCenterAPI.SCSI
         {
             // Instance is the sole key, so Get needs nothing more than the instance number to
             // address one object.
-            List<string> keyAttributes = new List<string>(1){ATTRIBUTE_Instance};
-            return keyAttributes;
+            return new List<string>(1){ATTRIBUTE_Instance};
         }
 
         #endregion

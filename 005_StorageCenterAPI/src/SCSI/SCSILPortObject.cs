@@ -102,8 +102,7 @@ namespace StorageCenterAPI.SCSI
         {
             // Three keys address a local port: Instance, MibDevice and LPort, all defined on
             // SCSIPortObject. Get must fill every one of them.
-            List<string> keyAttributes = new List<string>(3){ATTRIBUTE_Instance, ATTRIBUTE_MibDevice, ATTRIBUTE_LPort};
-            return keyAttributes;
+            return new List<string>(3){ATTRIBUTE_Instance, ATTRIBUTE_MibDevice, ATTRIBUTE_LPort};
         }
 
         #endregion

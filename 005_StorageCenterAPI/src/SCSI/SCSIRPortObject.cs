@@ -86,8 +86,7 @@ namespace StorageCenterAPI.SCSI
         {
             // RPort is added to the three local-port keys, so each remote port is addressed within
             // a specific local port.
-            List<string> keyAttributes = new List<string>(4){ATTRIBUTE_Instance, ATTRIBUTE_MibDevice, ATTRIBUTE_LPort, ATTRIBUTE_RPort};
-            return keyAttributes;
+            return new List<string>(4){ATTRIBUTE_Instance, ATTRIBUTE_MibDevice, ATTRIBUTE_LPort, ATTRIBUTE_RPort};
         }
 
         #endregion

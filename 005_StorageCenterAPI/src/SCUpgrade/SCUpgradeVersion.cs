@@ -54,8 +54,7 @@ namespace StorageCenterAPI.SCUpgrade
         {
             // No key attributes are declared. Get still filters on Index through its own
             // dictionary.
-            List<String> validAttributes = new List<string>(1);
-            return validAttributes;
+            return new List<string>(1);
         }
 
         /// <summary>

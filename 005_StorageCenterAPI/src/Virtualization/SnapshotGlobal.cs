@@ -67,8 +67,7 @@ namespace StorageCenterAPI.Virtualization
         {
             // The key dictionary is passed as null because the global object has no key
             // attributes. Whatever GetInternal returns is handed back unchanged, including null.
-            SnapshotGlobal iobj = GetInternal<SnapshotGlobal>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, null, attributes);
-            return iobj;
+            return GetInternal<SnapshotGlobal>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, null, attributes);
         }
 
         /// <summary>

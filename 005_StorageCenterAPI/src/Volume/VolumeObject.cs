@@ -484,9 +484,7 @@ namespace StorageCenterAPI.Volume
         /// <returns></returns>
         public Boolean PreparePitc(StorageCenter iSystemCom)
         {
-            Boolean ret = this.RunMethod(iSystemCom, METHOD_PreparePitc);
-
-            return ret;
+            return this.RunMethod(iSystemCom, METHOD_PreparePitc);
         }
 
         /// <summary>

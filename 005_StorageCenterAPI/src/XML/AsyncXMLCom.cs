@@ -113,8 +113,7 @@ namespace StorageCenterAPI.XML
             //a proper XMLResult object
             try
             {
-                XMLResult retVal = new XMLResult(new System.Xml.XmlDocument() {XmlResolver = null, InnerXml = result});
-                return retVal;
+                return new XMLResult(new System.Xml.XmlDocument() {XmlResolver = null, InnerXml = result});
             }
             catch
             {
