@@ -233,15 +233,15 @@ namespace ReplayManagerPSSnapin.Commands.Service
         /// <summary>
         /// Checks whether an item has been set and throws an exception if it was.
         /// </summary>
-        /// <param name="p1">The first parameter to display.</param>
-        /// <param name="p2">The second parameter to display.</param>
+        /// <param name="firstParameter">The first parameter to display.</param>
+        /// <param name="secondParameter">The second parameter to display.</param>
         /// <param name="item">The empty item to test for.</param>
-        private static void CheckIfItemSet(string p1, string p2, object item)
+        private static void CheckIfItemSet(string firstParameter, string secondParameter, object item)
         {
             // Any non-null value counts as already set, including a false bool or Guid.Empty.
             if (item != null)
             {
-                throw new Exception(string.Format("You cannot use both -{0} and -{1} parameters together", p1, p2));
+                throw new Exception(string.Format("You cannot use both -{0} and -{1} parameters together", firstParameter, secondParameter));
             }
         }
 
