@@ -3321,7 +3321,7 @@ namespace ReplayManagerProvider
 
                 string idStr = "";
                 byte[] bId = new byte[(int)id.m_cbIdentifier];
-                Marshal.Copy(id.m_rgbIdentifier, bId, 0, (int)bId.Length);
+                Marshal.Copy(id.m_rgbIdentifier, bId, 0, bId.Length);
 
                 for (int i = 0; i < id.m_cbIdentifier; i++)
                 {

@@ -423,7 +423,7 @@ namespace ReplayManagerProvider.Utils
 			{
 				byte[] addrBytes = System.BitConverter.GetBytes(
 					(UInt32)System.Net.IPAddress.NetworkToHostOrder(
-					(int)Int32.Parse(ipAddress, System.Globalization.NumberStyles.HexNumber)));
+					Int32.Parse(ipAddress, System.Globalization.NumberStyles.HexNumber)));
 				return addrBytes[0] + "." + addrBytes[1] + "." + addrBytes[2] + "." + addrBytes[3];
 			}
 			catch (Exception)
