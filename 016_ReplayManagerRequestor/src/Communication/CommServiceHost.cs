@@ -121,7 +121,7 @@ namespace ReplayManagerRequestor.Communication
                         addr = "localhost";
                     }
                 }
-                Uri mexUrl = new Uri(string.Format(@"https://{0}:{1}/{2}", addr, (int)port, serviceName));
+                Uri mexUrl = new Uri(string.Format(@"https://{0}:{1}/{2}", addr, port, serviceName));
 
                 serviceHost = new ServiceHost(serviceType, mexUrl);
                 serviceHost.Description.Namespace = "http://replaymanager.example/";
@@ -131,7 +131,7 @@ namespace ReplayManagerRequestor.Communication
                 serviceMetadataBehavior.HttpGetEnabled = true;
                 // WSDL is served over plain HTTP on the next port, so both port and port + 1 must
                 // be free.
-                serviceMetadataBehavior.HttpGetUrl = new Uri( string.Format("http://{0}:{1}/{2}/wsdl", addr, (int)(port+1), serviceName));
+                serviceMetadataBehavior.HttpGetUrl = new Uri( string.Format("http://{0}:{1}/{2}/wsdl", addr, port+1, serviceName));
                 serviceHost.Description.Behaviors.Add(serviceMetadataBehavior);
 
                 // A positive config value turns on exception details in faults, whether or not the
