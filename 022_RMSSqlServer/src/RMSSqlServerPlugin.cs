@@ -160,7 +160,7 @@ namespace RMSSqlServer
 
         public override int ApplicationID
         {
-            get { return (int)applicationId; }
+            get { return applicationId; }
         }
 
         public override string LegacyApplicationName
