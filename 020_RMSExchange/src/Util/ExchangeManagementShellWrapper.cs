@@ -47,13 +47,13 @@ namespace RMSExchange.Util
                 {
                     // This read is only attempted on Exchange 2010. If the value is missing,
                     // hosting mode stays false.
-                    var qq = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\ExchangeServer\v14", "PartnerHostedMode", null);
-                    if (qq != null)
+                    var partnerHostedMode = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\ExchangeServer\v14", "PartnerHostedMode", null);
+                    if (partnerHostedMode != null)
                     {
                         // The cast assumes a DWORD value. A value of any other type throws
                         // InvalidCastException, which falls to the silent catch-all below, so
                         // hosting mode stays false.
-                        this.IsHostingMode = ((int)qq) == 1;
+                        this.IsHostingMode = ((int)partnerHostedMode) == 1;
                     }
                 }
                 catch (System.Security.SecurityException se)
