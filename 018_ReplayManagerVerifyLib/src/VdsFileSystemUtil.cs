@@ -173,7 +173,7 @@ namespace ReplayManagerVerifyLib
                                     // 0x00042715 is accepted alongside success because the
                                     // properties are still filled in with that code, as
                                     // GetVdsVolumes also assumes.
-                                    if ((result == 0 || result == 0x00042715))
+                                    if ((result == 0 || result == (uint)VdsErrors.VDS_S_PROPERTIES_INCOMPLETE))
                                     {
                                         var flags = volumeProperties.ulFlags;
                                         Logger.WriteLogDebug("Volume flags are 0x{0:x}", flags);
@@ -182,7 +182,7 @@ namespace ReplayManagerVerifyLib
                                             // 0x10 is the hidden-volume flag tested just above; a
                                             // hidden volume is unhidden before it gets an access
                                             // path.
-                                            result = interfaceVol.ClearFlags(0x00000010);
+                                            result = interfaceVol.ClearFlags((uint)VDS_VOLUME_FLAG.VDS_VF_HIDDEN);
                                             Logger.WriteLogDebug("Clearing hidden flag returned 0x{0:x}", result);
                                         }
                                     } 
@@ -601,7 +601,7 @@ namespace ReplayManagerVerifyLib
                             // Add throws if two packs report the same volume ID.
                             volumes.Add(volProp.id, volume);
                         }
-                        else if (result == 0x00042715)
+                        else if (result == (uint)VdsErrors.VDS_S_PROPERTIES_INCOMPLETE)
                         {
                             // With 0x00042715 the volume is kept only if an ID was returned.
                             if(volProp.id != Guid.Empty)
