@@ -175,7 +175,7 @@ namespace ReplayManagerRequestor
                                     // incomplete property set still carries the name and flags
                                     // this loop reads; rejecting it would skip volumes VDS could
                                     // only partly describe.
-                                    if (vdsResult == (uint)VDS_E.VDS_S_OK || vdsResult == 0x00042715u) //VDS_S_PROPERTIES_INCOMPLETE
+                                    if (vdsResult == (uint)VDS_E.VDS_S_OK || vdsResult == (uint)VdsErrors.VDS_S_PROPERTIES_INCOMPLETE)
                                     {
                                         //We don't want to get any hidden, which is system only volumes.
                                         //VDS_VF_HIDDEN flag means the volume will not appear to users or applications.
