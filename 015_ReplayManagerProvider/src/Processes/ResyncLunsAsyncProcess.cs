@@ -90,7 +90,7 @@ namespace ReplayManagerProvider.Processes
             // sets it too, so that worker counts as a failure.
             if (this.OperationFailed)
             {
-                this.processHResult = 0x80042306;
+                this.processHResult = HRESULT.VSS_E_PROVIDER_VETO;
             }
             else
             {
