@@ -169,7 +169,7 @@ namespace ReplayManagerService
         }
 
         /// <summary>
-        /// Perform cleanup task per Jira RMD-23826.  This cleans up on service start up any incomplete restore points that were
+        /// Cleans up on service start up any incomplete restore points that were
         /// incompleted due to the shutdown of the service or machine.
         /// </summary>
         private static void CleanupInvalidRestorePoints()
