@@ -270,14 +270,14 @@ namespace RMSExchange.Util
                 uint validateServerIndex = 0;
                 foreach(SystemInfo sysInfo in systems)
                 {
-                    bool doItThisWay = false;
+                    bool systemMatches = false;
                     // An SSN match is tried first. Only if it misses are the configured host's DNS
                     // addresses compared with the parsed IP. That lookup runs for every system on
                     // every volume. An address that did not parse stays 0.0.0.0.
                     if(sysInfo.Ordinal == validateSSN)
                     {
                         Logger.WriteLogDebug("Found match via SSN");
-                        doItThisWay = true;
+                        systemMatches = true;
                     }
                     else
                     {
@@ -287,13 +287,13 @@ namespace RMSExchange.Util
                             if (addr.Equals(validateIPAddr))
                             {
                                 Logger.WriteLogDebug("Found match via IPv4");
-                                doItThisWay = true;
+                                systemMatches = true;
                                 break;
                             }
                         }
                     }
 
-                    if (doItThisWay)
+                    if (systemMatches)
                     {
                         Logger.WriteLogDebug("Matched to {0} - using [{1}] and [{2}]", sysInfo.Ordinal, sysInfo.VerifyName, sysInfo.VerifyIndex);
 
