@@ -38,18 +38,18 @@ namespace RMSHyperV.HyperVInfo
             bool testV2 = Directory.Exists("C:\\Work\\Temp\\TestVirtualizationV2");
 
 
-            string usthis = String.Empty;
+            string selectedNamespace = String.Empty;
             if (isRootVirtualized && isRootVirtualizedV2)
             { 
                 if(testV2)
-                    usthis = STR_RootVirtualizationV2;
+                    selectedNamespace = STR_RootVirtualizationV2;
                 else
-                    usthis = STR_RootVirtualization;
+                    selectedNamespace = STR_RootVirtualization;
             }
             else if(isRootVirtualized)
-                usthis = STR_RootVirtualization;
+                selectedNamespace = STR_RootVirtualization;
             else if (isRootVirtualizedV2)
-                usthis = STR_RootVirtualizationV2;
+                selectedNamespace = STR_RootVirtualizationV2;
             else
             {
                 Logger.WriteLog("Unable to find either namespace (root/virtualization or root/virtualization/v2)");
@@ -60,7 +60,7 @@ namespace RMSHyperV.HyperVInfo
             }
 
 
-            namespaceToUse = usthis;
+            namespaceToUse = selectedNamespace;
             Logger.WriteLog("Using WMI namespace of '{0}'", namespaceToUse);
         }
 
