@@ -458,7 +458,7 @@ namespace ReplayManagerCommon.Cluster
         private static bool FillInVolumeDiskInfo(IntPtr hResource, ClusterVolumeInfo volumeInfo)
         {
             UInt32 buffSize = 0;
-            UInt32 result = ClusterResourceControl(hResource, IntPtr.Zero, (int)CLUSCTL_RESOURCE_STORAGE_GET_DISK_INFO, IntPtr.Zero, 0, IntPtr.Zero, 0, out buffSize);
+            UInt32 result = ClusterResourceControl(hResource, IntPtr.Zero, CLUSCTL_RESOURCE_STORAGE_GET_DISK_INFO, IntPtr.Zero, 0, IntPtr.Zero, 0, out buffSize);
             // Any status other than 0 or 234 means the control is unsupported, which is the normal
             // case for non-disk resources. It is therefore logged at debug level only.
             if (result != 234 && result != 0)
@@ -472,7 +472,7 @@ namespace ReplayManagerCommon.Cluster
             IntPtr dataBuff = Marshal.AllocHGlobal((int)buffSize);
             try
             {
-                result = ClusterResourceControl(hResource, IntPtr.Zero, (int)CLUSCTL_RESOURCE_STORAGE_GET_DISK_INFO, IntPtr.Zero, 0, dataBuff, buffSize, out buffSize);
+                result = ClusterResourceControl(hResource, IntPtr.Zero, CLUSCTL_RESOURCE_STORAGE_GET_DISK_INFO, IntPtr.Zero, 0, dataBuff, buffSize, out buffSize);
 
                 if (result != 0)
                 {
