@@ -1497,7 +1497,7 @@ namespace ReplayManagerExplorer
                 {
                     // RememberPassword is stored as an integer. Any non-zero value reads as
                     // checked.
-                    return Convert.ToBoolean(((XmlConnectionServer)srv).RememberPassword);
+                    return Convert.ToBoolean(srv.RememberPassword);
                 }
             }
 
@@ -1520,7 +1520,7 @@ namespace ReplayManagerExplorer
                 if (srv.ItemType == ConnectionItemType.WinServer ||
                     srv.ItemType == ConnectionItemType.VMwareServer)
                 {
-                    ((XmlConnectionServer)srv).RememberPassword = Convert.ToInt32(state);
+                    srv.RememberPassword = Convert.ToInt32(state);
                     SaveXmlConnectionStore();
                     return;
                 }
