@@ -769,8 +769,7 @@ namespace ReplayManagerLib.Scheduler
         /// <returns>New calculator</returns>
         public static ReplayConflictCalculator GetCalculator(AppointmentBaseCollection aptCollection)
         {
-            ReplayConflictCalculator obj = new ReplayConflictCalculator(aptCollection);
-            return obj;
+            return new ReplayConflictCalculator(aptCollection);
         }
 
         #region AppointmentConflictsCalculator implementation
