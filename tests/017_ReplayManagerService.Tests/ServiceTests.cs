@@ -94,27 +94,6 @@ namespace ReplayManagerService.Tests
         }
 
         [Fact]
-        public void Options_SetOneLunBound_KeepsTheOtherSettings()
-        {
-            RMServiceOptions before = RMServiceOptions.Get(Host);
-            RMServiceOptions options = RMServiceOptions.Get(Host);
-            options.HighMapLun = 220;
-            options.StorageCenterTimeout = 95000;
-            Assert.True(options.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
-            options = RMServiceOptions.Get(Host);
-            options.LowMapLun = 21;
-            Assert.True(options.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
-            options = RMServiceOptions.Get(Host);
-            Assert.Equal(21, options.LowMapLun);
-            Assert.Equal(220, options.HighMapLun);
-            Assert.Equal(95000, options.StorageCenterTimeout);
-            options.LowMapLun = before.LowMapLun;
-            options.HighMapLun = before.HighMapLun;
-            options.StorageCenterTimeout = before.StorageCenterTimeout;
-            Assert.True(options.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
-        }
-
-        [Fact]
         public void Options_EmailSettings_SetAndReadBack()
         {
             RMServiceOptions before = RMServiceOptions.Get(Host);
@@ -125,6 +104,13 @@ namespace ReplayManagerService.Tests
             Assert.True(options.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
             options = RMServiceOptions.Get(Host);
             Assert.Equal(21, options.LowMapLun);
+            Assert.Equal(220, options.HighMapLun);
+            Assert.Equal(95000, options.StorageCenterTimeout);
+            // A request of one changed option keeps the others as saved.
+            options.LowMapLun = 22;
+            Assert.True(options.ModifyObject(Host), ReplayManagerObject.ErrorMessage);
+            options = RMServiceOptions.Get(Host);
+            Assert.Equal(22, options.LowMapLun);
             Assert.Equal(220, options.HighMapLun);
             Assert.Equal(95000, options.StorageCenterTimeout);
             options.LowMapLun = before.LowMapLun;
