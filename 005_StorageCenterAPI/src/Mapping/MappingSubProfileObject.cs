@@ -69,12 +69,9 @@ namespace StorageCenterAPI.Mapping
         {
             get { return GetAttributeUInt(ATTRIBUTE_Server); }
         }
-        /// <summary>
-        /// Read as an unsigned number, not as a string as in MappingProfileObject.ServerName.
-        /// </summary>
-        public uint ServerName
+        public string ServerName
         {
-            get { return GetAttributeUInt(ATTRIBUTE_ServerName); }
+            get { return GetAttributeString(ATTRIBUTE_ServerName); }
         }
         public uint Volume
         {
