@@ -65,12 +65,13 @@ namespace StorageCenterAPI.SRM
         /// <param name="iSystemCom">The storage center object to retrieve this object.</param>
         /// <param name="attributes">All the attributes to retrieve from the object.</param>
         /// <returns>The GalnorenObject that was retrieved from the storage center. Should be NULL if not found.</returns>
-        public static SRMPagepoolClassStatsObject Get(StorageCenter iSystemCom, uint iIndex, params string[] attributes)
+        public static SRMPagepoolClassStatsObject Get(StorageCenter iSystemCom, uint iPoolIndex, uint iDevIndex, uint iIndex, params string[] attributes)
         {
-            // The lookup filters on the page class index alone; if one class index appears under
-            // several pools or devices, GetInternal returns a single one of the matching records.
-            Dictionary<String, String> filter = new Dictionary<string, string>(1);
+            // The lookup filters on all three keys, as a class index may appear under several pools or devices.
+            Dictionary<String, String> filter = new Dictionary<string, string>(3);
             filter.Add(ATTRIBUTE_Index, iIndex.ToString());
+            filter.Add(ATTRIBUTE_PoolIndex, iPoolIndex.ToString());
+            filter.Add(ATTRIBUTE_DevIndex, iDevIndex.ToString());
             return GetInternal<SRMPagepoolClassStatsObject>(iSystemCom, OBJECT_TYPE, OBJECT_SUBTYPE, OBJECT_XML_KEY, filter, attributes);
         }
 
