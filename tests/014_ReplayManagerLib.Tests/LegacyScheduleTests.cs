@@ -83,6 +83,17 @@ namespace ReplayManagerLib.Tests
         }
 
         [Fact]
+        public void A_schedules_file_that_cannot_be_read_is_not_overwritten_by_a_delete()
+        {
+            string schedules = string.Format("{0}\\schedules.xml", fileDir);
+            string unreadable = File.ReadAllText(schedules).Substring(0, 200);
+            File.WriteAllText(schedules, unreadable);
+
+            Assert.ThrowsAny<Exception>(() => SchedulerHelper.DeleteScheduleForBackupSet(setC));
+            Assert.Equal(unreadable, File.ReadAllText(schedules));
+        }
+
+        [Fact]
         public void A_schedule_of_several_runs_a_day_without_a_frequency_is_counted_without_hanging()
         {
             ScheduleSummaryClass schedule = new ScheduleSummaryClass { IsOneTime = false, IsDailyOnce = false };

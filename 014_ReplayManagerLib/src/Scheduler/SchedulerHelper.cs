@@ -66,6 +66,9 @@ namespace ReplayManagerLib.Scheduler
                 catch (Exception)
                 {
                     schdStorage.EndUpdate();
+                    // A file that cannot be read reaches the caller, so the partial storage is
+                    // never saved over the stored schedules.
+                    throw;
                 }
             }
         }
@@ -384,7 +387,7 @@ namespace ReplayManagerLib.Scheduler
             {
                 schdStorage.EndUpdate();
                 // Failure is reported through the return value and schdSet.ErrorString, not by an
-                // exception.
+                // exception; only a failure to read the stored files is thrown, before this point.
                 schdSet.ErrorString = ex.Message;
                 Logger.WriteLog("Scheduling error: {0}", ex.ToString());
                 scheduleSet = false;
@@ -504,7 +507,8 @@ namespace ReplayManagerLib.Scheduler
             {
                 Logger.WriteLog("RestoreBackupSetSchedule for [{0}]: {1}", schdSet.BackupRequest, ex.ToString());
                 schdStorage.EndUpdate();
-                // Any failure while reading returns null, even when a matching resource was found.
+                // Any failure while reading the loaded storage returns null, even when a matching
+                // resource was found; a file that cannot be loaded is thrown before this point.
                 schedule = null;
             }
             // A storage passed in by the caller is left alive; only one created here is cleaned
