@@ -159,14 +159,14 @@ namespace ReplayManagerCommon.Cluster
                 {
                     foreach (ManagementObject computerSystem in computerSystems)
                     {
-                        // The using block disposes every enumerated object when it exits,
-                        // including the one kept in vm.
+                        // The using block disposes every enumerated object when it exits, so
+                        // vm keeps a clone of the first one.
                         using (computerSystem)
                         {
                             tmpVm = computerSystem;
                             if (vm == null)
                             {
-                                vm = tmpVm;
+                                vm = (ManagementObject)tmpVm.Clone();
                             }
                             else
                             {
