@@ -33,6 +33,25 @@ namespace ReplayManagerCommon.Tests
         }
 
         [Fact]
+        public void ProtectedNumbersAndBytesAreReadBackAsTheyWereStored()
+        {
+            using (new SettingsFolder())
+            {
+                Key key = XmlConfig.LocalMachine.CreateSubKey(XmlConfig.ApplicationName).CreateSubKey("Protected");
+                key.SetValue("Number", 25809, ProtectionLevel.Protected);
+                key.SetValue("Bytes", new byte[] { 1, 2, 255 }, ProtectionLevel.Protected);
+                Assert.Equal(25809, key.GetValue("Number"));
+                Assert.Equal(new byte[] { 1, 2, 255 }, key.GetValue("Bytes"));
+
+                XmlConfig.Save(false);
+                XmlConfig.Refresh();
+                key = XmlConfig.LocalMachine.OpenSubKey(XmlConfig.ApplicationName).OpenSubKey("Protected");
+                Assert.Equal(25809, key.GetValue("Number"));
+                Assert.Equal(new byte[] { 1, 2, 255 }, key.GetValue("Bytes"));
+            }
+        }
+
+        [Fact]
         public void ValuesSetFromSeveralThreadsAtOnceAreAllKept()
         {
             using (new SettingsFolder())

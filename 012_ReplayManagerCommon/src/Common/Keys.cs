@@ -321,6 +321,8 @@ namespace ReplayManagerCommon.Common
 			private Key _parent;
 			private string _name;
 			private object _value;
+			// The type of the value before it was encrypted, so Decrypt can give it back.
+			private string _valueType;
 			private ProtectionLevel _protect;
 			private bool _synchronize;
 			private object _valueLock = new object();
@@ -387,7 +389,7 @@ namespace ReplayManagerCommon.Common
 							value = ((string)value).Replace('\0', ' ').Trim();
 
 						if(_protect == ProtectionLevel.Protected)
-							_value = Encrypt(value.ToString());
+							_value = Encrypt(value is int || value is byte[] ? value : value.ToString());
 						else
 							_value = value;
 					}
@@ -453,6 +455,7 @@ namespace ReplayManagerCommon.Common
 				byte[] val = null;
 				string ret = "";
 
+				_valueType = value?.GetType().ToString();
 				if(value is string)
 					val = new UTF8Encoding().GetBytes((string)value);
 				else if(value is int)
@@ -471,11 +474,11 @@ namespace ReplayManagerCommon.Common
 				byte[] val = ProtectedData.Unprotect(value.ToBytes(), xmlConfigKey.ToByteArray(), DataProtectionScope.LocalMachine);
 
 				object ret = null;
-				if(_value is string)
+				if(_valueType == typeof(string).ToString())
 					ret = new UTF8Encoding().GetString(val);
-				else if(_value is int)
+				else if(_valueType == typeof(int).ToString())
 					ret = BitConverter.ToInt32(val, 0);
-				else if(_value is byte[])
+				else if(_valueType == typeof(byte[]).ToString())
 					ret = val;
 				return ret;
 			}
@@ -490,6 +493,7 @@ namespace ReplayManagerCommon.Common
 			{
 				_name = reader.GetAttribute("name");
 				_protect = (ProtectionLevel)Enum.Parse(typeof(ProtectionLevel), reader.GetAttribute("protected"));
+				_valueType = reader.GetAttribute("type");
 
 				if(_protect == ProtectionLevel.Protected)
 					_value = reader.GetAttribute("value");
