@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Text;
 using MsStorLib.VDS;
 using MsStorLib.VDS.Interfaces;
 using MsStorLib.VDS.Structures;
@@ -129,6 +130,69 @@ namespace MsStorLib.Tests
             finally
             {
                 Marshal.FreeHGlobal(native);
+            }
+        }
+
+        private delegate int QueryInterfaceMethod(IntPtr self, ref Guid iid, out IntPtr ppv);
+        private delegate uint RefCountMethod(IntPtr self);
+        private static readonly List<Delegate> nativeMethods = new List<Delegate>();
+
+        // A native COM object as VDS hands one out: QueryInterface answers every interface with the
+        // object itself and the vtable slot given runs the method given.
+        private static T NativeObject<T>(int slot, Delegate method)
+        {
+            QueryInterfaceMethod queryInterface = (IntPtr self, ref Guid iid, out IntPtr ppv) => { ppv = self; return 0; };
+            RefCountMethod refCount = self => 1;
+            nativeMethods.AddRange(new Delegate[] { queryInterface, refCount, method });
+            IntPtr vtable = Marshal.AllocHGlobal(IntPtr.Size * (slot + 1));
+            for(int i = 0; i <= slot; i++)
+                Marshal.WriteIntPtr(vtable, IntPtr.Size * i, Marshal.GetFunctionPointerForDelegate(i == 0 ? queryInterface : i == slot ? method : refCount));
+            IntPtr obj = Marshal.AllocHGlobal(IntPtr.Size);
+            Marshal.WriteIntPtr(obj, vtable);
+            return (T)Marshal.GetObjectForIUnknown(obj);
+        }
+
+        private delegate uint QueryFormatSupportMethod(IntPtr self, ulong ullOffset, out IntPtr ppFileSystemSupportProps, out int plNumberOfFileSystems);
+
+        // A partition's supported formats come back as an allocated array of 156-byte records, each
+        // holding its 32 allowed unit sizes and its name inline; every record is read from it.
+        [Fact]
+        public void QueryPartitionFileSystemFormatSupport_ReadsEveryRecord()
+        {
+            string[] names = { "NTFS", "FAT32" };
+            IVdsDiskPartitionMF partition = NativeObject<IVdsDiskPartitionMF>(5, new QueryFormatSupportMethod((IntPtr self, ulong ullOffset, out IntPtr props, out int count) =>
+            {
+                props = Marshal.AllocCoTaskMem(156 * names.Length);
+                for(int i = 0; i < names.Length; i++)
+                {
+                    byte[] record = new byte[156];
+                    BitConverter.GetBytes(4096u).CopyTo(record, 8);
+                    for(int j = 0; j < 8; j++)
+                        BitConverter.GetBytes(512u << j).CopyTo(record, 12 + 4 * j);
+                    Encoding.Unicode.GetBytes(names[i]).CopyTo(record, 140);
+                    Marshal.Copy(record, 0, props + 156 * i, 156);
+                }
+                count = names.Length;
+                return 0;
+            }));
+
+            Assert.Equal(0u, partition.QueryPartitionFileSystemFormatSupport(0x100000, out IntPtr array, out int found));
+            try
+            {
+                Assert.Equal(2, found);
+                int size = Marshal.SizeOf(typeof(VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP));
+                Assert.Equal(156, size);
+                for(int i = 0; i < found; i++)
+                {
+                    VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP prop = (VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP)Marshal.PtrToStructure(array + size * i, typeof(VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP));
+                    Assert.Equal(names[i], prop.wszName);
+                    Assert.Equal(4096u, prop.ulDefaultUnitAllocationSize);
+                    Assert.Equal(65536u, prop.rgulAllowedUnitAllocationSizes[7]);
+                }
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(array);
             }
         }
     }

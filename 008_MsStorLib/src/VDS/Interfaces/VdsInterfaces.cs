@@ -330,11 +330,11 @@ namespace MsStorLib.VDS.Interfaces
         [MethodImpl(MethodImplOptions.PreserveSig)]
         uint GetPartitionFileSystemTypeName(ulong ullOffset, [MarshalAs(UnmanagedType.LPWStr)] out string ppwszFileSystemTypeName);
         /// <summary>
-        /// Declared as a single out struct, even though a count of file systems is returned
-        /// alongside it.
+        /// The records come back as an unmanaged array of plNumberOfFileSystems entries, which the
+        /// caller frees with CoTaskMemFree.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        uint QueryPartitionFileSystemFormatSupport(ulong ullOffset, out VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP ppFileSystemSupportProps, out int plNumberOfFileSystems);
+        uint QueryPartitionFileSystemFormatSupport(ulong ullOffset, out IntPtr ppFileSystemSupportProps, out int plNumberOfFileSystems);
         /// <summary>
         /// The file system is chosen by name and revision rather than by the numeric type used in
         /// FormatPartition.

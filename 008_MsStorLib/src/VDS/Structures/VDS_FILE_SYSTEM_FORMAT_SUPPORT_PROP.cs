@@ -5,6 +5,7 @@ namespace MsStorLib.VDS.Structures
     /// <summary>
     /// Field order sets native offsets for this record.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     [ComVisible(false)]
     public struct VDS_FILE_SYSTEM_FORMAT_SUPPORT_PROP
     {
@@ -12,9 +13,10 @@ namespace MsStorLib.VDS.Structures
         public ushort usRevision;
         public uint ulDefaultUnitAllocationSize;
         /// <summary>
-        /// Held as a single uint here, so only one allowed size is read.
+        /// The 32 allowed sizes and the 8-character name are held inline in the record.
         /// </summary>
-        public uint rgulAllowedUnitAllocationSizes;
-        [MarshalAs(UnmanagedType.LPWStr)] public string wszName;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+        public uint[] rgulAllowedUnitAllocationSizes;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)] public string wszName;
     }
 }
