@@ -195,5 +195,34 @@ namespace MsStorLib.Tests
                 Marshal.FreeCoTaskMem(array);
             }
         }
+
+        private delegate uint SetSharedSecretMethod(IntPtr self, IntPtr pInitiatorSharedSecret, Guid targetId);
+
+        // A CHAP secret reaches the service as a pointer to a record holding a pointer to the
+        // secret's bytes and their count.
+        [Fact]
+        public void SetInitiatorSharedSecret_PassesSecretBytes()
+        {
+            byte[] received = null;
+            IVdsServiceIscsi iscsi = NativeObject<IVdsServiceIscsi>(8, new SetSharedSecretMethod((self, pSecret, targetId) =>
+            {
+                received = new byte[Marshal.ReadInt32(pSecret, IntPtr.Size)];
+                Marshal.Copy(Marshal.ReadIntPtr(pSecret), received, 0, received.Length);
+                return 0;
+            }));
+            byte[] secret = Encoding.ASCII.GetBytes("chap-secret-1234");
+            GCHandle pinned = GCHandle.Alloc(secret, GCHandleType.Pinned);
+            try
+            {
+                VDS_ISCSI_SHARED_SECRET shared = new VDS_ISCSI_SHARED_SECRET { pSharedSecret = pinned.AddrOfPinnedObject(), ulSharedSecretSize = (uint)secret.Length };
+                Assert.Equal(0u, iscsi.SetInitiatorSharedSecret(ref shared, Guid.NewGuid()));
+            }
+            finally
+            {
+                pinned.Free();
+            }
+
+            Assert.Equal(secret, received);
+        }
     }
 }

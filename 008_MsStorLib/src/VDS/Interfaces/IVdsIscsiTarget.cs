@@ -37,10 +37,10 @@ namespace MsStorLib.VDS.Interfaces
         uint SetFriendlyName([MarshalAs(UnmanagedType.LPWStr)] string pwszFriendlyName);
 
         [PreserveSig]
-        uint SetSharedSecret(VDS_ISCSI_SHARED_SECRET pTargetSharedSecret, [MarshalAs(UnmanagedType.LPWStr)] string pwszInitiatorName);
+        uint SetSharedSecret(ref VDS_ISCSI_SHARED_SECRET pTargetSharedSecret, [MarshalAs(UnmanagedType.LPWStr)] string pwszInitiatorName);
 
         [PreserveSig]
-        uint RememberInitiatorSharedSecret([MarshalAs(UnmanagedType.LPWStr)] string pwszInitiatorName, VDS_ISCSI_SHARED_SECRET pInitiatorSharedSecret);
+        uint RememberInitiatorSharedSecret([MarshalAs(UnmanagedType.LPWStr)] string pwszInitiatorName, ref VDS_ISCSI_SHARED_SECRET pInitiatorSharedSecret);
 
         /// <summary>
         /// Both outputs are raw: the pointer refers to an array of string pointers whose length is

@@ -45,12 +45,12 @@ namespace MsStorLib.VDS.Interfaces {
         /// </summary>
         [PreserveSig]
         uint SetInitiatorSharedSecret(
-            [In] VDS_ISCSI_SHARED_SECRET pInitiatorSharedSecret,
+            [In] ref VDS_ISCSI_SHARED_SECRET pInitiatorSharedSecret,
             [In] Guid targetId);
 
         [PreserveSig]
         uint RememberTargetSharedSecret(
             [In] Guid targetId,
-            [In] VDS_ISCSI_SHARED_SECRET pTargetSharedSecret);
+            [In] ref VDS_ISCSI_SHARED_SECRET pTargetSharedSecret);
     }
 }

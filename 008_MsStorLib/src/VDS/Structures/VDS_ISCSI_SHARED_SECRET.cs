@@ -1,14 +1,15 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace MsStorLib.VDS.Structures
 {
     /// <summary>
-    /// Secret and its size are read as a single byte and a count.
+    /// Points to the secret's bytes, ulSharedSecretSize of them.
     /// </summary>
     [ComVisible(false)]
     public struct VDS_ISCSI_SHARED_SECRET
     {
-        public byte pSharedSecret;
+        public IntPtr pSharedSecret;
         public uint ulSharedSecretSize;
     }
 }
