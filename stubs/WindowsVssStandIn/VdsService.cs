@@ -59,7 +59,7 @@ namespace WindowsVssStandIn
         public uint QueryUnallocatedDisks(out IEnumVdsObject ppEnum) { ppEnum = null; return E_NOTIMPL; }
         public uint GetObject(Guid ObjectId, VDS_OBJECT_TYPE type, out object ppObjectUnk) { ppObjectUnk = null; return E_NOTIMPL; }
         public uint QueryDriveLetters(char wcFirstLetter, int count, IntPtr pDriveLetterPropArray) { return E_NOTIMPL; }
-        public uint QueryFileSystemTypes(out VDS_FILE_SYSTEM_TYPE_PROP ppFileSystemTypeProps, ref int plNumberOfFileSystems) { ppFileSystemTypeProps = default(VDS_FILE_SYSTEM_TYPE_PROP); return E_NOTIMPL; }
+        public uint QueryFileSystemTypes(out IntPtr ppFileSystemTypeProps, ref int plNumberOfFileSystems) { ppFileSystemTypeProps = IntPtr.Zero; return E_NOTIMPL; }
 
         public uint Reenumerate()
         {

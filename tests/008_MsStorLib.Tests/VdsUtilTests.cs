@@ -224,5 +224,46 @@ namespace MsStorLib.Tests
 
             Assert.Equal(secret, received);
         }
+
+        private delegate uint QueryArrayMethod(IntPtr self, out IntPtr array, ref int count);
+
+        // The service's file-system types come back as an allocated array of records, each with its
+        // name inline and a pointer to its illegal label characters; every record is read from it.
+        [Fact]
+        public void QueryFileSystemTypes_ReadsEveryRecord()
+        {
+            string[] names = { "NTFS", "FAT32" };
+            int recordSize = 32 + IntPtr.Size;
+            IVdsService service = NativeObject<IVdsService>(11, new QueryArrayMethod((IntPtr self, out IntPtr array, ref int count) =>
+            {
+                array = Marshal.AllocCoTaskMem(recordSize * names.Length);
+                for(int i = 0; i < names.Length; i++)
+                {
+                    byte[] record = new byte[recordSize];
+                    BitConverter.GetBytes((int)VDS_FILE_SYSTEM_TYPE.VDS_FST_NTFS - i).CopyTo(record, 0);
+                    Encoding.Unicode.GetBytes(names[i]).CopyTo(record, 4);
+                    BitConverter.GetBytes(32u).CopyTo(record, 28);
+                    Marshal.Copy(record, 0, array + recordSize * i, recordSize);
+                    Marshal.WriteIntPtr(array + recordSize * i + 32, Marshal.StringToCoTaskMemUni("*?"));
+                }
+                count = names.Length;
+                return 0;
+            }));
+
+            int found = 0;
+            Assert.Equal(0u, service.QueryFileSystemTypes(out IntPtr types, ref found));
+            Assert.Equal(2, found);
+            Assert.Equal(recordSize, Marshal.SizeOf(typeof(VDS_FILE_SYSTEM_TYPE_PROP)));
+            for(int i = 0; i < found; i++)
+            {
+                VDS_FILE_SYSTEM_TYPE_PROP prop = (VDS_FILE_SYSTEM_TYPE_PROP)Marshal.PtrToStructure(types + recordSize * i, typeof(VDS_FILE_SYSTEM_TYPE_PROP));
+                Assert.Equal(VDS_FILE_SYSTEM_TYPE.VDS_FST_NTFS - i, prop.type);
+                Assert.Equal(names[i], new string(Array.ConvertAll(prop.wszName, c => (char)c)).TrimEnd('\0'));
+                Assert.Equal(32u, prop.ulMaxLableLength);
+                Assert.Equal("*?", prop.pwszIllegalLabelCharSet);
+                Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(types + recordSize * i + 32));
+            }
+            Marshal.FreeCoTaskMem(types);
+        }
     }
 }

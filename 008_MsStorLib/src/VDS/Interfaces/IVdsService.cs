@@ -57,7 +57,7 @@ namespace MsStorLib.VDS.Interfaces {
 
         [PreserveSig]
         uint QueryFileSystemTypes(
-            [Out] out Structures.VDS_FILE_SYSTEM_TYPE_PROP ppFileSystemTypeProps,
+            [Out] out IntPtr ppFileSystemTypeProps,
             ref int plNumberOfFileSystems);
 
         [PreserveSig]
