@@ -347,7 +347,7 @@ namespace WindowsVssStandIn
         public uint SetFlags(uint ulFlags, bool bRevertOnClose) { return VdsService.E_NOTIMPL; }
         public uint GetFileSystemProperties(out VDS_FILE_SYSTEM_PROP pFileSystemProp) { pFileSystemProp = default(VDS_FILE_SYSTEM_PROP); return VdsService.E_NOTIMPL; }
         public uint Format(VDS_FILE_SYSTEM_TYPE type, string pwszLabel, int dwUnitAllocationSize, bool bForce, bool bQuickFormat, bool bEnableCompression, out IVdsAsync ppAsync) { ppAsync = null; return VdsService.E_NOTIMPL; }
-        public uint QueryReparsePoints(out VDS_REPARSE_POINT_PROP ppReparsePointProps, ref int plNumberOfReparsePointProps) { ppReparsePointProps = default(VDS_REPARSE_POINT_PROP); return VdsService.E_NOTIMPL; }
+        public uint QueryReparsePoints(out IntPtr ppReparsePointProps, ref int plNumberOfReparsePointProps) { ppReparsePointProps = IntPtr.Zero; return VdsService.E_NOTIMPL; }
         public uint SetFileSystemFlags(uint ulFlags) { return VdsService.E_NOTIMPL; }
         public uint ClearFileSystemFlags(uint ulFlags) { return VdsService.E_NOTIMPL; }
 

@@ -265,5 +265,38 @@ namespace MsStorLib.Tests
             }
             Marshal.FreeCoTaskMem(types);
         }
+
+        // A volume's reparse points come back as an allocated array of records, each a source volume
+        // id and a path pointer; every record is read from it.
+        [Fact]
+        public void QueryReparsePoints_ReadsEveryRecord()
+        {
+            Guid[] sources = { Guid.NewGuid(), Guid.NewGuid() };
+            int recordSize = 16 + IntPtr.Size;
+            IVdsVolumeMF volume = NativeObject<IVdsVolumeMF>(7, new QueryArrayMethod((IntPtr self, out IntPtr array, ref int count) =>
+            {
+                array = Marshal.AllocCoTaskMem(recordSize * sources.Length);
+                for(int i = 0; i < sources.Length; i++)
+                {
+                    Marshal.Copy(sources[i].ToByteArray(), 0, array + recordSize * i, 16);
+                    Marshal.WriteIntPtr(array + recordSize * i + 16, Marshal.StringToCoTaskMemUni("C:\\Mount" + i + "\\"));
+                }
+                count = sources.Length;
+                return 0;
+            }));
+
+            int found = 0;
+            Assert.Equal(0u, volume.QueryReparsePoints(out IntPtr points, ref found));
+            Assert.Equal(2, found);
+            Assert.Equal(recordSize, Marshal.SizeOf(typeof(VDS_REPARSE_POINT_PROP)));
+            for(int i = 0; i < found; i++)
+            {
+                VDS_REPARSE_POINT_PROP prop = (VDS_REPARSE_POINT_PROP)Marshal.PtrToStructure(points + recordSize * i, typeof(VDS_REPARSE_POINT_PROP));
+                Assert.Equal(sources[i], prop.SourceVolumeId);
+                Assert.Equal("C:\\Mount" + i + "\\", prop.pwszPath);
+                Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(points + recordSize * i + 16));
+            }
+            Marshal.FreeCoTaskMem(points);
+        }
     }
 }

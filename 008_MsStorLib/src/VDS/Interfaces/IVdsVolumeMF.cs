@@ -50,7 +50,7 @@ namespace MsStorLib.VDS.Interfaces {
 
         [PreserveSig]
         uint QueryReparsePoints(
-            [Out] out VDS_REPARSE_POINT_PROP ppReparsePointProps,
+            [Out] out IntPtr ppReparsePointProps,
             [Out] [In] ref int plNumberOfReparsePointProps);
 
         [PreserveSig]
