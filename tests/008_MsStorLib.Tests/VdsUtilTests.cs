@@ -92,6 +92,41 @@ namespace MsStorLib.Tests
             Assert.True(Marshal.SizeOf(typeof(VSS_OBJECT_PROP)) >= 16 + Marshal.SizeOf(typeof(long)));
         }
 
+        // A writer's component info as VSS returns it: three BSTRs and the icon pointer, the icon
+        // size, four one-byte bool flags, then the flags word and the counts.
+        [Fact]
+        public void VssComponentInfo_ReadsNativeRecord()
+        {
+            int p = IntPtr.Size;
+            int size = (5 * p + 28 + p - 1) / p * p;
+            IntPtr native = Marshal.AllocHGlobal(size);
+            IntPtr name = Marshal.StringToBSTR("Database");
+            try
+            {
+                Marshal.Copy(new byte[size], 0, native, size);
+                Marshal.WriteIntPtr(native, 2 * p, name);
+                Marshal.WriteInt32(native, 5 * p, 766);
+                Marshal.Copy(new byte[] { 1, 0, 1, 0 }, 0, native + 5 * p + 4, 4);
+                Marshal.WriteInt32(native, 5 * p + 12, 3);
+                Marshal.WriteInt32(native, 5 * p + 24, 2);
+
+                VSS_COMPONENTINFO info = (VSS_COMPONENTINFO)Marshal.PtrToStructure(native, typeof(VSS_COMPONENTINFO));
+
+                Assert.Equal(size, Marshal.SizeOf(typeof(VSS_COMPONENTINFO)));
+                Assert.Equal(4 * p, (int)Marshal.OffsetOf(typeof(VSS_COMPONENTINFO), "pbIcon"));
+                Assert.Equal("Database", info.bstrComponentName);
+                Assert.Equal(766u, info.cbIcon);
+                Assert.Equal(new[] { true, false, true, false }, new[] { info.bRestoreMetadata, info.bNotifyOnBackupComplete, info.bSelectable, info.bSelectableForRestore });
+                Assert.Equal(3u, info.cFileCount);
+                Assert.Equal(2u, info.cDependencies);
+            }
+            finally
+            {
+                Marshal.FreeBSTR(name);
+                Marshal.FreeHGlobal(native);
+            }
+        }
+
         // The third union of a path record holds one of two pointers, so a path record is 56
         // bytes plus a pointer and an array of them is read at that stride.
         [Fact]

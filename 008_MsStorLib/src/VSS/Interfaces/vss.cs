@@ -702,16 +702,17 @@ namespace MsStorLib.VSS.Interfaces
     public interface IVssWMComponent
     {
         /// <summary>
-        /// pInfo should be the structure returned by GetComponentInfo. It is passed by value here.
+        /// pInfo should be the pointer returned by GetComponentInfo.
         /// </summary>
         [PreserveSig]
-        uint FreeComponentInfo(VSS_COMPONENTINFO pInfo);
+        uint FreeComponentInfo(IntPtr pInfo);
 
         /// <summary>
-        /// The returned info should be released with FreeComponentInfo.
+        /// The returned pointer refers to a VSS_COMPONENTINFO and should be released with
+        /// FreeComponentInfo.
         /// </summary>
         [PreserveSig]
-        uint GetComponentInfo(out VSS_COMPONENTINFO ppInfo);
+        uint GetComponentInfo(out IntPtr ppInfo);
 
         [PreserveSig]
         uint GetDatabaseFile(uint iDBFile, out IVssWMFiledesc ppFiledesc);

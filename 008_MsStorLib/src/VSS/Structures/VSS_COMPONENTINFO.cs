@@ -33,8 +33,7 @@ namespace MsStorLib.VSS.Structures {
 		/// <summary>
 		/// UI icon for the component (for example, the icon for the Oracle database).
 		/// </summary>
-		[MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeParamIndex = 5)]
-		public byte[]					pbIcon;
+		public IntPtr					pbIcon;
 
 		/// <summary>
 		/// Size of the icon data pointed to by pbIcon.
@@ -46,7 +45,7 @@ namespace MsStorLib.VSS.Structures {
 		/// 
 		/// True if there is private metadata associated with restoring the component.
 		/// </summary>
-		[MarshalAs(UnmanagedType.Bool)]
+		[MarshalAs(UnmanagedType.U1)]
 		public bool						bRestoreMetadata;
 
 		/// <summary>
@@ -54,7 +53,7 @@ namespace MsStorLib.VSS.Structures {
 		/// 
 		/// Not currently used by VSS or VDS.
 		/// </summary>
-		[MarshalAs(UnmanagedType.Bool)]
+		[MarshalAs(UnmanagedType.U1)]
 		public bool						bNotifyOnBackupComplete;
 
 		/// <summary>
@@ -62,7 +61,7 @@ namespace MsStorLib.VSS.Structures {
 		/// 
 		/// True if the entire component can be selected for backup.
 		/// </summary>
-		[MarshalAs(UnmanagedType.Bool)]
+		[MarshalAs(UnmanagedType.U1)]
 		public bool						bSelectable;
 
 		/// <summary>
@@ -70,7 +69,7 @@ namespace MsStorLib.VSS.Structures {
 		/// 
 		/// True if the entire component can be selected for restore.
 		/// </summary>
-		[MarshalAs(UnmanagedType.Bool)]
+		[MarshalAs(UnmanagedType.U1)]
 		public bool						bSelectableForRestore;
 
 		/// <summary>
