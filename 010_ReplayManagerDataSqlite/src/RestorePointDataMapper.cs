@@ -173,6 +173,7 @@ FROM RestorePoints ORDER BY LastModified DESC LIMIT 1";
                 using (var con = new SQLiteConnection(SqliteDataProvider.ConnectionString))
                 {
                     con.Open();
+                    List<Snapshot> unsavedSnapshots = item.Snapshots.Where(s => !s.Persisted).ToList();
                     using (SQLiteTransaction transaction = con.BeginTransaction())
                     {
                         try
@@ -219,6 +220,7 @@ FROM RestorePoints ORDER BY LastModified DESC LIMIT 1";
                         {
                             Logger.WriteLog("There was an exception updating restore point {0}. Exception: {1}",
                                 item.RestorePointID, ex);
+                            unsavedSnapshots.ForEach(s => s.Persisted = false);
                             transaction.Rollback();
                             throw;
                         }

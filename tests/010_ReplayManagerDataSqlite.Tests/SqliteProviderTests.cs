@@ -90,6 +90,25 @@ namespace ReplayManagerDataSqlite.Tests
         }
 
         [Fact]
+        public void SnapshotOfAFailedSaveIsStoredWhenTheSaveIsRetried()
+        {
+            var backupSet = NewBackupSet("retried save");
+            backupSet.Save();
+            RestorePoint restorePoint = backupSet.CreateNewRestorePoint(Guid.NewGuid());
+            restorePoint.AddSnapshot(new Snapshot { SnapshotID = Guid.NewGuid(), SourceMountPoint = "E:\\", FileSystem = "NTFS" });
+            restorePoint.AddToReportLog("Backup", "snapshot taken");
+
+            // A folder where the report file goes makes the report write, and so the save, fail.
+            string reportPath = Path.Combine(folder, "Reports", "Backup" + restorePoint.RestorePointID + ".txt");
+            Directory.CreateDirectory(reportPath);
+            Assert.ThrowsAny<Exception>(() => restorePoint.Save());
+            Directory.Delete(reportPath);
+            restorePoint.Save();
+
+            Assert.Single(RestorePoint.GetRestorePoint(restorePoint.RestorePointID).Snapshots);
+        }
+
+        [Fact]
         public void LatestChangesReturnOnlyRowsModifiedAfterTheMarker()
         {
             var first = NewBackupSet("first");
