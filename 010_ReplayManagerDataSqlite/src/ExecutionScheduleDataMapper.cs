@@ -89,9 +89,9 @@ FROM ExecutionSchedule ORDER BY LastModified DESC LIMIT 1";
 
 		public void Update(SQLiteConnection connection, ExecutionSchedule item)
 		{
-			// The existence check runs through the helper's own connection, not the one passed in,
-			// so it does not see rows written on that connection and not yet visible elsewhere.
-			if (GetByKey(item.BackupSetID) == null)
+			// The existence check runs on the connection passed in, so it sees rows written in its
+			// transaction and not yet committed.
+			if (Convert.ToInt64(SqliteHelper.ExecuteScalar(connection, "SELECT COUNT(*) FROM ExecutionSchedule WHERE BackupSetId=@backupSetId", GetParameters(item))) == 0)
 			{
 				SqliteHelper.ExecuteNonQuery(connection, insertCommand, GetParameters(item));
 				item.Persisted = true;

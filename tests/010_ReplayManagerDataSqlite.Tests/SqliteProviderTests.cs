@@ -193,6 +193,29 @@ namespace ReplayManagerDataSqlite.Tests
         }
 
         [Fact]
+        public void ScheduleAddedThenUpdatedInOneTransactionIsUpdated()
+        {
+            var backupSet = NewBackupSet("schedule in one transaction");
+            backupSet.Save();
+            var mapper = new ExecutionScheduleDataMapper();
+            var schedule = new ExecutionSchedule { BackupSetID = backupSet.BackupSetID, Enabled = true, ScheduleStart = new DateTime(2024, 1, 5, 22, 0, 0) };
+
+            using (var connection = new SQLiteConnection(SqliteDataProvider.ConnectionString))
+            {
+                connection.Open();
+                using (var transaction = connection.BeginTransaction())
+                {
+                    mapper.Add(connection, schedule);
+                    schedule.Enabled = false;
+                    mapper.Update(connection, schedule);
+                    transaction.Commit();
+                }
+            }
+
+            Assert.False(ExecutionSchedule.GetExecutionSchedule(backupSet.BackupSetID).Enabled);
+        }
+
+        [Fact]
         public void RangeOnOnePropertyReturnsTheRowsBetweenItsBounds()
         {
             var first = NewBackupSet("range first");
