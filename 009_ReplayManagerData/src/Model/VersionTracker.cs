@@ -21,7 +21,7 @@ namespace ReplayManager.Data.Model
         /// </value>
         public ulong Version { get; private set; }
         /// <summary>
-        /// Guards additions to the shared name-to-tracker map and the summary read.
+        /// Guards every use of the shared name-to-tracker map.
         /// </summary>
         private static object staticLock = new object();
         /// <summary>
@@ -44,21 +44,16 @@ namespace ReplayManager.Data.Model
         /// <returns>The tracker</returns>
         public static VersionTracker GetTracker(string trackerName)
         {
-            // The first check is unlocked and avoids the lock once the name exists; the second
-            // check inside the lock prevents a duplicate Add, which would throw.
-            if (!trackers.ContainsKey(trackerName))
+            // Checks and reads are locked too, since a read while another thread adds a different
+            // name can throw or miss the key.
+            lock (staticLock)
             {
-                lock (staticLock)
+                if (!trackers.ContainsKey(trackerName))
                 {
-                    if (!trackers.ContainsKey(trackerName))
-                    {
-                        trackers.Add(trackerName, new VersionTracker());
-                    }
+                    trackers.Add(trackerName, new VersionTracker());
                 }
+                return trackers[trackerName];
             }
-            // This read is outside the lock and can run while another thread adds a different
-            // name.
-            return trackers[trackerName];
         }
         /// <summary>
         /// Gets the version summary string.
