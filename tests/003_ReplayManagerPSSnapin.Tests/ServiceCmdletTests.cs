@@ -162,6 +162,25 @@ namespace ReplayManagerPSSnapin.Tests
         }
 
         [Fact]
+        public void RestorePoint_MountAndUnmountWithoutKeep_LeaveTheKeepFlagSet()
+        {
+            string addArray;
+            using (SeededArray("127.0.0.38", out addArray))
+            {
+                List<ErrorRecord> errors;
+                List<object> output = Run(addArray + BackedUpSet("rm-ps-kept", "Non-Transportable") +
+                    "Set-RMRestorePoint" + Volumes + " $rp.SnapshotSetID -Keep | Out-Null; " +
+                    "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
+                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Confirm:$false).Keep; " +
+                    "(Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false).Keep; " +
+                    "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false | Out-Null; " + RemoveSetAndArray, out errors);
+
+                NoErrors(errors);
+                Assert.Equal(new object[] { true, true, true }, output);
+            }
+        }
+
+        [Fact]
         public void RestorePoint_Import_Mask_Transportable()
         {
             string addArray;

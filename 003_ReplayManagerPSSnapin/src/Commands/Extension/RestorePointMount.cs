@@ -194,10 +194,10 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 
 						if (removeRestorePoint == false)
 						{
-							// Keep is written only when it differs from the stored value, which
-							// avoids a needless modify call. Leaving out -Keep clears an existing
-							// Keep flag.
-							if (Keep.ToBool() != mountRestorePoint.Keep)
+							// Keep is written only when -Keep was passed and differs from the stored
+							// value, which avoids a needless modify call. Leaving out -Keep leaves an
+							// existing Keep flag alone.
+							if (MyInvocation.BoundParameters.ContainsKey("Keep") && Keep.ToBool() != mountRestorePoint.Keep)
 							{
 								mountRestorePoint.Keep = Keep.ToBool();
 								mountRestorePoint.ModifyObject(rmHost, extensionType);

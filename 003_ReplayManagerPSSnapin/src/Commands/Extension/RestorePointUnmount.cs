@@ -69,8 +69,8 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 		  public SwitchParameter Keep { private get; set; }
 
 		  /// <summary>
-		  /// Unexposes the restore point, then sets Keep to the switch value and outputs the
-		  /// restore point as read back.
+		  /// Unexposes the restore point, then sets Keep to the switch value if it was passed and
+		  /// outputs the restore point as read back.
 		  /// </summary>
 		  protected override void ProcessRecordInternal()
 		  {
@@ -116,9 +116,9 @@ namespace ReplayManagerPSSnapin.Commands.Extension
 						  return;
 					 }
 
-					 // Keep is not tracked as bound here, so omitting -Keep counts as false. That
-					 // clears an existing keep flag after the unmount.
-					 if ((bool)Keep != restorePoint.Keep)
+					 // Keep is written only when -Keep was passed, so omitting it leaves an existing
+					 // keep flag alone.
+					 if (MyInvocation.BoundParameters.ContainsKey("Keep") && (bool)Keep != restorePoint.Keep)
 					 {
 						  restorePoint.Keep = (bool)Keep;
 						  // This is reached only after a successful unmount, because an unmount
