@@ -321,6 +321,22 @@ namespace ReplayManagerPSSnapin.Tests
         }
 
         [Fact]
+        public void ServiceOptions_SetAnEmptyLunRange_IsRefusedAndNotSent()
+        {
+            List<ErrorRecord> errors;
+            List<object> output = Run(
+                "$saved = Get-RMServiceOptions -Computer " + Host + "; " +
+                "Set-RMServiceOptions -Computer " + Host + " -LowerLunLimit 50 -UpperLunLimit 50 -ConnectionTimeout 97; " +
+                "Set-RMServiceOptions -Computer " + Host + " -LowerLunLimit $saved.UpperLunLimit; " +
+                "Set-RMServiceOptions -Computer " + Host + " -UpperLunLimit $saved.LowerLunLimit; " +
+                "Get-RMServiceOptions -Computer " + Host + " | % { $_.LowerLunLimit -eq $saved.LowerLunLimit; $_.UpperLunLimit -eq $saved.UpperLunLimit; $_.ConnectionTimeout -eq $saved.ConnectionTimeout }; " +
+                "Set-RMServiceOptions -Computer " + Host + " -LowerLunLimit $saved.LowerLunLimit -UpperLunLimit $saved.UpperLunLimit -ConnectionTimeout $saved.ConnectionTimeout | Out-Null", out errors);
+
+            Assert.Equal(new[] { "SetLunRangeFailure", "SetLunRangeFailure", "SetLunRangeFailure" }, errors.Select(e => e.FullyQualifiedErrorId.Split(',')[0]));
+            Assert.Equal(new object[] { true, true, true }, output);
+        }
+
+        [Fact]
         public void ArraySystem_Add_Set_Get_Remove()
         {
             string arrayHost = Environment.GetEnvironmentVariable("RMS_ARRAY_STANDIN_ADDRESS") ?? "127.0.0.17";

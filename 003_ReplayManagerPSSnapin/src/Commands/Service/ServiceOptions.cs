@@ -96,18 +96,20 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 if (lowerLun >= upperLun)
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, upperLun, "Error setting LUN range. Lower LUN limit must be less than upper LUN limit.");
+                    return;
                 }
                 else if (!CheckMaxLunValue(lowerLun))
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, lowerLun, "Error setting LUN range. Lower LUN limit must be less than or equal to {0}.", MaxLunValue);
+                    return;
                 }
                 else if (!CheckMaxLunValue(upperLun))
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, lowerLun, "Error setting LUN range. Upper LUN limit must be less than or equal to {0}.", MaxLunValue);
+                    return;
                 }
 
-                // The values are assigned even when a check above has reported an error; it is the
-                // server update that decides the outcome.
+                // Only a range that passed the checks above is assigned and sent.
                 serviceOptions.LowMapLun = (int)lowerLun;
                 serviceOptions.HighMapLun = (int)upperLun;
                 // Clearing the flags stops the single-limit branches below from checking the new
@@ -122,10 +124,12 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 if (lowerLun >= serviceOptions.HighMapLun)
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, upperLun, "Error setting LUN range. Lower LUN limit must be less than upper LUN limit.");
+                    return;
                 }
                 else if (!CheckMaxLunValue(lowerLun))
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, lowerLun, "Error setting LUN range. Lower LUN limit must be less than or equal to {0}.", MaxLunValue);
+                    return;
                 }
 
                 serviceOptions.LowMapLun = (int)lowerLun;
@@ -138,10 +142,12 @@ namespace ReplayManagerPSSnapin.Commands.Service
                 if (serviceOptions.LowMapLun >= upperLun)
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, upperLun, "Error setting LUN range. Lower LUN limit must be less than upper LUN limit.");
+                    return;
                 }
                 else if (!CheckMaxLunValue(upperLun))
                 {
                     WriteErrorMessage("SetLunRangeFailure", ErrorCategory.InvalidResult, lowerLun, "Error setting LUN range. Upper LUN limit must be less than or equal to {0}.", MaxLunValue);
+                    return;
                 }
 
                 serviceOptions.HighMapLun = (int)upperLun;
