@@ -120,8 +120,8 @@ namespace ReplayManagerPSSnapin.Commands.Service
 
         protected override void ProcessRecordInternal()
         {
-            // The Hyperv host type is the only one these settings apply to; any other host gets an
-            // error and a false result.
+            // As in Get-RMVerificationSettings, these settings apply to a server install (the Windows
+            // host type); any other host gets an error and a false result.
             if ( !IsValidServerType( ReplayManagerAPI.ReplayManagerServiceHostType.Windows ) )
             {
                 WriteErrorMessage( "InvalidOperation", ErrorCategory.InvalidOperation, null, "Verification service settings is not supported on VMware." );
