@@ -113,6 +113,8 @@ namespace ReplayManagerExplorer
             // drawn on two threads at once (windows lost their text, or the process crashed): there
             // the main thread shows it, below.
             bool splashOnMainThread = Environment.OSVersion.Platform != PlatformID.Win32NT;
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
             if (runSplash && !splashOnMainThread)
             {
                 // Create splash screen
@@ -120,8 +122,6 @@ namespace ReplayManagerExplorer
                 splashThread.Start();
             }
 
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             if (runSplash && splashOnMainThread)
             {
                 Splash.GetSplash().Show();
