@@ -67,5 +67,22 @@ namespace ReplayManagerExplorer.Tests
                 }
             });
         }
+
+        [Fact]
+        public void RemoveServer_TakesItsNodeOutOfTheTree()
+        {
+            Ui.RunSta(() =>
+            {
+                // Servers are added under the top "Add Server" node.
+                TreeListNode top = explorer.ServerList.ServerTreeList.Nodes[0];
+                TreeListNode server = explorer.AddServer("localhost", "rm-test removed");
+                Assert.Contains(server, top.Nodes);
+
+                Ui.AnswerMessageBox(DialogResult.Yes);
+                explorer.ServerList.RemoveServer(server);
+                Assert.Null(XmlConnectionStore.FindServer("rm-test removed", "localhost"));
+                Assert.DoesNotContain(server, top.Nodes);
+            });
+        }
     }
 }

@@ -477,7 +477,7 @@ namespace ReplayManagerExplorer.UI.Controls
                             fldr.Servers.Remove((XmlConnectionServer)connData);
                     }
 
-                    serverTreeList.Nodes.Remove(node);
+                    (node.ParentNode != null ? node.ParentNode.Nodes : serverTreeList.Nodes).Remove(node);
 
                     //remove any cached pws
                     new CredentialsDialog(itemAddress, null).Delete();
