@@ -14,8 +14,10 @@ using ReplayManagerAPI;
 using ReplayManagerAPI.Extension;
 using ReplayManagerAPI.Server;
 using ReplayManagerCommon.UI;
+using ReplayManagerExplorer.Common.Processes;
 using ReplayManagerExplorer.Extensions.Common;
 using ReplayManagerExplorer.Extensions.Volume;
+using ReplayManagerExplorer.Processes;
 using ReplayManagerExplorer.UI.ActionGroups;
 using ReplayManagerExplorer.UI.Controls;
 using ReplayManagerExplorer.UI.Internal;
@@ -228,6 +230,27 @@ namespace ReplayManagerExplorer.Tests
                 point = Reread(host, selection);
                 Assert.False(point.Exposed);
                 Assert.Equal("", point.Snapshots.Single().ExposedMountPoint);
+                selection.SelectedBackupSet.Delete(host);
+            });
+        }
+
+        [Fact]
+        public void Unexpose_OfAServiceBefore61_EndsOnceAfterCompleting()
+        {
+            OnArray(host =>
+            {
+                Selection selection = Point(host, Rm.Volumes, Rm.Volume().Name, "rm-013 unexpose", false);
+                RMRestorePoint point = selection.SelectedRestorePointList[0];
+                Assert.True(point.Mount(host, new List<ExposeInfo> { new ExposeInfo { SnapshotID = point.Snapshots.Single().SnapshotID, ExposePath = "X:\\" } }, false), ReplayManagerObject.ErrorMessage);
+
+                // The unexpose the Unexpose button runs for a service older than 6.1.
+                var unexpose = new UnexposeNonAsyncProcess(host, selection.SelectedBackupSet, point);
+                var statesAtEnd = new List<OperationState>();
+                unexpose.OperationEnd += (sender, e) => statesAtEnd.Add(unexpose.State);
+                Assert.True(unexpose.BeginProcess());
+                unexpose.WaitForCompletion();
+                Assert.Equal(OperationState.Completed, Assert.Single(statesAtEnd));
+                Assert.False(Reread(host, selection).Exposed);
                 selection.SelectedBackupSet.Delete(host);
             });
         }

@@ -99,9 +99,6 @@ namespace ReplayManagerExplorer.Processes
                 string error = RMRestorePoint.ErrorMessage;
                 if (resultPass)
                 {
-                    // On success OnOperationEnd runs here and again in the finally block, so
-                    // listeners can see the end event twice.
-                    OnOperationEnd("Success");
                     this.State = OperationState.Completed;
                     result = "Success";
                 }
