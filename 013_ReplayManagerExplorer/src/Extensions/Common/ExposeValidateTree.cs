@@ -42,7 +42,6 @@ namespace ReplayManagerExplorer.Extensions.Common
             {
                 if (restoreTreeList != null)
                 {
-                    restoreTreeList.Dispose();
                     restoreTreeList = null;
                 }
             }
