@@ -32,7 +32,7 @@ namespace ReplayManagerExplorer.UI
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "CredReadW", SetLastError = true)]
         public static extern bool CredRead(string target, CredType type, uint reservedFlag, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "ReplayManagerExplorer.UI.CREDUI+CredentialInMarshaler")] out Credential credential);
         [DllImport("credui.dll", CharSet = CharSet.Unicode, EntryPoint = "CredUIPromptForWindowsCredentialsW", ExactSpelling = false)]
-        public static extern ReturnCodes PromptForWindowsCredentials(ref INFO creditUR, uint authError, ref ulong authPackage, IntPtr inAuthBuffer, ulong inAuthBufferSize, out IntPtr refOutAuthBuffer, out ulong refOutAuthBufferSize, ref bool fSave, WinFlags flags);
+        public static extern ReturnCodes PromptForWindowsCredentials(ref INFO creditUR, uint authError, ref uint authPackage, IntPtr inAuthBuffer, uint inAuthBufferSize, out IntPtr refOutAuthBuffer, out uint refOutAuthBufferSize, ref bool fSave, WinFlags flags);
         [DllImport("advapi32.dll", CharSet = CharSet.Unicode, EntryPoint = "CredWriteW", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool CredWrite([MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "ReplayManagerExplorer.UI.CREDUI+CredentialInMarshaler")] Credential userCred, uint flags);
