@@ -1038,14 +1038,14 @@ namespace RMSExchange
         #endregion
 
         /// <summary>
-        /// Returns false only when all four conditions hold. In every other case it returns true,
-        /// even when the base check fails.
+        /// Returns false when the base check fails, and for the 'Exchange Replication Service'
+        /// writer before Exchange 2013. In every other case it returns true.
         /// </summary>
         public override bool IsMatchingWriter(VssWriter writer)
         {
             // Do not continue processing a backup/restore with VSS Writer 'Exchange Replication Service'
-            if (base.IsMatchingWriter(writer) && Util.ExchangeInfo.IsExchange2013 == false && writer.ID == new Guid("76fe1ac4-15f7-4bcd-987e-8e1acb462fb7") && 
-                string.Compare(writer.InstanceName, "Exchange Replication Service", true) == 0)
+            if (!base.IsMatchingWriter(writer) || (Util.ExchangeInfo.IsExchange2013 == false && writer.ID == new Guid("76fe1ac4-15f7-4bcd-987e-8e1acb462fb7") && 
+                string.Compare(writer.InstanceName, "Exchange Replication Service", true) == 0))
                 return false;
 
             return true;

@@ -42,6 +42,16 @@ namespace RMSExchange.Tests
             Assert.Equal("Public Folder", components[2]["Info"].InnerText);
         }
 
+        [Fact]
+        public void IsMatchingWriter_TakesOnlyTheExchangeWriter()
+        {
+            RMSExchangePlugin plugin = new RMSExchangePlugin();
+            Assert.True(plugin.IsPluginAvailable());
+
+            Assert.True(plugin.IsMatchingWriter(new ReplayManagerCommon.VSS.VssWriter { Name = "Microsoft Exchange Writer", InstanceName = "Exchange Information Store" }));
+            Assert.False(plugin.IsMatchingWriter(new ReplayManagerCommon.VSS.VssWriter { Name = "SqlServerWriter", InstanceName = "SQL Server Writer" }));
+        }
+
         private static XmlDocument Run(string command)
         {
             string reply = CommandProcessor.ProcessCommand(ReplayManagerAPI.ReplayManagerCompression.Encode(command));
