@@ -698,14 +698,14 @@ namespace RMSSqlServer
                                         from sysDisk in dbSystemDisks.Where(sysDisk => string.Compare(disk.DiskDeviceID, sysDisk.DiskDeviceID) == 0)
                                         select disk;
 
-                    // On a conflict this sets the failure reason and reports the failure, but it
-                    // does not return false. The method then goes on to the write-access checks
-                    // and the base check.
+                    // On a conflict this sets the failure reason, reports the failure and stops
+                    // the resync.
                     if (conflictDisks.Any())
                     {
                         var diskIds = string.Join(", ", conflictDisks.Select(disk => disk.DiskDeviceID).ToArray());
                         progress.FailureReason = string.Format("The following disks contain SQL Server system volumes: {0}", diskIds);
                         progress.ProcessFailed("One or more disks contain SQL Server system databases. Shut down any instances using these disks to allow resync.");
+                        return false;
                     }
                 }
 

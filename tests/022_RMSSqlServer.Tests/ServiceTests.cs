@@ -181,5 +181,23 @@ namespace RMSSqlServer.Tests
             Assert.False(restorePoint.Resync(Host));
             Assert.Contains("system database", ReplayManagerObject.ErrorMessage);
         }
+
+        [Fact]
+        public void Resync_RefusesADatabaseOnTheDiskOfTheSystemDatabases()
+        {
+            // Sales restored as Sales_onE into E:\ (disk 1), where master, model and msdb are.
+            string copied = Path.Combine(OutDir, "E:", "SQLSalesCopy");
+            if (Directory.Exists(copied))
+                Directory.Delete(copied, true);
+            Assert.True(Backup("Sales to E", "Sales").Restore(Host, new List<string>(), false, RestoreSalesAs("Sales_onE", @"E:\SQLSalesCopy")), ReplayManagerObject.ErrorMessage);
+            RMRestorePoint restorePoint = Backup("Sales on E", "Sales_onE");
+            File.WriteAllText(Path.Combine(copied, "Sales.mdf"), "Sales_onE changed since");
+
+            Assert.False(restorePoint.Resync(Host));
+            Assert.Contains("The following disks contain SQL Server system volumes", ReplayManagerObject.ErrorMessage);
+            // A backup starts only after the service has ended any resync still running.
+            Backup("Sales after the resync", "Sales");
+            Assert.Equal("Sales_onE changed since", File.ReadAllText(Path.Combine(copied, "Sales.mdf")));
+        }
     }
 }
