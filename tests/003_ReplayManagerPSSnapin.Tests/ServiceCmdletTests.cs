@@ -152,31 +152,15 @@ namespace ReplayManagerPSSnapin.Tests
                     "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
                     "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Keep -Confirm:$false).SnapshotDetails[0].ExposedAccessPath; " +
                     "Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Keep -Confirm:$false | % { $_.SnapshotDetails[0].ExposedAccessPath; $_.Keep }; " +
+                    // Without -Keep, a mount and an unmount leave the keep flag as it is.
+                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Confirm:$false).Keep; " +
+                    "(Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false).Keep; " +
                     "(Get-RMRestorePointReport -Computer " + Host + " -RMRestorePoint $rp).Contains('VSS Backup Completed'); " +
                     "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false; @(Get-RMRestorePoint" + Volumes + " -BackupSetID $set.BackupSetID).Count; " +
                     RemoveSetAndArray, out errors);
 
                 NoErrors(errors);
-                Assert.Equal(new object[] { true, true, "before the upgrade", "X:\\", "", true, true, true, 0 }, output);
-            }
-        }
-
-        [Fact]
-        public void RestorePoint_MountAndUnmountWithoutKeep_LeaveTheKeepFlagSet()
-        {
-            string addArray;
-            using (SeededArray("127.0.0.38", out addArray))
-            {
-                List<ErrorRecord> errors;
-                List<object> output = Run(addArray + BackedUpSet("rm-ps-kept", "Non-Transportable") +
-                    "Set-RMRestorePoint" + Volumes + " $rp.SnapshotSetID -Keep | Out-Null; " +
-                    "$details = $rp.SnapshotDetails; $details[0].ExposedAccessPath = 'X:\\'; " +
-                    "(Mount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -SnapshotDetails $details -Confirm:$false).Keep; " +
-                    "(Unmount-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false).Keep; " +
-                    "Remove-RMRestorePoint -Computer " + Host + " -RMRestorePoint $rp -Confirm:$false | Out-Null; " + RemoveSetAndArray, out errors);
-
-                NoErrors(errors);
-                Assert.Equal(new object[] { true, true, true }, output);
+                Assert.Equal(new object[] { true, true, "before the upgrade", "X:\\", "", true, true, true, true, true, 0 }, output);
             }
         }
 
