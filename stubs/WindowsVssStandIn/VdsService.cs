@@ -47,7 +47,7 @@ namespace WindowsVssStandIn
 
         public uint IsServiceReady() { return S_OK; }
         public uint WaitForServiceReady() { return S_OK; }
-        public uint GetProperties(VDS_SERVICE_PROP pServiceProp) { return E_NOTIMPL; }
+        public uint GetProperties(out VDS_SERVICE_PROP pServiceProp) { pServiceProp = default(VDS_SERVICE_PROP); return E_NOTIMPL; }
 
         public uint QueryProviders(int masks, out IEnumVdsObject ppEnum)
         {

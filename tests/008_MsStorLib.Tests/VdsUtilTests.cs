@@ -301,6 +301,24 @@ namespace MsStorLib.Tests
             Marshal.FreeCoTaskMem(types);
         }
 
+        private delegate uint GetPropertiesMethod(IntPtr self, IntPtr pServiceProp);
+
+        // The service fills the caller's properties record with its version and flags.
+        [Fact]
+        public void GetProperties_FillsTheCallersRecord()
+        {
+            IVdsService service = NativeObject<IVdsService>(5, new GetPropertiesMethod((self, pServiceProp) =>
+            {
+                Marshal.WriteIntPtr(pServiceProp, Marshal.StringToCoTaskMemUni("6.1"));
+                Marshal.WriteInt32(pServiceProp, IntPtr.Size, 3);
+                return 0;
+            }));
+
+            Assert.Equal(0u, service.GetProperties(out VDS_SERVICE_PROP prop));
+            Assert.Equal("6.1", prop.pwszVersion);
+            Assert.Equal(3u, prop.ulFlags);
+        }
+
         // A volume's reparse points come back as an allocated array of records, each a source volume
         // id and a path pointer; every record is read from it.
         [Fact]

@@ -23,7 +23,7 @@ namespace MsStorLib.VDS.Interfaces {
 
         [PreserveSig]
         uint GetProperties(
-            Structures.VDS_SERVICE_PROP pServiceProp);
+            [Out] out Structures.VDS_SERVICE_PROP pServiceProp);
 
         [PreserveSig]
         uint QueryProviders(
