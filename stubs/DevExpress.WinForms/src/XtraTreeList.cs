@@ -401,6 +401,8 @@ namespace DevExpress.XtraTreeList
         #region nodes
 
         internal int NewNodeId() { return nextId++; }
+        /// <summary>A tree emptied of its nodes numbers new nodes from 0 again (the root that is added first is node 0).</summary>
+        internal void ResetNodeIds() { nextId = 0; }
 
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
         {
@@ -447,6 +449,7 @@ namespace DevExpress.XtraTreeList
             Selection.Clear();
             nodes.ClearNodes();
             records.Clear();
+            ResetNodeIds();
             SetFocused(null, false);
             LayoutChanged();
         }
@@ -1628,6 +1631,7 @@ namespace DevExpress.XtraTreeList.Nodes
             TreeListNode[] removed = list.ToArray();
             list.Clear();
             foreach (TreeListNode node in removed) TreeList.NodeRemoved(node);
+            if (ParentNode == null) TreeList.ResetNodeIds();
         }
 
         public TreeListNode[] ToArray() { return list.ToArray(); }
