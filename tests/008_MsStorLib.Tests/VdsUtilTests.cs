@@ -262,10 +262,11 @@ namespace MsStorLib.Tests
 
         private delegate uint QueryArrayMethod(IntPtr self, out IntPtr array, ref int count);
 
-        // The service's file-system types come back as an allocated array of records, each with its
-        // name inline and a pointer to its illegal label characters; every record is read from it.
+        // The service's file-system types and a volume's reparse points come back as allocated arrays of
+        // records; every record is read from them. A file-system type holds its name inline and a pointer
+        // to its illegal label characters, a reparse point a source volume id and a path pointer.
         [Fact]
-        public void QueryFileSystemTypes_ReadsEveryRecord()
+        public void QueryFileSystemTypesAndReparsePoints_ReadEveryRecord()
         {
             string[] names = { "NTFS", "FAT32" };
             int recordSize = 32 + IntPtr.Size;
@@ -299,6 +300,33 @@ namespace MsStorLib.Tests
                 Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(types + recordSize * i + 32));
             }
             Marshal.FreeCoTaskMem(types);
+
+            Guid[] sources = { Guid.NewGuid(), Guid.NewGuid() };
+            recordSize = 16 + IntPtr.Size;
+            IVdsVolumeMF volume = NativeObject<IVdsVolumeMF>(7, new QueryArrayMethod((IntPtr self, out IntPtr array, ref int count) =>
+            {
+                array = Marshal.AllocCoTaskMem(recordSize * sources.Length);
+                for(int i = 0; i < sources.Length; i++)
+                {
+                    Marshal.Copy(sources[i].ToByteArray(), 0, array + recordSize * i, 16);
+                    Marshal.WriteIntPtr(array + recordSize * i + 16, Marshal.StringToCoTaskMemUni("C:\\Mount" + i + "\\"));
+                }
+                count = sources.Length;
+                return 0;
+            }));
+
+            found = 0;
+            Assert.Equal(0u, volume.QueryReparsePoints(out IntPtr points, ref found));
+            Assert.Equal(2, found);
+            Assert.Equal(recordSize, Marshal.SizeOf(typeof(VDS_REPARSE_POINT_PROP)));
+            for(int i = 0; i < found; i++)
+            {
+                VDS_REPARSE_POINT_PROP prop = (VDS_REPARSE_POINT_PROP)Marshal.PtrToStructure(points + recordSize * i, typeof(VDS_REPARSE_POINT_PROP));
+                Assert.Equal(sources[i], prop.SourceVolumeId);
+                Assert.Equal("C:\\Mount" + i + "\\", prop.pwszPath);
+                Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(points + recordSize * i + 16));
+            }
+            Marshal.FreeCoTaskMem(points);
         }
 
         private delegate uint GetPropertiesMethod(IntPtr self, IntPtr pServiceProp);
@@ -317,39 +345,6 @@ namespace MsStorLib.Tests
             Assert.Equal(0u, service.GetProperties(out VDS_SERVICE_PROP prop));
             Assert.Equal("6.1", prop.pwszVersion);
             Assert.Equal(3u, prop.ulFlags);
-        }
-
-        // A volume's reparse points come back as an allocated array of records, each a source volume
-        // id and a path pointer; every record is read from it.
-        [Fact]
-        public void QueryReparsePoints_ReadsEveryRecord()
-        {
-            Guid[] sources = { Guid.NewGuid(), Guid.NewGuid() };
-            int recordSize = 16 + IntPtr.Size;
-            IVdsVolumeMF volume = NativeObject<IVdsVolumeMF>(7, new QueryArrayMethod((IntPtr self, out IntPtr array, ref int count) =>
-            {
-                array = Marshal.AllocCoTaskMem(recordSize * sources.Length);
-                for(int i = 0; i < sources.Length; i++)
-                {
-                    Marshal.Copy(sources[i].ToByteArray(), 0, array + recordSize * i, 16);
-                    Marshal.WriteIntPtr(array + recordSize * i + 16, Marshal.StringToCoTaskMemUni("C:\\Mount" + i + "\\"));
-                }
-                count = sources.Length;
-                return 0;
-            }));
-
-            int found = 0;
-            Assert.Equal(0u, volume.QueryReparsePoints(out IntPtr points, ref found));
-            Assert.Equal(2, found);
-            Assert.Equal(recordSize, Marshal.SizeOf(typeof(VDS_REPARSE_POINT_PROP)));
-            for(int i = 0; i < found; i++)
-            {
-                VDS_REPARSE_POINT_PROP prop = (VDS_REPARSE_POINT_PROP)Marshal.PtrToStructure(points + recordSize * i, typeof(VDS_REPARSE_POINT_PROP));
-                Assert.Equal(sources[i], prop.SourceVolumeId);
-                Assert.Equal("C:\\Mount" + i + "\\", prop.pwszPath);
-                Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(points + recordSize * i + 16));
-            }
-            Marshal.FreeCoTaskMem(points);
         }
     }
 }
